@@ -297,7 +297,7 @@ namespace DalnoVan.Views
 		{
             MainPanel = new System.Windows.Forms.Panel();
             panel3 = new System.Windows.Forms.Panel();
-            TasksView = new DalnoVan.BAListView();
+            TasksView = new DalnoVan.Views.BAListView();
             TypeHeader = new System.Windows.Forms.ColumnHeader();
             DateHeader = new System.Windows.Forms.ColumnHeader();
             TimeHeader = new System.Windows.Forms.ColumnHeader();
