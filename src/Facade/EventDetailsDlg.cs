@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using DalnoVan.Resources;
+using DalnoVan.Resources.Constants.Language;
 
 namespace DalnoVan.Facade
 {
@@ -28,8 +30,22 @@ namespace DalnoVan.Facade
         public EventDetailsDlg(ListView.ListViewItemCollection items, int index)
         {
             InitializeComponent();
+            Localize();
             this.items = items;
             ShowItem(index);
+        }
+
+        private void Localize()
+        {
+            Icon = BAResources.Instance.GetTrayIcon("App.ico");
+            Text = ResourceStrings.GetString("EVENTDETAILS_TITLE");
+            lblTypeHeader.Text = ResourceStrings.GetString("TYPEHEADER");
+            lblDateHeader.Text = ResourceStrings.GetString("DATEHEADER");
+            lblTimeHeader.Text = ResourceStrings.GetString("TIMEHEADER");
+            lblMessageHeader.Text = ResourceStrings.GetString("MESSAGEHEADER");
+            btnPrevious.Text = ResourceStrings.GetString("EVENTDETAILS_PREVIOUS");
+            btnNext.Text = ResourceStrings.GetString("EVENTDETAILS_NEXT");
+            btnClose.Text = ResourceStrings.GetString("BTNCLOSE");
         }
 
         private void ShowItem(int newIndex)

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using DalnoVan.Resources;
+using DalnoVan.Resources.Constants.Language;
 
 namespace DalnoVan.MessageDialog
 {
@@ -23,6 +25,7 @@ namespace DalnoVan.MessageDialog
         public MessageDialogWithTimer()
         {
             InitializeComponent();
+            Localize();
             remainingSeconds = CountdownSeconds;
             ShowRemaining();
             countDownTimer = new Timer();
@@ -55,7 +58,16 @@ namespace DalnoVan.MessageDialog
 
         private void ShowRemaining()
         {
-            lblCountdown.Text = string.Format("{0} s", Math.Max(0, remainingSeconds));
+            lblCountdown.Text = string.Format(ResourceStrings.GetString("SHUTDOWN_TIMER_COUNTDOWN"), Math.Max(0, remainingSeconds));
+        }
+
+        private void Localize()
+        {
+            Icon = BAResources.Instance.GetTrayIcon("App.ico");
+            Text = ResourceStrings.GetString("SHUTDOWN_TIMER_TITLE");
+            lblExplanation.Text = ResourceStrings.GetString("SHUTDOWN_TIMER_EXPLANATION");
+            btnOk.Text = ResourceStrings.GetString("BTNOK");
+            btnCancel.Text = ResourceStrings.GetString("CANCELBUTTON");
         }
 
         protected override void OnFormClosed(FormClosedEventArgs e)

@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
+using DalnoVan.Resources.Constants.Language;
 
 namespace DalnoVan.Facade.Dialogs
 {
@@ -17,6 +18,13 @@ namespace DalnoVan.Facade.Dialogs
         public InputDialog()
         {
             InitializeComponent();
+            Localize();
+        }
+
+        private void Localize()
+        {
+            btnOk.Text = ResourceStrings.GetString("BTNOK");
+            btnCancel.Text = ResourceStrings.GetString("CANCELBUTTON");
         }
 
         public string Description

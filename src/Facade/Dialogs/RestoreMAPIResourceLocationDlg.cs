@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.Windows.Forms;
+using DalnoVan.Resources;
+using DalnoVan.Resources.Constants.Language;
 
 namespace DalnoVan.Facade.Dialogs
 {
@@ -19,7 +21,19 @@ namespace DalnoVan.Facade.Dialogs
         public RestoreMAPIResourceLocationDlg(string resourceName)
         {
             InitializeComponent();
+            Localize();
             lblResource.Text = resourceName;
+        }
+
+        private void Localize()
+        {
+            Icon = BAResources.Instance.GetTrayIcon("App.ico");
+            Text = ResourceStrings.GetString("RESTOREMAPILOCATION_TITLE");
+            gbLocation.Text = ResourceStrings.GetString("DIALOG_RESTORE_MAPI");
+            radioNewItem.Text = ResourceStrings.GetString("RESTORELOCATIONMAPINEWITEM");
+            radioOriginal.Text = ResourceStrings.GetString("RESTORELOCATIONMAPIORIGINAL");
+            btnOk.Text = ResourceStrings.GetString("BTNOK");
+            btnCancel.Text = ResourceStrings.GetString("CANCELBUTTON");
         }
 
         private void InitializeComponent()
