@@ -1,0 +1,293 @@
+// Stand-in for the online backup web service: the web methods, one per method of the client proxy
+// BAWebService2 (same name and parameters), run for the signed-in account while the store is locked.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Xml.Linq;
+using DalnoVan.WebService.BAService;
+
+namespace BAWebService
+{
+    public class WebMethods
+    {
+        private readonly DataStore store;
+        private readonly XElement account;
+
+        public WebMethods(DataStore store, XElement account)
+        {
+            this.store = store;
+            this.account = account;
+        }
+
+        private string UserName
+        {
+            get { return (string)account.Attribute("userName"); }
+        }
+
+        public bool CheckServer(string clientVersion)
+        {
+            Version version;
+            return Version.TryParse(clientVersion, out version);
+        }
+
+        public string GetVersion()
+        {
+            return Assembly.GetExecutingAssembly().GetName().Version.ToString();
+        }
+
+        public AccountInfo GetAccountInfo(string userName)
+        {
+            if (!DataStore.SameName(userName, UserName))
+            {
+                throw new SoapFault("No access to the account " + userName);
+            }
+            return GetAccountInfo(true);
+        }
+
+        /// <summary>hasEncryptionKey is filled only when checkEncryptionKey is set.</summary>
+        public AccountInfo GetAccountInfo(bool checkEncryptionKey)
+        {
+            AccountInfo info = new AccountInfo();
+            info.accountType = (int)account.Attribute("accountType");
+            info.userProfile = (UserProfileTypes)Enum.Parse(typeof(UserProfileTypes), (string)account.Attribute("userProfile"));
+            info.hasEncryptionKey = checkEncryptionKey && !string.IsNullOrEmpty((string)account.Attribute("keyHash"));
+            return info;
+        }
+
+        /// <summary>Registers the computer with the account; returns its id, the same one for a known name.</summary>
+        public int AddComputer(string computerName)
+        {
+            XElement computer = FindComputer(computerName);
+            if (computer == null)
+            {
+                int id = account.Elements("computer").Select(c => (int)c.Attribute("id")).DefaultIfEmpty(0).Max() + 1;
+                computer = new XElement("computer", new XAttribute("id", id), new XAttribute("name", computerName));
+                account.Add(computer);
+                store.SaveAccounts();
+            }
+            return (int)computer.Attribute("id");
+        }
+
+        public void ChangeDefaultLaungage(ClientLanguageType language)
+        {
+            account.SetAttributeValue("language", language.ToString());
+            store.SaveAccounts();
+        }
+
+        public void StoreEncryptionKey(string keyHash)
+        {
+            account.SetAttributeValue("keyHash", keyHash);
+            store.SaveAccounts();
+        }
+
+        public void StoreEncryptionKeyReminder(string reminder)
+        {
+            account.SetAttributeValue("keyReminder", reminder);
+            store.SaveAccounts();
+        }
+
+        public DigiNotarKeyVerification VerifyEncryptionKey(string keyHash)
+        {
+            string stored = (string)account.Attribute("keyHash");
+            if (string.IsNullOrEmpty(stored))
+            {
+                return DigiNotarKeyVerification.NotStored;
+            }
+            return stored == keyHash ? DigiNotarKeyVerification.Correct : DigiNotarKeyVerification.NotCorrect;
+        }
+
+        /// <summary>The folder when the computer has files stored under it, otherwise null.</summary>
+        public RemoteMap GetFolderObject(string folderPath, string computerName)
+        {
+            RequireComputer(computerName);
+            string path = Normalize(folderPath);
+            if (!FilesUnder(store.LoadFiles(account, computerName), path).Any())
+            {
+                return null;
+            }
+            RemoteMap map = new RemoteMap();
+            map.path = path;
+            return map;
+        }
+
+        public void DeleteFolder(RemoteMap folder, string computerName)
+        {
+            RequireComputer(computerName);
+            XDocument files = store.LoadFiles(account, computerName);
+            FilesUnder(files, Normalize(folder.path)).ToList().ForEach(f => f.Remove());
+            store.SaveFiles(account, computerName, files);
+        }
+
+        /// <summary>
+        /// Deletes the computer's versions that the criteria select and the files left without
+        /// versions; a computer left without files is removed from the account.
+        /// </summary>
+        public void RetentionDeleteComputer(string computerName, DeleteCriteria criteria)
+        {
+            XElement computer = RequireComputer(computerName);
+            XDocument files = store.LoadFiles(account, computerName);
+            foreach (XElement file in files.Root.Elements("file").ToList())
+            {
+                int latest = file.Elements("version").Select(v => (int)v.Attribute("number")).DefaultIfEmpty(0).Max();
+                foreach (XElement version in file.Elements("version").ToList())
+                {
+                    bool keep = criteria.KeepLatestVersion && (int)version.Attribute("number") == latest;
+                    bool old = criteria.DeleteAllBefore == DateTime.MaxValue
+                        || ((DateTime)version.Attribute("dateChanged")).ToUniversalTime() < criteria.DeleteAllBefore.ToUniversalTime();
+                    if (old && !keep)
+                    {
+                        version.Remove();
+                    }
+                }
+                if (!file.Elements("version").Any())
+                {
+                    file.Remove();
+                }
+            }
+            if (files.Root.Elements("file").Any())
+            {
+                store.SaveFiles(account, computerName, files);
+            }
+            else
+            {
+                store.DeleteFiles(account, computerName);
+                computer.Remove();
+                store.SaveAccounts();
+            }
+        }
+
+        public void DeleteVersionEx(FileVersion version, bool deleteFileWithLastVersion)
+        {
+            DeleteVersion(version, deleteFileWithLastVersion);
+        }
+
+        public void DeleteExchangeStoreVersion(FileVersion version)
+        {
+            string[] parts = Normalize(version.fullName).Split('\\');
+            if (parts.Length < 2 || parts[1] != "MSExchange")
+            {
+                throw new SoapFault("Not an Exchange store: " + version.fullName);
+            }
+            DeleteVersion(version, true);
+        }
+
+        /// <summary>Sizes are summed from the stored versions on a worker thread; poll for the result.</summary>
+        public void StartFolderSizeCalculation(string folderPath, string computerName)
+        {
+            RequireComputer(computerName);
+            string key = JobKey(computerName);
+            FolderSizeCalculationResult job = new FolderSizeCalculationResult();
+            job.State = FolderSizeCalculationJobState.Running;
+            store.SizeJobs[key] = job;
+            string root = Normalize(folderPath);
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                lock (store)
+                {
+                    job.Result = CalculateFolderSizes(store.LoadFiles(account, computerName), root);
+                    job.State = FolderSizeCalculationJobState.Finished;
+                }
+            });
+        }
+
+        public void StopFolderSizeCalculation(string computerName)
+        {
+            store.SizeJobs.Remove(JobKey(computerName));
+        }
+
+        public FolderSizeCalculationResult GetFolderSizeCalculationResult(string computerName)
+        {
+            FolderSizeCalculationResult job;
+            if (!store.SizeJobs.TryGetValue(JobKey(computerName), out job))
+            {
+                job = new FolderSizeCalculationResult();
+                job.State = FolderSizeCalculationJobState.NotStarted;
+            }
+            return job;
+        }
+
+        /// <summary>
+        /// Size of the root and of every folder below it, each key ending in "\", deepest folders
+        /// first and the root last.
+        /// </summary>
+        private static SerializableKeyValuePairOfStringInt64[] CalculateFolderSizes(XDocument files, string root)
+        {
+            Dictionary<string, long> sizes = new Dictionary<string, long>(StringComparer.OrdinalIgnoreCase);
+            sizes[root] = 0;
+            foreach (XElement file in FilesUnder(files, root))
+            {
+                long size = file.Elements("version").Sum(v => (long)v.Attribute("size"));
+                string folder = (string)file.Attribute("path");
+                do
+                {
+                    folder = folder.Substring(0, Math.Max(folder.LastIndexOf('\\'), 0));
+                    long total;
+                    sizes.TryGetValue(folder, out total);
+                    sizes[folder] = total + size;
+                }
+                while (!DataStore.SameName(folder, root));
+            }
+            return sizes.Keys.Where(k => !DataStore.SameName(k, root))
+                .OrderByDescending(k => k.Count(c => c == '\\')).ThenBy(k => k, StringComparer.OrdinalIgnoreCase)
+                .Concat(new[] { root })
+                .Select(k => new SerializableKeyValuePairOfStringInt64 { Key = k + @"\", Value = sizes[k] })
+                .ToArray();
+        }
+
+        private void DeleteVersion(FileVersion version, bool deleteFileWithLastVersion)
+        {
+            string fullName = Normalize(version.fullName);
+            int split = fullName.IndexOf('\\');
+            string computerName = split < 0 ? fullName : fullName.Substring(0, split);
+            string path = split < 0 ? string.Empty : fullName.Substring(split + 1);
+            RequireComputer(computerName);
+            XDocument files = store.LoadFiles(account, computerName);
+            XElement file = files.Root.Elements("file").FirstOrDefault(f => DataStore.SameName((string)f.Attribute("path"), path));
+            XElement stored = file == null ? null
+                : file.Elements("version").FirstOrDefault(v => (int)v.Attribute("number") == version.versionNumber);
+            if (stored == null)
+            {
+                throw new SoapFault("No version " + version.versionNumber + " of " + version.fullName);
+            }
+            stored.Remove();
+            if (deleteFileWithLastVersion && !file.Elements("version").Any())
+            {
+                file.Remove();
+            }
+            store.SaveFiles(account, computerName, files);
+        }
+
+        private static IEnumerable<XElement> FilesUnder(XDocument files, string folder)
+        {
+            return files.Root.Elements("file").Where(f => folder.Length == 0
+                || ((string)f.Attribute("path")).StartsWith(folder + @"\", StringComparison.OrdinalIgnoreCase));
+        }
+
+        private static string Normalize(string path)
+        {
+            return path.Replace(@"\\", @"\").Trim('\\');
+        }
+
+        private XElement FindComputer(string computerName)
+        {
+            return account.Elements("computer").FirstOrDefault(c => DataStore.SameName((string)c.Attribute("name"), computerName));
+        }
+
+        private XElement RequireComputer(string computerName)
+        {
+            XElement computer = FindComputer(computerName);
+            if (computer == null)
+            {
+                throw new SoapFault("Unknown computer " + computerName);
+            }
+            return computer;
+        }
+
+        private string JobKey(string computerName)
+        {
+            return (UserName + "|" + computerName).ToUpperInvariant();
+        }
+    }
+}
