@@ -1,0 +1,16 @@
+using DalnoVan.Remoting.Client.Interfaces;
+
+namespace DalnoVan.Remoting.Client.Factory
+{
+    /// <summary>
+    /// Hands out the backup service's objects.
+    /// </summary>
+    public interface IRemoteObjectsFactory
+    {
+        ISettingsManager SettingsManager { get; }
+
+        ILogging Logging { get; }
+
+        IBackuper Backuper { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace DalnoVan.Remoting.Client.Interfaces
+{
+    /// <summary>
+    /// The service's event log.
+    /// </summary>
+    public interface ILogging
+    {
+        void LogError(string message, Exception exception);
+
+        void LogWarning(string message, Exception exception);
+
+        void LogInformation(string message);
+    }
+}
