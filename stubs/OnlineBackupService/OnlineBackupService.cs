@@ -54,6 +54,8 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
             RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
+            RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
+            RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
         }
 
         protected override void OnStop()

@@ -42,6 +42,11 @@ namespace DalnoVan.Common.Entities.Settings
 
         public bool TrackServerResponse { get; set; }
 
+        /// <summary>
+        /// Writes every diagnostics level, not only errors.
+        /// </summary>
+        public bool Diagnostics { get; set; }
+
         public string TempDirectory { get; set; }
 
         public CompressionSettings CompressionSettings { get; set; }

@@ -12,5 +12,9 @@ namespace DalnoVan.Remoting.Client.Factory
         ILogging Logging { get; }
 
         IBackuper Backuper { get; }
+
+        IAppStatusManager AppStatusManager { get; }
+
+        IAccountInfoManager AccountInfoManager { get; }
     }
 }

@@ -22,8 +22,10 @@ namespace DalnoVan.Remoting.Client.Factory
         private readonly int port;
         private readonly object sync = new object();
         private SettingsManagerProxy settingsManager;
+        private AppStatusManagerProxy appStatusManager;
         private ILogging logging;
         private IBackuper backuper;
+        private IAccountInfoManager accountInfoManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -59,43 +61,57 @@ namespace DalnoVan.Remoting.Client.Factory
             return "tcp://127.0.0.1:" + port + "/" + contract.Name;
         }
 
+        /// <summary>
+        /// The proxy in the field, made and registered with CFManager on first use.
+        /// </summary>
+        private TProxy Proxy<TContract, TProxy>(ref TProxy field, Func<string, TProxy> create) where TProxy : RemoteProxy
+        {
+            lock (sync)
+            {
+                if (field == null)
+                {
+                    TProxy proxy = create(Url(typeof(TContract)));
+                    Singleton<FactoryManager>.Instance.CFManager.Register(proxy);
+                    field = proxy;
+                }
+                return field;
+            }
+        }
+
+        /// <summary>
+        /// The remote object itself, for an interface without events.
+        /// </summary>
+        private T Remote<T>(ref T field) where T : class
+        {
+            lock (sync)
+            {
+                return field ?? (field = (T)Activator.GetObject(typeof(T), Url(typeof(T))));
+            }
+        }
+
         public ISettingsManager SettingsManager
         {
-            get
-            {
-                lock (sync)
-                {
-                    if (settingsManager == null)
-                    {
-                        SettingsManagerProxy proxy = new SettingsManagerProxy(Url(typeof(ISettingsManager)));
-                        Singleton<FactoryManager>.Instance.CFManager.Register(proxy);
-                        settingsManager = proxy;
-                    }
-                    return settingsManager;
-                }
-            }
+            get { return Proxy<ISettingsManager, SettingsManagerProxy>(ref settingsManager, url => new SettingsManagerProxy(url)); }
+        }
+
+        public IAppStatusManager AppStatusManager
+        {
+            get { return Proxy<IAppStatusManager, AppStatusManagerProxy>(ref appStatusManager, url => new AppStatusManagerProxy(url)); }
         }
 
         public ILogging Logging
         {
-            get
-            {
-                lock (sync)
-                {
-                    return logging ?? (logging = (ILogging)Activator.GetObject(typeof(ILogging), Url(typeof(ILogging))));
-                }
-            }
+            get { return Remote(ref logging); }
         }
 
         public IBackuper Backuper
         {
-            get
-            {
-                lock (sync)
-                {
-                    return backuper ?? (backuper = (IBackuper)Activator.GetObject(typeof(IBackuper), Url(typeof(IBackuper))));
-                }
-            }
+            get { return Remote(ref backuper); }
+        }
+
+        public IAccountInfoManager AccountInfoManager
+        {
+            get { return Remote(ref accountInfoManager); }
         }
     }
 }

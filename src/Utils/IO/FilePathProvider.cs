@@ -1,0 +1,36 @@
+using System.IO;
+using DalnoVan.Utils.System;
+
+namespace DalnoVan.Utils.IO
+{
+    /// <summary>
+    /// Paths of the files kept in the client application data folder.
+    /// </summary>
+    public static class FilePathProvider
+    {
+        public static string LogsFilePath
+        {
+            get { return InDataFolder("Logs.xml"); }
+        }
+
+        public static string ShedulerFilePath
+        {
+            get { return InDataFolder("Schedule.xml"); }
+        }
+
+        public static string ServiceSettingsFilePath
+        {
+            get { return InDataFolder("ServiceSettings.xml"); }
+        }
+
+        public static string ClientSettingsFilePath
+        {
+            get { return InDataFolder("ClientSettings.xml"); }
+        }
+
+        private static string InDataFolder(string fileName)
+        {
+            return Path.Combine(Win32.GetClientApplicationData(), fileName);
+        }
+    }
+}
