@@ -56,6 +56,7 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
             RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
+            RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
         }
 
         protected override void OnStop()

@@ -16,5 +16,7 @@ namespace DalnoVan.Remoting.Client.Factory
         IAppStatusManager AppStatusManager { get; }
 
         IAccountInfoManager AccountInfoManager { get; }
+
+        IEMailService EMailService { get; }
     }
 }

@@ -26,6 +26,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private ILogging logging;
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
+        private IEMailService eMailService;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -112,6 +113,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public IAccountInfoManager AccountInfoManager
         {
             get { return Remote(ref accountInfoManager); }
+        }
+
+        public IEMailService EMailService
+        {
+            get { return Remote(ref eMailService); }
         }
     }
 }
