@@ -1,7 +1,7 @@
 // Stand-in for System.ServiceProcess.ServiceController (Windows service control manager, which Mono
 // lacks on Linux). Its one service, "OnlineBackupService", is OnlineBackupService.exe in the client's
-// folder (the application base), started with mono; it is Running while it answers on the port in ServiceSettings.xml of
-// the data folder (ONLINEBACKUP_DATA, else CommonApplicationData/OnlineBackupClient).
+// folder (the application base), started with mono; it is Running while it answers on the port in
+// ServiceSettings.xml of the data folder (ONLINEBACKUP_DATA, else CommonApplicationData/OnlineBackupClient).
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.Remoting.Channels;

@@ -50,7 +50,7 @@ namespace DalnoVan.Common.Entities.Settings
         /// <summary>
         /// The settings file, or null when there is no location.
         /// </summary>
-        public string FilePath
+        private string FilePath
         {
             get { return SettingsLocation == null ? null : Path.Combine(SettingsLocation()(), fileName); }
         }
