@@ -1,8 +1,11 @@
 using System;
+using System.IO;
+using System.Reflection;
+using System.Web.Services.Protocols;
+using DalnoVan;
+using DalnoVan.Domain;
 using DalnoVan.Utils.System;
 using DalnoVan.WebService.BAService;
-using Microsoft.Web.Services2.Security;
-using Microsoft.Web.Services2.Security.Tokens;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -13,24 +16,51 @@ namespace OnlineBackupClient.Tests
             "<accounts><account userName='anna' password='secret' accountType='1' userProfile='BusinessUser' language='EN'>" +
             "<computer id='1' name='ANNA-PC' /></account></accounts>";
 
-        private static BAWebService2 Service(BAWebServiceStandIn server, string userName, string password)
+        /// <summary>
+        /// A model whose registration settings point at the stand-in, as RefreshSettings would set
+        /// them from the service's settings.
+        /// </summary>
+        private static RegistrationWizardModel Model(BAWebServiceStandIn server, string userName, string password)
         {
-            BAWebService2 service = new BAWebService2(server.ServerUrl + "/DalnoVanServices/BAWebService.asmx");
-            UsernameToken token = new UsernameToken(userName, password, PasswordOption.SendPlainText);
-            service.RequestSoapContext.Security.Tokens.Add(token);
-            service.RequestSoapContext.Security.Elements.Add(new MessageSignature(token));
-            return service;
+            RegistrationSettings settings = new RegistrationSettings();
+            settings.BackupServiceServerUrl = server.ServerUrl;
+            settings.AccountSettings = new AccountSettings(userName, password, string.Empty);
+            RegistrationWizardModel model = new RegistrationWizardModel();
+            typeof(RegistrationWizardModel).GetField("registrationSettings", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(model, settings);
+            return model;
+        }
+
+        [Fact]
+        public void ModelGetsTheAccountAndRegistersTheComputerButIsRefusedWithAWrongPassword()
+        {
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
+            {
+                RegistrationWizardModel model = Model(server, "anna", "secret");
+
+                AccountInfo info = model.GetAccountInfoFromServer();
+                Assert.Equal(1, info.accountType);
+                Assert.Equal(UserProfileTypes.BusinessUser, info.userProfile);
+                Assert.Equal(2, model.AddThisComputer());
+                Assert.Equal(2, model.AddThisComputer());
+                Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
+
+                SoapException refused = Assert.ThrowsAny<SoapException>(() => Model(server, "anna", "wrong").GetAccountInfoFromServer());
+                Assert.Contains("BAWS015002", refused.Message);
+            }
         }
 
         [Fact]
         public void EncryptionKeyIsVerifiedAgainstTheStoredOne()
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
-            using (BAWebService2 service = Service(server, "anna", "secret"))
             {
+                RegistrationWizardModel model = Model(server, "anna", "secret");
+                BAWebService2 service = model.GetWebServiceSecureInstance();
+
                 Assert.Equal(DigiNotarKeyVerification.NotStored, SecretKeyService.VerifySecretKey("my key", service));
+                Assert.False(model.HasEncryptionKey);
                 SecretKeyService.StoreSecretKey("my key", service);
-                Assert.True(service.GetAccountInfo(true).hasEncryptionKey);
+                Assert.True(model.HasEncryptionKey);
                 Assert.Equal(DigiNotarKeyVerification.Correct, SecretKeyService.VerifySecretKey("my key", service));
                 Assert.Equal(DigiNotarKeyVerification.NotCorrect, SecretKeyService.VerifySecretKey("my kez", service));
             }

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Common.Entities.Settings
 {
@@ -50,6 +51,21 @@ namespace DalnoVan.Common.Entities.Settings
         public string TempDirectory { get; set; }
 
         public CompressionSettings CompressionSettings { get; set; }
+
+        /// <summary>
+        /// The account's profile as the backup server gave it.
+        /// </summary>
+        public UserProfileTypes UserProfile { get; set; }
+
+        /// <summary>
+        /// Set once the profile was fetched and checked against this Windows version.
+        /// </summary>
+        public bool UserProfileValidated { get; set; }
+
+        /// <summary>
+        /// The client's language code, e.g. "EN".
+        /// </summary>
+        public string Language { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
