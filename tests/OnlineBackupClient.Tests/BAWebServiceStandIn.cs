@@ -41,7 +41,7 @@ namespace OnlineBackupClient.Tests
             ServerUrl = "http://127.0.0.1:" + port;
         }
 
-        /// <summary>Server address as ServiceSettings.webref holds it, e.g. http://127.0.0.1:8089.</summary>
+        /// <summary>Server address without the service path, as RegistrationSettings.BackupServiceServerUrl holds it.</summary>
         public string ServerUrl { get; private set; }
 
         public string DataFolder { get; private set; }

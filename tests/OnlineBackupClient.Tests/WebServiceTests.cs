@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Web.Services.Protocols;
 using DalnoVan;
 using DalnoVan.Domain;
+using DalnoVan.Service.Communication;
 using DalnoVan.Utils.System;
 using DalnoVan.WebService.BAService;
 using Xunit;
@@ -63,6 +64,23 @@ namespace OnlineBackupClient.Tests
                 Assert.True(model.HasEncryptionKey);
                 Assert.Equal(DigiNotarKeyVerification.Correct, SecretKeyService.VerifySecretKey("my key", service));
                 Assert.Equal(DigiNotarKeyVerification.NotCorrect, SecretKeyService.VerifySecretKey("my kez", service));
+            }
+        }
+
+        [Fact]
+        public void CommunicationServiceRefreshesOnlyWithTheRightPasswordAndNotesEachResponse()
+        {
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
+            {
+                string track = Path.Combine(server.DataFolder, "track");
+                CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", track, true);
+                Assert.True(CommunicationService.Instance.RefreshService(true));
+                Assert.Equal(1, CommunicationService.Service.GetAccountInfo("anna").accountType);
+                Assert.Equal(2, File.ReadAllLines(Path.Combine(track, "ServerResponses.log")).Length);
+
+                CommunicationService.InitCommunicationService("anna", "wrong", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", track, false);
+                Assert.False(CommunicationService.Instance.RefreshService(true));
+                Assert.Equal(2, File.ReadAllLines(Path.Combine(track, "ServerResponses.log")).Length);
             }
         }
 

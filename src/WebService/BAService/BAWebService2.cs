@@ -1,5 +1,8 @@
+using System;
 using System.ComponentModel;
 using System.Diagnostics;
+using System.IO;
+using System.Net;
 using System.Web.Services;
 using System.Web.Services.Description;
 using System.Web.Services.Protocols;
@@ -20,6 +23,22 @@ namespace DalnoVan.WebService.BAService
         public BAWebService2(string url)
         {
             this.Url = url;
+        }
+
+        /// <summary>Where each server response is noted; null for none.</summary>
+        public string TrackLogsFolder { get; set; }
+
+        protected override WebResponse GetWebResponse(WebRequest request)
+        {
+            WebResponse response = base.GetWebResponse(request);
+            if (!string.IsNullOrEmpty(TrackLogsFolder))
+            {
+                HttpWebResponse http = response as HttpWebResponse;
+                Directory.CreateDirectory(TrackLogsFolder);
+                File.AppendAllText(Path.Combine(TrackLogsFolder, "ServerResponses.log"), string.Format("{0:u} {1} {2} {3}\r\n",
+                    DateTime.Now, request.Headers["SOAPAction"], http == null ? string.Empty : http.StatusCode.ToString(), response.ContentLength));
+            }
+            return response;
         }
 
         [SoapDocumentMethod(ServiceNamespace + "CheckServer", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]

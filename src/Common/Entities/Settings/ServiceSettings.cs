@@ -17,7 +17,7 @@ namespace DalnoVan.Common.Entities.Settings
             Account = new Account();
             ServicePort = 8089;
             ServiceTimeOut = 100000;
-            webref = "http://127.0.0.1:8088";
+            webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
         }
