@@ -1,0 +1,12 @@
+namespace DalnoVan.Forms.Configuration
+{
+    /// <summary>
+    /// The form that shows a view.
+    /// </summary>
+    internal enum ViewHost
+    {
+        Main,
+        Wizard,
+        RefactoredWizard
+    }
+}
