@@ -24,7 +24,7 @@ using DalnoVan.Reporter;
 using DalnoVan.Known.Objects.Framework;
 
 using DalnoVan.Forms;
-using DalnoVan.Forms.Controller;
+using static DalnoVan.Forms.Controller;
 
 using DalnoVan.Interfaces;
 using DalnoVan.Diagnostics.Interfaces;

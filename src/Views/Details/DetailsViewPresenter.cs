@@ -4,7 +4,7 @@ using DalnoVan.Entities;
 using DalnoVan.Entities.Progress;
 using DalnoVan.Facade;
 using DalnoVan.Backuper;
-using DalnoVan.Forms.Controller;
+using static DalnoVan.Forms.Controller;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Remoting.Client.Interfaces;
