@@ -55,6 +55,7 @@ namespace DalnoVan.Forms
                 {
                     Task task = new Task(view);
                     LinkLabel link = new LinkLabel();
+                    link.Tag = task;
                     link.AutoSize = false;
                     link.Location = new Point(12, top);
                     link.Size = new Size(container.ClientSize.Width - 16, 20);
