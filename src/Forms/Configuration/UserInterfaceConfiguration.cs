@@ -48,6 +48,9 @@ namespace DalnoVan.Forms.Configuration
             SetView("options", "DalnoVan.Facade.Options.OptionsTabView", ViewHost.Main);
             SetView("about", "DalnoVan.AboutForm", ViewHost.Main);
 
+            // Views missing from the first commit (BackupTabView, ReportView, the backup and restore
+            // wizard steps other than profiles, data and rules) are named after their neighbours;
+            // "restore-rules" is the step between restore-data and restore-filter.
             SetView("backup-start", V + "Backup.BackupWizardStartView", ViewHost.Wizard);
             SetView("backup-profiles", V + "Backup.BackupWizardProfilesView", ViewHost.Wizard);
             SetView("backup-data", V + "Backup.BackupWizardSelectDataView", ViewHost.Wizard);
