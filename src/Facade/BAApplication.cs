@@ -17,6 +17,7 @@ using DalnoVan.Utils.Common.Helpers;
 using DalnoVan.Utils.IO;
 using DalnoVan.Utils.System;
 using DalnoVan.WebService;
+using DalnoVan.WebService.BAService;
 using OnlineBackupClient.File;
 using System;
 using System.Diagnostics;

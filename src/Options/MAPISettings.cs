@@ -1,4 +1,3 @@
-using DalnoVan.Constants;
 using DalnoVan.Resources.Constants.Language;
 using MAPIPlugin.Helpers;
 using System;

@@ -11,7 +11,6 @@ using DalnoVan.Resources.Constants;
 using DalnoVan.Resources;
 using DalnoVan.Resources.Constants.Language;
 using DalnoVan.Utils.System;
-using DalnoVan.Registry;
 using DalnoVan.ApplicationManagement;
 using DalnoVan.Remoting.Client.Factory;
 

@@ -24,7 +24,6 @@ using DalnoVan.Resources.Constants.Language;
 using DalnoVan.Utils;
 using DalnoVan.Utils.IO;
 using DalnoVan.Utils.System;
-using DalnoVan.Views.Common;
 
 #endregion
 
