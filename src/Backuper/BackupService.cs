@@ -6,7 +6,7 @@ namespace DalnoVan.Backuper
     /// Passes the backup service's status messages on to the client's observers and tracks whether
     /// a backup or restore is running ("backup-started" to "backup-finished", same for restore).
     /// </summary>
-    public class BackupService : IObserver
+    public class BackupService : IObserver, ISubject
     {
         private static readonly BackupService instance = new BackupService();
         private readonly Subject subject = new Subject("BackupService");
@@ -30,6 +30,16 @@ namespace DalnoVan.Backuper
         public bool IsProcessing
         {
             get { return Processing; }
+        }
+
+        public void Attach(IObserver observer)
+        {
+            subject.Attach(observer);
+        }
+
+        public void Detach(IObserver observer)
+        {
+            subject.Detach(observer);
         }
 
         public void Update(ISubject source, string mode, object data)

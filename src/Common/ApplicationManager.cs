@@ -1,3 +1,6 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
 using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
@@ -22,6 +25,22 @@ namespace DalnoVan.Common
             BAServiceManager.Instance.Start();
             ServiceHelper.WaitServiceForStart(60, 1000);
             Singleton<FactoryManager>.Instance.CFManager.RegistrateRemoteClientObjectsOnServer();
+        }
+
+        /// <summary>
+        /// Starts the client again as a new process (with mono when running under Mono).
+        /// </summary>
+        public void RelaunchClient()
+        {
+            string path = Assembly.GetEntryAssembly().Location;
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                Process.Start(new ProcessStartInfo("mono", "\"" + path + "\"") { UseShellExecute = false });
+            }
+            else
+            {
+                Process.Start(path);
+            }
         }
     }
 }

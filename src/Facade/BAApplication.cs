@@ -7,6 +7,7 @@ using DalnoVan.Diagnostics;
 using DalnoVan.Forms;
 using DalnoVan.Interfaces;
 using DalnoVan.Jobs;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Properties;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Remoting.PluginService.PluginServiceReference;

@@ -336,6 +336,17 @@ namespace DalnoVan.Facade
                 invokeForm.CreateControl();
                 var handle = invokeForm.Handle;
             }
+            if (!registered)
+            {
+                registered = true;
+                service = DalnoVan.Known.Objects.Framework.Singleton<DalnoVan.Remoting.Client.Factory.FactoryManager>.Instance.RemoteObjectsFactory.ClientCommunication;
+                if (RemotingServices.GetLifetimeService((MarshalByRefObject)service) != null) BAClientSponsor.Register((MarshalByRefObject)service);
+                subject = this;
+                observer = DalnoVan.Backuper.BackupService.Instance;
+                Attach((IObserver)this.observer);
+                this.observer.Attach(this);
+                new Thread(() => ServicePollManager(service)) { IsBackground = true, Name = "ServicePollManager" }.Start();
+            }
             bool lockTaken = false;
 
             while (!lockTaken)

@@ -1,7 +1,16 @@
 // Part of the stand-in for the local backup service: the account info it gets from the backup
-// server when it signs in. Signing in comes with the web service stand-in, so until then it has none.
+// server (the server stand-in) for the account of its settings, fetched at start and whenever the
+// settings change. The server has no quota call, so the storage counts as unlimited; the used
+// storage is what the server holds for this computer.
+using System;
+using System.Linq;
+using System.Threading;
 using DalnoVan.Common.Entities;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
 
 namespace OnlineBackupService
 {
@@ -12,6 +21,80 @@ namespace OnlineBackupService
         public IAccountInfo CurrentAccount
         {
             get { return currentAccount; }
+        }
+
+        public event AccountChangedHandler AccountChanged;
+
+        /// <summary>
+        /// Signs in with the settings' account and takes up its info; none when that fails.
+        /// </summary>
+        public void Refresh()
+        {
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            IAccountInfo account = null;
+            if (!string.IsNullOrEmpty(settings.Account.UserName))
+            {
+                CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
+                    settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+                try
+                {
+                    CommunicationService.Service.GetAccountInfo(settings.Account.UserName);
+                    account = new AccountData(-1, UsedMegabytes(CommunicationService.Service));
+                }
+                catch (Exception)
+                {
+                    account = null;
+                }
+            }
+            currentAccount = account;
+            AccountChangedHandler handler = AccountChanged;
+            if (handler != null)
+            {
+                handler(account);
+            }
+        }
+
+        /// <summary>
+        /// The size of all versions the server holds for this computer, in MB (0 when it holds none).
+        /// </summary>
+        private static double UsedMegabytes(BAWebService2 server)
+        {
+            string computer = Environment.MachineName;
+            try
+            {
+                server.StartFolderSizeCalculation(string.Empty, computer);
+                for (int i = 0; i < 50; i++)
+                {
+                    FolderSizeCalculationResult result = server.GetFolderSizeCalculationResult(computer);
+                    if (result.State == FolderSizeCalculationJobState.Finished)
+                    {
+                        return result.Result.Last().Value / (1024.0 * 1024.0);
+                    }
+                    Thread.Sleep(100);
+                }
+            }
+            catch (Exception)
+            {
+            }
+            return 0;
+        }
+
+        private class AccountData : MarshalByRefObject, IAccountInfo
+        {
+            public AccountData(double maxSize, double usedSize)
+            {
+                MaxSize = maxSize;
+                UsedSize = usedSize;
+            }
+
+            public override object InitializeLifetimeService()
+            {
+                return null;
+            }
+
+            public double MaxSize { get; private set; }
+
+            public double UsedSize { get; private set; }
         }
     }
 }

@@ -34,6 +34,11 @@ namespace OnlineBackupService
             Add("Error", message, exception);
         }
 
+        public void LogError(Exception exception)
+        {
+            Add("Error", exception.Message, exception);
+        }
+
         public void LogWarning(string message, Exception exception)
         {
             Add("Warning", message, exception);

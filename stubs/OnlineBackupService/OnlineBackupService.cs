@@ -11,6 +11,7 @@ using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Utils.System;
@@ -20,6 +21,7 @@ namespace OnlineBackupService
     internal class OnlineBackupService : ServiceBase
     {
         private TcpChannel channel;
+        private AccountInfoManager accountInfoManager;
 
         private static void Main()
         {
@@ -51,12 +53,30 @@ namespace OnlineBackupService
             channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
 
-            RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
+            SettingsManager settingsManager = new SettingsManager();
+            RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
             RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
             RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
             RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
-            RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
+            accountInfoManager = new AccountInfoManager();
+            settingsManager.ServiceSettingsChanged += (old, settings) => accountInfoManager.Refresh();
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate { accountInfoManager.Refresh(); });
+            RemotingServices.Marshal(accountInfoManager, typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
+            RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
+            RemotingServices.Marshal(new GuiServiceCommunication(), typeof(IGuiServiceCommunicationHost).Name);
+        }
+
+        /// <summary>
+        /// WatchSettings: reads ServiceSettings.xml again and, with it, the account info.
+        /// </summary>
+        protected override void OnCustomCommand(int command)
+        {
+            if (command == ServiceCommands.WatchSettings)
+            {
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                accountInfoManager.Refresh();
+            }
         }
 
         protected override void OnStop()

@@ -60,6 +60,14 @@ namespace OnlineBackupService
             }
         }
 
+        public void Unsubscribe(IRemoteEventSink sink)
+        {
+            lock (sinks)
+            {
+                sinks.Remove(sink);
+            }
+        }
+
         /// <summary>
         /// A handler of the event's type that passes its arguments to Forward.
         /// </summary>

@@ -1,4 +1,8 @@
+using System;
 using System.Collections.Generic;
+using System.Net.Sockets;
+using System.Runtime.Remoting;
+using System.Runtime.Remoting.Channels;
 using DalnoVan.Remoting.Client.Proxy;
 
 namespace DalnoVan.Remoting.Client.Factory
@@ -33,6 +37,38 @@ namespace DalnoVan.Remoting.Client.Factory
                 {
                     proxy.Subscribe();
                 }
+            }
+        }
+
+        /// <summary>
+        /// Takes every sink back from the service; a service that is gone has none to take back.
+        /// </summary>
+        public void UnsubscribeFromService()
+        {
+            lock (proxies)
+            {
+                foreach (RemoteProxy proxy in proxies)
+                {
+                    try
+                    {
+                        proxy.Unsubscribe();
+                    }
+                    catch (Exception e) when (e is SocketException || e is RemotingException)
+                    {
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Closes the client's remoting channel, so no more calls go to or come from the service.
+        /// </summary>
+        public void CloseAllRemoteConnections()
+        {
+            IChannel channel = ChannelServices.GetChannel("OnlineBackupClient");
+            if (channel != null)
+            {
+                ChannelServices.UnregisterChannel(channel);
             }
         }
     }

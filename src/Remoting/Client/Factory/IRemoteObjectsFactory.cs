@@ -18,5 +18,9 @@ namespace DalnoVan.Remoting.Client.Factory
         IAccountInfoManager AccountInfoManager { get; }
 
         IEMailService EMailService { get; }
+
+        ISoftwareUpdater SoftwareUpdater { get; }
+
+        IGuiServiceCommunication GuiServiceCommunication { get; }
     }
 }

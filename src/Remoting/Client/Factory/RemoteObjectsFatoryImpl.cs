@@ -25,7 +25,9 @@ namespace DalnoVan.Remoting.Client.Factory
         private AppStatusManagerProxy appStatusManager;
         private ILogging logging;
         private IBackuper backuper;
-        private IAccountInfoManager accountInfoManager;
+        private AccountInfoManagerProxy accountInfoManager;
+        private SoftwareUpdaterProxy softwareUpdater;
+        private GuiServiceCommunicationProxy guiServiceCommunication;
         private IEMailService eMailService;
 
         public RemoteObjectsFatoryImpl()
@@ -112,12 +114,28 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public IAccountInfoManager AccountInfoManager
         {
-            get { return Remote(ref accountInfoManager); }
+            get { return Proxy<IAccountInfoManager, AccountInfoManagerProxy>(ref accountInfoManager, url => new AccountInfoManagerProxy(url)); }
         }
 
         public IEMailService EMailService
         {
             get { return Remote(ref eMailService); }
+        }
+
+        public ISoftwareUpdater SoftwareUpdater
+        {
+            get { return Proxy<ISoftwareUpdater, SoftwareUpdaterProxy>(ref softwareUpdater, url => new SoftwareUpdaterProxy(url)); }
+        }
+
+        public IGuiServiceCommunication GuiServiceCommunication
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return guiServiceCommunication ?? (guiServiceCommunication = new GuiServiceCommunicationProxy(Url(typeof(IGuiServiceCommunicationHost))));
+                }
+            }
         }
     }
 }

@@ -9,6 +9,8 @@ namespace DalnoVan.Remoting.Client.Interfaces
     {
         void LogError(string message, Exception exception);
 
+        void LogError(Exception exception);
+
         void LogWarning(string message, Exception exception);
 
         void LogInformation(string message);

@@ -14,5 +14,7 @@ namespace DalnoVan.Remoting.Client.Interfaces
     public interface IRemoteEventSource
     {
         void Subscribe(IRemoteEventSink sink);
+
+        void Unsubscribe(IRemoteEventSink sink);
     }
 }

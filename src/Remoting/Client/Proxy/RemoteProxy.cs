@@ -26,6 +26,14 @@ namespace DalnoVan.Remoting.Client.Proxy
             source.Subscribe(sink);
         }
 
+        /// <summary>
+        /// Takes the sink back from the remote object.
+        /// </summary>
+        public void Unsubscribe()
+        {
+            source.Unsubscribe(sink);
+        }
+
         protected abstract void OnRemoteEvent(string eventName, object[] arguments);
 
         private class EventSink : MarshalByRefObject, IRemoteEventSink

@@ -1,0 +1,36 @@
+using DalnoVan.Resources.Constants.Language;
+
+namespace DalnoVan.Remoting.Client.Factory
+{
+    /// <summary>
+    /// The client's status and its text for the status bar and the tray.
+    /// </summary>
+    public static class ClientApplicationStatus
+    {
+        public static ApplicationStatus Status
+        {
+            get { return ApplicationStatus.Instance; }
+        }
+
+        /// <summary>
+        /// The running work (backup, restore, deletion) if any, else online or offline.
+        /// </summary>
+        public static string RenderStatus()
+        {
+            ApplicationStatus status = Status;
+            if (!status.IsStatusOnline)
+            {
+                return ResourceStrings.GetString("APPSTATE_OFFLINE");
+            }
+            if (status.IsBackuping)
+            {
+                return ResourceStrings.GetString("APPSTATE_BACKUP");
+            }
+            if (status.IsRestoring)
+            {
+                return ResourceStrings.GetString("APPSTATE_RESTORE");
+            }
+            return ResourceStrings.GetString(status.IsDeleting ? "APPSTATE_DELETE" : "APPSTATE_ONLINE");
+        }
+    }
+}
