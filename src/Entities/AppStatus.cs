@@ -13,5 +13,7 @@ namespace DalnoVan.Entities
         public bool IsBackuping { get; set; }
 
         public bool IsDeleting { get; set; }
+
+        public bool IsStatusOnline { get; set; }
     }
 }

@@ -11,5 +11,10 @@ namespace DalnoVan.Entities
         bool IsBackuping { get; }
 
         bool IsDeleting { get; }
+
+        /// <summary>
+        /// Whether the service reaches the backup server.
+        /// </summary>
+        bool IsStatusOnline { get; }
     }
 }

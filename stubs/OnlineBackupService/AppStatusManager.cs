@@ -1,8 +1,12 @@
 // Part of the stand-in for the local backup service: its status, kept in AppStatus.xml (backups,
-// restores and deletions that set it come with later work).
+// restores and deletions that set it come with later work); online while the backup server answers.
+using System;
 using System.IO;
+using System.Net;
 using System.Xml.Serialization;
+using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace OnlineBackupService
@@ -49,13 +53,42 @@ namespace OnlineBackupService
 
         private AppStatus Read()
         {
-            if (!File.Exists(path))
+            AppStatus read = new AppStatus();
+            if (File.Exists(path))
             {
-                return new AppStatus();
+                using (FileStream stream = File.OpenRead(path))
+                {
+                    read = (AppStatus)serializer.Deserialize(stream);
+                }
             }
-            using (FileStream stream = File.OpenRead(path))
+            read.IsStatusOnline = ServerAnswers();
+            return read;
+        }
+
+        /// <summary>
+        /// Whether the backup server at ServiceSettings.webref answers at all.
+        /// </summary>
+        private static bool ServerAnswers()
+        {
+            try
             {
-                return (AppStatus)serializer.Deserialize(stream);
+                WebRequest request = WebRequest.Create(Singleton<ServiceSettingsEngine>.Instance.Settings.webref);
+                request.Timeout = 5000;
+                request.GetResponse().Close();
+                return true;
+            }
+            catch (WebException e)
+            {
+                if (e.Response != null)
+                {
+                    e.Response.Close();
+                    return true;
+                }
+                return false;
+            }
+            catch (UriFormatException)
+            {
+                return false;
             }
         }
     }

@@ -3,15 +3,16 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Xml.Serialization;
+using DalnoVan.Known.Objects;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace OnlineBackupService
 {
     internal class Logging : RemoteObject, ILogging
     {
-        private static readonly XmlSerializer serializer = new XmlSerializer(typeof(List<LogEntry>), new XmlRootAttribute("Logs"));
+        private static readonly XmlSerializer serializer = new XmlSerializer(typeof(List<LogEvent>), new XmlRootAttribute("Logs"));
         private readonly string path;
-        private readonly List<LogEntry> entries;
+        private readonly List<LogEvent> entries;
 
         public Logging(string path)
         {
@@ -20,57 +21,88 @@ namespace OnlineBackupService
             {
                 using (FileStream stream = File.OpenRead(path))
                 {
-                    entries = (List<LogEntry>)serializer.Deserialize(stream);
+                    entries = (List<LogEvent>)serializer.Deserialize(stream);
                 }
             }
             else
             {
-                entries = new List<LogEntry>();
+                entries = new List<LogEvent>();
             }
         }
 
+        public event DalnoVan.Known.Objects.Framework.Action LogQueueChanged;
+
         public void LogError(string message, Exception exception)
         {
-            Add("Error", message, exception);
+            Add(Severity.Error, message, exception);
         }
 
         public void LogWarning(string message, Exception exception)
         {
-            Add("Warning", message, exception);
+            Add(Severity.Warning, message, exception);
         }
 
         public void LogInformation(string message)
         {
-            Add("Information", message, null);
+            Add(Severity.Information, message, null);
         }
 
-        private void Add(string severity, string message, Exception exception)
+        public List<LogEvent> GetItems()
         {
             lock (entries)
             {
-                entries.Add(new LogEntry
+                return new List<LogEvent>(entries);
+            }
+        }
+
+        public void RemoveLog(LogEvent logEvent)
+        {
+            lock (entries)
+            {
+                entries.RemoveAll(e => e.EventDate == logEvent.EventDate && e.Severity == logEvent.Severity && e.Message == logEvent.Message);
+            }
+        }
+
+        public void Save()
+        {
+            lock (entries)
+            {
+                Write();
+            }
+            Changed();
+        }
+
+        private void Add(Severity severity, string message, Exception exception)
+        {
+            lock (entries)
+            {
+                entries.Add(new LogEvent
                 {
-                    Date = DateTime.Now,
+                    EventDate = DateTime.Now,
                     Severity = severity,
                     Message = message,
                     Exception = exception == null ? null : exception.ToString()
                 });
-                using (FileStream stream = File.Create(path))
-                {
-                    serializer.Serialize(stream, entries);
-                }
+                Write();
+            }
+            Changed();
+        }
+
+        private void Write()
+        {
+            using (FileStream stream = File.Create(path))
+            {
+                serializer.Serialize(stream, entries);
             }
         }
-    }
 
-    public class LogEntry
-    {
-        public DateTime Date { get; set; }
-
-        public string Severity { get; set; }
-
-        public string Message { get; set; }
-
-        public string Exception { get; set; }
+        private void Changed()
+        {
+            DalnoVan.Known.Objects.Framework.Action handler = LogQueueChanged;
+            if (handler != null)
+            {
+                handler();
+            }
+        }
     }
 }

@@ -12,6 +12,7 @@ using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Utils.System;
 
@@ -57,6 +58,8 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
+            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
         }
 
         protected override void OnStop()

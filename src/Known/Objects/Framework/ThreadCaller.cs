@@ -8,9 +8,19 @@ namespace DalnoVan.Known.Objects.Framework
     /// </summary>
     public static class ThreadCaller
     {
+        /// <summary>
+        /// Finds a public or non-public instance method.
+        /// </summary>
+        public const BindingFlags InstanceMethodFlags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+
         public static Thread CallThreadedMethod(object target, string methodName, params object[] arguments)
         {
-            MethodInfo method = target.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            return CallThreadedMethod(target, InstanceMethodFlags, methodName, arguments);
+        }
+
+        public static Thread CallThreadedMethod(object target, BindingFlags flags, string methodName, object[] arguments)
+        {
+            MethodInfo method = target.GetType().GetMethod(methodName, flags);
             Thread thread = new Thread(() => method.Invoke(target, arguments));
             thread.IsBackground = true;
             thread.Name = methodName;

@@ -18,5 +18,9 @@ namespace DalnoVan.Remoting.Client.Factory
         IAccountInfoManager AccountInfoManager { get; }
 
         IEMailService EMailService { get; }
+
+        IReporting Reporting { get; }
+
+        IMessageNotificationManager MessageNotificationManager { get; }
     }
 }

@@ -23,10 +23,12 @@ namespace DalnoVan.Remoting.Client.Factory
         private readonly object sync = new object();
         private SettingsManagerProxy settingsManager;
         private AppStatusManagerProxy appStatusManager;
-        private ILogging logging;
+        private LoggingProxy logging;
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
         private IEMailService eMailService;
+        private ReportingProxy reporting;
+        private MessageNotificationManagerProxy messageNotificationManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -102,7 +104,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public ILogging Logging
         {
-            get { return Remote(ref logging); }
+            get { return Proxy<ILogging, LoggingProxy>(ref logging, url => new LoggingProxy(url)); }
         }
 
         public IBackuper Backuper
@@ -118,6 +120,16 @@ namespace DalnoVan.Remoting.Client.Factory
         public IEMailService EMailService
         {
             get { return Remote(ref eMailService); }
+        }
+
+        public IReporting Reporting
+        {
+            get { return Proxy<IReporting, ReportingProxy>(ref reporting, url => new ReportingProxy(url)); }
+        }
+
+        public IMessageNotificationManager MessageNotificationManager
+        {
+            get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
         }
     }
 }

@@ -1,0 +1,6 @@
+using DalnoVan.Entities;
+
+namespace DalnoVan.Remoting.Client.Interfaces
+{
+    public delegate void ReceiveClientMessageHandler(ClientMessage message);
+}

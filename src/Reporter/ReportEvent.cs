@@ -1,0 +1,33 @@
+using System;
+using DalnoVan.Resources.Constants.Language;
+
+namespace DalnoVan.Reporter
+{
+    /// <summary>
+    /// The report of one backup or restore run.
+    /// </summary>
+    [Serializable]
+    public class ReportEvent
+    {
+        public DateTime EventDate { get; set; }
+
+        public ReportType Type { get; set; }
+
+        public string TaskId { get; set; }
+
+        public string TaskName { get; set; }
+
+        /// <summary>
+        /// The report's text.
+        /// </summary>
+        public string Message { get; set; }
+
+        /// <summary>
+        /// The type as shown to the user.
+        /// </summary>
+        public string ReportType
+        {
+            get { return ResourceStrings.GetString(Type == Reporter.ReportType.Backup ? "BACKUPREPORT_DLGTITLE" : "RESTOREREPORT_DLGTITLE"); }
+        }
+    }
+}
