@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Entities;
 using DalnoVan.Known.Objects;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
@@ -37,7 +38,8 @@ namespace OnlineBackupClient.Tests
         /// <summary>
         /// With the service stand-in started through the controller: events logged through the client
         /// reach the log view with their severities, removals are kept once saved, the reports the
-        /// service keeps reach the report view, and the status is online only while the server answers.
+        /// service keeps reach the report view, the status is online only while the server answers,
+        /// and a message for the user reaches the client with its link.
         /// </summary>
         [Fact]
         public void LoggedEventsAndKeptReportsReachTheViewsThroughTheService()
@@ -120,6 +122,14 @@ namespace OnlineBackupClient.Tests
                     Assert.Equal(new[] { "Photos", "Documents" }, Array.ConvertAll(new[] { 0, 1 }, i => list.Items[i].SubItems[3].Text));
                     Assert.Equal("Restore report", list.Items[0].SubItems[0].Text);
                 }
+
+                ClientMessage received = null;
+                var message = new ManualResetEvent(false);
+                FactoryManager.Instance.RemoteObjectsFactory.MessageNotificationManager.ReceiveClientMessage += m => { received = m; message.Set(); };
+                File.WriteAllLines(Path.Combine(folder, "Messages", "1.txt"), new[] { "Your plan ends soon", "http://127.0.0.1/plan" });
+                Assert.True(message.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Equal("Your plan ends soon", received.Message);
+                Assert.Equal("http://127.0.0.1/plan", received.Link);
             }
             finally
             {
