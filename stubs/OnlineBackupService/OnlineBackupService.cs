@@ -13,6 +13,7 @@ using System.ServiceProcess;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Utils.System;
 
@@ -65,6 +66,8 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
             RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
             RemotingServices.Marshal(new GuiServiceCommunication(), typeof(IGuiServiceCommunicationHost).Name);
+            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
         }
 
         /// <summary>

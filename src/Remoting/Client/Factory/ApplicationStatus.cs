@@ -4,18 +4,15 @@ using DalnoVan.Known.Objects.Framework;
 namespace DalnoVan.Remoting.Client.Factory
 {
     /// <summary>
-    /// What the client may do now, from the backup service's status (read from the service on each
-    /// access) and the deletion the client itself runs.
+    /// What the client may do now: the backup service's status (read from the service on each
+    /// access; all false while the service does not answer) and the deletion the client itself runs.
     /// </summary>
-    public class ApplicationStatus
+    public class ApplicationStatus : IAppStatus
     {
         public static readonly ApplicationStatus Instance = new ApplicationStatus();
 
         private bool isDeleting;
 
-        /// <summary>
-        /// The service's status, or null while the service does not answer.
-        /// </summary>
         private static IAppStatus Service
         {
             get
@@ -26,29 +23,32 @@ namespace DalnoVan.Remoting.Client.Factory
                 }
                 catch (System.Exception)
                 {
-                    return null;
+                    return new AppStatus();
                 }
             }
         }
 
+        /// <summary>
+        /// Whether the service reaches the backup server.
+        /// </summary>
         public bool IsStatusOnline
         {
-            get { return Service != null; }
+            get { return Service.IsStatusOnline; }
         }
 
         public bool IsProcessingBackupOrRestore
         {
-            get { IAppStatus s = Service; return s != null && s.IsProcessingBackupOrRestore; }
+            get { return Service.IsProcessingBackupOrRestore; }
         }
 
         public bool IsBackuping
         {
-            get { IAppStatus s = Service; return s != null && s.IsProcessingBackupOrRestore && s.IsBackuping; }
+            get { IAppStatus s = Service; return s.IsProcessingBackupOrRestore && s.IsBackuping; }
         }
 
         public bool IsRestoring
         {
-            get { IAppStatus s = Service; return s != null && s.IsProcessingBackupOrRestore && !s.IsBackuping; }
+            get { IAppStatus s = Service; return s.IsProcessingBackupOrRestore && !s.IsBackuping; }
         }
 
         /// <summary>
@@ -56,18 +56,18 @@ namespace DalnoVan.Remoting.Client.Factory
         /// </summary>
         public bool IsDeleting
         {
-            get { IAppStatus s = Service; return isDeleting || (s != null && s.IsDeleting); }
+            get { return isDeleting || Service.IsDeleting; }
             set { isDeleting = value; }
         }
 
         public bool CanBackup
         {
-            get { IAppStatus s = Service; return s != null && !s.IsProcessingBackupOrRestore; }
+            get { IAppStatus s = Service; return s.IsStatusOnline && !s.IsProcessingBackupOrRestore; }
         }
 
         public bool CanRestore
         {
-            get { IAppStatus s = Service; return s != null && !s.IsProcessingBackupOrRestore && !s.IsDeleting && !isDeleting; }
+            get { IAppStatus s = Service; return s.IsStatusOnline && !s.IsProcessingBackupOrRestore && !s.IsDeleting && !isDeleting; }
         }
     }
 }

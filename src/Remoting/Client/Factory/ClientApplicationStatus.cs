@@ -18,10 +18,6 @@ namespace DalnoVan.Remoting.Client.Factory
         public static string RenderStatus()
         {
             ApplicationStatus status = Status;
-            if (!status.IsStatusOnline)
-            {
-                return ResourceStrings.GetString("APPSTATE_OFFLINE");
-            }
             if (status.IsBackuping)
             {
                 return ResourceStrings.GetString("APPSTATE_BACKUP");
@@ -30,7 +26,11 @@ namespace DalnoVan.Remoting.Client.Factory
             {
                 return ResourceStrings.GetString("APPSTATE_RESTORE");
             }
-            return ResourceStrings.GetString(status.IsDeleting ? "APPSTATE_DELETE" : "APPSTATE_ONLINE");
+            if (status.IsDeleting)
+            {
+                return ResourceStrings.GetString("APPSTATE_DELETE");
+            }
+            return ResourceStrings.GetString(status.IsStatusOnline ? "APPSTATE_ONLINE" : "APPSTATE_OFFLINE");
         }
     }
 }

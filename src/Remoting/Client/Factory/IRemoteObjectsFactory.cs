@@ -22,5 +22,8 @@ namespace DalnoVan.Remoting.Client.Factory
         ISoftwareUpdater SoftwareUpdater { get; }
 
         IGuiServiceCommunication GuiServiceCommunication { get; }
+        IReporting Reporting { get; }
+
+        IMessageNotificationManager MessageNotificationManager { get; }
     }
 }

@@ -23,12 +23,14 @@ namespace DalnoVan.Remoting.Client.Factory
         private readonly object sync = new object();
         private SettingsManagerProxy settingsManager;
         private AppStatusManagerProxy appStatusManager;
-        private ILogging logging;
+        private LoggingProxy logging;
         private IBackuper backuper;
         private AccountInfoManagerProxy accountInfoManager;
         private SoftwareUpdaterProxy softwareUpdater;
         private GuiServiceCommunicationProxy guiServiceCommunication;
         private IEMailService eMailService;
+        private ReportingProxy reporting;
+        private MessageNotificationManagerProxy messageNotificationManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -104,7 +106,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public ILogging Logging
         {
-            get { return Remote(ref logging); }
+            get { return Proxy<ILogging, LoggingProxy>(ref logging, url => new LoggingProxy(url)); }
         }
 
         public IBackuper Backuper
@@ -136,6 +138,16 @@ namespace DalnoVan.Remoting.Client.Factory
                     return guiServiceCommunication ?? (guiServiceCommunication = new GuiServiceCommunicationProxy(Url(typeof(IGuiServiceCommunicationHost))));
                 }
             }
+        }
+
+        public IReporting Reporting
+        {
+            get { return Proxy<IReporting, ReportingProxy>(ref reporting, url => new ReportingProxy(url)); }
+        }
+
+        public IMessageNotificationManager MessageNotificationManager
+        {
+            get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
         }
     }
 }
