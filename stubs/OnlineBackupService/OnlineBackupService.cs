@@ -65,7 +65,6 @@ namespace OnlineBackupService
             RemotingServices.Marshal(accountInfoManager, typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
             RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
-            RemotingServices.Marshal(new GuiServiceCommunication(), typeof(IGuiServiceCommunicationHost).Name);
             RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
         }

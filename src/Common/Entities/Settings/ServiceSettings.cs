@@ -20,7 +20,6 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
-            StartedWithoutAccountName = true;
             ShowTasksOnHomePage = 5;
         }
 
@@ -76,19 +75,9 @@ namespace DalnoVan.Common.Entities.Settings
         public bool UseDefaultSettings { get; set; }
 
         /// <summary>
-        /// Set while no account has been set up; the client then runs the registration wizard.
-        /// </summary>
-        public bool StartedWithoutAccountName { get; set; }
-
-        /// <summary>
         /// Only Windows administrators may use the client.
         /// </summary>
         public bool AdministratorOnly { get; set; }
-
-        /// <summary>
-        /// New versions are offered as soon as the service finds them, without asking first.
-        /// </summary>
-        public bool UpdateAutomatically { get; set; }
 
         /// <summary>
         /// The folder where the service looks for a newer version of the client.
@@ -99,25 +88,5 @@ namespace DalnoVan.Common.Entities.Settings
         /// How many tasks the home view lists with their last result.
         /// </summary>
         public int ShowTasksOnHomePage { get; set; }
-
-        /// <summary>
-        /// Set by the service once its plugins are loaded.
-        /// </summary>
-        [XmlIgnore]
-        public bool PluginsReady { get; set; }
-
-        // Set by the options pages when a setting changed that needs the client to start again.
-        [XmlIgnore]
-        public bool TempDirectoryChanged { get; set; }
-        [XmlIgnore]
-        public bool SQLSettingsChanged { get; set; }
-        [XmlIgnore]
-        public bool ExchangeSettingsChanged { get; set; }
-        [XmlIgnore]
-        public bool DiagnosticsChanged { get; set; }
-        [XmlIgnore]
-        public bool MAPISettingsChanged { get; set; }
-        [XmlIgnore]
-        public bool LogReportsChanged { get; set; }
     }
 }

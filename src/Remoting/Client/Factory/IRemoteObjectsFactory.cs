@@ -21,7 +21,6 @@ namespace DalnoVan.Remoting.Client.Factory
 
         ISoftwareUpdater SoftwareUpdater { get; }
 
-        IGuiServiceCommunication GuiServiceCommunication { get; }
         IReporting Reporting { get; }
 
         IMessageNotificationManager MessageNotificationManager { get; }

@@ -27,7 +27,6 @@ namespace DalnoVan.Remoting.Client.Factory
         private IBackuper backuper;
         private AccountInfoManagerProxy accountInfoManager;
         private SoftwareUpdaterProxy softwareUpdater;
-        private GuiServiceCommunicationProxy guiServiceCommunication;
         private IEMailService eMailService;
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
@@ -127,17 +126,6 @@ namespace DalnoVan.Remoting.Client.Factory
         public ISoftwareUpdater SoftwareUpdater
         {
             get { return Proxy<ISoftwareUpdater, SoftwareUpdaterProxy>(ref softwareUpdater, url => new SoftwareUpdaterProxy(url)); }
-        }
-
-        public IGuiServiceCommunication GuiServiceCommunication
-        {
-            get
-            {
-                lock (sync)
-                {
-                    return guiServiceCommunication ?? (guiServiceCommunication = new GuiServiceCommunicationProxy(Url(typeof(IGuiServiceCommunicationHost))));
-                }
-            }
         }
 
         public IReporting Reporting
