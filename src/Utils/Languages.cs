@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Utils
 {
@@ -23,22 +22,6 @@ namespace DalnoVan.Utils
         {
             string culture;
             return language != null && cultures.TryGetValue(language, out culture) ? culture : "en-US";
-        }
-
-        /// <summary>
-        /// The server's language of a language code; one the server lacks gives English.
-        /// </summary>
-        public static ClientLanguageType GetClientLanguageType(string language)
-        {
-            switch (language)
-            {
-                case "NL": return ClientLanguageType.NL;
-                case "DE": return ClientLanguageType.DT;
-                case "FR": return ClientLanguageType.FR;
-                case "ES": return ClientLanguageType.ES;
-                case "IT": return ClientLanguageType.IT;
-                default: return ClientLanguageType.EN;
-            }
         }
     }
 }
