@@ -1,6 +1,6 @@
 // Stand-in for the online backup web service: its storage, a data folder holding accounts.xml (accounts,
 // their computers, language and encryption key hash) and, per account and computer,
-// USER/COMPUTER.xml with the stored files and their versions.
+// USER/COMPUTER.xml with the stored files and their versions (the bytes of each version in USER/COMPUTER.data).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -69,6 +69,12 @@ namespace BAWebService
         public void DeleteFiles(XElement account, string computerName)
         {
             File.Delete(FilesPath(account, computerName));
+        }
+
+        /// <summary>Where the bytes of one stored version are kept: USER/COMPUTER.data/ID.</summary>
+        public string ContentPath(XElement account, string computerName, string id)
+        {
+            return Path.Combine(Path.Combine(Path.Combine(folder, (string)account.Attribute("userName")), computerName + ".data"), id);
         }
 
         private string FilesPath(XElement account, string computerName)

@@ -78,6 +78,11 @@ namespace BAWebService
             HttpListenerResponse response = context.Response;
             try
             {
+                if (string.Equals(context.Request.Url.AbsolutePath, FileReceiver.Path, StringComparison.OrdinalIgnoreCase) && context.Request.HttpMethod == "POST")
+                {
+                    new FileReceiver(store).Receive(context);
+                    return;
+                }
                 if (!string.Equals(context.Request.Url.AbsolutePath, ServicePath, StringComparison.OrdinalIgnoreCase) || context.Request.HttpMethod != "POST")
                 {
                     response.StatusCode = 404;

@@ -1,3 +1,4 @@
+using DalnoVan.Common;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace DalnoVan.Remoting.Client.Factory
@@ -18,5 +19,11 @@ namespace DalnoVan.Remoting.Client.Factory
         IAccountInfoManager AccountInfoManager { get; }
 
         IEMailService EMailService { get; }
+
+        IProgressManager ProgressManager { get; }
+
+        IGuiServiceCommunication GuiServiceCommunication { get; }
+
+        IClientCommunication ClientCommunication { get; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -27,6 +28,9 @@ namespace DalnoVan.Remoting.Client.Factory
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
         private IEMailService eMailService;
+        private IProgressManager progressManager;
+        private GuiServiceCommunicationProxy guiServiceCommunication;
+        private IClientCommunication clientCommunication;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -118,6 +122,21 @@ namespace DalnoVan.Remoting.Client.Factory
         public IEMailService EMailService
         {
             get { return Remote(ref eMailService); }
+        }
+
+        public IProgressManager ProgressManager
+        {
+            get { return Remote(ref progressManager); }
+        }
+
+        public IGuiServiceCommunication GuiServiceCommunication
+        {
+            get { return Proxy<IGuiServiceCommunication, GuiServiceCommunicationProxy>(ref guiServiceCommunication, url => new GuiServiceCommunicationProxy(url)); }
+        }
+
+        public IClientCommunication ClientCommunication
+        {
+            get { return Remote(ref clientCommunication); }
         }
     }
 }

@@ -1,0 +1,11 @@
+namespace DalnoVan.Backuper
+{
+    /// <summary>
+    /// The outcome of a job.
+    /// </summary>
+    public enum BackuperStateStatus
+    {
+        Passed,
+        Error
+    }
+}

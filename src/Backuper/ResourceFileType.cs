@@ -1,0 +1,11 @@
+namespace DalnoVan.Backuper
+{
+    /// <summary>
+    /// The kind of resource a file of a job holds.
+    /// </summary>
+    public enum ResourceFileType
+    {
+        File,
+        SQL
+    }
+}

@@ -1,0 +1,13 @@
+namespace DalnoVan.Entities.Progress
+{
+    /// <summary>
+    /// The kind of job the service is running.
+    /// </summary>
+    public enum ActionType
+    {
+        NoActive,
+        Backup,
+        Restore,
+        Deleting
+    }
+}
