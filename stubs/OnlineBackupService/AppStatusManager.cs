@@ -1,5 +1,5 @@
-// Part of the stand-in for the local backup service: its status, kept in AppStatus.xml (backups,
-// restores and deletions that set it come with later work).
+// Part of the stand-in for the local backup service: its status, kept in AppStatus.xml and set by
+// the jobs it runs.
 using System.IO;
 using System.Xml.Serialization;
 using DalnoVan.Entities;
@@ -46,6 +46,21 @@ namespace OnlineBackupService
         }
 
         public event AppStatusChangedHandler AppStatusChanged;
+
+        /// <summary>
+        /// Keeps the new status and raises AppStatusChanged with it.
+        /// </summary>
+        public void Set(AppStatus newStatus)
+        {
+            lock (sync)
+            {
+                using (FileStream stream = File.Create(path))
+                {
+                    serializer.Serialize(stream, newStatus);
+                }
+            }
+            Refresh();
+        }
 
         private AppStatus Read()
         {

@@ -1,10 +1,112 @@
-// Part of the stand-in for the local backup service: its backup engine; backups and restores come
-// with later work.
+// Part of the stand-in for the local backup service: its backup engine. One job at a time runs on
+// its own thread; the service's status, the client's status messages and the progress follow it.
+using System;
+using System.Threading;
+using DalnoVan.Backuper;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Entities;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace OnlineBackupService
 {
     internal class Backuper : RemoteObject, IBackuper
     {
+        private readonly object sync = new object();
+        private readonly Func<string, BackupSelection> findTask;
+        private readonly string statePath;
+        private readonly ProgressManager progress;
+        private readonly StatusMessages messages;
+        private readonly AppStatusManager appStatus;
+        private readonly GuiServiceCommunication gui;
+        private readonly ILogging logging;
+        private BackupRun running;
+
+        /// <param name="findTask">The selection of the task with that name, null when there is none.</param>
+        /// <param name="statePath">The BackupState.xml file.</param>
+        public Backuper(Func<string, BackupSelection> findTask, string statePath, ProgressManager progress, StatusMessages messages,
+            AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging)
+        {
+            this.findTask = findTask;
+            this.statePath = statePath;
+            this.progress = progress;
+            this.messages = messages;
+            this.appStatus = appStatus;
+            this.gui = gui;
+            this.logging = logging;
+        }
+
+        public bool IsRunning
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return running != null;
+                }
+            }
+        }
+
+        public void StartBackup(string taskName)
+        {
+            BackupSelection selection = findTask(taskName);
+            if (selection == null)
+            {
+                logging.LogError("There is no backup task " + taskName + ".", null);
+                return;
+            }
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
+            BackupRun run = new BackupRun(taskName, selection, server, new BackupState(statePath), progress, logging);
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    logging.LogWarning("The backup of task " + taskName + " did not start: another job is running.", null);
+                    return;
+                }
+                running = run;
+            }
+            appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
+            messages.Add("backup-started", taskName);
+            Thread thread = new Thread(() => Run(run, taskName));
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void CancelProcess(BackuperCancelReason reason)
+        {
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    running.Cancel();
+                    logging.LogInformation("The running job is cancelled (" + reason + ").");
+                }
+            }
+        }
+
+        private void Run(BackupRun run, string taskName)
+        {
+            try
+            {
+                run.Run();
+            }
+            catch (Exception ex)
+            {
+                logging.LogError("The backup of task " + taskName + " failed.", ex);
+            }
+            lock (sync)
+            {
+                running = null;
+            }
+            appStatus.Set(new AppStatus());
+            messages.Add("backup-finished", taskName);
+            if (gui.IsShutdownChecked())
+            {
+                // This stand-in does not turn the computer off; it notes the request.
+                logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");
+            }
+        }
     }
 }

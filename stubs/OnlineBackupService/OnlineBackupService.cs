@@ -10,6 +10,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -51,12 +52,29 @@ namespace OnlineBackupService
             channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
 
+            Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            AppStatusManager appStatus = new AppStatusManager(Path.Combine(folder, "AppStatus.xml"));
+            ProgressManager progress = new ProgressManager();
+            StatusMessages messages = new StatusMessages();
+            GuiServiceCommunication gui = new GuiServiceCommunication();
+            Backuper backuper = new Backuper(FindTask, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging);
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
-            RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
-            RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
+            RemotingServices.Marshal(logging, typeof(ILogging).Name);
+            RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
+            RemotingServices.Marshal(appStatus, typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
+            RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
+            RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
+            RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
+        }
+
+        /// <summary>
+        /// What the named backup task takes; the tasks come with the service's TasksManager.
+        /// </summary>
+        private static BackupSelection FindTask(string taskName)
+        {
+            return null;
         }
 
         protected override void OnStop()

@@ -75,6 +75,24 @@ namespace OnlineBackupService
             return Expression.Lambda(info.EventHandlerType, call, parameters).Compile();
         }
 
+        /// <summary>
+        /// Raises a question on the client sinks and waits for the first answer; the fallback when
+        /// no client listens or none answers in time.
+        /// </summary>
+        protected object Ask(string question, TimeSpan timeout, object fallback)
+        {
+            lock (sinks)
+            {
+                if (sinks.Count == 0)
+                {
+                    return fallback;
+                }
+            }
+            RemoteAnswer answer = new RemoteAnswer();
+            Forward(question, new object[] { answer });
+            return answer.Wait(timeout, fallback);
+        }
+
         private void Forward(string eventName, object[] arguments)
         {
             IRemoteEventSink[] current;

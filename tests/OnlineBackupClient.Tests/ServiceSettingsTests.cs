@@ -13,6 +13,7 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
+    [Collection("Service settings")]
     public class ServiceSettingsTests
     {
         [Fact]

@@ -1,0 +1,167 @@
+// Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
+// that changed since its last stored version is sent to the server as a new version; the progress
+// goes to the ProgressManager.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DalnoVan.Entities.Progress;
+using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Utils.Text;
+
+namespace OnlineBackupService
+{
+    internal class BackupRun
+    {
+        private const string LineFormat = "{0}: {1}";
+        private readonly string taskName;
+        private readonly BackupSelection selection;
+        private readonly ServerFiles server;
+        private readonly BackupState state;
+        private readonly ProgressManager progress;
+        private readonly ILogging logging;
+        private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
+        private volatile bool cancelled;
+
+        public BackupRun(string taskName, BackupSelection selection, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
+        {
+            this.taskName = taskName;
+            this.selection = selection;
+            this.server = server;
+            this.state = state;
+            this.progress = progress;
+            this.logging = logging;
+        }
+
+        public void Cancel()
+        {
+            cancelled = true;
+        }
+
+        public void Run()
+        {
+            data.StartTime = DateTime.Now;
+            data.CurrentSpeed = "-";
+            progress.Reset();
+            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", taskName), Progress = Snapshot() });
+
+            List<FileInfo> files = TakenFiles();
+            data.TotalFiles = files.Count;
+            data.TotalBytes = files.Sum(f => f.Length);
+            string folder = null;
+            foreach (FileInfo file in files)
+            {
+                if (cancelled)
+                {
+                    break;
+                }
+                if (file.DirectoryName != folder)
+                {
+                    folder = file.DirectoryName;
+                    progress.Report(new ProgressData { Folder = new ProgressText(LineFormat, folder) });
+                }
+                progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.Start) });
+                data.CurrentProgress = 0;
+                data.CurrentFileProcessedBytes = 0;
+                Backup(file);
+                data.TotalProcessedFiles++;
+                data.TotalProcessedBytes += file.Length;
+                data.CurrentFileProcessedBytes = 0;
+                progress.Report(new ProgressData { Progress = Snapshot() });
+            }
+            state.Save();
+            string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", taskName,
+                data.FullFileProcessedFiles, data.NoNeedFileProcessedFiles, data.SkippedFileProcessedFiles, cancelled ? ", cancelled" : string.Empty);
+            if (data.SkippedFileProcessedFiles > 0)
+            {
+                logging.LogWarning(summary, null);
+            }
+            else
+            {
+                logging.LogInformation(summary);
+            }
+        }
+
+        private void Backup(FileInfo file)
+        {
+            string serverPath = ServerFiles.ServerPath(file.FullName);
+            progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
+            if (!state.IsChanged(serverPath, file))
+            {
+                data.NoNeedFileProcessedFiles++;
+                data.NoNeedFileProcessedBytes += file.Length;
+                data.CurrentProgress = 100;
+                return;
+            }
+            try
+            {
+                DateTime lastReport = DateTime.MinValue;
+                server.Store(file, sent =>
+                {
+                    data.CurrentFileProcessedBytes = sent;
+                    data.CurrentProgress = file.Length == 0 ? 100 : (int)(sent * 100 / file.Length);
+                    if ((DateTime.Now - lastReport).TotalMilliseconds >= 200)
+                    {
+                        lastReport = DateTime.Now;
+                        progress.Report(new ProgressData { Progress = Snapshot() });
+                    }
+                });
+                state.Stored(serverPath, file);
+                data.FullFileProcessedFiles++;
+                data.FullFileProcessedBytes += file.Length;
+                data.FullFileSendBytes += file.Length;
+                data.TotalSendBytes += file.Length;
+            }
+            catch (Exception ex)
+            {
+                data.SkippedFileProcessedFiles++;
+                data.SkippedFileProcessedBytes += file.Length;
+                logging.LogWarning("Could not store " + file.FullName, ex);
+            }
+        }
+
+        /// <summary>
+        /// The selected files and the files under the selected folders that exist and pass the
+        /// filter, each once, in path order.
+        /// </summary>
+        private List<FileInfo> TakenFiles()
+        {
+            IEnumerable<string> paths = selection.Files.Where(File.Exists)
+                .Concat(selection.Folders.Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, "*", SearchOption.AllDirectories)));
+            return paths.Select(Path.GetFullPath).Where(selection.Takes).Distinct(StringComparer.OrdinalIgnoreCase)
+                .OrderBy(p => p, StringComparer.Ordinal).Select(p => new FileInfo(p)).ToList();
+        }
+
+        /// <summary>
+        /// A copy of the counters, with the average speed of the bytes sent.
+        /// </summary>
+        private ProcessedSizeProgressData Snapshot()
+        {
+            double seconds = (DateTime.Now - data.StartTime).TotalSeconds;
+            long sent = data.TotalSendBytes + data.CurrentFileProcessedBytes;
+            if (seconds > 0)
+            {
+                data.CurrentSpeed = StringUtils.BytesToStr((long)(sent / seconds)) + "/s";
+            }
+            return new ProcessedSizeProgressData
+            {
+                StartTime = data.StartTime,
+                CurrentProgress = data.CurrentProgress,
+                CurrentFileProcessedBytes = data.CurrentFileProcessedBytes,
+                TotalFiles = data.TotalFiles,
+                TotalBytes = data.TotalBytes,
+                TotalProcessedFiles = data.TotalProcessedFiles,
+                TotalProcessedBytes = data.TotalProcessedBytes,
+                TotalSendBytes = data.TotalSendBytes,
+                FullFileProcessedFiles = data.FullFileProcessedFiles,
+                FullFileProcessedBytes = data.FullFileProcessedBytes,
+                FullFileSendBytes = data.FullFileSendBytes,
+                NoNeedFileProcessedFiles = data.NoNeedFileProcessedFiles,
+                NoNeedFileProcessedBytes = data.NoNeedFileProcessedBytes,
+                SkippedFileProcessedFiles = data.SkippedFileProcessedFiles,
+                SkippedFileProcessedBytes = data.SkippedFileProcessedBytes,
+                CurrentSpeed = data.CurrentSpeed
+            };
+        }
+    }
+}
