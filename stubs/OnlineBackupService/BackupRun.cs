@@ -38,7 +38,10 @@ namespace OnlineBackupService
             cancelled = true;
         }
 
-        public void Run()
+        /// <summary>
+        /// Runs the backup; returns its summary, which also goes to the log.
+        /// </summary>
+        public string Run()
         {
             data.StartTime = DateTime.Now;
             data.CurrentSpeed = "-";
@@ -80,6 +83,7 @@ namespace OnlineBackupService
             {
                 logging.LogInformation(summary);
             }
+            return summary;
         }
 
         private void Backup(FileInfo file)

@@ -1,5 +1,6 @@
 // Part of the stand-in for the local backup service: its backup engine. One job at a time runs on
-// its own thread; the service's status, the client's status messages and the progress follow it.
+// its own thread; the service's status, the client's status messages and the progress follow it,
+// and its report is kept when it ends.
 using System;
 using System.Threading;
 using DalnoVan.Backuper;
@@ -7,6 +8,7 @@ using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Reporter;
 
 namespace OnlineBackupService
 {
@@ -20,12 +22,13 @@ namespace OnlineBackupService
         private readonly AppStatusManager appStatus;
         private readonly GuiServiceCommunication gui;
         private readonly ILogging logging;
+        private readonly Reporting reporting;
         private BackupRun running;
 
         /// <param name="findTask">The selection of the task with that name, null when there is none.</param>
         /// <param name="statePath">The BackupState.xml file.</param>
         public Backuper(Func<string, BackupSelection> findTask, string statePath, ProgressManager progress, StatusMessages messages,
-            AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging)
+            AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging, Reporting reporting)
         {
             this.findTask = findTask;
             this.statePath = statePath;
@@ -34,6 +37,7 @@ namespace OnlineBackupService
             this.appStatus = appStatus;
             this.gui = gui;
             this.logging = logging;
+            this.reporting = reporting;
         }
 
         public bool IsRunning
@@ -88,14 +92,17 @@ namespace OnlineBackupService
 
         private void Run(BackupRun run, string taskName)
         {
+            string summary;
             try
             {
-                run.Run();
+                summary = run.Run();
             }
             catch (Exception ex)
             {
-                logging.LogError("The backup of task " + taskName + " failed.", ex);
+                summary = "The backup of task " + taskName + " failed: " + ex.Message;
+                logging.LogError(summary, ex);
             }
+            reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Backup, TaskName = taskName, Message = summary });
             lock (sync)
             {
                 running = null;

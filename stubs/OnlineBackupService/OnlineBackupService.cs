@@ -13,6 +13,7 @@ using System.ServiceProcess;
 using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Utils.System;
 
@@ -57,13 +58,16 @@ namespace OnlineBackupService
             ProgressManager progress = new ProgressManager();
             StatusMessages messages = new StatusMessages();
             GuiServiceCommunication gui = new GuiServiceCommunication();
-            Backuper backuper = new Backuper(FindTask, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging);
+            Reporting reporting = new Reporting(Path.Combine(folder, "Reports.xml"));
+            Backuper backuper = new Backuper(FindTask, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);
             RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
             RemotingServices.Marshal(appStatus, typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
+            RemotingServices.Marshal(reporting, typeof(IReporting).Name);
+            RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
             RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
             RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
             RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);

@@ -13,13 +13,13 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
-    [Collection("Service settings")]
+    [Collection("OnlineBackupService")]
     public class BackupRunTests
     {
         /// <summary>
         /// Backs a temp folder up twice through the service stand-in's objects: the first run stores
         /// every file the filter lets through, the second only a new version of the changed one; the
-        /// status messages come back through GetStatus.
+        /// status messages come back through GetStatus and each run leaves its report.
         /// </summary>
         [Fact]
         public void BackupStoresTakenFilesThenNewVersionsOfChangedOnesAndQueuesStatusMessages()
@@ -42,9 +42,10 @@ namespace OnlineBackupClient.Tests
                 Directory.CreateDirectory(service);
                 StatusMessages messages = new StatusMessages();
                 ProgressManager progress = new ProgressManager();
+                Reporting reporting = new Reporting(Path.Combine(service, "Reports.xml"));
                 BackupSelection selection = new BackupSelection(new string[0], new[] { docs }, p => !p.EndsWith(".tmp"));
                 Backuper backuper = new Backuper(name => name == "docs" ? selection : null, Path.Combine(service, "BackupState.xml"), progress, messages,
-                    new AppStatusManager(Path.Combine(service, "AppStatus.xml")), new GuiServiceCommunication(), new Logging(Path.Combine(service, "Logs.xml")));
+                    new AppStatusManager(Path.Combine(service, "AppStatus.xml")), new GuiServiceCommunication(), new Logging(Path.Combine(service, "Logs.xml")), reporting);
                 IClientCommunication client = new ClientCommunication(messages, backuper);
 
                 Assert.Equal(new[] { "backup-started", "backup-finished" }, Run(client));
@@ -62,6 +63,7 @@ namespace OnlineBackupClient.Tests
                 DalnoVan.Entities.Progress.ProcessedSizeProgressData last = progress.Progress.Progress;
                 Assert.Equal(new long[] { 2, 2, 1, 1, 0 }, new[] { last.TotalFiles, last.TotalProcessedFiles, last.FullFileProcessedFiles,
                     last.NoNeedFileProcessedFiles, last.SkippedFileProcessedFiles });
+                Assert.Equal(new[] { "docs", "docs" }, reporting.GetItems().Select(r => r.TaskName));
             }
         }
 

@@ -13,7 +13,7 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
-    [Collection("Service settings")]
+    [Collection("OnlineBackupService")]
     public class ServiceSettingsTests
     {
         [Fact]

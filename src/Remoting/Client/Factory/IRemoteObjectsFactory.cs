@@ -25,5 +25,9 @@ namespace DalnoVan.Remoting.Client.Factory
         IGuiServiceCommunication GuiServiceCommunication { get; }
 
         IClientCommunication ClientCommunication { get; }
+
+        IReporting Reporting { get; }
+
+        IMessageNotificationManager MessageNotificationManager { get; }
     }
 }

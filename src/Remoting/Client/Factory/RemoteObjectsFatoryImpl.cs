@@ -24,13 +24,15 @@ namespace DalnoVan.Remoting.Client.Factory
         private readonly object sync = new object();
         private SettingsManagerProxy settingsManager;
         private AppStatusManagerProxy appStatusManager;
-        private ILogging logging;
+        private LoggingProxy logging;
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
         private IEMailService eMailService;
         private IProgressManager progressManager;
         private GuiServiceCommunicationProxy guiServiceCommunication;
         private IClientCommunication clientCommunication;
+        private ReportingProxy reporting;
+        private MessageNotificationManagerProxy messageNotificationManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -106,7 +108,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public ILogging Logging
         {
-            get { return Remote(ref logging); }
+            get { return Proxy<ILogging, LoggingProxy>(ref logging, url => new LoggingProxy(url)); }
         }
 
         public IBackuper Backuper
@@ -137,6 +139,16 @@ namespace DalnoVan.Remoting.Client.Factory
         public IClientCommunication ClientCommunication
         {
             get { return Remote(ref clientCommunication); }
+        }
+
+        public IReporting Reporting
+        {
+            get { return Proxy<IReporting, ReportingProxy>(ref reporting, url => new ReportingProxy(url)); }
+        }
+
+        public IMessageNotificationManager MessageNotificationManager
+        {
+            get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
         }
     }
 }
