@@ -49,6 +49,7 @@ namespace OnlineBackupService
             request.Method = "POST";
             request.Headers[HttpRequestHeader.Authorization] = authorization;
             request.ContentType = "application/octet-stream";
+            request.AllowWriteStreamBuffering = false;
             using (FileStream input = file.OpenRead())
             {
                 request.ContentLength = input.Length;

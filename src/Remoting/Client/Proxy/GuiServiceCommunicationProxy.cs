@@ -4,7 +4,8 @@ namespace DalnoVan.Remoting.Client.Proxy
 {
     /// <summary>
     /// Keeps the client's answering handlers here; the service's question arrives through the
-    /// sink as an event named after the handler, with the RemoteAnswer to give the answer to.
+    /// sink as an event named after the handler, with the RemoteAnswer to give the answer to (false
+    /// while no handler is set).
     /// </summary>
     public class GuiServiceCommunicationProxy : RemoteProxy, IGuiServiceCommunication
     {
@@ -17,9 +18,9 @@ namespace DalnoVan.Remoting.Client.Proxy
         protected override void OnRemoteEvent(string eventName, object[] arguments)
         {
             IsShutdownCheckedHandler handler = IsShutdownCheckedHandler;
-            if (eventName == "IsShutdownCheckedHandler" && handler != null)
+            if (eventName == "IsShutdownCheckedHandler")
             {
-                ((RemoteAnswer)arguments[0]).Give(handler());
+                ((RemoteAnswer)arguments[0]).Give(handler != null && handler());
             }
         }
     }
