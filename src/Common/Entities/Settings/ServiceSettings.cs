@@ -20,6 +20,7 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
         }
 
         public Account Account { get; set; }
@@ -66,6 +67,11 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        /// <summary>
+        /// Extensions (without the dot) of the files a task may run before and after its backup.
+        /// </summary>
+        public string[] AllowedScriptExtensions { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.

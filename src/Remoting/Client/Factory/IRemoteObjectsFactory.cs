@@ -18,5 +18,7 @@ namespace DalnoVan.Remoting.Client.Factory
         IAccountInfoManager AccountInfoManager { get; }
 
         IEMailService EMailService { get; }
+
+        ITasksManager TasksManager { get; }
     }
 }

@@ -27,6 +27,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
         private IEMailService eMailService;
+        private TasksManagerProxy tasksManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -118,6 +119,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public IEMailService EMailService
         {
             get { return Remote(ref eMailService); }
+        }
+
+        public ITasksManager TasksManager
+        {
+            get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
         }
     }
 }

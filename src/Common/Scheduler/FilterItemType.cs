@@ -1,0 +1,13 @@
+namespace DalnoVan.Common.Scheduler
+{
+    /// <summary>
+    /// What a filter item's content is: a folder path, a file type such as "*.tmp", or a path
+    /// pattern such as "*\Temp\*".
+    /// </summary>
+    public enum FilterItemType
+    {
+        Folder,
+        AnyExtension,
+        PathPattern
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace DalnoVan.ResourceModel
+{
+    /// <summary>
+    /// A file that a backup task takes, by its path on this computer.
+    /// </summary>
+    [Serializable]
+    public class ClientFile
+    {
+        public ClientFile(string originalName)
+        {
+            OriginalName = originalName;
+        }
+
+        public string OriginalName { get; private set; }
+    }
+}
