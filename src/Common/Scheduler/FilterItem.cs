@@ -1,6 +1,4 @@
 using System;
-using System.IO;
-using DalnoVan.Utils.IO;
 
 namespace DalnoVan.Common.Scheduler
 {
@@ -13,24 +11,6 @@ namespace DalnoVan.Common.Scheduler
         public string Content { get; set; }
 
         public FilterItemType Type { get; set; }
-
-        /// <summary>
-        /// True when the file's full path falls under this item.
-        /// </summary>
-        public bool Matches(string path)
-        {
-            switch (Type)
-            {
-                case FilterItemType.Folder:
-                    string folder = Content.TrimEnd('\\', '/');
-                    return path.StartsWith(folder + "\\", StringComparison.OrdinalIgnoreCase)
-                        || path.StartsWith(folder + "/", StringComparison.OrdinalIgnoreCase);
-                case FilterItemType.AnyExtension:
-                    return Filtering.MatchPattern(Content, Path.GetFileName(path));
-                default:
-                    return Filtering.MatchPattern(Content, path);
-            }
-        }
 
         public override bool Equals(object obj)
         {

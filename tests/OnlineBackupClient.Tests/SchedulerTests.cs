@@ -1,0 +1,256 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Xml;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Common.StateConstants;
+using DalnoVan.Common.Utils;
+using DalnoVan.Forms;
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Remoting.Client.Proxy;
+using DalnoVan.ResourceModel;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    public class SchedulerTests
+    {
+        // A Wednesday.
+        private static readonly DateTime Now = new DateTime(2026, 12, 16, 12, 0, 0);
+
+        [Fact]
+        public void OnceRunsOnItsDateUntilDoneOrPast()
+        {
+            Once once = new Once { RunOnceDate = Now.Date.AddDays(2), StartHour = 8, StartMinute = 30 };
+            Assert.Equal(new DateTime(2026, 12, 18, 8, 30, 0), once.GetNextStart(Now));
+            Assert.Equal(DateTime.MaxValue, once.GetNextStart(new DateTime(2026, 12, 18, 9, 0, 0)));
+            once.RunOnceDone = true;
+            Assert.Equal(DateTime.MaxValue, once.GetNextStart(Now));
+        }
+
+        [Fact]
+        public void WeeklyRunsOnTheNextCheckedDayCountingMondayAsOne()
+        {
+            Weekly weekly = new Weekly { StartHour = 10, StartMinute = 0 };
+            weekly.StartDays.Clear();
+            weekly.StartDays.AddRange(new[] { 1, 7 });
+            Assert.Equal(new DateTime(2026, 12, 20, 10, 0, 0), weekly.GetNextStart(Now));
+            weekly.StartDays.Remove(7);
+            Assert.Equal(new DateTime(2026, 12, 21, 10, 0, 0), weekly.GetNextStart(Now));
+            weekly.StartDays.Add(3);
+            weekly.StartHour = 13;
+            Assert.Equal(new DateTime(2026, 12, 16, 13, 0, 0), weekly.GetNextStart(Now));
+        }
+
+        [Fact]
+        public void MonthlyRunsOnTheWeekdayOfTheChosenWeekOrNextMonth()
+        {
+            // Second Tuesday: 8 December has passed, so 12 January.
+            Monthly monthly = new Monthly { StartWeek = 1, StartDay = 2, StartHour = 6, StartMinute = 15 };
+            Assert.Equal(new DateTime(2027, 1, 12, 6, 15, 0), monthly.GetNextStart(Now));
+            // Fourth Sunday of December is still ahead.
+            monthly.StartWeek = 3;
+            monthly.StartDay = 0;
+            Assert.Equal(new DateTime(2026, 12, 27, 6, 15, 0), monthly.GetNextStart(Now));
+        }
+
+        [Fact]
+        public void MultipleDailyTakesTheEarliestTimeStillAheadElseTomorrows()
+        {
+            MultipleDaily daily = new MultipleDaily();
+            daily.MultiTimes.Add(new Time(Now.Date.AddHours(9)));
+            daily.MultiTimes.Add(new Time(Now.Date.AddHours(18).AddMinutes(45)));
+            daily.MultiTimes.Add(new Time(Now.Date.AddHours(14)));
+            Assert.Equal(new DateTime(2026, 12, 16, 14, 0, 0), daily.GetNextStart(Now));
+            Assert.Equal(new DateTime(2026, 12, 17, 9, 0, 0), daily.GetNextStart(Now.Date.AddHours(19)));
+        }
+
+        [Fact]
+        public void ValidationNamesWhatIsMissing()
+        {
+            Weekly weekly = new Weekly();
+            Assert.Equal(TaskValidationStatus.Correct, weekly.IsValid);
+            weekly.StartDays.Clear();
+            Assert.Equal(TaskValidationStatus.NoWeeklyDaySelected, weekly.IsValid);
+            Assert.Equal(TaskValidationStatus.NoTimeSelected, new MultipleDaily().IsValid);
+            Assert.Equal(TaskValidationStatus.NoMonthlyWeekSelected, new Monthly { StartWeek = 4 }.IsValid);
+            Assert.Equal(TaskValidationStatus.NoMonthlySelected, new Monthly { StartDay = 7 }.IsValid);
+            Assert.Equal(TaskValidationStatus.RunOnceInPast, new Once { RunOnceDate = DateTime.Today.AddDays(-1) }.IsValid);
+            Assert.Equal(TaskValidationStatus.Correct, new Once { RunOnceDate = DateTime.Today.AddDays(1) }.IsValid);
+        }
+
+        [Fact]
+        public void HiddenFoldersAreListedOnlyWhenTheEditedTaskShowsThem()
+        {
+            string folder = NewFolder();
+            Directory.CreateDirectory(Path.Combine(folder, "docs"));
+            Directory.CreateDirectory(Path.Combine(folder, ".hidden"));
+            ScheduleTask task = new ScheduleTask();
+            try
+            {
+                Controller.State.Data = new ScheduleTaskStateData(task, null);
+                Assert.Single(CheckedFSHelper2.GetFolderItems(folder));
+                task.ShowHiddenFiles = true;
+                Assert.Equal(2, CheckedFSHelper2.GetFolderItems(folder).Count);
+            }
+            finally
+            {
+                Controller.State.Data = null;
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Saves through the proxy, sees TasksSaved raised here, and after a restart of the service
+        /// gets the task back from its file with TasksLoaded raised and its next run computed.
+        /// </summary>
+        [Fact]
+        public void TasksSavedByTheServiceComeBackAfterARestartWithTheirEvents()
+        {
+            string folder = NewFolder();
+            int port = FreePort();
+            Process service = StartService(folder, port);
+            try
+            {
+                TasksManagerProxy tasks = Connect(port);
+                WaitUntil(tasks.IsTasksLoaded);
+                string name = tasks.CreateNewTaskName();
+                ScheduleTask later = new ScheduleTask { TaskName = name, RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(3) } };
+                ScheduleTask sooner = new ScheduleTask { TaskName = name + "b", RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(2) } };
+                ScheduleTask inactive = new ScheduleTask { TaskName = name + "c", Active = false, RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(1) } };
+                ManualResetEvent saved = new ManualResetEvent(false);
+                tasks.TasksSaved += () => saved.Set();
+                tasks.AddOrUpdateTask(later, string.Empty);
+                Assert.True(saved.WaitOne(TimeSpan.FromSeconds(10)));
+                tasks.AddOrUpdateTask(sooner, string.Empty);
+                tasks.AddOrUpdateTask(inactive, string.Empty);
+                Assert.NotEqual(name, tasks.CreateNewTaskName());
+
+                service.Kill();
+                service.WaitForExit();
+                service = StartService(folder, port);
+                tasks = Connect(port);
+                ManualResetEvent loaded = new ManualResetEvent(false);
+                tasks.TasksLoaded += () => loaded.Set();
+                Assert.True(loaded.WaitOne(TimeSpan.FromSeconds(10)) || tasks.IsTasksLoaded());
+
+                Assert.Equal(new[] { name, name + "b", name + "c" }, tasks.GetAllTaskNames());
+                Assert.Equal(sooner, tasks.GetNextStartTask());
+                Assert.Equal(DateTime.Today.AddDays(3), ((Once)tasks.GetTaskByName(name).RealScheduler).RunOnceDate);
+                later.TaskName = "renamed";
+                tasks.AddOrUpdateTask(later, name);
+                tasks.DeleteTask(name + "c");
+                Assert.Equal(new[] { "renamed", name + "b" }, tasks.GetAllTaskNames());
+            }
+            finally
+            {
+                service.Kill();
+                service.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void CountingReportsTheFilesTheFilterLetsThroughAndStoresTheTotals()
+        {
+            string folder = NewFolder();
+            string data = Path.Combine(folder, "data");
+            Directory.CreateDirectory(Path.Combine(data, "sub"));
+            File.WriteAllBytes(Path.Combine(data, "a.txt"), new byte[10]);
+            File.WriteAllBytes(Path.Combine(data, "sub", "b.txt"), new byte[20]);
+            File.WriteAllBytes(Path.Combine(data, "sub", "c.tmp"), new byte[40]);
+            File.WriteAllBytes(Path.Combine(data, ".d.txt"), new byte[80]);
+            int port = FreePort();
+            Process service = StartService(folder, port);
+            try
+            {
+                TasksManagerProxy tasks = Connect(port);
+                WaitUntil(tasks.IsTasksLoaded);
+                ScheduleTask task = new ScheduleTask { TaskName = "count", FilterType = DataFilterType.Exclude };
+                task.Folders.Add(new ClientFolder(data));
+                task.ExceptFilesFilter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" });
+                tasks.AddOrUpdateTask(task, string.Empty);
+                long[] last = null;
+                ManualResetEvent counted = new ManualResetEvent(false);
+                tasks.TaskCounting += (taskName, size, files) =>
+                {
+                    last = new[] { size, files };
+                    counted.Set();
+                };
+                tasks.ResetCounting(task);
+                Assert.True(counted.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Equal(new long[] { 30, 2 }, last);
+                WaitUntil(() => tasks.GetTaskByName("count").TotalSize == 30);
+                Assert.Equal(2, tasks.GetTaskByName("count").TotalFiles);
+            }
+            finally
+            {
+                service.Kill();
+                service.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static TasksManagerProxy Connect(int port)
+        {
+            // Registers the client's channel, whose server side takes the service's event calls.
+            new RemoteObjectsFatoryImpl();
+            TasksManagerProxy proxy = new TasksManagerProxy("tcp://127.0.0.1:" + port + "/ITasksManager");
+            WaitUntil(() =>
+            {
+                try
+                {
+                    proxy.Subscribe();
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            });
+            return proxy;
+        }
+
+        private static Process StartService(string folder, int port)
+        {
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = port.ToString();
+            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
+            return Process.Start(info);
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out");
+                Thread.Sleep(200);
+            }
+        }
+
+        private static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        private static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+    }
+}
