@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -17,6 +16,7 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
+    [Collection("OnlineBackupService")]
     public class SchedulerTests
     {
         // A Wednesday.

@@ -19,6 +19,10 @@ namespace DalnoVan.Remoting.Client.Factory
 
         IEMailService EMailService { get; }
 
+        IReporting Reporting { get; }
+
+        IMessageNotificationManager MessageNotificationManager { get; }
+
         ITasksManager TasksManager { get; }
     }
 }
