@@ -4,14 +4,20 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using System.Reflection;
+using System.Windows.Forms;
 using System.Xml;
+using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Common.StateConstants;
 using DalnoVan.Common.Utils;
 using DalnoVan.Forms;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Remoting.Client.Proxy;
 using DalnoVan.ResourceModel;
+using DalnoVan.Views;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -189,6 +195,61 @@ namespace OnlineBackupClient.Tests
             }
             finally
             {
+                service.Kill();
+                service.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// The edit dialog hosts the schedule view on the task from the controller's state; OK keeps
+        /// the view's edits in the task and saves it with the service.
+        /// </summary>
+        [Fact]
+        public void TaskDialogSavesTheScheduleViewsEditsWithTheService()
+        {
+            string folder = NewFolder();
+            int port = FreePort();
+            Process service = StartService(folder, port);
+            try
+            {
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                ITasksManager tasks = null;
+                WaitUntil(() =>
+                {
+                    try
+                    {
+                        tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
+                        return tasks.IsTasksLoaded();
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                });
+                tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "dialog", RealScheduler = new Weekly() }, string.Empty);
+                Controller.State.Name = "edit-scheduler-task";
+                Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName("dialog"), null);
+                using (BackupTabView dialog = new BackupTabView())
+                {
+                    dialog.Show();
+                    Application.DoEvents();
+                    TabControl tabs = (TabControl)dialog.Controls[0];
+                    Control view = tabs.TabPages[tabs.TabPages.Count - 1].Controls[0];
+                    CheckBox monday = (CheckBox)view.GetType().GetField("cbxDay1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                    Assert.True(monday.Checked);
+                    monday.Checked = false;
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+                Assert.Equal(new[] { 2, 3, 4, 5, 6, 7 }, ((Weekly)tasks.GetTaskByName("dialog").RealScheduler).StartDays);
+            }
+            finally
+            {
+                Controller.State.Name = string.Empty;
+                Controller.State.Data = null;
                 service.Kill();
                 service.WaitForExit();
                 Directory.Delete(folder, true);
