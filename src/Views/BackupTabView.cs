@@ -43,7 +43,7 @@ namespace DalnoVan.Views
             tasksManager = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
 
             Text = ResourceStrings.GetString("MANAGETASK_VIEW") + ": " + task.TaskName;
-            Size = new System.Drawing.Size(820, 520);
+            ClientSize = new System.Drawing.Size(800, 440);
             StartPosition = FormStartPosition.CenterParent;
             ShowInTaskbar = false;
             tabs.Dock = DockStyle.Fill;
