@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
 using DalnoVan.WebService.BAService;
 
@@ -21,6 +22,11 @@ namespace DalnoVan.Common.Entities.Settings
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
             AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
+            DefaultFilters = new[]
+            {
+                new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
+                new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
+            };
         }
 
         public Account Account { get; set; }
@@ -72,6 +78,16 @@ namespace DalnoVan.Common.Entities.Settings
         /// Extensions (without the dot) of the files a task may run before and after its backup.
         /// </summary>
         public string[] AllowedScriptExtensions { get; set; }
+
+        /// <summary>
+        /// Days that a new task keeps old versions; 0 keeps them all.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// The files a new task leaves out.
+        /// </summary>
+        public FilterItem[] DefaultFilters { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
