@@ -16,7 +16,6 @@ using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Remoting.Client.Proxy;
-using DalnoVan.ResourceModel;
 using DalnoVan.Views;
 using Xunit;
 
@@ -177,7 +176,7 @@ namespace OnlineBackupClient.Tests
                 TasksManagerProxy tasks = Connect(port);
                 WaitUntil(tasks.IsTasksLoaded);
                 ScheduleTask task = new ScheduleTask { TaskName = "count", FilterType = DataFilterType.Exclude };
-                task.Folders.Add(new ClientFolder(data));
+                task.Folders.Add(data);
                 task.ExceptFilesFilter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" });
                 tasks.AddOrUpdateTask(task, string.Empty);
                 long[] last = null;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using DalnoVan.ResourceModel;
 
 namespace DalnoVan.Common.Scheduler
 {
@@ -23,8 +24,8 @@ namespace DalnoVan.Common.Scheduler
             RealScheduler = new Once();
             ExceptFilesFilter = new List<FilterItem>();
             OnlyFilesFilter = new List<FilterItem>();
-            Files = new ArrayList();
-            Folders = new ArrayList();
+            Files = new ClientFiles();
+            Folders = new ClientFolders();
             ExchangeStores = new ArrayList();
             SQLDatabases = new ArrayList();
             Systemstates = new ArrayList();
@@ -91,15 +92,9 @@ namespace DalnoVan.Common.Scheduler
 
         public bool ShowHiddenFiles { get; set; }
 
-        /// <summary>
-        /// The files taken (ClientFile).
-        /// </summary>
-        public ArrayList Files { get; private set; }
+        public ClientFiles Files { get; private set; }
 
-        /// <summary>
-        /// The folders taken (ClientFolder).
-        /// </summary>
-        public ArrayList Folders { get; private set; }
+        public ClientFolders Folders { get; private set; }
 
         public ArrayList ExchangeStores { get; private set; }
 
