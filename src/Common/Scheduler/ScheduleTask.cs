@@ -24,11 +24,11 @@ namespace DalnoVan.Common.Scheduler
             RealScheduler = new Once();
             ExceptFilesFilter = new List<FilterItem>();
             OnlyFilesFilter = new List<FilterItem>();
-            Files = new ClientFiles();
-            Folders = new ClientFolders();
-            ExchangeStores = new ArrayList();
-            SQLDatabases = new ArrayList();
-            Systemstates = new ArrayList();
+            Files = new ClientResources<ClientFile>();
+            Folders = new ClientResources<ClientFolder>();
+            ExchangeStores = new ClientResources<ClientExchangeStore>();
+            SQLDatabases = new ClientResources<ClientSQLDatabase>();
+            Systemstates = new ClientResources<ClientSystemstate>();
             MAPIResources = new ArrayList();
             TotalSize = -1;
             LocalBackupLocation = string.Empty;
@@ -92,20 +92,20 @@ namespace DalnoVan.Common.Scheduler
 
         public bool ShowHiddenFiles { get; set; }
 
-        public ClientFiles Files { get; private set; }
+        public ClientResources<ClientFile> Files { get; private set; }
 
-        public ClientFolders Folders { get; private set; }
+        public ClientResources<ClientFolder> Folders { get; private set; }
 
-        public ArrayList ExchangeStores { get; private set; }
+        public ClientResources<ClientExchangeStore> ExchangeStores { get; private set; }
 
         /// <summary>
         /// The Exchange stores taken through VSS; null when the task never had any.
         /// </summary>
         public ArrayList ExchangeVssStores { get; set; }
 
-        public ArrayList SQLDatabases { get; private set; }
+        public ClientResources<ClientSQLDatabase> SQLDatabases { get; private set; }
 
-        public ArrayList Systemstates { get; private set; }
+        public ClientResources<ClientSystemstate> Systemstates { get; private set; }
 
         public ArrayList MAPIResources { get; private set; }
 
