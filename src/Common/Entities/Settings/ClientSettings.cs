@@ -15,6 +15,7 @@ namespace DalnoVan.Common.Entities.Settings
         {
             Language = "EN";
             ShowAcountTooSmallWarning = true;
+            EnableOfflineBackupDependingOnLanguage = true;
         }
 
         /// <summary>
@@ -43,5 +44,10 @@ namespace DalnoVan.Common.Entities.Settings
         public bool ShowHiddenFiles { get; set; }
 
         public bool ShowAcountTooSmallWarning { get; set; }
+
+        /// <summary>
+        /// Whether the task view offers local (offline) backup; set per language by the installer.
+        /// </summary>
+        public bool EnableOfflineBackupDependingOnLanguage { get; set; }
     }
 }
