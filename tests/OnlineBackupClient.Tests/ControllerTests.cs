@@ -8,6 +8,8 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
+    // Controller.State is shared with the task dialog tests of SchedulerTests.
+    [Collection("OnlineBackupService")]
     public class ControllerTests : IDisposable
     {
         private static readonly List<string> log = new List<string>();

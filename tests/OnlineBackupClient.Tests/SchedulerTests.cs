@@ -111,7 +111,7 @@ namespace OnlineBackupClient.Tests
 
         /// <summary>
         /// Saves through the proxy, sees TasksSaved raised here, and after a restart of the service
-        /// gets the task back from its file with TasksLoaded raised and its next run computed.
+        /// gets the tasks back from its file, the next one to run computed from their schedules.
         /// </summary>
         [Fact]
         public void TasksSavedByTheServiceComeBackAfterARestartWithTheirEvents()
@@ -139,9 +139,7 @@ namespace OnlineBackupClient.Tests
                 service.WaitForExit();
                 service = StartService(folder, port);
                 tasks = Connect(port);
-                ManualResetEvent loaded = new ManualResetEvent(false);
-                tasks.TasksLoaded += () => loaded.Set();
-                Assert.True(loaded.WaitOne(TimeSpan.FromSeconds(10)) || tasks.IsTasksLoaded());
+                WaitUntil(tasks.IsTasksLoaded);
 
                 Assert.Equal(new[] { name, name + "b", name + "c" }, tasks.GetAllTaskNames());
                 Assert.Equal(sooner, tasks.GetNextStartTask());
