@@ -5,8 +5,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Entities.Progress;
 using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.ResourceModel;
 using DalnoVan.Utils.Text;
 
 namespace OnlineBackupService
@@ -14,8 +16,7 @@ namespace OnlineBackupService
     internal class BackupRun
     {
         private const string LineFormat = "{0}: {1}";
-        private readonly string taskName;
-        private readonly BackupSelection selection;
+        private readonly ScheduleTask task;
         private readonly ServerFiles server;
         private readonly BackupState state;
         private readonly ProgressManager progress;
@@ -23,10 +24,9 @@ namespace OnlineBackupService
         private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
         private volatile bool cancelled;
 
-        public BackupRun(string taskName, BackupSelection selection, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
+        public BackupRun(ScheduleTask task, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
         {
-            this.taskName = taskName;
-            this.selection = selection;
+            this.task = task;
             this.server = server;
             this.state = state;
             this.progress = progress;
@@ -46,7 +46,7 @@ namespace OnlineBackupService
             data.StartTime = DateTime.Now;
             data.CurrentSpeed = "-";
             progress.Reset();
-            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", taskName), Progress = Snapshot() });
+            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", task.TaskName), Progress = Snapshot() });
 
             List<FileInfo> files = TakenFiles();
             data.TotalFiles = files.Count;
@@ -73,7 +73,7 @@ namespace OnlineBackupService
                 progress.Report(new ProgressData { Progress = Snapshot() });
             }
             state.Save();
-            string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", taskName,
+            string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", task.TaskName,
                 data.FullFileProcessedFiles, data.NoNeedFileProcessedFiles, data.SkippedFileProcessedFiles, cancelled ? ", cancelled" : string.Empty);
             if (data.SkippedFileProcessedFiles > 0)
             {
@@ -125,15 +125,44 @@ namespace OnlineBackupService
         }
 
         /// <summary>
-        /// The selected files and the files under the selected folders that exist and pass the
-        /// filter, each once, in path order.
+        /// The task's files and the files under its folders that its filter and hidden-files
+        /// setting take, each once, in path order.
         /// </summary>
         private List<FileInfo> TakenFiles()
         {
-            IEnumerable<string> paths = selection.Files.Where(File.Exists)
-                .Concat(selection.Folders.Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, "*", SearchOption.AllDirectories)));
-            return paths.Select(Path.GetFullPath).Where(selection.Takes).Distinct(StringComparer.OrdinalIgnoreCase)
-                .OrderBy(p => p, StringComparer.Ordinal).Select(p => new FileInfo(p)).ToList();
+            List<string> taken = new List<string>();
+            Stack<string> pending = new Stack<string>(task.Files.Cast<ClientFile>().Select(f => f.OriginalName)
+                .Concat(task.Folders.Cast<ClientFolder>().Select(f => f.OriginalName)));
+            while (pending.Count > 0)
+            {
+                string item = pending.Pop();
+                try
+                {
+                    if (Directory.Exists(item))
+                    {
+                        foreach (string entry in Directory.GetFileSystemEntries(item))
+                        {
+                            if (task.ShowHiddenFiles || (File.GetAttributes(entry) & FileAttributes.Hidden) == 0)
+                            {
+                                pending.Push(entry);
+                            }
+                        }
+                    }
+                    else if (File.Exists(item) && TasksManager.Takes(task, item))
+                    {
+                        taken.Add(Path.GetFullPath(item));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (!(ex is IOException || ex is UnauthorizedAccessException))
+                    {
+                        throw;
+                    }
+                    logging.LogWarning("Could not read " + item, ex);
+                }
+            }
+            return taken.Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(p => p, StringComparer.Ordinal).Select(p => new FileInfo(p)).ToList();
         }
 
         /// <summary>

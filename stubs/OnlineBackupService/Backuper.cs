@@ -4,6 +4,7 @@
 using System;
 using System.Threading;
 using DalnoVan.Backuper;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities;
 using DalnoVan.Known.Objects.Framework;
@@ -15,7 +16,7 @@ namespace OnlineBackupService
     internal class Backuper : RemoteObject, IBackuper
     {
         private readonly object sync = new object();
-        private readonly Func<string, BackupSelection> findTask;
+        private readonly TasksManager tasks;
         private readonly string statePath;
         private readonly ProgressManager progress;
         private readonly StatusMessages messages;
@@ -25,12 +26,11 @@ namespace OnlineBackupService
         private readonly Reporting reporting;
         private BackupRun running;
 
-        /// <param name="findTask">The selection of the task with that name, null when there is none.</param>
         /// <param name="statePath">The BackupState.xml file.</param>
-        public Backuper(Func<string, BackupSelection> findTask, string statePath, ProgressManager progress, StatusMessages messages,
+        public Backuper(TasksManager tasks, string statePath, ProgressManager progress, StatusMessages messages,
             AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging, Reporting reporting)
         {
-            this.findTask = findTask;
+            this.tasks = tasks;
             this.statePath = statePath;
             this.progress = progress;
             this.messages = messages;
@@ -53,15 +53,15 @@ namespace OnlineBackupService
 
         public void StartBackup(string taskName)
         {
-            BackupSelection selection = findTask(taskName);
-            if (selection == null)
+            ScheduleTask task = tasks.GetTaskByName(taskName);
+            if (task == null)
             {
                 logging.LogError("There is no backup task " + taskName + ".", null);
                 return;
             }
             ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
             ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
-            BackupRun run = new BackupRun(taskName, selection, server, new BackupState(statePath), progress, logging);
+            BackupRun run = new BackupRun(task, server, new BackupState(statePath), progress, logging);
             lock (sync)
             {
                 if (running != null)
@@ -70,10 +70,11 @@ namespace OnlineBackupService
                     return;
                 }
                 running = run;
+                tasks.CurrentTaskName = taskName;
             }
             appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
             messages.Add("backup-started", taskName);
-            Thread thread = new Thread(() => Run(run, taskName));
+            Thread thread = new Thread(() => Run(run, task));
             thread.IsBackground = true;
             thread.Start();
         }
@@ -90,8 +91,9 @@ namespace OnlineBackupService
             }
         }
 
-        private void Run(BackupRun run, string taskName)
+        private void Run(BackupRun run, ScheduleTask task)
         {
+            string taskName = task.TaskName;
             string summary;
             try
             {
@@ -102,14 +104,15 @@ namespace OnlineBackupService
                 summary = "The backup of task " + taskName + " failed: " + ex.Message;
                 logging.LogError(summary, ex);
             }
-            reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Backup, TaskName = taskName, Message = summary });
+            reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Backup, TaskId = task.ID, TaskName = taskName, Message = summary });
             lock (sync)
             {
                 running = null;
+                tasks.CurrentTaskName = null;
             }
             appStatus.Set(new AppStatus());
             messages.Add("backup-finished", taskName);
-            if (gui.IsShutdownChecked())
+            if (task.IsShutDownComputerChecked || gui.IsShutdownChecked())
             {
                 // This stand-in does not turn the computer off; it notes the request.
                 logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");

@@ -59,7 +59,8 @@ namespace OnlineBackupService
             StatusMessages messages = new StatusMessages();
             GuiServiceCommunication gui = new GuiServiceCommunication();
             Reporting reporting = new Reporting(Path.Combine(folder, "Reports.xml"));
-            Backuper backuper = new Backuper(FindTask, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
+            TasksManager tasks = new TasksManager(Path.Combine(folder, "Tasks.dat"));
+            Backuper backuper = new Backuper(tasks, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);
             RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
@@ -68,17 +69,10 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
             RemotingServices.Marshal(reporting, typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
+            RemotingServices.Marshal(tasks, typeof(ITasksManager).Name);
             RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
             RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
             RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
-        }
-
-        /// <summary>
-        /// What the named backup task takes; the tasks come with the service's TasksManager.
-        /// </summary>
-        private static BackupSelection FindTask(string taskName)
-        {
-            return null;
         }
 
         protected override void OnStop()

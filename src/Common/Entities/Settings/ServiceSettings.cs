@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
 using DalnoVan.WebService.BAService;
 
@@ -20,6 +21,12 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
+            DefaultFilters = new[]
+            {
+                new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
+                new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
+            };
         }
 
         public Account Account { get; set; }
@@ -66,6 +73,21 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        /// <summary>
+        /// Extensions (without the dot) of the files a task may run before and after its backup.
+        /// </summary>
+        public string[] AllowedScriptExtensions { get; set; }
+
+        /// <summary>
+        /// Days that a new task keeps old versions; 0 keeps them all.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// The files a new task leaves out.
+        /// </summary>
+        public FilterItem[] DefaultFilters { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.

@@ -29,5 +29,7 @@ namespace DalnoVan.Remoting.Client.Factory
         IReporting Reporting { get; }
 
         IMessageNotificationManager MessageNotificationManager { get; }
+
+        ITasksManager TasksManager { get; }
     }
 }

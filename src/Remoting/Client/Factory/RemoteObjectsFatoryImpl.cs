@@ -33,6 +33,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private IClientCommunication clientCommunication;
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
+        private TasksManagerProxy tasksManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -149,6 +150,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public IMessageNotificationManager MessageNotificationManager
         {
             get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
+        }
+
+        public ITasksManager TasksManager
+        {
+            get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
         }
     }
 }
