@@ -71,6 +71,19 @@ namespace BAWebService
             File.Delete(FilesPath(account, computerName));
         }
 
+        /// <summary>
+        /// Where the data of one version of a stored file is kept: USER/COMPUTER/path/NUMBER.
+        /// </summary>
+        public string ContentPath(XElement account, string computerName, string path, int versionNumber)
+        {
+            string folderPath = Path.Combine(Path.Combine(folder, (string)account.Attribute("userName")), computerName);
+            foreach (string part in path.Split('\\'))
+            {
+                folderPath = Path.Combine(folderPath, part);
+            }
+            return Path.Combine(folderPath, versionNumber.ToString());
+        }
+
         private string FilesPath(XElement account, string computerName)
         {
             return Path.Combine(Path.Combine(folder, (string)account.Attribute("userName")), computerName + ".xml");

@@ -173,6 +173,84 @@ namespace BAWebService
             DeleteVersion(version, true);
         }
 
+        public string[] GetComputers()
+        {
+            return account.Elements("computer").Select(c => (string)c.Attribute("name")).ToArray();
+        }
+
+        /// <summary>Names of the folders right below the folder ("" for the computer's top).</summary>
+        public string[] GetFolders(string folderPath, string computerName)
+        {
+            RequireComputer(computerName);
+            string path = Normalize(folderPath);
+            int skip = path.Length == 0 ? 0 : path.Length + 1;
+            return FilesUnder(store.LoadFiles(account, computerName), path)
+                .Select(f => ((string)f.Attribute("path")).Substring(skip))
+                .Where(rest => rest.IndexOf('\\') > 0)
+                .Select(rest => rest.Substring(0, rest.IndexOf('\\')))
+                .Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+        }
+
+        /// <summary>The files right in the folder, each with its versions.</summary>
+        public RemoteFile[] GetFiles(string folderPath, string computerName)
+        {
+            RequireComputer(computerName);
+            string path = Normalize(folderPath);
+            int skip = path.Length == 0 ? 0 : path.Length + 1;
+            return FilesUnder(store.LoadFiles(account, computerName), path)
+                .Where(f => ((string)f.Attribute("path")).IndexOf('\\', skip) < 0)
+                .Select(f => ToRemoteFile(f, computerName)).ToArray();
+        }
+
+        /// <summary>The stored data of one version.</summary>
+        public byte[] GetFileVersionData(FileVersion version)
+        {
+            string computerName, path;
+            XElement file = FindFile(version.fullName, out computerName, out path);
+            if (file == null || !file.Elements("version").Any(v => (int)v.Attribute("number") == version.versionNumber))
+            {
+                throw new SoapFault("No version " + version.versionNumber + " of " + version.fullName);
+            }
+            string content = store.ContentPath(account, computerName, path, version.versionNumber);
+            if (!System.IO.File.Exists(content))
+            {
+                throw new SoapFault("The data of version " + version.versionNumber + " of " + version.fullName + " is not uploaded");
+            }
+            return System.IO.File.ReadAllBytes(content);
+        }
+
+        private static RemoteFile ToRemoteFile(XElement file, string computerName)
+        {
+            string fullName = computerName + @"\" + (string)file.Attribute("path");
+            FileVersion[] versions = file.Elements("version").OrderBy(v => (int)v.Attribute("number")).Select(v => new FileVersion
+            {
+                fullName = fullName,
+                versionNumber = (int)v.Attribute("number"),
+                dateCreated = (DateTime)v.Attribute("dateCreated"),
+                dateChanged = (DateTime)v.Attribute("dateChanged"),
+                SizeOnServer = (long)v.Attribute("size")
+            }).ToArray();
+            XElement last = file.Elements("version").OrderBy(v => (int)v.Attribute("number")).LastOrDefault();
+            return new RemoteFile
+            {
+                fullName = fullName,
+                retentionValue = (int?)file.Attribute("retention") ?? 0,
+                lastVersionPending = last != null && ((bool?)last.Attribute("pending") ?? false),
+                versions = versions
+            };
+        }
+
+        private XElement FindFile(string fullName, out string computerName, out string path)
+        {
+            fullName = Normalize(fullName);
+            int split = fullName.IndexOf('\\');
+            computerName = split < 0 ? fullName : fullName.Substring(0, split);
+            path = split < 0 ? string.Empty : fullName.Substring(split + 1);
+            RequireComputer(computerName);
+            string filePath = path;
+            return store.LoadFiles(account, computerName).Root.Elements("file").FirstOrDefault(f => DataStore.SameName((string)f.Attribute("path"), filePath));
+        }
+
         /// <summary>Sizes are summed from the stored versions on a worker thread; poll for the result.</summary>
         public void StartFolderSizeCalculation(string folderPath, string computerName)
         {

@@ -152,5 +152,33 @@ namespace DalnoVan.WebService.BAService
             object[] results = this.Invoke("GetFolderSizeCalculationResult", new object[] { computerName });
             return (FolderSizeCalculationResult)results[0];
         }
+
+        [SoapDocumentMethod(ServiceNamespace + "GetComputers", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public string[] GetComputers()
+        {
+            object[] results = this.Invoke("GetComputers", new object[0]);
+            return (string[])results[0];
+        }
+
+        [SoapDocumentMethod(ServiceNamespace + "GetFolders", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public string[] GetFolders(string folderPath, string computerName)
+        {
+            object[] results = this.Invoke("GetFolders", new object[] { folderPath, computerName });
+            return (string[])results[0];
+        }
+
+        [SoapDocumentMethod(ServiceNamespace + "GetFiles", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public RemoteFile[] GetFiles(string folderPath, string computerName)
+        {
+            object[] results = this.Invoke("GetFiles", new object[] { folderPath, computerName });
+            return (RemoteFile[])results[0];
+        }
+
+        [SoapDocumentMethod(ServiceNamespace + "GetFileVersionData", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public byte[] GetFileVersionData(FileVersion version)
+        {
+            object[] results = this.Invoke("GetFileVersionData", new object[] { version });
+            return (byte[])results[0];
+        }
     }
 }

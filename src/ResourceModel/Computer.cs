@@ -1,0 +1,39 @@
+using System;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
+
+namespace DalnoVan.ResourceModel
+{
+    /// <summary>
+    /// A computer of the account; its top folders are its drives ("C_ROOT", ...).
+    /// </summary>
+    [Serializable]
+    public class Computer : Resource
+    {
+        private ServerFolders folders;
+
+        public Computer(string name)
+        {
+            Name = name;
+        }
+
+        /// <summary>The drives, loaded on first use.</summary>
+        public ServerFolders Folders
+        {
+            get
+            {
+                if (folders == null)
+                {
+                    folders = new ServerFolders(Name, string.Empty);
+                    folders.Refresh();
+                }
+                return folders;
+            }
+        }
+
+        public override void Delete(DeleteCriteria criteria)
+        {
+            CommunicationService.Service.RetentionDeleteComputer(Name, criteria);
+        }
+    }
+}
