@@ -219,6 +219,22 @@ namespace BAWebService
             return System.IO.File.ReadAllBytes(content);
         }
 
+        /// <summary>Sets the retention days of the file, or of every file below the folder, of that full name.</summary>
+        public void SetRetention(string fullName, int retentionValue)
+        {
+            fullName = Normalize(fullName);
+            int split = fullName.IndexOf('\\');
+            string computerName = split < 0 ? fullName : fullName.Substring(0, split);
+            string path = split < 0 ? string.Empty : fullName.Substring(split + 1);
+            RequireComputer(computerName);
+            XDocument files = store.LoadFiles(account, computerName);
+            foreach (XElement file in files.Root.Elements("file").Where(f => DataStore.SameName((string)f.Attribute("path"), path)).Concat(FilesUnder(files, path)))
+            {
+                file.SetAttributeValue("retention", retentionValue);
+            }
+            store.SaveFiles(account, computerName, files);
+        }
+
         private static RemoteFile ToRemoteFile(XElement file, string computerName)
         {
             string fullName = computerName + @"\" + (string)file.Attribute("path");

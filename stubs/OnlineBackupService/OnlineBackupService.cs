@@ -52,8 +52,9 @@ namespace OnlineBackupService
             ChannelServices.RegisterChannel(channel, false);
 
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
-            RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
+            Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            RemotingServices.Marshal(logging, typeof(ILogging).Name);
+            RemotingServices.Marshal(new Backuper(logging), typeof(IBackuper).Name);
             RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);

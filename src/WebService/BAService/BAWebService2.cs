@@ -180,5 +180,11 @@ namespace DalnoVan.WebService.BAService
             object[] results = this.Invoke("GetFileVersionData", new object[] { version });
             return (byte[])results[0];
         }
+
+        [SoapDocumentMethod(ServiceNamespace + "SetRetention", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public void SetRetention(string fullName, int retentionValue)
+        {
+            this.Invoke("SetRetention", new object[] { fullName, retentionValue });
+        }
     }
 }
