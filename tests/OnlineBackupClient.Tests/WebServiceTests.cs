@@ -11,6 +11,7 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
+    [Collection("CommunicationService")]
     public class WebServiceTests
     {
         private const string Accounts =

@@ -20,6 +20,8 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            RetentionValue = 30;
+            RestoreDirectory = Path.Combine(TempDirectory, "Restore");
         }
 
         public Account Account { get; set; }
@@ -66,6 +68,21 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        /// <summary>
+        /// Days stored versions are kept; 0 keeps them permanently.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// Folder under which a restore to the default location makes a folder named after the date.
+        /// </summary>
+        public string RestoreDirectory { get; set; }
+
+        /// <summary>
+        /// The restore sums up the size of what it restores before it starts.
+        /// </summary>
+        public bool CalculateRestoreSize { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.

@@ -1,0 +1,107 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Text;
+using DalnoVan.Backuper;
+using DalnoVan.Common;
+using DalnoVan.ResourceModel;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    [Collection("CommunicationService")]
+    public class RestoreTests
+    {
+        private const string Accounts =
+            "<accounts><account userName='anna' password='secret' accountType='1' userProfile='HomeUser' language='EN'>" +
+            "<computer id='1' name='ANNA-PC' /><computer id='2' name='OLD-PC' /></account></accounts>";
+
+        private const string Files =
+            "<files><file path='C_ROOT\\Docs\\letter.txt' retention='30'>" +
+            "<version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
+            "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-04-15T16:30:00Z' size='3' /></file>" +
+            "<file path='C_ROOT\\Docs\\Photos\\new.jpg'><version number='1' dateCreated='2024-05-20T12:00:00Z' dateChanged='2024-05-20T12:00:00Z' size='9' pending='true' /></file>" +
+            "</files>";
+
+        private static BAWebServiceStandIn Server()
+        {
+            BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
+            Directory.CreateDirectory(Path.Combine(server.DataFolder, "anna"));
+            File.WriteAllText(Path.Combine(Path.Combine(server.DataFolder, "anna"), "ANNA-PC.xml"), Files);
+            CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+            return server;
+        }
+
+        [Fact]
+        public void RemoteModelListsTheComputersFoldersFilesAndVersionsTheServerHoldsAndDeletesOldVersions()
+        {
+            using (Server())
+            {
+                Computers computers = new Computers();
+                computers.Refresh();
+                Assert.True(computers.Modified);
+                Assert.Equal(new[] { "ANNA-PC", "OLD-PC" }, computers.Cast<Computer>().Select(c => c.Name));
+                computers.Refresh();
+                Assert.False(computers.Modified);
+
+                ServerFolder drive = (ServerFolder)((Computer)computers[0]).Folders.Cast<ServerFolder>().Single();
+                Assert.Equal("C_ROOT", drive.Path);
+                ServerFolder docs = (ServerFolder)drive.Folders[0];
+                Assert.Equal(@"C_ROOT\Docs", docs.Path);
+                Assert.Equal("Photos", ((ServerFolder)docs.Folders.Cast<object>().Single()).Name);
+                ServerFile letter = (ServerFile)docs.Files.Cast<object>().Single();
+                Assert.Equal(@"ANNA-PC\C_ROOT\Docs\letter.txt", letter.FullName);
+                Assert.Equal(new[] { 1, 2 }, letter.Versions.Select(v => v.versionNumber));
+                Assert.Equal(30, letter.RetentionValue);
+                Assert.False(letter.IsLastVersionPending);
+                Assert.True(((ServerFile)((ServerFolder)docs.Folders[0]).Files[0]).IsLastVersionPending);
+
+                docs.Delete(new DeleteCriteria { DeleteAllBefore = DateTime.MaxValue, KeepLatestVersion = true });
+                docs.Refresh();
+                Assert.Equal(new[] { 2 }, ((ServerFile)docs.Files[0]).Versions.Select(v => v.versionNumber));
+                Assert.False(docs.Files.Modified && docs.Folders.Modified);
+            }
+        }
+
+        [Fact]
+        public void RestoreWritesTheChosenVersionBackByTheOverwriteRule()
+        {
+            using (BAWebServiceStandIn server = Server())
+            {
+                string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs", "letter.txt");
+                Directory.CreateDirectory(stored);
+                File.WriteAllText(Path.Combine(stored, "1"), "one");
+                File.WriteAllText(Path.Combine(stored, "2"), "two");
+                string target = Path.Combine(server.DataFolder, "restored");
+                string restored = Path.Combine(target, "C_ROOT", "Docs", "letter.txt");
+                int asked = 0;
+                RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
+                    path => { asked++; return new OverWriteState(OverWriteStatus.Yes, true); });
+
+                RestoreTask task = new RestoreTask { LocationType = Location.ALTERNATIVE, LocationPath = target, Rules = OverWriteStatus.Skip };
+                ServerFolder docs = new ServerFolder(@"ANNA-PC\C_ROOT\Docs");
+                task.AddResources(new DalnoVan.ResourceModel.Resources { new ServerFolder(@"ANNA-PC\C_ROOT\Docs\Photos"), docs.Files[0] });
+                Assert.Equal(new[] { restored }, engine.Restore(task));
+                Assert.Equal("two", File.ReadAllText(restored));
+
+                task.RestoreType = RestoreMethod.VERSIONSPECIFIC;
+                task.RestoreFileVersion = new FileVersion { versionNumber = 1 };
+                Assert.Empty(engine.Restore(task));
+                task.Rules = OverWriteStatus.Rename;
+                Assert.Equal(new[] { Path.Combine(target, "C_ROOT", "Docs", "letter (1).txt") }, engine.Restore(task));
+                Assert.Equal("one", File.ReadAllText(Path.Combine(target, "C_ROOT", "Docs", "letter (1).txt")));
+
+                task.Rules = OverWriteStatus.Ask;
+                task.RestoreType = RestoreMethod.BYDATE;
+                task.RestoreDate = new DateTime(2024, 4, 1);
+                task.AddResources(new DalnoVan.ResourceModel.Resources { docs.Files[0] });
+                engine.Restore(task);
+                Assert.Equal(1, asked);
+                Assert.Equal("one", File.ReadAllText(restored));
+            }
+        }
+    }
+}
