@@ -11,8 +11,8 @@ using DalnoVan.WebService.BAService;
 namespace DalnoVan.Backuper
 {
     /// <summary>
-    /// Runs a restore task: takes the chosen version of each file below the task's resources,
-    /// fetches its data and writes it to the task's location by the task's overwrite rule.
+    /// Runs a restore task: takes the chosen version of each file below the task's resources (never
+    /// a newest version still pending upload), fetches its data and writes it to the task's location by the task's overwrite rule.
     /// </summary>
     public class RestoreEngine
     {
@@ -36,7 +36,7 @@ namespace DalnoVan.Backuper
             ArrayList written = new ArrayList();
             foreach (ServerFile file in Files((ArrayList)task.Resources))
             {
-                FileVersion version = SelectVersion(task, file.Versions);
+                FileVersion version = SelectVersion(task, file.IsLastVersionPending ? file.Versions.Take(file.Versions.Length - 1).ToArray() : file.Versions);
                 if (version == null)
                 {
                     continue;

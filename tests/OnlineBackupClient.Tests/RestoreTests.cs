@@ -86,6 +86,8 @@ namespace OnlineBackupClient.Tests
                 task.AddResources(new DalnoVan.ResourceModel.Resources { new ServerFolder(@"ANNA-PC\C_ROOT\Docs\Photos"), docs.Files[0] });
                 Assert.Equal(new[] { restored }, engine.Restore(task));
                 Assert.Equal("two", File.ReadAllText(restored));
+                Assert.Equal(Path.DirectorySeparatorChar == '\\' ? @"C:\Docs\letter.txt" : "/Docs/letter.txt",
+                    RestoreEngine.TargetPath(new RestoreTask { LocationType = Location.ORIGINAL }, (ServerFile)docs.Files[0]));
 
                 task.RestoreType = RestoreMethod.VERSIONSPECIFIC;
                 task.RestoreFileVersion = new FileVersion { versionNumber = 1 };
