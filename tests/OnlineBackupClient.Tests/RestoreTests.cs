@@ -2,9 +2,16 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using System.Text;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceProcess;
+using System.Threading;
+using System.Xml;
 using DalnoVan.Backuper;
 using DalnoVan.Common;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.ResourceModel;
 using DalnoVan.Service.Communication;
 using DalnoVan.WebService.BAService;
@@ -26,7 +33,7 @@ namespace OnlineBackupClient.Tests
             "<file path='C_ROOT\\Docs\\Photos\\new.jpg'><version number='1' dateCreated='2024-05-20T12:00:00Z' dateChanged='2024-05-20T12:00:00Z' size='9' pending='true' /></file>" +
             "</files>";
 
-        private static BAWebServiceStandIn Server()
+        internal static BAWebServiceStandIn Server()
         {
             BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
             Directory.CreateDirectory(Path.Combine(server.DataFolder, "anna"));
@@ -103,6 +110,62 @@ namespace OnlineBackupClient.Tests
                 engine.Restore(task);
                 Assert.Equal(1, asked);
                 Assert.Equal("one", File.ReadAllText(restored));
+            }
+        }
+    }
+
+    [Collection("OnlineBackupService")]
+    public class RestoreServiceTests
+    {
+        /// <summary>The service stand-in fetches the newest stored version and overwrites the file found there.</summary>
+        [Fact]
+        public void ServiceRestoresAStoredFileOverTheExistingOne()
+        {
+            using (BAWebServiceStandIn server = RestoreTests.Server())
+            {
+                string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs", "letter.txt");
+                Directory.CreateDirectory(stored);
+                File.WriteAllText(Path.Combine(stored, "2"), "two");
+                string folder = Path.Combine(server.DataFolder, "service");
+                Directory.CreateDirectory(folder);
+                string file = Path.Combine(folder, "ServiceSettings.xml");
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
+                XmlDocument xml = new XmlDocument();
+                xml.Load(file);
+                TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+                probe.Stop();
+                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
+                xml.Save(file);
+                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                string restored = Path.Combine(server.DataFolder, "restored", "C_ROOT", "Docs", "letter.txt");
+                Directory.CreateDirectory(Path.GetDirectoryName(restored));
+                File.WriteAllText(restored, "old");
+
+                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+                try
+                {
+                    controller.Start();
+                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                    RestoreTask task = new RestoreTask { LocationType = Location.ALTERNATIVE, LocationPath = Path.Combine(server.DataFolder, "restored"), Rules = OverWriteStatus.Overwrite };
+                    task.AddResources(new DalnoVan.ResourceModel.Resources { new ServerFolder(@"ANNA-PC\C_ROOT") });
+                    FactoryManager.Instance.RemoteObjectsFactory.Backuper.StartRestore(task, string.Empty);
+                    for (int i = 0; i < 100 && File.ReadAllText(restored) == "old"; i++)
+                    {
+                        Thread.Sleep(100);
+                    }
+                    Assert.Equal("two", File.ReadAllText(restored));
+                }
+                finally
+                {
+                    controller.Stop();
+                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                }
             }
         }
     }
