@@ -27,6 +27,11 @@ namespace DalnoVan.ResourceModel
             AddRange(loaded);
         }
 
+        public object GetResourceAsObject(int index)
+        {
+            return this[index];
+        }
+
         /// <summary>The items as the server holds them; null for a list without a source.</summary>
         protected virtual ArrayList Load()
         {

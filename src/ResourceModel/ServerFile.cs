@@ -52,6 +52,11 @@ namespace DalnoVan.ResourceModel
             get { return Versions.Length == 0 ? size : Versions[Versions.Length - 1].SizeOnServer; }
         }
 
+        public int NumberOfVersions
+        {
+            get { return Versions.Length; }
+        }
+
         /// <summary>The extension with its dot, e.g. ".txt"; empty when there is none.</summary>
         public string Extension
         {
