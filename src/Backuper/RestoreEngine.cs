@@ -28,6 +28,21 @@ namespace DalnoVan.Backuper
             this.ask = ask;
         }
 
+        /// <summary>
+        /// An Exchange 2010 database: stored right in its server's folder ("\MSExchange\SERVER\db.edb"),
+        /// where older versions keep a storage group folder between.
+        /// </summary>
+        public static bool IsExchange2010(Resource resource)
+        {
+            ServerFile file = resource as ServerFile;
+            if (file == null)
+            {
+                return false;
+            }
+            string[] folders = file.Directory.Trim('\\').Split('\\');
+            return folders.Length == 2 && folders[0] == "MSExchange";
+        }
+
         /// <summary>Runs the pre-script, restores, runs the post-script; returns the paths written.</summary>
         public string[] Restore(RestoreTask task)
         {

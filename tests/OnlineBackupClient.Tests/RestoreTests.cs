@@ -96,6 +96,9 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(Path.DirectorySeparatorChar == '\\' ? @"C:\Docs\letter.txt" : "/Docs/letter.txt",
                     RestoreEngine.TargetPath(new RestoreTask { LocationType = Location.ORIGINAL }, (ServerFile)docs.Files[0]));
 
+                Assert.True(RestoreEngine.IsExchange2010(new ServerFile(@"PC\MSExchange\MAIL\db1.edb", 0, null)));
+                Assert.False(RestoreEngine.IsExchange2010(new ServerFile(@"PC\MSExchange\MAIL\First Storage Group\db1.edb", 0, null)));
+
                 task.RestoreType = RestoreMethod.VERSIONSPECIFIC;
                 task.RestoreFileVersion = new FileVersion { versionNumber = 1 };
                 Assert.Empty(engine.Restore(task));
