@@ -69,7 +69,8 @@ namespace OnlineBackupClient.Tests
                 docs.Delete(new DeleteCriteria { DeleteAllBefore = DateTime.MaxValue, KeepLatestVersion = true });
                 docs.Refresh();
                 Assert.Equal(new[] { 2 }, ((ServerFile)docs.Files[0]).Versions.Select(v => v.versionNumber));
-                Assert.False(docs.Files.Modified && docs.Folders.Modified);
+                Assert.True(docs.Files.Modified);
+                Assert.False(docs.Folders.Modified);
             }
         }
 
