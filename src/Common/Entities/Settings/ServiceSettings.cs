@@ -27,6 +27,8 @@ namespace DalnoVan.Common.Entities.Settings
                 new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
                 new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
             };
+            RetentionValue = 30;
+            RestoreDirectory = Path.Combine(TempDirectory, "Restore");
         }
 
         public Account Account { get; set; }
@@ -80,7 +82,7 @@ namespace DalnoVan.Common.Entities.Settings
         public string[] AllowedScriptExtensions { get; set; }
 
         /// <summary>
-        /// Days that a new task keeps old versions; 0 keeps them all.
+        /// Days stored versions are kept; 0 keeps them permanently.
         /// </summary>
         public int RetentionValue { get; set; }
 
@@ -88,6 +90,16 @@ namespace DalnoVan.Common.Entities.Settings
         /// The files a new task leaves out.
         /// </summary>
         public FilterItem[] DefaultFilters { get; set; }
+
+        /// <summary>
+        /// Folder under which a restore to the default location makes a folder named after the date.
+        /// </summary>
+        public string RestoreDirectory { get; set; }
+
+        /// <summary>
+        /// The restore sums up the size of what it restores before it starts.
+        /// </summary>
+        public bool CalculateRestoreSize { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
