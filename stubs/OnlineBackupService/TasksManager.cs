@@ -224,9 +224,10 @@ namespace OnlineBackupService
                 {
                 }
             }
+            ScheduleTask stored;
             lock (sync)
             {
-                ScheduleTask stored = All.FirstOrDefault(t => t.Equals(task));
+                stored = All.FirstOrDefault(t => t.Equals(task));
                 if (stored != null)
                 {
                     stored.TotalSize = size;
@@ -235,7 +236,10 @@ namespace OnlineBackupService
                 }
             }
             ReportCounting(task.TaskName, size, files);
-            Raise(TasksSaved);
+            if (stored != null)
+            {
+                Raise(TasksSaved);
+            }
         }
 
         private void ReportCounting(string taskName, long size, long files)
