@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Utils
 {
@@ -22,6 +23,24 @@ namespace DalnoVan.Utils
         {
             string culture;
             return language != null && cultures.TryGetValue(language, out culture) ? culture : "en-US";
+        }
+
+        /// <summary>
+        /// The web service's language of a language code, as the registration sends it: "DE" is DT,
+        /// "UK" is NE, a code the service lacks is EN.
+        /// </summary>
+        public static ClientLanguageType GetClientLanguageType(string language)
+        {
+            switch (language)
+            {
+                case "NL": return ClientLanguageType.NL;
+                case "ES": return ClientLanguageType.ES;
+                case "FR": return ClientLanguageType.FR;
+                case "DE": return ClientLanguageType.DT;
+                case "IT": return ClientLanguageType.IT;
+                case "UK": return ClientLanguageType.NE;
+                default: return ClientLanguageType.EN;
+            }
         }
     }
 }

@@ -20,6 +20,12 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            UpdateAutomatically = true;
+            UsePrivileges = true;
+            VSSEnabled = true;
+            BandwidthUsage = 100;
+            BandwidthUsageLimitationOfficeStartHour = 9;
+            BandwidthUsageLimitationOfficeEndHour = 17;
         }
 
         public Account Account { get; set; }
@@ -66,6 +72,56 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        public bool SendBackupStatusReport { get; set; }
+
+        public bool SendRestoreStatusReport { get; set; }
+
+        public bool UpdateAutomatically { get; set; }
+
+        /// <summary>
+        /// Backs up and restores with the backup and restore privileges.
+        /// </summary>
+        public bool UsePrivileges { get; set; }
+
+        /// <summary>
+        /// Also writes the log to the system's event log.
+        /// </summary>
+        public bool LogReports { get; set; }
+
+        public bool VSSEnabled { get; set; }
+
+        /// <summary>
+        /// Share of the bandwidth the backup may use, in percent (10 to 100).
+        /// </summary>
+        public int BandwidthUsage { get; set; }
+
+        /// <summary>
+        /// Limits the bandwidth only from the office start hour to the office end hour.
+        /// </summary>
+        public bool LimitBandwidthUsageDuringOfficeHoursOnly { get; set; }
+
+        public int BandwidthUsageLimitationOfficeStartHour { get; set; }
+
+        public int BandwidthUsageLimitationOfficeEndHour { get; set; }
+
+        /// <summary>
+        /// Default retention of new tasks in days; 0 keeps all versions.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// Set when the change of TempDirectory, Diagnostics or LogReports is not applied yet
+        /// (the service takes it at its restart).
+        /// </summary>
+        [XmlIgnore]
+        public bool TempDirectoryChanged { get; set; }
+
+        [XmlIgnore]
+        public bool DiagnosticsChanged { get; set; }
+
+        [XmlIgnore]
+        public bool LogReportsChanged { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
