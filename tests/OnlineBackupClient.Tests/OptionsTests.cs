@@ -16,10 +16,9 @@ using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Views;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace OnlineBackupClient.Tests
 {
+    [Collection("OnlineBackupService")]
     public class OptionsTests
     {
         /// <summary>
