@@ -56,18 +56,18 @@ namespace DalnoVan.Options.Facade
 			{
 				Text = ResourceStrings.GetString("VIEWOPTIONS_TRIMMED"),
 				Icon = BAResources.Instance.GetTrayIcon("App.ico"),
-				ClientSize = new Size(700, 420),
+				ClientSize = new Size(700, 480),
 				StartPosition = FormStartPosition.CenterScreen,
 				MinimizeBox = false,
 				ShowInTaskbar = false
 			};
-			TabControl tabs = new TabControl { Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right, Location = new Point(8, 8), Size = new Size(684, 370) };
+			TabControl tabs = new TabControl { Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right, Location = new Point(8, 8), Size = new Size(684, 430) };
 			AddPage(tabs, "GENERAL_TAB_TEXT", new GeneralOptions());
 			AddPage(tabs, "BACKUPANDRESTORE_TAB_TEXT", new VersioningOptions());
 			AddPage(tabs, "ADVANCE_TAB_TEXT", new AdvancedBAServiceOptions());
 			AddPage(tabs, "VSS_TAB_TEXT", new VSSSettings());
-			Button ok = new Button { Text = ResourceStrings.GetString("BTNOK"), DialogResult = DialogResult.OK, Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(536, 387), FlatStyle = FlatStyle.System };
-			Button cancel = new Button { Text = ResourceStrings.GetString("CANCELBUTTON"), DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(617, 387), FlatStyle = FlatStyle.System };
+			Button ok = new Button { Text = ResourceStrings.GetString("BTNOK"), DialogResult = DialogResult.OK, Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(536, 447), FlatStyle = FlatStyle.System };
+			Button cancel = new Button { Text = ResourceStrings.GetString("CANCELBUTTON"), DialogResult = DialogResult.Cancel, Anchor = AnchorStyles.Bottom | AnchorStyles.Right, Location = new Point(617, 447), FlatStyle = FlatStyle.System };
 			dialog.Controls.AddRange(new Control[] { tabs, ok, cancel });
 			dialog.AcceptButton = ok;
 			dialog.CancelButton = cancel;
