@@ -60,6 +60,7 @@ namespace OnlineBackupService
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
             RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
+            RemotingServices.Marshal(new TasksManager(Path.Combine(folder, "Tasks.dat")), typeof(ITasksManager).Name);
         }
 
         protected override void OnStop()

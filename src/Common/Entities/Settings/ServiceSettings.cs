@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
 using DalnoVan.WebService.BAService;
 
@@ -26,6 +27,12 @@ namespace DalnoVan.Common.Entities.Settings
             BandwidthUsage = 100;
             BandwidthUsageLimitationOfficeStartHour = 9;
             BandwidthUsageLimitationOfficeEndHour = 17;
+            AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
+            DefaultFilters = new[]
+            {
+                new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
+                new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
+            };
         }
 
         public Account Account { get; set; }
@@ -106,11 +113,6 @@ namespace DalnoVan.Common.Entities.Settings
         public int BandwidthUsageLimitationOfficeEndHour { get; set; }
 
         /// <summary>
-        /// Default retention of new tasks in days; 0 keeps all versions.
-        /// </summary>
-        public int RetentionValue { get; set; }
-
-        /// <summary>
         /// Set when the change of TempDirectory, Diagnostics or LogReports is not applied yet
         /// (the service takes it at its restart).
         /// </summary>
@@ -122,6 +124,21 @@ namespace DalnoVan.Common.Entities.Settings
 
         [XmlIgnore]
         public bool LogReportsChanged { get; set; }
+
+        /// <summary>
+        /// Extensions (without the dot) of the files a task may run before and after its backup.
+        /// </summary>
+        public string[] AllowedScriptExtensions { get; set; }
+
+        /// <summary>
+        /// Days that a new task keeps old versions; 0 keeps them all.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// The files a new task leaves out.
+        /// </summary>
+        public FilterItem[] DefaultFilters { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
