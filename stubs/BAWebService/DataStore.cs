@@ -71,10 +71,17 @@ namespace BAWebService
             File.Delete(FilesPath(account, computerName));
         }
 
-        /// <summary>Where the bytes of one stored version are kept: USER/COMPUTER.data/ID.</summary>
-        public string ContentPath(XElement account, string computerName, string id)
+        /// <summary>
+        /// Where the data of one version of a stored file is kept: USER/COMPUTER/path/NUMBER.
+        /// </summary>
+        public string ContentPath(XElement account, string computerName, string path, int versionNumber)
         {
-            return Path.Combine(Path.Combine(Path.Combine(folder, (string)account.Attribute("userName")), computerName + ".data"), id);
+            string folderPath = Path.Combine(Path.Combine(folder, (string)account.Attribute("userName")), computerName);
+            foreach (string part in path.Split('\\'))
+            {
+                folderPath = Path.Combine(folderPath, part);
+            }
+            return Path.Combine(folderPath, versionNumber.ToString());
         }
 
         private string FilesPath(XElement account, string computerName)

@@ -1,7 +1,7 @@
 // Stand-in for the online backup web service: receives the files that the backup service uploads,
 // which the web methods of BAWebService2 do not carry. POST /DalnoVanServices/Files?computer=NAME&
 // path=SERVERPATH&created=UTC&changed=UTC with HTTP basic user name and password; the body is the file.
-// Each upload becomes the file's next version; the answer is its number.
+// Each upload becomes the file's next version (its data in USER/COMPUTER/PATH/NUMBER); the answer is its number.
 using System;
 using System.Globalization;
 using System.IO;
@@ -56,15 +56,6 @@ namespace BAWebService
 
         private int Store(XElement account, string computerName, string path, DateTime created, DateTime changed, Stream body)
         {
-            string id = Guid.NewGuid().ToString("N");
-            string content = store.ContentPath(account, computerName, id);
-            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(content));
-            long size;
-            using (FileStream file = File.Create(content))
-            {
-                body.CopyTo(file);
-                size = file.Length;
-            }
             XDocument files = store.LoadFiles(account, computerName);
             XElement stored = files.Root.Elements("file").FirstOrDefault(f => DataStore.SameName((string)f.Attribute("path"), path));
             if (stored == null)
@@ -73,8 +64,16 @@ namespace BAWebService
                 files.Root.Add(stored);
             }
             int number = stored.Elements("version").Select(v => (int)v.Attribute("number")).DefaultIfEmpty(0).Max() + 1;
+            string content = store.ContentPath(account, computerName, path, number);
+            Directory.CreateDirectory(System.IO.Path.GetDirectoryName(content));
+            long size;
+            using (FileStream file = File.Create(content))
+            {
+                body.CopyTo(file);
+                size = file.Length;
+            }
             stored.Add(new XElement("version", new XAttribute("number", number), new XAttribute("dateCreated", created),
-                new XAttribute("dateChanged", changed), new XAttribute("size", size), new XAttribute("content", id)));
+                new XAttribute("dateChanged", changed), new XAttribute("size", size)));
             store.SaveFiles(account, computerName, files);
             return number;
         }

@@ -1,18 +1,26 @@
-// Part of the stand-in for the local backup service: its backup engine. One job at a time runs on
-// its own thread; the service's status, the client's status messages and the progress follow it,
-// and its report is kept when it ends.
+// Part of the stand-in for the local backup service: its backup engine. A backup runs on its own
+// thread, one at a time; the service's status, the client's status messages and the progress follow
+// it, and its report is kept when it ends. Restores, retention deletes and retention changes run on
+// a worker thread against the server stand-in and are logged.
 using System;
+using System.Collections;
 using System.Threading;
 using DalnoVan.Backuper;
-using DalnoVan.Common.Scheduler;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Entities;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Reporter;
+using DalnoVan.ResourceModel;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
 
 namespace OnlineBackupService
 {
+    using Resources = DalnoVan.ResourceModel.Resources;
+
     internal class Backuper : RemoteObject, IBackuper
     {
         private readonly object sync = new object();
@@ -74,7 +82,7 @@ namespace OnlineBackupService
             }
             appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
             messages.Add("backup-started", taskName);
-            Thread thread = new Thread(() => Run(run, task));
+            Thread thread = new Thread(() => RunBackup(run, task));
             thread.IsBackground = true;
             thread.Start();
         }
@@ -91,7 +99,7 @@ namespace OnlineBackupService
             }
         }
 
-        private void Run(BackupRun run, ScheduleTask task)
+        private void RunBackup(BackupRun run, ScheduleTask task)
         {
             string taskName = task.TaskName;
             string summary;
@@ -117,6 +125,70 @@ namespace OnlineBackupService
                 // This stand-in does not turn the computer off; it notes the request.
                 logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");
             }
+        }
+
+        /// <summary>
+        /// Nobody can be asked from here yet, so an existing file under the Ask rule gets the answer
+        /// the client gives when it cannot prompt: No.
+        /// </summary>
+        public void StartRestore(RestoreTask task, string rootNodeName)
+        {
+            Run("Restore", delegate
+            {
+                RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
+                    path => new OverWriteState(OverWriteStatus.No, false));
+                return engine.Restore(task).Length + " file(s) restored";
+            });
+        }
+
+        public void StartDelete(Resources resources, string rootNodeName, DeleteCriteria criteria)
+        {
+            Run("Delete", delegate
+            {
+                foreach (Resource resource in (ArrayList)resources)
+                {
+                    resource.Delete(criteria);
+                }
+                return ((ArrayList)resources).Count + " item(s) deleted";
+            });
+        }
+
+        public void StartAlterRetention(Resources resources, string rootNodeName, int retentionValue)
+        {
+            Run("Retention change", delegate
+            {
+                foreach (Resource resource in (ArrayList)resources)
+                {
+                    CommunicationService.Service.SetRetention(FullName(resource), retentionValue);
+                }
+                return "retention of " + ((ArrayList)resources).Count + " item(s) set to " + retentionValue;
+            });
+        }
+
+        private static string FullName(Resource resource)
+        {
+            ServerFile file = resource as ServerFile;
+            ServerFolder folder = resource as ServerFolder;
+            return file != null ? file.FullName : folder != null ? folder.computerName + @"\" + folder.Path : resource.Name;
+        }
+
+        /// <summary>Signs in to the server with the settings' account and runs the job on a worker thread.</summary>
+        private void Run(string job, Func<string> work)
+        {
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
+                settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
+                {
+                    logging.LogInformation(job + ": " + work());
+                }
+                catch (Exception ex)
+                {
+                    logging.LogError(job + " failed", ex);
+                }
+            });
         }
     }
 }

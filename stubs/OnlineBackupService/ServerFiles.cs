@@ -23,8 +23,9 @@ namespace OnlineBackupService
         }
 
         /// <summary>
-        /// The path a local file has on the server: "C:\Docs\a.txt" is "C_ROOT\Docs\a.txt", "/tmp/a"
-        /// is "ROOT\tmp\a".
+        /// The path a local file has on the server: "C:\Docs\a.txt" is "C_ROOT\Docs\a.txt"; without
+        /// drive letters, as on Linux, the root is drive C (as MONO_IOMAP takes "C:\"), "/tmp/a" is
+        /// "C_ROOT\tmp\a".
         /// </summary>
         public static string ServerPath(string localPath)
         {
@@ -33,7 +34,7 @@ namespace OnlineBackupService
             {
                 return char.ToUpperInvariant(path[0]) + "_ROOT" + path.Substring(2).TrimEnd('\\');
             }
-            return "ROOT" + path.TrimEnd('\\');
+            return "C_ROOT" + path.TrimEnd('\\');
         }
 
         /// <summary>

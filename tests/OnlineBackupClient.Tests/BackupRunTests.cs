@@ -74,8 +74,8 @@ namespace OnlineBackupClient.Tests
                     Dictionary<string, int> versions = stored.Root.Elements("file").ToDictionary(
                         f => Path.GetFileName((string)f.Attribute("path")), f => f.Elements("version").Count());
                     Assert.Equal(new Dictionary<string, int> { { "a.txt", 2 }, { "b.txt", 1 } }, versions);
-                    XElement latest = stored.Root.Elements("file").Single(f => ((string)f.Attribute("path")).EndsWith(@"\a.txt")).Elements("version").Last();
-                    Assert.Equal("first, changed", File.ReadAllText(Path.Combine(server.DataFolder, "anna", Environment.MachineName + ".data", (string)latest.Attribute("content"))));
+                    string path = (string)stored.Root.Elements("file").Single(f => ((string)f.Attribute("path")).EndsWith(@"\a.txt")).Attribute("path");
+                    Assert.Equal("first, changed", File.ReadAllText(Path.Combine(server.DataFolder, "anna", Environment.MachineName, path.Replace('\\', Path.DirectorySeparatorChar), "2")));
 
                     ProcessedSizeProgressData last = factory.ProgressManager.Progress.Progress;
                     Assert.Equal(new long[] { 2, 2, 1, 1, 0 }, new[] { last.TotalFiles, last.TotalProcessedFiles, last.FullFileProcessedFiles,
