@@ -111,6 +111,7 @@ namespace OnlineBackupService
                     }
                 });
                 state.Stored(serverPath, file);
+                data.CurrentProgress = 100;
                 data.FullFileProcessedFiles++;
                 data.FullFileProcessedBytes += file.Length;
                 data.FullFileSendBytes += file.Length;
