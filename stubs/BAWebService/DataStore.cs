@@ -1,6 +1,6 @@
 // Stand-in for the online backup web service: its storage, a data folder holding accounts.xml (accounts,
 // their computers, language and encryption key hash) and, per account and computer,
-// USER/COMPUTER.xml with the stored files and their versions (the bytes of each version in USER/COMPUTER.data).
+// USER/COMPUTER.xml with the stored files and their versions.
 using System;
 using System.Collections.Generic;
 using System.IO;

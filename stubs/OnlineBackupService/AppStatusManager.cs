@@ -1,5 +1,5 @@
 // Part of the stand-in for the local backup service: its status, kept in AppStatus.xml and set by
-// the jobs it runs; online while the backup server answers.
+// the backups it runs; online while the backup server answers.
 using System;
 using System.IO;
 using System.Net;
