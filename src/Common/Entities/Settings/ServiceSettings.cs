@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Xml.Serialization;
+using DalnoVan.Entities.Settings;
 using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Common.Entities.Settings
@@ -20,6 +21,8 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            TempDirectoryPath = TempDirectory;
+            FolderLevelMailBatchSize = 100;
         }
 
         public Account Account { get; set; }
@@ -66,6 +69,33 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        // Plugins: switched on in the options pages, set up by PluginsHelper.InitPlugins.
+        public bool ActivateExchange { get; set; }
+        public bool ActivateSQLServer { get; set; }
+        public bool ActivateMAPI { get; set; }
+        public bool PluginExchangeAutoFinalize { get; set; }
+        public SqlServerSettings[] SqlServers { get; set; }
+
+        /// <summary>
+        /// Folder under which the plugins keep their temporary files ("BAPlugins").
+        /// </summary>
+        public string TempDirectoryPath { get; set; }
+
+        public int FolderLevelMailBatchSize { get; set; }
+        public string Exchange2007AdminAccount { get; set; }
+        public bool RemoteMAPI { get; set; }
+        public string RemoteExchangeServer { get; set; }
+
+        public bool PluginsReady { get; set; }
+        public bool PluginReadyExchange { get; set; }
+        public bool PluginReadySQLServer { get; set; }
+        public bool PluginReadySystemState { get; set; }
+        public bool PluginReadyMAPI { get; set; }
+
+        public bool ExchangeSettingsChanged { get; set; }
+        public bool SQLSettingsChanged { get; set; }
+        public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.

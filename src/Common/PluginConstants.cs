@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using DalnoVan.Plugins.ExchangeServer;
+using DalnoVan.Plugins.ExchangeVss;
+using DalnoVan.Plugins.MAPI;
+using DalnoVan.Plugins.SQLServer;
+using DalnoVan.Plugins.SystemState;
+
+namespace DalnoVan.Common
+{
+    /// <summary>
+    /// The plugin backends of this process, set up by PluginsHelper.InitPlugins and dropped by
+    /// BackupHelper.DisposePlugins.
+    /// </summary>
+    public static class PluginConstants
+    {
+        public static ExchangeServerConfig ExchServConf;
+        public static ExchangeServerBackend ExchServBackend;
+        public static ExchangeVssBackend ExchangeVssBackend;
+
+        /// <summary>
+        /// The checked SQL Server instances, keyed by their ServerName.
+        /// </summary>
+        public static Dictionary<string, SqlServerPlugin> SqlServerPluginList;
+
+        public static SystemStateConfig SystemStateConf;
+        public static SystemStateBackend SystemStateBackend;
+        public static MAPIBackend MapiBackend;
+    }
+}

@@ -1,0 +1,8 @@
+namespace DalnoVan.Facade.Options
+{
+    public enum SqlVerifiedConnectionMessageTypeEnum
+    {
+        Successful,
+        Unsuccessful
+    }
+}

@@ -1,0 +1,7 @@
+namespace DalnoVan.Plugins.SystemState
+{
+    public class SystemStateConfig
+    {
+        public string TempDir { get; set; }
+    }
+}
