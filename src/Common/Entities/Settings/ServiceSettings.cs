@@ -87,14 +87,28 @@ namespace DalnoVan.Common.Entities.Settings
         public bool RemoteMAPI { get; set; }
         public string RemoteExchangeServer { get; set; }
 
+        /// <summary>
+        /// Steps of this run's plugin set-up that finished; not stored.
+        /// </summary>
+        [XmlIgnore]
         public bool PluginsReady { get; set; }
+        [XmlIgnore]
         public bool PluginReadyExchange { get; set; }
+        [XmlIgnore]
         public bool PluginReadySQLServer { get; set; }
+        [XmlIgnore]
         public bool PluginReadySystemState { get; set; }
+        [XmlIgnore]
         public bool PluginReadyMAPI { get; set; }
 
+        /// <summary>
+        /// Set by the options pages when their plugin's settings changed; not stored.
+        /// </summary>
+        [XmlIgnore]
         public bool ExchangeSettingsChanged { get; set; }
+        [XmlIgnore]
         public bool SQLSettingsChanged { get; set; }
+        [XmlIgnore]
         public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
