@@ -22,5 +22,7 @@ namespace DalnoVan.Remoting.Client.Factory
         IReporting Reporting { get; }
 
         IMessageNotificationManager MessageNotificationManager { get; }
+
+        ITasksManager TasksManager { get; }
     }
 }

@@ -29,6 +29,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private IEMailService eMailService;
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
+        private TasksManagerProxy tasksManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -130,6 +131,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public IMessageNotificationManager MessageNotificationManager
         {
             get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
+        }
+
+        public ITasksManager TasksManager
+        {
+            get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
         }
     }
 }
