@@ -25,5 +25,12 @@ namespace DalnoVan.Common
         public static SystemStateConfig SystemStateConf;
         public static SystemStateBackend SystemStateBackend;
         public static MAPIBackend MapiBackend;
+
+        /// <summary>
+        /// The MAPI node images' indexes in the restore image list, by the nodes' own image index;
+        /// added once, then restoreImagesSet is true.
+        /// </summary>
+        public static int[] MAPIImgIndexesForRestore;
+        public static bool restoreImagesSet;
     }
 }
