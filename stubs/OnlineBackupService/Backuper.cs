@@ -1,10 +1,196 @@
-// Part of the stand-in for the local backup service: its backup engine; backups and restores come
-// with later work.
+// Part of the stand-in for the local backup service: its backup engine. A backup runs on its own
+// thread, one at a time; the service's status, the client's status messages and the progress follow
+// it, and its report is kept when it ends. Restores, retention deletes and retention changes run on
+// a worker thread against the server stand-in and are logged.
+using System;
+using System.Collections;
+using System.Threading;
+using DalnoVan.Backuper;
+using DalnoVan.Common;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Entities;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Reporter;
+using DalnoVan.ResourceModel;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
 
 namespace OnlineBackupService
 {
+    using Resources = DalnoVan.ResourceModel.Resources;
+
     internal class Backuper : RemoteObject, IBackuper
     {
+        private readonly object sync = new object();
+        private readonly TasksManager tasks;
+        private readonly string statePath;
+        private readonly ProgressManager progress;
+        private readonly StatusMessages messages;
+        private readonly AppStatusManager appStatus;
+        private readonly GuiServiceCommunication gui;
+        private readonly ILogging logging;
+        private readonly Reporting reporting;
+        private BackupRun running;
+
+        /// <param name="statePath">The BackupState.xml file.</param>
+        public Backuper(TasksManager tasks, string statePath, ProgressManager progress, StatusMessages messages,
+            AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging, Reporting reporting)
+        {
+            this.tasks = tasks;
+            this.statePath = statePath;
+            this.progress = progress;
+            this.messages = messages;
+            this.appStatus = appStatus;
+            this.gui = gui;
+            this.logging = logging;
+            this.reporting = reporting;
+        }
+
+        public bool IsRunning
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return running != null;
+                }
+            }
+        }
+
+        public void StartBackup(string taskName)
+        {
+            ScheduleTask task = tasks.GetTaskByName(taskName);
+            if (task == null)
+            {
+                logging.LogError("There is no backup task " + taskName + ".", null);
+                return;
+            }
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
+            BackupRun run = new BackupRun(task, server, new BackupState(statePath), progress, logging);
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    logging.LogWarning("The backup of task " + taskName + " did not start: another job is running.", null);
+                    return;
+                }
+                running = run;
+                tasks.CurrentTaskName = taskName;
+            }
+            appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
+            messages.Add("backup-started", taskName);
+            Thread thread = new Thread(() => RunBackup(run, task));
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void CancelProcess(BackuperCancelReason reason)
+        {
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    running.Cancel();
+                    logging.LogInformation("The running job is cancelled (" + reason + ").");
+                }
+            }
+        }
+
+        private void RunBackup(BackupRun run, ScheduleTask task)
+        {
+            string taskName = task.TaskName;
+            string summary;
+            BackuperStateStatus status = BackuperStateStatus.Passed;
+            try
+            {
+                summary = run.Run();
+            }
+            catch (Exception ex)
+            {
+                summary = "The backup of task " + taskName + " failed: " + ex.Message;
+                status = BackuperStateStatus.Error;
+                logging.LogError(summary, ex);
+            }
+            reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Backup, TaskId = task.ID, TaskName = taskName, Message = summary, Status = status });
+            lock (sync)
+            {
+                running = null;
+                tasks.CurrentTaskName = null;
+            }
+            appStatus.Set(new AppStatus());
+            messages.Add("backup-finished", taskName);
+            if (task.IsShutDownComputerChecked || gui.IsShutdownChecked())
+            {
+                // This stand-in does not turn the computer off; it notes the request.
+                logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");
+            }
+        }
+
+        /// <summary>
+        /// Nobody can be asked from here yet, so an existing file under the Ask rule gets the answer
+        /// the client gives when it cannot prompt: No.
+        /// </summary>
+        public void StartRestore(RestoreTask task, string rootNodeName)
+        {
+            Run("Restore", delegate
+            {
+                RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
+                    path => new OverWriteState(OverWriteStatus.No, false));
+                return engine.Restore(task).Length + " file(s) restored";
+            });
+        }
+
+        public void StartDelete(Resources resources, string rootNodeName, DeleteCriteria criteria)
+        {
+            Run("Delete", delegate
+            {
+                foreach (Resource resource in (ArrayList)resources)
+                {
+                    resource.Delete(criteria);
+                }
+                return ((ArrayList)resources).Count + " item(s) deleted";
+            });
+        }
+
+        public void StartAlterRetention(Resources resources, string rootNodeName, int retentionValue)
+        {
+            Run("Retention change", delegate
+            {
+                foreach (Resource resource in (ArrayList)resources)
+                {
+                    CommunicationService.Service.SetRetention(FullName(resource), retentionValue);
+                }
+                return "retention of " + ((ArrayList)resources).Count + " item(s) set to " + retentionValue;
+            });
+        }
+
+        private static string FullName(Resource resource)
+        {
+            ServerFile file = resource as ServerFile;
+            ServerFolder folder = resource as ServerFolder;
+            return file != null ? file.FullName : folder != null ? folder.computerName + @"\" + folder.Path : resource.Name;
+        }
+
+        /// <summary>Signs in to the server with the settings' account and runs the job on a worker thread.</summary>
+        private void Run(string job, Func<string> work)
+        {
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
+                settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+            ThreadPool.QueueUserWorkItem(delegate
+            {
+                try
+                {
+                    logging.LogInformation(job + ": " + work());
+                }
+                catch (Exception ex)
+                {
+                    logging.LogError(job + " failed", ex);
+                }
+            });
+        }
     }
 }

@@ -10,6 +10,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
@@ -54,19 +55,31 @@ namespace OnlineBackupService
             channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
 
+            Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            AppStatusManager appStatus = new AppStatusManager(Path.Combine(folder, "AppStatus.xml"));
+            ProgressManager progress = new ProgressManager();
+            StatusMessages messages = new StatusMessages();
+            GuiServiceCommunication gui = new GuiServiceCommunication();
+            Reporting reporting = new Reporting(Path.Combine(folder, "Reports.xml"));
+            TasksManager tasks = new TasksManager(Path.Combine(folder, "Tasks.dat"));
+            Backuper backuper = new Backuper(tasks, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
             SettingsManager settingsManager = new SettingsManager();
-            RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
-            RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
-            RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
             accountInfoManager = new AccountInfoManager();
             settingsManager.ServiceSettingsChanged += (old, settings) => accountInfoManager.Refresh();
             System.Threading.ThreadPool.QueueUserWorkItem(delegate { accountInfoManager.Refresh(); });
+            RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
+            RemotingServices.Marshal(logging, typeof(ILogging).Name);
+            RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
+            RemotingServices.Marshal(appStatus, typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(accountInfoManager, typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
-            RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
-            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(reporting, typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
+            RemotingServices.Marshal(tasks, typeof(ITasksManager).Name);
+            RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
+            RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
+            RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
+            RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
         }
 
         /// <summary>

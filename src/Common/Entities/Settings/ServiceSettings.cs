@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
+using DalnoVan.Entities.Settings;
 using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Common.Entities.Settings
@@ -21,6 +23,22 @@ namespace DalnoVan.Common.Entities.Settings
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
             ShowTasksOnHomePage = 5;
+            UpdateAutomatically = true;
+            UsePrivileges = true;
+            VSSEnabled = true;
+            BandwidthUsage = 100;
+            BandwidthUsageLimitationOfficeStartHour = 9;
+            BandwidthUsageLimitationOfficeEndHour = 17;
+            AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
+            DefaultFilters = new[]
+            {
+                new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
+                new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
+            };
+            RetentionValue = 30;
+            RestoreDirectory = Path.Combine(TempDirectory, "Restore");
+            TempDirectoryPath = TempDirectory;
+            FolderLevelMailBatchSize = 100;
         }
 
         public Account Account { get; set; }
@@ -67,6 +85,117 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        public bool SendBackupStatusReport { get; set; }
+
+        public bool SendRestoreStatusReport { get; set; }
+
+        public bool UpdateAutomatically { get; set; }
+
+        /// <summary>
+        /// Backs up and restores with the backup and restore privileges.
+        /// </summary>
+        public bool UsePrivileges { get; set; }
+
+        /// <summary>
+        /// Also writes the log to the system's event log.
+        /// </summary>
+        public bool LogReports { get; set; }
+
+        public bool VSSEnabled { get; set; }
+
+        /// <summary>
+        /// Share of the bandwidth the backup may use, in percent (10 to 100).
+        /// </summary>
+        public int BandwidthUsage { get; set; }
+
+        /// <summary>
+        /// Limits the bandwidth only from the office start hour to the office end hour.
+        /// </summary>
+        public bool LimitBandwidthUsageDuringOfficeHoursOnly { get; set; }
+
+        public int BandwidthUsageLimitationOfficeStartHour { get; set; }
+
+        public int BandwidthUsageLimitationOfficeEndHour { get; set; }
+
+        /// <summary>
+        /// Set when the change of TempDirectory, Diagnostics or LogReports is not applied yet
+        /// (the service takes it at its restart).
+        /// </summary>
+        [XmlIgnore]
+        public bool TempDirectoryChanged { get; set; }
+
+        [XmlIgnore]
+        public bool DiagnosticsChanged { get; set; }
+
+        [XmlIgnore]
+        public bool LogReportsChanged { get; set; }
+
+        /// <summary>
+        /// Extensions (without the dot) of the files a task may run before and after its backup.
+        /// </summary>
+        public string[] AllowedScriptExtensions { get; set; }
+
+        /// <summary>
+        /// Days stored versions are kept; 0 keeps them permanently.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// The files a new task leaves out.
+        /// </summary>
+        public FilterItem[] DefaultFilters { get; set; }
+
+        /// <summary>
+        /// Folder under which a restore to the default location makes a folder named after the date.
+        /// </summary>
+        public string RestoreDirectory { get; set; }
+
+        /// <summary>
+        /// The restore sums up the size of what it restores before it starts.
+        /// </summary>
+        public bool CalculateRestoreSize { get; set; }
+
+        // Plugins: switched on in the options pages, set up by PluginsHelper.InitPlugins.
+        public bool ActivateExchange { get; set; }
+        public bool ActivateSQLServer { get; set; }
+        public bool ActivateMAPI { get; set; }
+        public bool PluginExchangeAutoFinalize { get; set; }
+        public SqlServerSettings[] SqlServers { get; set; }
+
+        /// <summary>
+        /// Folder under which the plugins keep their temporary files ("BAPlugins").
+        /// </summary>
+        public string TempDirectoryPath { get; set; }
+
+        public int FolderLevelMailBatchSize { get; set; }
+        public string Exchange2007AdminAccount { get; set; }
+        public bool RemoteMAPI { get; set; }
+        public string RemoteExchangeServer { get; set; }
+
+        /// <summary>
+        /// Steps of this run's plugin set-up that finished; not stored.
+        /// </summary>
+        [XmlIgnore]
+        public bool PluginsReady { get; set; }
+        [XmlIgnore]
+        public bool PluginReadyExchange { get; set; }
+        [XmlIgnore]
+        public bool PluginReadySQLServer { get; set; }
+        [XmlIgnore]
+        public bool PluginReadySystemState { get; set; }
+        [XmlIgnore]
+        public bool PluginReadyMAPI { get; set; }
+
+        /// <summary>
+        /// Set by the options pages when their plugin's settings changed; not stored.
+        /// </summary>
+        [XmlIgnore]
+        public bool ExchangeSettingsChanged { get; set; }
+        [XmlIgnore]
+        public bool SQLSettingsChanged { get; set; }
+        [XmlIgnore]
+        public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -17,7 +18,6 @@ namespace DalnoVan.Remoting.Client.Factory
     public class RemoteObjectsFatoryImpl : IRemoteObjectsFactory
     {
         private static readonly object channelSync = new object();
-        private static bool channelRegistered;
 
         private readonly int port;
         private readonly object sync = new object();
@@ -28,8 +28,12 @@ namespace DalnoVan.Remoting.Client.Factory
         private AccountInfoManagerProxy accountInfoManager;
         private SoftwareUpdaterProxy softwareUpdater;
         private IEMailService eMailService;
+        private IProgressManager progressManager;
+        private GuiServiceCommunicationProxy guiServiceCommunication;
+        private IClientCommunication clientCommunication;
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
+        private TasksManagerProxy tasksManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -38,13 +42,14 @@ namespace DalnoVan.Remoting.Client.Factory
         }
 
         /// <summary>
-        /// One TCP channel per process; its server side (any free port) takes the service's event calls.
+        /// One TCP channel per process (again after CloseAllRemoteConnections); its server side (any
+        /// free port) takes the service's event calls.
         /// </summary>
         private static void RegisterChannel()
         {
             lock (channelSync)
             {
-                if (channelRegistered)
+                if (ChannelServices.GetChannel("OnlineBackupClient") != null)
                 {
                     return;
                 }
@@ -56,7 +61,6 @@ namespace DalnoVan.Remoting.Client.Factory
                 BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                 serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
                 ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider), false);
-                channelRegistered = true;
             }
         }
 
@@ -128,6 +132,21 @@ namespace DalnoVan.Remoting.Client.Factory
             get { return Proxy<ISoftwareUpdater, SoftwareUpdaterProxy>(ref softwareUpdater, url => new SoftwareUpdaterProxy(url)); }
         }
 
+        public IProgressManager ProgressManager
+        {
+            get { return Remote(ref progressManager); }
+        }
+
+        public IGuiServiceCommunication GuiServiceCommunication
+        {
+            get { return Proxy<IGuiServiceCommunication, GuiServiceCommunicationProxy>(ref guiServiceCommunication, url => new GuiServiceCommunicationProxy(url)); }
+        }
+
+        public IClientCommunication ClientCommunication
+        {
+            get { return Remote(ref clientCommunication); }
+        }
+
         public IReporting Reporting
         {
             get { return Proxy<IReporting, ReportingProxy>(ref reporting, url => new ReportingProxy(url)); }
@@ -136,6 +155,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public IMessageNotificationManager MessageNotificationManager
         {
             get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
+        }
+
+        public ITasksManager TasksManager
+        {
+            get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
         }
     }
 }
