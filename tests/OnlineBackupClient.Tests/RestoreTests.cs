@@ -33,12 +33,16 @@ namespace OnlineBackupClient.Tests
             "<file path='C_ROOT\\Docs\\Photos\\new.jpg'><version number='1' dateCreated='2024-05-20T12:00:00Z' dateChanged='2024-05-20T12:00:00Z' size='9' pending='true' /></file>" +
             "</files>";
 
-        internal static BAWebServiceStandIn Server()
+        /// <summary>The stand-in holding anna's files; this process's CommunicationService signs in to it when asked.</summary>
+        internal static BAWebServiceStandIn Server(bool signIn = true)
         {
             BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
             Directory.CreateDirectory(Path.Combine(server.DataFolder, "anna"));
             File.WriteAllText(Path.Combine(Path.Combine(server.DataFolder, "anna"), "ANNA-PC.xml"), Files);
-            CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+            if (signIn)
+            {
+                CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+            }
             return server;
         }
 
@@ -125,7 +129,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void ServiceRestoresAStoredFileOverTheExistingOne()
         {
-            using (BAWebServiceStandIn server = RestoreTests.Server())
+            using (BAWebServiceStandIn server = RestoreTests.Server(false))
             {
                 string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs", "letter.txt");
                 Directory.CreateDirectory(stored);
