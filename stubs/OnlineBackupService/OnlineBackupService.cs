@@ -10,6 +10,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client;
@@ -52,16 +53,26 @@ namespace OnlineBackupService
             channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
 
-            RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            AppStatusManager appStatus = new AppStatusManager(Path.Combine(folder, "AppStatus.xml"));
+            ProgressManager progress = new ProgressManager();
+            StatusMessages messages = new StatusMessages();
+            GuiServiceCommunication gui = new GuiServiceCommunication();
+            Reporting reporting = new Reporting(Path.Combine(folder, "Reports.xml"));
+            TasksManager tasks = new TasksManager(Path.Combine(folder, "Tasks.dat"));
+            Backuper backuper = new Backuper(tasks, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
+            RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(logging), typeof(IBackuper).Name);
-            RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
+            RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
+            RemotingServices.Marshal(appStatus, typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
-            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(reporting, typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
-            RemotingServices.Marshal(new TasksManager(Path.Combine(folder, "Tasks.dat")), typeof(ITasksManager).Name);
+            RemotingServices.Marshal(tasks, typeof(ITasksManager).Name);
+            RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
+            RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
+            RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
         }
 
         protected override void OnStop()

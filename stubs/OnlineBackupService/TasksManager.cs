@@ -254,7 +254,7 @@ namespace OnlineBackupService
         /// <summary>
         /// Whether the task's filter lets the file through.
         /// </summary>
-        private static bool Takes(ScheduleTask task, string file)
+        internal static bool Takes(ScheduleTask task, string file)
         {
             if (task.FilterType == DataFilterType.None)
             {

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
+using DalnoVan.Entities.Settings;
 using DalnoVan.WebService.BAService;
 
 namespace DalnoVan.Common.Entities.Settings
@@ -35,6 +36,8 @@ namespace DalnoVan.Common.Entities.Settings
             };
             RetentionValue = 30;
             RestoreDirectory = Path.Combine(TempDirectory, "Restore");
+            TempDirectoryPath = TempDirectory;
+            FolderLevelMailBatchSize = 100;
         }
 
         public Account Account { get; set; }
@@ -151,6 +154,47 @@ namespace DalnoVan.Common.Entities.Settings
         /// The restore sums up the size of what it restores before it starts.
         /// </summary>
         public bool CalculateRestoreSize { get; set; }
+
+        // Plugins: switched on in the options pages, set up by PluginsHelper.InitPlugins.
+        public bool ActivateExchange { get; set; }
+        public bool ActivateSQLServer { get; set; }
+        public bool ActivateMAPI { get; set; }
+        public bool PluginExchangeAutoFinalize { get; set; }
+        public SqlServerSettings[] SqlServers { get; set; }
+
+        /// <summary>
+        /// Folder under which the plugins keep their temporary files ("BAPlugins").
+        /// </summary>
+        public string TempDirectoryPath { get; set; }
+
+        public int FolderLevelMailBatchSize { get; set; }
+        public string Exchange2007AdminAccount { get; set; }
+        public bool RemoteMAPI { get; set; }
+        public string RemoteExchangeServer { get; set; }
+
+        /// <summary>
+        /// Steps of this run's plugin set-up that finished; not stored.
+        /// </summary>
+        [XmlIgnore]
+        public bool PluginsReady { get; set; }
+        [XmlIgnore]
+        public bool PluginReadyExchange { get; set; }
+        [XmlIgnore]
+        public bool PluginReadySQLServer { get; set; }
+        [XmlIgnore]
+        public bool PluginReadySystemState { get; set; }
+        [XmlIgnore]
+        public bool PluginReadyMAPI { get; set; }
+
+        /// <summary>
+        /// Set by the options pages when their plugin's settings changed; not stored.
+        /// </summary>
+        [XmlIgnore]
+        public bool ExchangeSettingsChanged { get; set; }
+        [XmlIgnore]
+        public bool SQLSettingsChanged { get; set; }
+        [XmlIgnore]
+        public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
         /// Set when the settings file was missing and these are the defaults.
