@@ -128,16 +128,29 @@ namespace OnlineBackupService
         }
 
         /// <summary>
+        /// The client hears "restore-started" and "restore-finished" and the restore is reported.
         /// Nobody can be asked from here yet, so an existing file under the Ask rule gets the answer
         /// the client gives when it cannot prompt: No.
         /// </summary>
         public void StartRestore(RestoreTask task, string rootNodeName)
         {
+            appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true });
+            messages.Add("restore-started", rootNodeName);
             Run("Restore", delegate
             {
-                RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
-                    path => new OverWriteState(OverWriteStatus.No, false));
-                return engine.Restore(task).Length + " file(s) restored";
+                try
+                {
+                    RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
+                        path => new OverWriteState(OverWriteStatus.No, false));
+                    string summary = engine.Restore(task).Length + " file(s) restored";
+                    reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Restore, TaskName = rootNodeName, Message = summary });
+                    return summary;
+                }
+                finally
+                {
+                    appStatus.Set(new AppStatus());
+                    messages.Add("restore-finished", rootNodeName);
+                }
             });
         }
 

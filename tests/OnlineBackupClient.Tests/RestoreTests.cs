@@ -12,6 +12,7 @@ using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Reporter;
 using DalnoVan.ResourceModel;
 using DalnoVan.Service.Communication;
 using DalnoVan.WebService.BAService;
@@ -125,7 +126,7 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class RestoreServiceTests
     {
-        /// <summary>The service stand-in fetches the newest stored version and overwrites the file found there.</summary>
+        /// <summary>The service stand-in fetches the newest stored version, overwrites the file found there and reports the restore.</summary>
         [Fact]
         public void ServiceRestoresAStoredFileOverTheExistingOne()
         {
@@ -168,6 +169,13 @@ namespace OnlineBackupClient.Tests
                         Thread.Sleep(100);
                     }
                     Assert.Equal("two", File.ReadAllText(restored));
+                    ReportEvent report = null;
+                    for (int i = 0; i < 100 && report == null; i++)
+                    {
+                        Thread.Sleep(100);
+                        report = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Find(r => r.Type == ReportType.Restore);
+                    }
+                    Assert.Equal("1 file(s) restored", report.Message);
                 }
                 finally
                 {
