@@ -1,4 +1,5 @@
 using System;
+using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Service.Communication;
 using DalnoVan.WebService.BAService;
 
@@ -11,6 +12,7 @@ namespace DalnoVan.ResourceModel
     public class Computer : Resource
     {
         private ServerFolders folders;
+        private ServerMAPIResources mapi;
 
         public Computer(string name)
         {
@@ -29,6 +31,17 @@ namespace DalnoVan.ResourceModel
                 }
                 return folders;
             }
+        }
+
+        /// <summary>The stored mailboxes; loaded by MapiClientRefresh.</summary>
+        public ServerMAPIResources MAPI
+        {
+            get { return mapi ?? (mapi = new ServerMAPIResources(Name)); }
+        }
+
+        public void MapiClientRefresh(ServiceSettings settings)
+        {
+            MAPI.Refresh(settings);
         }
 
         public override void Delete(DeleteCriteria criteria)

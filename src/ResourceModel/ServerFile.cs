@@ -19,6 +19,8 @@ namespace DalnoVan.ResourceModel
         public FileVersion[] Versions;
         public int RetentionValue;
         public bool IsLastVersionPending;
+        /// <summary>The mailbox item this file stands for, if any.</summary>
+        public MAPIBaseNode MAPI;
         private readonly long size;
 
         /// <summary>A file from its full server name, e.g. "PC\C_ROOT\Docs\a.txt".</summary>
@@ -27,10 +29,24 @@ namespace DalnoVan.ResourceModel
             string[] parts = fullName.Replace(@"\\", @"\").Trim('\\').Split('\\');
             Computer = parts[0];
             FileName = parts[parts.Length - 1];
-            Directory = @"\" + string.Join(@"\", parts, 1, parts.Length - 2);
+            Directory = @"\" + string.Join(@"\", parts, 1, Math.Max(parts.Length - 2, 0));
             Name = FileName;
             this.size = size;
             Versions = versions ?? new FileVersion[0];
+        }
+
+        /// <summary>A stored mailbox item as a file of its stored folder, carrying the item.</summary>
+        public ServerFile(MAPIBaseNode mapi, FileVersion[] versions)
+            : this(Describe(mapi), 0, versions)
+        {
+            MAPI = mapi;
+        }
+
+        private static string Describe(MAPIBaseNode mapi)
+        {
+            ServerMAPIResources.ServerItemFolderDescription folder;
+            ServerMAPIResources.MapiObjectsDescription.TryGetValue(mapi.ID ?? string.Empty, out folder);
+            return folder == null ? mapi.Text : folder.Computer + @"\" + folder.ServerFolder + @"\Folders\" + folder.FileName;
         }
 
         internal ServerFile(RemoteFile file)

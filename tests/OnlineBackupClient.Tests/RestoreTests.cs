@@ -80,6 +80,30 @@ namespace OnlineBackupClient.Tests
         }
 
         [Fact]
+        public void StoredMailboxesBecomeTheMapiRestoreTreeOnlyWhileMapiIsActivated()
+        {
+            using (BAWebServiceStandIn server = Server())
+            {
+                File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"),
+                    "<files><file path='MAPI\\john\\Folders\\Inbox.dat'>" +
+                    "<version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='5' />" +
+                    "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-02T09:00:00Z' size='7' /></file></files>");
+                Computer computer = new Computer("ANNA-PC");
+                computer.MapiClientRefresh(new ServiceSettings { ActivateMAPI = false });
+                Assert.Empty(computer.MAPI);
+                computer.MapiClientRefresh(new ServiceSettings { ActivateMAPI = true });
+                Assert.Null(computer.MAPI.Error);
+
+                System.Windows.Forms.TreeNode root = new DalnoVan.Plugins.MAPI.MAPIBackend(0, null, null, null, false, null).GetRestoreItems(computer.MAPI.ExplorerTree);
+                Assert.Equal("ANNA-PC", ((MAPIRootNode)root.Tag).ServerName);
+                MAPIFolderNode inbox = (MAPIFolderNode)root.Nodes[0].Nodes[0].Tag;
+                Assert.Equal("john", root.Nodes[0].Text);
+                Assert.Equal(7, inbox.SizeBytes);
+                Assert.Equal(@"ANNA-PC\MAPI\john\Folders\Inbox.dat", new ServerFile(inbox, new FileVersion[0]).FullName);
+            }
+        }
+
+        [Fact]
         public void RestoreWritesTheChosenVersionBackByTheOverwriteRule()
         {
             using (BAWebServiceStandIn server = Server())
