@@ -18,6 +18,11 @@ namespace DalnoVan.Remoting.Client.Factory
         {
         }
 
+        public static AccountEngine Instance
+        {
+            get { return Singleton<AccountEngine>.Instance; }
+        }
+
         /// <summary>
         /// The account info as of the last RefreshAccount or service notice; null when the service had none.
         /// </summary>
