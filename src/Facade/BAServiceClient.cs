@@ -342,7 +342,7 @@ namespace DalnoVan.Facade
                 service = DalnoVan.Known.Objects.Framework.Singleton<DalnoVan.Remoting.Client.Factory.FactoryManager>.Instance.RemoteObjectsFactory.ClientCommunication;
                 if (RemotingServices.GetLifetimeService((MarshalByRefObject)service) != null) BAClientSponsor.Register((MarshalByRefObject)service);
                 subject = this;
-                observer = DalnoVan.Backuper.BackupService.Instance;
+                this.observer = DalnoVan.Backuper.BackupService.Instance;
                 Attach((IObserver)this.observer);
                 this.observer.Attach(this);
                 new Thread(() => ServicePollManager(service)) { IsBackground = true, Name = "ServicePollManager" }.Start();
