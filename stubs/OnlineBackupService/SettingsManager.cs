@@ -9,6 +9,12 @@ namespace OnlineBackupService
     {
         private readonly object sync = new object();
 
+        public SettingsManager()
+        {
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            settings.StartedWithoutAccountName = string.IsNullOrEmpty(settings.Account.UserName);
+        }
+
         public ServiceSettings Settings
         {
             get

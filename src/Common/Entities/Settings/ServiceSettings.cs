@@ -68,6 +68,17 @@ namespace DalnoVan.Common.Entities.Settings
         public string Language { get; set; }
 
         /// <summary>
+        /// Set by the service when it started with no account name, so the client registers first.
+        /// </summary>
+        [XmlIgnore]
+        public bool StartedWithoutAccountName { get; set; }
+
+        /// <summary>
+        /// When sign-in first failed, DateTime.MinValue after a successful one.
+        /// </summary>
+        public DateTime FirstFailedLoginDate { get; set; }
+
+        /// <summary>
         /// Set when the settings file was missing and these are the defaults.
         /// </summary>
         [XmlIgnore]

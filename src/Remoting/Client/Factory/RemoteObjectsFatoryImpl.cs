@@ -26,7 +26,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private ILogging logging;
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
-        private IEMailService eMailService;
+        private EMailServiceProxy eMailService;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -117,7 +117,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public IEMailService EMailService
         {
-            get { return Remote(ref eMailService); }
+            get { return Proxy<IEMailService, EMailServiceProxy>(ref eMailService, url => new EMailServiceProxy(url)); }
         }
     }
 }

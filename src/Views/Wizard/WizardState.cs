@@ -1,0 +1,12 @@
+namespace DalnoVan.Views.Wizard
+{
+    /// <summary>
+    /// Where the active step lies in the wizard.
+    /// </summary>
+    public enum WizardState
+    {
+        FirstStep,
+        InProgress,
+        LastStep
+    }
+}

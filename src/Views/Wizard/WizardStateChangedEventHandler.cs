@@ -1,0 +1,4 @@
+namespace DalnoVan.Views.Wizard
+{
+    public delegate void WizardStateChangedEventHandler(object sender, WizardStateChangedEventArgs e);
+}
