@@ -124,18 +124,18 @@ namespace BAWebService
                 throw new SoapFault("Unknown operation");
             }
             XmlNode token = request.SelectSingleNode("/soap:Envelope/soap:Header/wsse:Security/wsse:UsernameToken", ns);
-            if (token == null)
+            // The version is asked for before sign-in (RegistrationWizardModel.WebServiceVersion).
+            bool anonymous = call.LocalName == "GetVersion";
+            if (token == null && !anonymous)
             {
                 throw new SoapFault("BAWS015001: No user name token in the request");
             }
-            string userName = token.SelectSingleNode("wsse:Username", ns).InnerText;
-            XmlNode password = token.SelectSingleNode("wsse:Password", ns);
 
             object[] arguments = (object[])operation.Request.Deserialize(new XmlNodeReader(call));
             object result;
             lock (store)
             {
-                XElement account = store.Authenticate(userName, password == null ? null : password.InnerText);
+                XElement account = token == null ? null : store.Authenticate(token.SelectSingleNode("wsse:Username", ns).InnerText, PasswordOf(token, ns));
                 WebMethods methods = new WebMethods(store, account);
                 MethodInfo implementation = typeof(WebMethods).GetMethod(operation.Method.Name, operation.ParameterTypes);
                 result = implementation.Invoke(methods, arguments);
@@ -151,6 +151,12 @@ namespace BAWebService
                 writer.WriteEndElement();
             }
             return "<?xml version=\"1.0\" encoding=\"utf-8\"?>" + text;
+        }
+
+        private static string PasswordOf(XmlNode token, XmlNamespaceManager ns)
+        {
+            XmlNode password = token.SelectSingleNode("wsse:Password", ns);
+            return password == null ? null : password.InnerText;
         }
 
         private static string Fault(string code, string message)

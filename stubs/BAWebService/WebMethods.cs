@@ -28,8 +28,9 @@ namespace BAWebService
 
         public bool CheckServer(string clientVersion)
         {
+            // A product version may carry build metadata after '+', e.g. "1.0.0+4f2a9c1".
             Version version;
-            return Version.TryParse(clientVersion, out version);
+            return Version.TryParse(clientVersion.Split('+')[0], out version);
         }
 
         public string GetVersion()

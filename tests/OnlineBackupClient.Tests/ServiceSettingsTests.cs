@@ -13,6 +13,7 @@ using Xunit;
 
 namespace OnlineBackupClient.Tests
 {
+    [Collection("OnlineBackupService")]
     public class ServiceSettingsTests
     {
         [Fact]

@@ -1,0 +1,115 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceProcess;
+using System.Windows.Forms;
+using System.Xml;
+using DalnoVan;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Forms;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Views.Wizard;
+using DalnoVan.Views.Wizard.RegistrationWizard;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    [Collection("OnlineBackupService")]
+    public class RegistrationWizardTests
+    {
+        private const string Accounts =
+            "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
+
+        /// <summary>
+        /// Runs the wizard in its form against the service and server stand-ins: sign-in registers
+        /// this computer and leads to the key step; a key whose confirmation differs keeps the
+        /// wizard there; Back returns; Cancel closes the form and the wizard.
+        /// </summary>
+        [Fact]
+        public void SignInRegistersTheComputerAndAKeyMustBeConfirmedBeforeTheLastStep()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
+            string file = Path.Combine(folder, "ServiceSettings.xml");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(file);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+            probe.Stop();
+            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            xml.Save(file);
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+
+            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            try
+            {
+                service.Start();
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                RemoteServiceSettings.Load();
+                RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
+
+                RegistrationWizardController wizard = new RegistrationWizardController();
+                string[] steps = new string[6];
+                Exception failure = null;
+                Application.Idle += Drive;
+                DialogResult result = wizard.StartRegistration();
+
+                Assert.Null(failure);
+                Assert.Equal(DialogResult.Cancel, result);
+                Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
+                Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
+                Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
+                Assert.False(wizard.IsInProgress);
+                Assert.Equal(WizardStateEnum.Closed, UpdateRules.Instance.RegistrationWizardState);
+
+                void Drive(object sender, EventArgs e)
+                {
+                    Application.Idle -= Drive;
+                    try
+                    {
+                        steps[0] = Controller.ActiveView;
+                        wizard.NavigateNextView();
+                        steps[1] = Controller.ActiveView;
+                        IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
+                        account.UserName = "demo";
+                        account.Password = "demo";
+                        wizard.NavigateNextView();
+                        steps[2] = Controller.ActiveView;
+
+                        IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
+                        key.EncryptionKey = "my secret key";
+                        key.textBoxConfirmKey.Text = "my secret kez";
+                        key.KeyReminder = "the usual one";
+                        wizard.NavigateNextView();
+                        steps[3] = Controller.ActiveView;
+                        key.textBoxConfirmKey.Text = "my secret key";
+                        wizard.NavigateNextView();
+                        steps[4] = Controller.ActiveView;
+                        wizard.NavigatePrevView();
+                        steps[5] = Controller.ActiveView;
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                    }
+                    wizard.CancelRegistration();
+                }
+            }
+            finally
+            {
+                service.Stop();
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                server.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
