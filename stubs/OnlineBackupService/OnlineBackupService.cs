@@ -12,6 +12,7 @@ using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Utils.System;
 
@@ -52,11 +53,15 @@ namespace OnlineBackupService
             ChannelServices.RegisterChannel(channel, false);
 
             RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
-            RemotingServices.Marshal(new Logging(Path.Combine(folder, "Logs.xml")), typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(), typeof(IBackuper).Name);
+            Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            RemotingServices.Marshal(logging, typeof(ILogging).Name);
+            RemotingServices.Marshal(new Backuper(logging), typeof(IBackuper).Name);
             RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
             RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
+            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
+            RemotingServices.Marshal(new TasksManager(Path.Combine(folder, "Tasks.dat")), typeof(ITasksManager).Name);
         }
 
         protected override void OnStop()

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using System.Xml.Serialization;
 using DalnoVan.WebService.BAService;
 
@@ -20,6 +21,20 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            UpdateAutomatically = true;
+            UsePrivileges = true;
+            VSSEnabled = true;
+            BandwidthUsage = 100;
+            BandwidthUsageLimitationOfficeStartHour = 9;
+            BandwidthUsageLimitationOfficeEndHour = 17;
+            AllowedScriptExtensions = new[] { "bat", "cmd", "exe" };
+            DefaultFilters = new[]
+            {
+                new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" },
+                new FilterItem { Type = FilterItemType.PathPattern, Content = @"*\Temp\*" }
+            };
+            RetentionValue = 30;
+            RestoreDirectory = Path.Combine(TempDirectory, "Restore");
         }
 
         public Account Account { get; set; }
@@ -66,6 +81,76 @@ namespace DalnoVan.Common.Entities.Settings
         /// The client's language code, e.g. "EN".
         /// </summary>
         public string Language { get; set; }
+
+        public bool SendBackupStatusReport { get; set; }
+
+        public bool SendRestoreStatusReport { get; set; }
+
+        public bool UpdateAutomatically { get; set; }
+
+        /// <summary>
+        /// Backs up and restores with the backup and restore privileges.
+        /// </summary>
+        public bool UsePrivileges { get; set; }
+
+        /// <summary>
+        /// Also writes the log to the system's event log.
+        /// </summary>
+        public bool LogReports { get; set; }
+
+        public bool VSSEnabled { get; set; }
+
+        /// <summary>
+        /// Share of the bandwidth the backup may use, in percent (10 to 100).
+        /// </summary>
+        public int BandwidthUsage { get; set; }
+
+        /// <summary>
+        /// Limits the bandwidth only from the office start hour to the office end hour.
+        /// </summary>
+        public bool LimitBandwidthUsageDuringOfficeHoursOnly { get; set; }
+
+        public int BandwidthUsageLimitationOfficeStartHour { get; set; }
+
+        public int BandwidthUsageLimitationOfficeEndHour { get; set; }
+
+        /// <summary>
+        /// Set when the change of TempDirectory, Diagnostics or LogReports is not applied yet
+        /// (the service takes it at its restart).
+        /// </summary>
+        [XmlIgnore]
+        public bool TempDirectoryChanged { get; set; }
+
+        [XmlIgnore]
+        public bool DiagnosticsChanged { get; set; }
+
+        [XmlIgnore]
+        public bool LogReportsChanged { get; set; }
+
+        /// <summary>
+        /// Extensions (without the dot) of the files a task may run before and after its backup.
+        /// </summary>
+        public string[] AllowedScriptExtensions { get; set; }
+
+        /// <summary>
+        /// Days stored versions are kept; 0 keeps them permanently.
+        /// </summary>
+        public int RetentionValue { get; set; }
+
+        /// <summary>
+        /// The files a new task leaves out.
+        /// </summary>
+        public FilterItem[] DefaultFilters { get; set; }
+
+        /// <summary>
+        /// Folder under which a restore to the default location makes a folder named after the date.
+        /// </summary>
+        public string RestoreDirectory { get; set; }
+
+        /// <summary>
+        /// The restore sums up the size of what it restores before it starts.
+        /// </summary>
+        public bool CalculateRestoreSize { get; set; }
 
         /// <summary>
         /// Set by the service when it started with no account name, so the client registers first.

@@ -23,10 +23,13 @@ namespace DalnoVan.Remoting.Client.Factory
         private readonly object sync = new object();
         private SettingsManagerProxy settingsManager;
         private AppStatusManagerProxy appStatusManager;
-        private ILogging logging;
+        private LoggingProxy logging;
         private IBackuper backuper;
         private IAccountInfoManager accountInfoManager;
         private EMailServiceProxy eMailService;
+        private ReportingProxy reporting;
+        private MessageNotificationManagerProxy messageNotificationManager;
+        private TasksManagerProxy tasksManager;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -102,7 +105,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public ILogging Logging
         {
-            get { return Remote(ref logging); }
+            get { return Proxy<ILogging, LoggingProxy>(ref logging, url => new LoggingProxy(url)); }
         }
 
         public IBackuper Backuper
@@ -118,6 +121,21 @@ namespace DalnoVan.Remoting.Client.Factory
         public IEMailService EMailService
         {
             get { return Proxy<IEMailService, EMailServiceProxy>(ref eMailService, url => new EMailServiceProxy(url)); }
+        }
+
+        public IReporting Reporting
+        {
+            get { return Proxy<IReporting, ReportingProxy>(ref reporting, url => new ReportingProxy(url)); }
+        }
+
+        public IMessageNotificationManager MessageNotificationManager
+        {
+            get { return Proxy<IMessageNotificationManager, MessageNotificationManagerProxy>(ref messageNotificationManager, url => new MessageNotificationManagerProxy(url)); }
+        }
+
+        public ITasksManager TasksManager
+        {
+            get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
         }
     }
 }
