@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceProcess;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
@@ -25,7 +26,8 @@ namespace OnlineBackupClient.Tests
         /// <summary>
         /// Runs the wizard in its form against the service and server stand-ins: sign-in registers
         /// this computer and leads to the key step; a key whose confirmation differs keeps the
-        /// wizard there; Back returns; Cancel closes the form and the wizard.
+        /// wizard there; Back returns; Cancel closes the form and the wizard. A password reminder
+        /// request reaches the service and its sent event the client.
         /// </summary>
         [Fact]
         public void SignInRegistersTheComputerAndAKeyMustBeConfirmedBeforeTheLastStep()
@@ -69,6 +71,14 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
                 Assert.False(wizard.IsInProgress);
                 Assert.Equal(WizardStateEnum.Closed, UpdateRules.Instance.RegistrationWizardState);
+
+                // "Forgot your password?": the service leaves the request in its outbox and the
+                // client's handler runs when the service reports it sent.
+                ManualResetEvent sent = new ManualResetEvent(false);
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
+                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
 
                 void Drive(object sender, EventArgs e)
                 {
