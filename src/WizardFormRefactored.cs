@@ -74,7 +74,6 @@ namespace DalnoVan
             btnCancel.Bounds = new Rectangle(608, 12, 100, 25);
             btnCancel.Click += delegate { presenter.OnCancel(); };
             buttonPanel.Dock = DockStyle.Bottom;
-            buttonPanel.Height = 48;
             buttonPanel.Size = new Size(720, 48);
             buttonPanel.Controls.Add(btnBack);
             buttonPanel.Controls.Add(btnNext);
