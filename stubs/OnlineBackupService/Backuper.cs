@@ -1,13 +1,18 @@
-// Part of the stand-in for the local backup service: its backup engine. Restores, retention deletes
-// and retention changes run on a worker thread against the server stand-in and are logged.
+// Part of the stand-in for the local backup service: its backup engine. A backup runs on its own
+// thread, one at a time; the service's status, the client's status messages and the progress follow
+// it, and its report is kept when it ends. Restores, retention deletes and retention changes run on
+// a worker thread against the server stand-in and are logged.
 using System;
 using System.Collections;
 using System.Threading;
 using DalnoVan.Backuper;
 using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Entities;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Reporter;
 using DalnoVan.ResourceModel;
 using DalnoVan.Service.Communication;
 using DalnoVan.WebService.BAService;
@@ -18,24 +23,134 @@ namespace OnlineBackupService
 
     internal class Backuper : RemoteObject, IBackuper
     {
+        private readonly object sync = new object();
+        private readonly TasksManager tasks;
+        private readonly string statePath;
+        private readonly ProgressManager progress;
+        private readonly StatusMessages messages;
+        private readonly AppStatusManager appStatus;
+        private readonly GuiServiceCommunication gui;
         private readonly ILogging logging;
+        private readonly Reporting reporting;
+        private BackupRun running;
 
-        public Backuper(ILogging logging)
+        /// <param name="statePath">The BackupState.xml file.</param>
+        public Backuper(TasksManager tasks, string statePath, ProgressManager progress, StatusMessages messages,
+            AppStatusManager appStatus, GuiServiceCommunication gui, ILogging logging, Reporting reporting)
         {
+            this.tasks = tasks;
+            this.statePath = statePath;
+            this.progress = progress;
+            this.messages = messages;
+            this.appStatus = appStatus;
+            this.gui = gui;
             this.logging = logging;
+            this.reporting = reporting;
+        }
+
+        public bool IsRunning
+        {
+            get
+            {
+                lock (sync)
+                {
+                    return running != null;
+                }
+            }
+        }
+
+        public void StartBackup(string taskName)
+        {
+            ScheduleTask task = tasks.GetTaskByName(taskName);
+            if (task == null)
+            {
+                logging.LogError("There is no backup task " + taskName + ".", null);
+                return;
+            }
+            ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
+            BackupRun run = new BackupRun(task, server, new BackupState(statePath), progress, logging);
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    logging.LogWarning("The backup of task " + taskName + " did not start: another job is running.", null);
+                    return;
+                }
+                running = run;
+                tasks.CurrentTaskName = taskName;
+            }
+            appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
+            messages.Add("backup-started", taskName);
+            Thread thread = new Thread(() => RunBackup(run, task));
+            thread.IsBackground = true;
+            thread.Start();
+        }
+
+        public void CancelProcess(BackuperCancelReason reason)
+        {
+            lock (sync)
+            {
+                if (running != null)
+                {
+                    running.Cancel();
+                    logging.LogInformation("The running job is cancelled (" + reason + ").");
+                }
+            }
+        }
+
+        private void RunBackup(BackupRun run, ScheduleTask task)
+        {
+            string taskName = task.TaskName;
+            string summary;
+            try
+            {
+                summary = run.Run();
+            }
+            catch (Exception ex)
+            {
+                summary = "The backup of task " + taskName + " failed: " + ex.Message;
+                logging.LogError(summary, ex);
+            }
+            reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Backup, TaskId = task.ID, TaskName = taskName, Message = summary });
+            lock (sync)
+            {
+                running = null;
+                tasks.CurrentTaskName = null;
+            }
+            appStatus.Set(new AppStatus());
+            messages.Add("backup-finished", taskName);
+            if (task.IsShutDownComputerChecked || gui.IsShutdownChecked())
+            {
+                // This stand-in does not turn the computer off; it notes the request.
+                logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");
+            }
         }
 
         /// <summary>
+        /// The client hears "restore-started" and "restore-finished" and the restore is reported.
         /// Nobody can be asked from here yet, so an existing file under the Ask rule gets the answer
         /// the client gives when it cannot prompt: No.
         /// </summary>
         public void StartRestore(RestoreTask task, string rootNodeName)
         {
+            appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true });
+            messages.Add("restore-started", rootNodeName);
             Run("Restore", delegate
             {
-                RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
-                    path => new OverWriteState(OverWriteStatus.No, false));
-                return engine.Restore(task).Length + " file(s) restored";
+                try
+                {
+                    RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
+                        path => new OverWriteState(OverWriteStatus.No, false));
+                    string summary = engine.Restore(task).Length + " file(s) restored";
+                    reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Restore, TaskName = rootNodeName, Message = summary });
+                    return summary;
+                }
+                finally
+                {
+                    appStatus.Set(new AppStatus());
+                    messages.Add("restore-finished", rootNodeName);
+                }
             });
         }
 

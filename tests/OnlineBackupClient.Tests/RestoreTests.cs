@@ -12,6 +12,7 @@ using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Reporter;
 using DalnoVan.ResourceModel;
 using DalnoVan.Service.Communication;
 using DalnoVan.WebService.BAService;
@@ -33,12 +34,16 @@ namespace OnlineBackupClient.Tests
             "<file path='C_ROOT\\Docs\\Photos\\new.jpg'><version number='1' dateCreated='2024-05-20T12:00:00Z' dateChanged='2024-05-20T12:00:00Z' size='9' pending='true' /></file>" +
             "</files>";
 
-        internal static BAWebServiceStandIn Server()
+        /// <summary>The stand-in holding anna's files; this process's CommunicationService signs in to it when asked.</summary>
+        internal static BAWebServiceStandIn Server(bool signIn = true)
         {
             BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
             Directory.CreateDirectory(Path.Combine(server.DataFolder, "anna"));
             File.WriteAllText(Path.Combine(Path.Combine(server.DataFolder, "anna"), "ANNA-PC.xml"), Files);
-            CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+            if (signIn)
+            {
+                CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+            }
             return server;
         }
 
@@ -71,6 +76,30 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(new[] { 2 }, ((ServerFile)docs.Files[0]).Versions.Select(v => v.versionNumber));
                 Assert.True(docs.Files.Modified);
                 Assert.False(docs.Folders.Modified);
+            }
+        }
+
+        [Fact]
+        public void StoredMailboxesBecomeTheMapiRestoreTreeOnlyWhileMapiIsActivated()
+        {
+            using (BAWebServiceStandIn server = Server())
+            {
+                File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"),
+                    "<files><file path='MAPI\\john\\Folders\\Inbox.dat'>" +
+                    "<version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='5' />" +
+                    "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-02T09:00:00Z' size='7' /></file></files>");
+                Computer computer = new Computer("ANNA-PC");
+                computer.MapiClientRefresh(new ServiceSettings { ActivateMAPI = false });
+                Assert.Empty(computer.MAPI);
+                computer.MapiClientRefresh(new ServiceSettings { ActivateMAPI = true });
+                Assert.Null(computer.MAPI.Error);
+
+                System.Windows.Forms.TreeNode root = new DalnoVan.Plugins.MAPI.MAPIBackend(0, null, null, null, false, null).GetRestoreItems(computer.MAPI.ExplorerTree);
+                Assert.Equal("ANNA-PC", ((MAPIRootNode)root.Tag).ServerName);
+                MAPIFolderNode inbox = (MAPIFolderNode)root.Nodes[0].Nodes[0].Tag;
+                Assert.Equal("john", root.Nodes[0].Text);
+                Assert.Equal(7, inbox.SizeBytes);
+                Assert.Equal(@"ANNA-PC\MAPI\john\Folders\Inbox.dat", new ServerFile(inbox, new FileVersion[0]).FullName);
             }
         }
 
@@ -121,11 +150,11 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class RestoreServiceTests
     {
-        /// <summary>The service stand-in fetches the newest stored version and overwrites the file found there.</summary>
+        /// <summary>The service stand-in fetches the newest stored version, overwrites the file found there and reports the restore.</summary>
         [Fact]
         public void ServiceRestoresAStoredFileOverTheExistingOne()
         {
-            using (BAWebServiceStandIn server = RestoreTests.Server())
+            using (BAWebServiceStandIn server = RestoreTests.Server(false))
             {
                 string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs", "letter.txt");
                 Directory.CreateDirectory(stored);
@@ -164,6 +193,13 @@ namespace OnlineBackupClient.Tests
                         Thread.Sleep(100);
                     }
                     Assert.Equal("two", File.ReadAllText(restored));
+                    ReportEvent report = null;
+                    for (int i = 0; i < 100 && report == null; i++)
+                    {
+                        Thread.Sleep(100);
+                        report = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Find(r => r.Type == ReportType.Restore);
+                    }
+                    Assert.Equal("1 file(s) restored", report.Message);
                 }
                 finally
                 {

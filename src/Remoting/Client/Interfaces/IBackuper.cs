@@ -1,3 +1,4 @@
+using DalnoVan.Backuper;
 using DalnoVan.Common;
 using DalnoVan.WebService.BAService;
 
@@ -10,6 +11,16 @@ namespace DalnoVan.Remoting.Client.Interfaces
     /// </summary>
     public interface IBackuper
     {
+        /// <summary>
+        /// Starts the backup of the named task unless a job is running.
+        /// </summary>
+        void StartBackup(string taskName);
+
+        /// <summary>
+        /// Stops the running job after the file under way.
+        /// </summary>
+        void CancelProcess(BackuperCancelReason reason);
+
         /// <summary>Restores the task's files in the background; rootNodeName names an imported local backup's root.</summary>
         void StartRestore(RestoreTask task, string rootNodeName);
 

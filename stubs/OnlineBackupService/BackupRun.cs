@@ -1,0 +1,201 @@
+// Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
+// that changed since its last stored version is sent to the server as a new version; the progress
+// goes to the ProgressManager.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Entities.Progress;
+using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.ResourceModel;
+using DalnoVan.Utils.Text;
+
+namespace OnlineBackupService
+{
+    internal class BackupRun
+    {
+        private const string LineFormat = "{0}: {1}";
+        private readonly ScheduleTask task;
+        private readonly ServerFiles server;
+        private readonly BackupState state;
+        private readonly ProgressManager progress;
+        private readonly ILogging logging;
+        private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
+        private volatile bool cancelled;
+
+        public BackupRun(ScheduleTask task, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
+        {
+            this.task = task;
+            this.server = server;
+            this.state = state;
+            this.progress = progress;
+            this.logging = logging;
+        }
+
+        public void Cancel()
+        {
+            cancelled = true;
+        }
+
+        /// <summary>
+        /// Runs the backup; returns its summary, which also goes to the log.
+        /// </summary>
+        public string Run()
+        {
+            data.StartTime = DateTime.Now;
+            data.CurrentSpeed = "-";
+            progress.Reset();
+            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", task.TaskName), Progress = Snapshot() });
+
+            List<FileInfo> files = TakenFiles();
+            data.TotalFiles = files.Count;
+            data.TotalBytes = files.Sum(f => f.Length);
+            string folder = null;
+            foreach (FileInfo file in files)
+            {
+                if (cancelled)
+                {
+                    break;
+                }
+                if (file.DirectoryName != folder)
+                {
+                    folder = file.DirectoryName;
+                    progress.Report(new ProgressData { Folder = new ProgressText(LineFormat, folder) });
+                }
+                progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.Start) });
+                data.CurrentProgress = 0;
+                data.CurrentFileProcessedBytes = 0;
+                Backup(file);
+                data.TotalProcessedFiles++;
+                data.TotalProcessedBytes += file.Length;
+                data.CurrentFileProcessedBytes = 0;
+                progress.Report(new ProgressData { Progress = Snapshot() });
+            }
+            state.Save();
+            string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", task.TaskName,
+                data.FullFileProcessedFiles, data.NoNeedFileProcessedFiles, data.SkippedFileProcessedFiles, cancelled ? ", cancelled" : string.Empty);
+            if (data.SkippedFileProcessedFiles > 0)
+            {
+                logging.LogWarning(summary, null);
+            }
+            else
+            {
+                logging.LogInformation(summary);
+            }
+            return summary;
+        }
+
+        private void Backup(FileInfo file)
+        {
+            string serverPath = ServerFiles.ServerPath(file.FullName);
+            progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
+            if (!state.IsChanged(serverPath, file))
+            {
+                data.NoNeedFileProcessedFiles++;
+                data.NoNeedFileProcessedBytes += file.Length;
+                data.CurrentProgress = 100;
+                return;
+            }
+            try
+            {
+                DateTime lastReport = DateTime.MinValue;
+                server.Store(file, sent =>
+                {
+                    data.CurrentFileProcessedBytes = sent;
+                    data.CurrentProgress = file.Length == 0 ? 100 : (int)(sent * 100 / file.Length);
+                    if ((DateTime.Now - lastReport).TotalMilliseconds >= 200)
+                    {
+                        lastReport = DateTime.Now;
+                        progress.Report(new ProgressData { Progress = Snapshot() });
+                    }
+                });
+                state.Stored(serverPath, file);
+                data.CurrentProgress = 100;
+                data.FullFileProcessedFiles++;
+                data.FullFileProcessedBytes += file.Length;
+                data.FullFileSendBytes += file.Length;
+                data.TotalSendBytes += file.Length;
+            }
+            catch (Exception ex)
+            {
+                data.SkippedFileProcessedFiles++;
+                data.SkippedFileProcessedBytes += file.Length;
+                logging.LogWarning("Could not store " + file.FullName, ex);
+            }
+        }
+
+        /// <summary>
+        /// The task's files and the files under its folders that its filter and hidden-files
+        /// setting take, each once, in path order.
+        /// </summary>
+        private List<FileInfo> TakenFiles()
+        {
+            List<string> taken = new List<string>();
+            Stack<string> pending = new Stack<string>(task.Files.Cast<ClientFile>().Select(f => f.OriginalName)
+                .Concat(task.Folders.Cast<ClientFolder>().Select(f => f.OriginalName)));
+            while (pending.Count > 0)
+            {
+                string item = pending.Pop();
+                try
+                {
+                    if (Directory.Exists(item))
+                    {
+                        foreach (string entry in Directory.GetFileSystemEntries(item))
+                        {
+                            if (task.ShowHiddenFiles || (File.GetAttributes(entry) & FileAttributes.Hidden) == 0)
+                            {
+                                pending.Push(entry);
+                            }
+                        }
+                    }
+                    else if (File.Exists(item) && TasksManager.Takes(task, item))
+                    {
+                        taken.Add(Path.GetFullPath(item));
+                    }
+                }
+                catch (Exception ex)
+                {
+                    if (!(ex is IOException || ex is UnauthorizedAccessException))
+                    {
+                        throw;
+                    }
+                    logging.LogWarning("Could not read " + item, ex);
+                }
+            }
+            return taken.Distinct(StringComparer.OrdinalIgnoreCase).OrderBy(p => p, StringComparer.Ordinal).Select(p => new FileInfo(p)).ToList();
+        }
+
+        /// <summary>
+        /// A copy of the counters, with the average speed of the bytes sent.
+        /// </summary>
+        private ProcessedSizeProgressData Snapshot()
+        {
+            double seconds = (DateTime.Now - data.StartTime).TotalSeconds;
+            long sent = data.TotalSendBytes + data.CurrentFileProcessedBytes;
+            if (seconds > 0)
+            {
+                data.CurrentSpeed = StringUtils.BytesToStr((long)(sent / seconds)) + "/s";
+            }
+            return new ProcessedSizeProgressData
+            {
+                StartTime = data.StartTime,
+                CurrentProgress = data.CurrentProgress,
+                CurrentFileProcessedBytes = data.CurrentFileProcessedBytes,
+                TotalFiles = data.TotalFiles,
+                TotalBytes = data.TotalBytes,
+                TotalProcessedFiles = data.TotalProcessedFiles,
+                TotalProcessedBytes = data.TotalProcessedBytes,
+                TotalSendBytes = data.TotalSendBytes,
+                FullFileProcessedFiles = data.FullFileProcessedFiles,
+                FullFileProcessedBytes = data.FullFileProcessedBytes,
+                FullFileSendBytes = data.FullFileSendBytes,
+                NoNeedFileProcessedFiles = data.NoNeedFileProcessedFiles,
+                NoNeedFileProcessedBytes = data.NoNeedFileProcessedBytes,
+                SkippedFileProcessedFiles = data.SkippedFileProcessedFiles,
+                SkippedFileProcessedBytes = data.SkippedFileProcessedBytes,
+                CurrentSpeed = data.CurrentSpeed
+            };
+        }
+    }
+}
