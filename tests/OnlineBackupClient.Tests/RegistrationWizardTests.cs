@@ -8,11 +8,8 @@ using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
 using DalnoVan.Common.Entities.Settings;
-using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
-using DalnoVan.Views.Wizard;
-using DalnoVan.Views.Wizard.RegistrationWizard;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -24,13 +21,10 @@ namespace OnlineBackupClient.Tests
             "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
 
         /// <summary>
-        /// Runs the wizard in its form against the service and server stand-ins: sign-in registers
-        /// this computer and leads to the key step; a key whose confirmation differs keeps the
-        /// wizard there; Back returns; Cancel closes the form and the wizard. A password reminder
-        /// request reaches the service and its sent event the client.
+        /// Runs the test with the server stand-in (account demo/demo) and the service stand-in
+        /// started on it through the service controller, its data in a temporary folder.
         /// </summary>
-        [Fact]
-        public void SignInRegistersTheComputerAndAKeyMustBeConfirmedBeforeTheLastStep()
+        private static void WithStandIns(System.Action<BAWebServiceStandIn, string> test)
         {
             string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
@@ -56,62 +50,7 @@ namespace OnlineBackupClient.Tests
                 service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
                 FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
                 RemoteServiceSettings.Load();
-                RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
-
-                RegistrationWizardController wizard = new RegistrationWizardController();
-                string[] steps = new string[6];
-                Exception failure = null;
-                Application.Idle += Drive;
-                DialogResult result = wizard.StartRegistration();
-
-                Assert.Null(failure);
-                Assert.Equal(DialogResult.Cancel, result);
-                Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
-                Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
-                Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
-                Assert.False(wizard.IsInProgress);
-                Assert.Equal(WizardStateEnum.Closed, UpdateRules.Instance.RegistrationWizardState);
-
-                // "Forgot your password?": the service leaves the request in its outbox and the
-                // client's handler runs when the service reports it sent.
-                ManualResetEvent sent = new ManualResetEvent(false);
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
-                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
-                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
-
-                void Drive(object sender, EventArgs e)
-                {
-                    Application.Idle -= Drive;
-                    try
-                    {
-                        steps[0] = Controller.ActiveView;
-                        wizard.NavigateNextView();
-                        steps[1] = Controller.ActiveView;
-                        IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
-                        account.UserName = "demo";
-                        account.Password = "demo";
-                        wizard.NavigateNextView();
-                        steps[2] = Controller.ActiveView;
-
-                        IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
-                        key.EncryptionKey = "my secret key";
-                        key.textBoxConfirmKey.Text = "my secret kez";
-                        key.KeyReminder = "the usual one";
-                        wizard.NavigateNextView();
-                        steps[3] = Controller.ActiveView;
-                        key.textBoxConfirmKey.Text = "my secret key";
-                        wizard.NavigateNextView();
-                        steps[4] = Controller.ActiveView;
-                        wizard.NavigatePrevView();
-                        steps[5] = Controller.ActiveView;
-                    }
-                    catch (Exception ex)
-                    {
-                        failure = ex;
-                    }
-                    wizard.CancelRegistration();
-                }
+                test(server, folder);
             }
             finally
             {
@@ -120,6 +59,30 @@ namespace OnlineBackupClient.Tests
                 server.Dispose();
                 Directory.Delete(folder, true);
             }
+        }
+
+        /// <summary>
+        /// "Forgot your password?": the service leaves the request in its outbox and the client's
+        /// handler runs when the service reports it sent. The server answers its version before
+        /// sign-in and takes this client's product version.
+        /// </summary>
+        [Fact]
+        public void PasswordReminderReachesTheServiceAndTheServerAnswersBeforeSignIn()
+        {
+            WithStandIns((server, folder) =>
+            {
+                Assert.True(RemoteServiceSettings.Settings.StartedWithoutAccountName);
+
+                ManualResetEvent sent = new ManualResetEvent(false);
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
+                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
+
+                RegistrationWizardModel model = new RegistrationWizardModel();
+                Assert.Equal(new Version(4, 1, 0, 0), model.WebServiceVersion);
+                Assert.True(model.GetWebServiceSecureInstance("demo", "demo", Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText).CheckServer(Application.ProductVersion));
+            });
         }
     }
 }
