@@ -27,7 +27,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private IBackuper backuper;
         private AccountInfoManagerProxy accountInfoManager;
         private SoftwareUpdaterProxy softwareUpdater;
-        private IEMailService eMailService;
+        private EMailServiceProxy eMailService;
         private IProgressManager progressManager;
         private GuiServiceCommunicationProxy guiServiceCommunication;
         private IClientCommunication clientCommunication;
@@ -124,7 +124,7 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public IEMailService EMailService
         {
-            get { return Remote(ref eMailService); }
+            get { return Proxy<IEMailService, EMailServiceProxy>(ref eMailService, url => new EMailServiceProxy(url)); }
         }
 
         public ISoftwareUpdater SoftwareUpdater
