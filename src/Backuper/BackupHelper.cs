@@ -1,9 +1,47 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
 using DalnoVan.Common;
 
 namespace DalnoVan.Backuper
 {
     public static class BackupHelper
     {
+        /// <summary>The file in each folder of a local backup that lists the versions of the folder's files.</summary>
+        public const string MetadataFileName = "metadata.xml";
+
+        /// <summary>
+        /// The versions of the files of a folder of a local backup (root\user\computer\...), by file name,
+        /// oldest first, from the folder's metadata file; none when it has none.
+        /// </summary>
+        public static Dictionary<string, List<LocalFileVersion>> ReadMetadata(string directoryPath, string localBackupRoot, string userName)
+        {
+            Dictionary<string, List<LocalFileVersion>> result = new Dictionary<string, List<LocalFileVersion>>();
+            string metadata = Path.Combine(directoryPath, MetadataFileName);
+            if (!File.Exists(metadata))
+            {
+                return result;
+            }
+            LocalFileVersion[] versions;
+            using (XmlReader reader = XmlReader.Create(metadata, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }))
+            {
+                versions = (LocalFileVersion[])new XmlSerializer(typeof(LocalFileVersion[])).Deserialize(reader);
+            }
+            foreach (LocalFileVersion version in versions.OrderBy(v => v.versionNumber))
+            {
+                string name = version.fullName.Substring(version.fullName.LastIndexOf('\\') + 1);
+                List<LocalFileVersion> list;
+                if (!result.TryGetValue(name, out list))
+                {
+                    result[name] = list = new List<LocalFileVersion>();
+                }
+                list.Add(version);
+            }
+            return result;
+        }
+
         /// <summary>
         /// Drops every plugin backend, so the plugins are set up again by the next InitPlugins.
         /// </summary>

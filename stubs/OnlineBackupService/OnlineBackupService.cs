@@ -80,6 +80,7 @@ namespace OnlineBackupService
             RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
             RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
             RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
+            RemotingServices.Marshal(new TreeViewLoader(), typeof(ITreeViewLoader).Name);
         }
 
         /// <summary>

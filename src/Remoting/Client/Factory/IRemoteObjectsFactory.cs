@@ -32,5 +32,7 @@ namespace DalnoVan.Remoting.Client.Factory
         IMessageNotificationManager MessageNotificationManager { get; }
 
         ITasksManager TasksManager { get; }
+
+        ITreeViewLoader TreeViewLoader { get; }
     }
 }

@@ -34,6 +34,7 @@ namespace DalnoVan.Remoting.Client.Factory
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
         private TasksManagerProxy tasksManager;
+        private ITreeViewLoader treeViewLoader;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -160,6 +161,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public ITasksManager TasksManager
         {
             get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
+        }
+
+        public ITreeViewLoader TreeViewLoader
+        {
+            get { return Remote(ref treeViewLoader); }
         }
     }
 }
