@@ -14,5 +14,11 @@ namespace DalnoVan.ResourceModel
         }
 
         public string OriginalName { get; private set; }
+
+        /// <summary>The path as the local view shows and ticks it.</summary>
+        public string Name
+        {
+            get { return OriginalName; }
+        }
     }
 }

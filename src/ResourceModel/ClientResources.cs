@@ -13,5 +13,15 @@ namespace DalnoVan.ResourceModel
         {
             return base.Add(Activator.CreateInstance(typeof(T), name));
         }
+
+        /// <param name="trimToSize">Also gives back the list's spare capacity.</param>
+        public void Clear(bool trimToSize)
+        {
+            Clear();
+            if (trimToSize)
+            {
+                TrimToSize();
+            }
+        }
     }
 }

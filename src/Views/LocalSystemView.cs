@@ -80,6 +80,24 @@ namespace DalnoVan.Views
         private ScheduleTask reflectedTask = null;
         private string goToFolderPath = null;
 
+        public LocalSystemView()
+        {
+            InitializeComponent();
+            rslLocal = new DalnoVanExplorer(this);
+            rslLocal.Dock = DockStyle.Fill;
+            rslLocal.Resources = resources;
+            rslLocal.ExchangeStoreResources = exchangeStoreResources;
+            rslLocal.SqlServerResources = sqlServerResources;
+            rslLocal.SystemStateResources = systemStateResources;
+            rslLocal.MAPIResources = mapiResources;
+            rslLocal.ExchangeVssStores = vssExchangeResources;
+            pnlResourceSelector.Controls.Add(rslLocal);
+            rslLocal.OnRefreshStatusUpdated += rslLocal_OnRefreshStatusUpdated;
+            rslLocal.OnHistoryChanged += UpdateView;
+            rslLocal.OnNodeChanged += UpdateView;
+            Localize();
+        }
+
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);

@@ -271,8 +271,10 @@ namespace OnlineBackupService
             switch (item.Type)
             {
                 case FilterItemType.Folder:
+                case FilterItemType.Path:
                     return path.StartsWith(content.TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase);
                 case FilterItemType.AnyExtension:
+                case FilterItemType.NamePattern:
                     return Filtering.MatchPattern(content, Path.GetFileName(path.Replace('\\', Path.DirectorySeparatorChar)));
                 default:
                     return Filtering.MatchPattern(content, path);

@@ -8,6 +8,10 @@ namespace DalnoVan.Common.Scheduler
     {
         Folder,
         AnyExtension,
-        PathPattern
+        PathPattern,
+        /// <summary>A file name pattern, as a backup profile excludes it.</summary>
+        NamePattern,
+        /// <summary>A path that a backup profile excludes, with all it holds.</summary>
+        Path
     }
 }

@@ -13,6 +13,8 @@ namespace DalnoVan.Common.Scheduler
     public class ScheduleTask
     {
         private readonly List<FilterItem> noFilter = new List<FilterItem>();
+        private long totalSize;
+        private long inProcessTotalFiles;
 
         public ScheduleTask()
         {
@@ -29,7 +31,9 @@ namespace DalnoVan.Common.Scheduler
             ExchangeStores = new ClientResources<ClientExchangeStore>();
             SQLDatabases = new ClientResources<ClientSQLDatabase>();
             Systemstates = new ClientResources<ClientSystemstate>();
-            MAPIResources = new ArrayList();
+            ExchangeVssStores = new ArrayList();
+            MAPIResources = new ClientMAPIResources();
+            MappedDrives = new List<MapDriveInfo>();
             TotalSize = -1;
             LocalBackupLocation = string.Empty;
             PreScript = string.Empty;
@@ -99,7 +103,7 @@ namespace DalnoVan.Common.Scheduler
         public ClientResources<ClientExchangeStore> ExchangeStores { get; private set; }
 
         /// <summary>
-        /// The Exchange stores taken through VSS; null when the task never had any.
+        /// The Exchange stores taken through VSS (ClientExchangeVssStore); null on a task stored without them.
         /// </summary>
         public ArrayList ExchangeVssStores { get; set; }
 
@@ -107,12 +111,30 @@ namespace DalnoVan.Common.Scheduler
 
         public ClientResources<ClientSystemstate> Systemstates { get; private set; }
 
-        public ArrayList MAPIResources { get; private set; }
+        public ClientMAPIResources MAPIResources { get; private set; }
+
+        /// <summary>
+        /// Network drives that the task's paths need mapped.
+        /// </summary>
+        public List<MapDriveInfo> MappedDrives { get; private set; }
 
         /// <summary>
         /// Size in bytes of what the task takes; negative while unknown.
         /// </summary>
-        public long TotalSize { get; set; }
+        public long TotalSize
+        {
+            get { return totalSize; }
+            set
+            {
+                bool known = value >= 0 && value != totalSize;
+                totalSize = value;
+                FolderCountedHandler handler = OnTaskSizeKnown;
+                if (known && handler != null)
+                {
+                    handler(this);
+                }
+            }
+        }
 
         public long TotalFiles { get; set; }
 
@@ -121,7 +143,38 @@ namespace DalnoVan.Common.Scheduler
         /// </summary>
         public long InProcessTotalSize { get; set; }
 
-        public long InProcessTotalFiles { get; set; }
+        public long InProcessTotalFiles
+        {
+            get { return inProcessTotalFiles; }
+            set
+            {
+                inProcessTotalFiles = value;
+                FolderCountedHandler handler = OnFolderCounted;
+                if (handler != null)
+                {
+                    handler(this);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Set once the user was warned that the task does not fit in the account's quota.
+        /// </summary>
+        public bool WarningShown { get; set; }
+
+        public delegate void FolderCountedHandler(ScheduleTask task);
+
+        /// <summary>
+        /// Raised when TotalSize gets a new known (non-negative) value. Not kept with the task.
+        /// </summary>
+        [field: NonSerialized]
+        public event FolderCountedHandler OnTaskSizeKnown;
+
+        /// <summary>
+        /// Raised when a count in progress reports its number of files. Not kept with the task.
+        /// </summary>
+        [field: NonSerialized]
+        public event FolderCountedHandler OnFolderCounted;
 
         /// <summary>
         /// Set when the task backs up to LocalBackupLocation instead of the server.

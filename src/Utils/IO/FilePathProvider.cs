@@ -28,6 +28,14 @@ namespace DalnoVan.Utils.IO
             get { return InDataFolder("ClientSettings.xml"); }
         }
 
+        /// <summary>
+        /// The backup profiles that the backup wizard offers.
+        /// </summary>
+        public static string BackupProfilesFilePath
+        {
+            get { return InDataFolder("BackupProfiles.xml"); }
+        }
+
         private static string InDataFolder(string fileName)
         {
             return Path.Combine(Win32.GetClientApplicationData(), fileName);

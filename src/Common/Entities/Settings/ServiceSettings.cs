@@ -173,6 +173,11 @@ namespace DalnoVan.Common.Entities.Settings
         public string RemoteExchangeServer { get; set; }
 
         /// <summary>
+        /// This computer is a domain controller: its System State also takes the directory database.
+        /// </summary>
+        public bool IsDomainController { get; set; }
+
+        /// <summary>
         /// Steps of this run's plugin set-up that finished; not stored.
         /// </summary>
         [XmlIgnore]

@@ -1,0 +1,12 @@
+namespace DalnoVan.Explorer
+{
+    /// <summary>
+    /// The user's answer on removing a task's files and folders that no longer exist.
+    /// </summary>
+    public enum MissResoucesResult
+    {
+        Ask,
+        Delete,
+        Decline
+    }
+}
