@@ -553,11 +553,11 @@ namespace DalnoVan.Views
         {
             this.PostScript.Text = GetFilePath(this.PostScript.Text);
         }
-        public void InitPanelsDependOnUserProfile(BAService.UserProfileTypes userProfileTypes)
+        public void InitPanelsDependOnUserProfile(WebService.BAService.UserProfileTypes userProfileTypes)
         {
             // Both mail-store and full-backup boxes are shown only for the Always profile type and
             // hidden for every other.
-            ExchangeOptionsBox.Visible = gbForceFullBAckup.Visible =(userProfileTypes == BAService.UserProfileTypes.Always);
+            ExchangeOptionsBox.Visible = gbForceFullBAckup.Visible =(userProfileTypes == WebService.BAService.UserProfileTypes.Always);
         }
     }
 }
