@@ -53,7 +53,8 @@ namespace OnlineBackupService
         {
             lock (sinks)
             {
-                if (!sinks.Contains(sink))
+                // Sinks are compared by reference: Equals on a proxy would call a client that may be gone.
+                if (!sinks.Any(s => ReferenceEquals(s, sink)))
                 {
                     sinks.Add(sink);
                 }
@@ -64,7 +65,7 @@ namespace OnlineBackupService
         {
             lock (sinks)
             {
-                sinks.Remove(sink);
+                sinks.RemoveAll(s => ReferenceEquals(s, sink));
             }
         }
 
@@ -123,7 +124,7 @@ namespace OnlineBackupService
                         {
                             lock (sinks)
                             {
-                                sinks.Remove(sink);
+                                sinks.RemoveAll(s => ReferenceEquals(s, sink));
                             }
                         }
                     }
