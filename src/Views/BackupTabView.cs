@@ -145,13 +145,13 @@ namespace DalnoVan.Views
             {
                 ((ScheduleTaskView)view).SaveTaskWhenDeactivate = true;
             }
+            else
+            {
+                view.GetType().GetMethod(save, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(view, null);
+            }
             if (!((IView)view).CanDeactivate(true))
             {
                 return false;
-            }
-            if (save != null)
-            {
-                view.GetType().GetMethod(save, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(view, null);
             }
             ((IView)view).Deactivated();
             activePage = null;

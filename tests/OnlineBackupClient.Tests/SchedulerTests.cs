@@ -7,6 +7,7 @@ using System.Threading;
 using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
+using DalnoVan;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Common.StateConstants;
@@ -226,6 +227,9 @@ namespace OnlineBackupClient.Tests
                         return false;
                     }
                 });
+                RemoteServiceSettings.Load();
+                RemoteServiceSettings.Settings.PluginsReady = true;
+                RemoteServiceSettings.Update();
                 tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "dialog", RealScheduler = new Weekly() }, string.Empty);
                 Controller.State.Name = "edit-scheduler-task";
                 Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName("dialog"), null);
@@ -234,6 +238,7 @@ namespace OnlineBackupClient.Tests
                     dialog.Show();
                     Application.DoEvents();
                     TabControl tabs = (TabControl)dialog.Controls[0];
+                    tabs.SelectedIndex = tabs.TabPages.Count - 1;
                     Control view = tabs.TabPages[tabs.TabPages.Count - 1].Controls[0];
                     CheckBox monday = (CheckBox)view.GetType().GetField("cbxDay1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
                     Assert.True(monday.Checked);
@@ -247,6 +252,7 @@ namespace OnlineBackupClient.Tests
             {
                 Controller.State.Name = string.Empty;
                 Controller.State.Data = null;
+                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 service.Kill();
                 service.WaitForExit();
                 Directory.Delete(folder, true);
@@ -273,7 +279,7 @@ namespace OnlineBackupClient.Tests
             return proxy;
         }
 
-        private static Process StartService(string folder, int port)
+        internal static Process StartService(string folder, int port)
         {
             XmlDocument xml = new XmlDocument();
             xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
@@ -285,7 +291,7 @@ namespace OnlineBackupClient.Tests
             return Process.Start(info);
         }
 
-        private static void WaitUntil(Func<bool> condition)
+        internal static void WaitUntil(Func<bool> condition)
         {
             DateTime end = DateTime.UtcNow.AddSeconds(30);
             while (!condition())
@@ -295,14 +301,14 @@ namespace OnlineBackupClient.Tests
             }
         }
 
-        private static string NewFolder()
+        internal static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             return folder;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using DalnoVan;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Common.StateConstants;
+using DalnoVan.Forms;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.ResourceModel;
+using DalnoVan.Views;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    [Collection("OnlineBackupService")]
+    public class LocalSystemViewTests
+    {
+        [Fact]
+        public void FolderTickedInTheTaskDialogIsSavedWithTheTaskAndShownTickedWithItsContent()
+        {
+            string folder = SchedulerTests.NewFolder();
+            string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
+            string inner = Directory.CreateDirectory(Path.Combine(data, "Inner")).FullName;
+            int port = SchedulerTests.FreePort();
+            Process service = SchedulerTests.StartService(folder, port);
+            try
+            {
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                ITasksManager tasks = null;
+                SchedulerTests.WaitUntil(() =>
+                {
+                    try
+                    {
+                        tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
+                        return tasks.IsTasksLoaded();
+                    }
+                    catch (Exception)
+                    {
+                        return false;
+                    }
+                });
+                RemoteServiceSettings.Load();
+                RemoteServiceSettings.Settings.PluginsReady = true;
+                RemoteServiceSettings.Update();
+                tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "data" }, string.Empty);
+                Controller.State.Name = "edit-scheduler-task";
+
+                Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName("data"), null);
+                using (BackupTabView dialog = new BackupTabView())
+                {
+                    dialog.Show();
+                    Application.DoEvents();
+                    LocalSystemView view = (LocalSystemView)((TabControl)dialog.Controls[0]).TabPages[0].Controls[0];
+                    view.rslLocal.GoToFolder(data);
+                    Assert.Equal(data, view.rslLocal.GetSelectedPath());
+                    ((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked = true;
+                    Assert.True(view.TaskModified);
+                    ((Button)dialog.AcceptButton).PerformClick();
+                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
+                }
+                ScheduleTask saved = tasks.GetTaskByName("data");
+                Assert.Equal(new[] { data }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
+
+                Controller.State.Data = new ScheduleTaskStateData(saved, null);
+                using (BackupTabView dialog = new BackupTabView())
+                {
+                    dialog.Show();
+                    Application.DoEvents();
+                    LocalSystemView view = (LocalSystemView)((TabControl)dialog.Controls[0]).TabPages[0].Controls[0];
+                    view.rslLocal.GoToFolder(inner);
+                    Assert.Equal(inner, view.rslLocal.GetSelectedPath());
+                    Assert.True(((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked);
+                }
+            }
+            finally
+            {
+                Controller.State.Name = string.Empty;
+                Controller.State.Data = null;
+                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                service.Kill();
+                service.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
