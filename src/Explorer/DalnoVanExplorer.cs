@@ -302,7 +302,7 @@ namespace DalnoVan.Explorer
             return node;
         }
 
-        /// <summary>A folder's content is read when it is first opened; unreadable folders stay empty.</summary>
+        /// <summary>A folder's content is read, sorted by name, when it is first opened; unreadable folders stay empty.</summary>
         private void LoadChildren(TreeNode node)
         {
             Entry entry = (Entry)node.Tag;
@@ -314,14 +314,18 @@ namespace DalnoVan.Explorer
             try
             {
                 DirectoryInfo dir = new DirectoryInfo(entry.Path);
-                foreach (DirectoryInfo sub in dir.GetDirectories())
+                DirectoryInfo[] subs = dir.GetDirectories();
+                FileInfo[] files = dir.GetFiles();
+                Array.Sort(subs, (a, b) => StringComparer.OrdinalIgnoreCase.Compare(a.Name, b.Name));
+                Array.Sort(files, (a, b) => StringComparer.OrdinalIgnoreCase.Compare(a.Name, b.Name));
+                foreach (DirectoryInfo sub in subs)
                 {
                     if (ShowHiddenFolders || (sub.Attributes & FileAttributes.Hidden) == 0)
                     {
                         children.Add(NewNode(sub.Name, sub.FullName, Kind.Folder));
                     }
                 }
-                foreach (FileInfo file in dir.GetFiles())
+                foreach (FileInfo file in files)
                 {
                     if (ShowHiddenFolders || (file.Attributes & FileAttributes.Hidden) == 0)
                     {
