@@ -1,4 +1,5 @@
 using System;
+using DalnoVan.Backuper;
 using DalnoVan.Resources.Constants.Language;
 
 namespace DalnoVan.Reporter
@@ -21,6 +22,16 @@ namespace DalnoVan.Reporter
         /// The report's text.
         /// </summary>
         public string Message { get; set; }
+
+        public BackuperStateStatus Status { get; set; }
+
+        /// <summary>
+        /// The status as shown to the user.
+        /// </summary>
+        public string StatusCaption
+        {
+            get { return ResourceStrings.GetString(Status == BackuperStateStatus.Error ? "REPORT_STATUS_FAILED" : "REPORT_STATUS_PASSED"); }
+        }
 
         /// <summary>
         /// The type as shown to the user.

@@ -37,6 +37,11 @@ namespace OnlineBackupService
             Add(Severity.Error, message, exception);
         }
 
+        public void LogError(Exception exception)
+        {
+            Add(Severity.Error, exception.Message, exception);
+        }
+
         public void LogWarning(string message, Exception exception)
         {
             Add(Severity.Warning, message, exception);

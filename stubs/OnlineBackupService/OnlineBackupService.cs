@@ -10,7 +10,9 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -21,6 +23,7 @@ namespace OnlineBackupService
     internal class OnlineBackupService : ServiceBase
     {
         private TcpChannel channel;
+        private AccountInfoManager accountInfoManager;
 
         private static void Main()
         {
@@ -52,16 +55,44 @@ namespace OnlineBackupService
             channel = new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider);
             ChannelServices.RegisterChannel(channel, false);
 
-            RemotingServices.Marshal(new SettingsManager(), typeof(ISettingsManager).Name);
             Logging logging = new Logging(Path.Combine(folder, "Logs.xml"));
+            AppStatusManager appStatus = new AppStatusManager(Path.Combine(folder, "AppStatus.xml"));
+            ProgressManager progress = new ProgressManager();
+            StatusMessages messages = new StatusMessages();
+            GuiServiceCommunication gui = new GuiServiceCommunication();
+            Reporting reporting = new Reporting(Path.Combine(folder, "Reports.xml"));
+            TasksManager tasks = new TasksManager(Path.Combine(folder, "Tasks.dat"));
+            Backuper backuper = new Backuper(tasks, Path.Combine(folder, "BackupState.xml"), progress, messages, appStatus, gui, logging, reporting);
+            SettingsManager settingsManager = new SettingsManager();
+            accountInfoManager = new AccountInfoManager();
+            settingsManager.ServiceSettingsChanged += (old, settings) => accountInfoManager.Refresh();
+            System.Threading.ThreadPool.QueueUserWorkItem(delegate { accountInfoManager.Refresh(); });
+            RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);
-            RemotingServices.Marshal(new Backuper(logging), typeof(IBackuper).Name);
-            RemotingServices.Marshal(new AppStatusManager(Path.Combine(folder, "AppStatus.xml")), typeof(IAppStatusManager).Name);
-            RemotingServices.Marshal(new AccountInfoManager(), typeof(IAccountInfoManager).Name);
+            RemotingServices.Marshal(backuper, typeof(IBackuper).Name);
+            RemotingServices.Marshal(appStatus, typeof(IAppStatusManager).Name);
+            RemotingServices.Marshal(accountInfoManager, typeof(IAccountInfoManager).Name);
             RemotingServices.Marshal(new EMailService(Path.Combine(folder, "Outbox")), typeof(IEMailService).Name);
-            RemotingServices.Marshal(new Reporting(Path.Combine(folder, "Reports.xml")), typeof(IReporting).Name);
+            RemotingServices.Marshal(reporting, typeof(IReporting).Name);
             RemotingServices.Marshal(new MessageNotificationManager(Path.Combine(folder, "Messages")), typeof(IMessageNotificationManager).Name);
-            RemotingServices.Marshal(new TasksManager(Path.Combine(folder, "Tasks.dat")), typeof(ITasksManager).Name);
+            RemotingServices.Marshal(tasks, typeof(ITasksManager).Name);
+            RemotingServices.Marshal(progress, typeof(IProgressManager).Name);
+            RemotingServices.Marshal(gui, typeof(IGuiServiceCommunication).Name);
+            RemotingServices.Marshal(new ClientCommunication(messages, backuper), typeof(IClientCommunication).Name);
+            RemotingServices.Marshal(new SoftwareUpdater(Path.Combine(folder, "SkippedVersion.txt")), typeof(ISoftwareUpdater).Name);
+            RemotingServices.Marshal(new TreeViewLoader(), typeof(ITreeViewLoader).Name);
+        }
+
+        /// <summary>
+        /// WatchSettings: reads ServiceSettings.xml again and, with it, the account info.
+        /// </summary>
+        protected override void OnCustomCommand(int command)
+        {
+            if (command == ServiceCommands.WatchSettings)
+            {
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                accountInfoManager.Refresh();
+            }
         }
 
         protected override void OnStop()

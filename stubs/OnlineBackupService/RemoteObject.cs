@@ -60,6 +60,14 @@ namespace OnlineBackupService
             }
         }
 
+        public void Unsubscribe(IRemoteEventSink sink)
+        {
+            lock (sinks)
+            {
+                sinks.Remove(sink);
+            }
+        }
+
         /// <summary>
         /// A handler of the event's type that passes its arguments to Forward.
         /// </summary>
@@ -73,6 +81,24 @@ namespace OnlineBackupService
                 Expression.Constant(info.Name),
                 Expression.NewArrayInit(typeof(object), parameters.Select(p => Expression.Convert(p, typeof(object)))));
             return Expression.Lambda(info.EventHandlerType, call, parameters).Compile();
+        }
+
+        /// <summary>
+        /// Raises a question on the client sinks and waits for the first answer; the fallback when
+        /// no client listens or none answers in time.
+        /// </summary>
+        protected object Ask(string question, TimeSpan timeout, object fallback, params object[] data)
+        {
+            lock (sinks)
+            {
+                if (sinks.Count == 0)
+                {
+                    return fallback;
+                }
+            }
+            RemoteAnswer answer = new RemoteAnswer();
+            Forward(question, new object[] { answer }.Concat(data).ToArray());
+            return answer.Wait(timeout, fallback);
         }
 
         private void Forward(string eventName, object[] arguments)

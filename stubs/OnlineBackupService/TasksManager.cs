@@ -81,6 +81,14 @@ namespace OnlineBackupService
             }
         }
 
+        public bool IsAllTasksActive()
+        {
+            lock (sync)
+            {
+                return tasks.Count > 0 && All.All(t => t.Active);
+            }
+        }
+
         public ScheduleTasks GetAllTasks()
         {
             lock (sync)
@@ -254,7 +262,7 @@ namespace OnlineBackupService
         /// <summary>
         /// Whether the task's filter lets the file through.
         /// </summary>
-        private static bool Takes(ScheduleTask task, string file)
+        internal static bool Takes(ScheduleTask task, string file)
         {
             if (task.FilterType == DataFilterType.None)
             {

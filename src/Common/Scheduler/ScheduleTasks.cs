@@ -9,5 +9,19 @@ namespace DalnoVan.Common.Scheduler
     [Serializable]
     public class ScheduleTasks : ArrayList
     {
+        /// <summary>
+        /// The task with that ID, or null.
+        /// </summary>
+        public ScheduleTask GetTaskById(string id)
+        {
+            foreach (ScheduleTask task in this)
+            {
+                if (task.ID == id)
+                {
+                    return task;
+                }
+            }
+            return null;
+        }
     }
 }

@@ -22,6 +22,7 @@ namespace DalnoVan.Common.Entities.Settings
             webref = "http://127.0.0.1:8088/DalnoVanServices/BAWebService.asmx";
             TempDirectory = Path.Combine(Path.GetTempPath(), "OnlineBackupClient");
             CompressionSettings = new CompressionSettings();
+            ShowTasksOnHomePage = 5;
             UpdateAutomatically = true;
             UsePrivileges = true;
             VSSEnabled = true;
@@ -202,9 +203,35 @@ namespace DalnoVan.Common.Entities.Settings
         public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
+        /// Set by the service when it started with no account name, so the client registers first.
+        /// </summary>
+        [XmlIgnore]
+        public bool StartedWithoutAccountName { get; set; }
+
+        /// <summary>
+        /// When sign-in first failed, DateTime.MinValue after a successful one.
+        /// </summary>
+        public DateTime FirstFailedLoginDate { get; set; }
+
+        /// <summary>
         /// Set when the settings file was missing and these are the defaults.
         /// </summary>
         [XmlIgnore]
         public bool UseDefaultSettings { get; set; }
+
+        /// <summary>
+        /// Only Windows administrators may use the client.
+        /// </summary>
+        public bool AdministratorOnly { get; set; }
+
+        /// <summary>
+        /// The folder where the service looks for a newer version of the client.
+        /// </summary>
+        public string UpdateFolder { get; set; }
+
+        /// <summary>
+        /// How many tasks the home view lists with their last result.
+        /// </summary>
+        public int ShowTasksOnHomePage { get; set; }
     }
 }

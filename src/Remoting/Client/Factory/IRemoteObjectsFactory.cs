@@ -1,3 +1,4 @@
+using DalnoVan.Common;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace DalnoVan.Remoting.Client.Factory
@@ -19,10 +20,19 @@ namespace DalnoVan.Remoting.Client.Factory
 
         IEMailService EMailService { get; }
 
+        ISoftwareUpdater SoftwareUpdater { get; }
+        IProgressManager ProgressManager { get; }
+
+        IGuiServiceCommunication GuiServiceCommunication { get; }
+
+        IClientCommunication ClientCommunication { get; }
+
         IReporting Reporting { get; }
 
         IMessageNotificationManager MessageNotificationManager { get; }
 
         ITasksManager TasksManager { get; }
+
+        ITreeViewLoader TreeViewLoader { get; }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -17,7 +18,6 @@ namespace DalnoVan.Remoting.Client.Factory
     public class RemoteObjectsFatoryImpl : IRemoteObjectsFactory
     {
         private static readonly object channelSync = new object();
-        private static bool channelRegistered;
 
         private readonly int port;
         private readonly object sync = new object();
@@ -25,11 +25,16 @@ namespace DalnoVan.Remoting.Client.Factory
         private AppStatusManagerProxy appStatusManager;
         private LoggingProxy logging;
         private IBackuper backuper;
-        private IAccountInfoManager accountInfoManager;
-        private IEMailService eMailService;
+        private AccountInfoManagerProxy accountInfoManager;
+        private SoftwareUpdaterProxy softwareUpdater;
+        private EMailServiceProxy eMailService;
+        private IProgressManager progressManager;
+        private GuiServiceCommunicationProxy guiServiceCommunication;
+        private IClientCommunication clientCommunication;
         private ReportingProxy reporting;
         private MessageNotificationManagerProxy messageNotificationManager;
         private TasksManagerProxy tasksManager;
+        private ITreeViewLoader treeViewLoader;
 
         public RemoteObjectsFatoryImpl()
         {
@@ -38,13 +43,14 @@ namespace DalnoVan.Remoting.Client.Factory
         }
 
         /// <summary>
-        /// One TCP channel per process; its server side (any free port) takes the service's event calls.
+        /// One TCP channel per process (again after CloseAllRemoteConnections); its server side (any
+        /// free port) takes the service's event calls.
         /// </summary>
         private static void RegisterChannel()
         {
             lock (channelSync)
             {
-                if (channelRegistered)
+                if (ChannelServices.GetChannel("OnlineBackupClient") != null)
                 {
                     return;
                 }
@@ -56,7 +62,6 @@ namespace DalnoVan.Remoting.Client.Factory
                 BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
                 serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
                 ChannelServices.RegisterChannel(new TcpChannel(properties, new BinaryClientFormatterSinkProvider(), serverProvider), false);
-                channelRegistered = true;
             }
         }
 
@@ -115,12 +120,32 @@ namespace DalnoVan.Remoting.Client.Factory
 
         public IAccountInfoManager AccountInfoManager
         {
-            get { return Remote(ref accountInfoManager); }
+            get { return Proxy<IAccountInfoManager, AccountInfoManagerProxy>(ref accountInfoManager, url => new AccountInfoManagerProxy(url)); }
         }
 
         public IEMailService EMailService
         {
-            get { return Remote(ref eMailService); }
+            get { return Proxy<IEMailService, EMailServiceProxy>(ref eMailService, url => new EMailServiceProxy(url)); }
+        }
+
+        public ISoftwareUpdater SoftwareUpdater
+        {
+            get { return Proxy<ISoftwareUpdater, SoftwareUpdaterProxy>(ref softwareUpdater, url => new SoftwareUpdaterProxy(url)); }
+        }
+
+        public IProgressManager ProgressManager
+        {
+            get { return Remote(ref progressManager); }
+        }
+
+        public IGuiServiceCommunication GuiServiceCommunication
+        {
+            get { return Proxy<IGuiServiceCommunication, GuiServiceCommunicationProxy>(ref guiServiceCommunication, url => new GuiServiceCommunicationProxy(url)); }
+        }
+
+        public IClientCommunication ClientCommunication
+        {
+            get { return Remote(ref clientCommunication); }
         }
 
         public IReporting Reporting
@@ -136,6 +161,11 @@ namespace DalnoVan.Remoting.Client.Factory
         public ITasksManager TasksManager
         {
             get { return Proxy<ITasksManager, TasksManagerProxy>(ref tasksManager, url => new TasksManagerProxy(url)); }
+        }
+
+        public ITreeViewLoader TreeViewLoader
+        {
+            get { return Remote(ref treeViewLoader); }
         }
     }
 }

@@ -16,6 +16,11 @@ namespace DalnoVan.Remoting.Client.Interfaces
 
         ScheduleTasks GetAllTasks();
 
+        /// <summary>
+        /// True when there are tasks and all of them are active (run on their schedules).
+        /// </summary>
+        bool IsAllTasksActive();
+
         string[] GetAllTaskNames();
 
         /// <summary>

@@ -22,6 +22,11 @@ namespace DalnoVan.Remoting.Client.Proxy
             remote.LogError(message, exception);
         }
 
+        public void LogError(Exception exception)
+        {
+            remote.LogError(exception);
+        }
+
         public void LogWarning(string message, Exception exception)
         {
             remote.LogWarning(message, exception);

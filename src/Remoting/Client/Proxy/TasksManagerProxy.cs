@@ -21,6 +21,11 @@ namespace DalnoVan.Remoting.Client.Proxy
             return remote.IsTasksLoaded();
         }
 
+        public bool IsAllTasksActive()
+        {
+            return remote.IsAllTasksActive();
+        }
+
         public ScheduleTasks GetAllTasks()
         {
             return remote.GetAllTasks();

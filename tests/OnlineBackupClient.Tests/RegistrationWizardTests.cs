@@ -1,0 +1,88 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceProcess;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using DalnoVan;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    [Collection("OnlineBackupService")]
+    public class RegistrationWizardTests
+    {
+        private const string Accounts =
+            "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
+
+        /// <summary>
+        /// Runs the test with the server stand-in (account demo/demo) and the service stand-in
+        /// started on it through the service controller, its data in a temporary folder.
+        /// </summary>
+        private static void WithStandIns(System.Action<BAWebServiceStandIn, string> test)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
+            string file = Path.Combine(folder, "ServiceSettings.xml");
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(file);
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+            probe.Stop();
+            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            xml.Save(file);
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+
+            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            try
+            {
+                service.Start();
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                RemoteServiceSettings.Load();
+                test(server, folder);
+            }
+            finally
+            {
+                service.Stop();
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                server.Dispose();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// "Forgot your password?": the service leaves the request in its outbox and the client's
+        /// handler runs when the service reports it sent. The server answers its version before
+        /// sign-in and takes this client's product version.
+        /// </summary>
+        [Fact]
+        public void PasswordReminderReachesTheServiceAndTheServerAnswersBeforeSignIn()
+        {
+            WithStandIns((server, folder) =>
+            {
+                Assert.True(RemoteServiceSettings.Settings.StartedWithoutAccountName);
+
+                ManualResetEvent sent = new ManualResetEvent(false);
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
+                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
+                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
+                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
+
+                RegistrationWizardModel model = new RegistrationWizardModel();
+                Assert.Equal(new Version(4, 1, 0, 0), model.WebServiceVersion);
+                Assert.True(model.GetWebServiceSecureInstance("demo", "demo", Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText).CheckServer(Application.ProductVersion));
+            });
+        }
+    }
+}
