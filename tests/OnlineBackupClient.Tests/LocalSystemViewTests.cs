@@ -31,25 +31,7 @@ namespace OnlineBackupClient.Tests
             Process service = SchedulerTests.StartService(folder, port);
             try
             {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                ITasksManager tasks = null;
-                SchedulerTests.WaitUntil(() =>
-                {
-                    try
-                    {
-                        tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
-                        return tasks.IsTasksLoaded();
-                    }
-                    catch (Exception)
-                    {
-                        return false;
-                    }
-                });
-                RemoteServiceSettings.Load();
-                RemoteServiceSettings.Settings.PluginsReady = true;
-                RemoteServiceSettings.Update();
+                ITasksManager tasks = Connect(folder);
                 tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "data" }, string.Empty);
                 Controller.State.Name = "edit-scheduler-task";
 
@@ -89,6 +71,75 @@ namespace OnlineBackupClient.Tests
                 service.WaitForExit();
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void BackupWizardSavesTheNewTaskWithTheFolderTickedInItsDataStepAndItsSchedule()
+        {
+            string folder = SchedulerTests.NewFolder();
+            string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
+            int port = SchedulerTests.FreePort();
+            Process service = SchedulerTests.StartService(folder, port);
+            try
+            {
+                ITasksManager tasks = Connect(folder);
+                Controller.WizardForm.Show();
+                Controller.GoTo("backup-start", "initialization", null);
+                ((IWizardView)Controller.GetViewInstance("backup-start")).NextView();
+                string name = ((TextBox)Field(Controller.GetViewInstance("backup-profiles"), "tbxName")).Text;
+                Assert.Equal(tasks.CreateNewTaskName(), name);
+                ((IWizardView)Controller.GetViewInstance("backup-profiles")).NextView();
+                Assert.Equal("backup-data", Controller.ActiveView);
+
+                LocalSystemView dataView = (LocalSystemView)Field(Controller.GetViewInstance("backup-data"), "dataView");
+                dataView.rslLocal.GoToFolder(data);
+                ((TreeView)dataView.rslLocal.Controls[0]).SelectedNode.Checked = true;
+                ((ScheduleTask)Controller.State.Data).RealScheduler = new Weekly();
+                ((IWizardView)Controller.GetViewInstance("backup-data")).NextView();
+                Assert.Equal("backup-schedule", Controller.ActiveView);
+                ((IWizardView)Controller.GetViewInstance("backup-schedule")).NextView();
+
+                ScheduleTask saved = tasks.GetTaskByName(name);
+                Assert.Equal(new[] { data }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
+                Assert.IsType<Weekly>(saved.RealScheduler);
+            }
+            finally
+            {
+                Controller.ShutDown();
+                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                service.Kill();
+                service.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        private static ITasksManager Connect(string folder)
+        {
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+            FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+            ITasksManager tasks = null;
+            SchedulerTests.WaitUntil(() =>
+            {
+                try
+                {
+                    tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
+                    return tasks.IsTasksLoaded();
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            });
+            RemoteServiceSettings.Load();
+            RemoteServiceSettings.Settings.PluginsReady = true;
+            RemoteServiceSettings.Update();
+            return tasks;
         }
     }
 }
