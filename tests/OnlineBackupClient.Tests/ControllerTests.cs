@@ -203,8 +203,8 @@ namespace OnlineBackupClient.Tests
         public void UnknownNameOrClassNotBuiltFailsClearly()
         {
             Assert.Contains("'no-such-view'", Assert.Throws<InvalidOperationException>(() => Controller.GetViewInstance("no-such-view")).Message);
-            Assert.Contains("BackupWizardStartView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("backup-start")).Message);
-            Assert.True(Controller.IsWizardView("backup-start"));
+            Assert.Contains("RestoreWizardStartView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("restore-start")).Message);
+            Assert.True(Controller.IsWizardView("restore-start"));
             Assert.True(Controller.IsRefactoredWizardView("intro-start"));
             Assert.False(Controller.IsWizardView("home"));
         }
