@@ -21,6 +21,15 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class LocalSystemViewTests
     {
+        /// <summary>Selects the dialog's task-data tab and gives its view.</summary>
+        private static LocalSystemView DataTab(BackupTabView dialog)
+        {
+            TabControl tabs = (TabControl)dialog.Controls[0];
+            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Controls[0] is LocalSystemView);
+            Application.DoEvents();
+            return (LocalSystemView)tabs.SelectedTab.Controls[0];
+        }
+
         [Fact]
         public void FolderTickedInTheTaskDialogIsSavedWithTheTaskAndShownTickedWithItsContent()
         {
@@ -40,7 +49,7 @@ namespace OnlineBackupClient.Tests
                 {
                     dialog.Show();
                     Application.DoEvents();
-                    LocalSystemView view = (LocalSystemView)((TabControl)dialog.Controls[0]).TabPages[0].Controls[0];
+                    LocalSystemView view = DataTab(dialog);
                     view.rslLocal.GoToFolder(data);
                     Assert.Equal(data, view.rslLocal.GetSelectedPath());
                     ((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked = true;
@@ -56,7 +65,7 @@ namespace OnlineBackupClient.Tests
                 {
                     dialog.Show();
                     Application.DoEvents();
-                    LocalSystemView view = (LocalSystemView)((TabControl)dialog.Controls[0]).TabPages[0].Controls[0];
+                    LocalSystemView view = DataTab(dialog);
                     view.rslLocal.GoToFolder(inner);
                     Assert.Equal(inner, view.rslLocal.GetSelectedPath());
                     Assert.True(((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked);
