@@ -1,4 +1,5 @@
 using System;
+using DalnoVan.Common.Scheduler;
 using System.Collections;
 using System.Diagnostics;
 using System.IO;
@@ -56,7 +57,12 @@ namespace DalnoVan.Backuper
                 {
                     continue;
                 }
-                string path = Write(TargetPath(task, file), fetch(version), task.Rules);
+                string target = TargetPath(task, file);
+                if (!FilterItem.Takes(task.FilterType, task.Filter, target))
+                {
+                    continue;
+                }
+                string path = Write(target, fetch(version), task.Rules);
                 if (path != null)
                 {
                     written.Add(path);

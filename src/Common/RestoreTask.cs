@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.ResourceModel;
 using DalnoVan.WebService.BAService;
 
@@ -26,6 +28,9 @@ namespace DalnoVan.Common
         public PluginRestoreMethod PluginRestoreType = PluginRestoreMethod.NOTHING;
         public string NewDatabaseName = string.Empty;
         public string SqlServer;
+        /// <summary>The restore leaves out the files this filter does not take.</summary>
+        public DataFilterType FilterType = DataFilterType.None;
+        public List<FilterItem> Filter = new List<FilterItem>();
         public string preScript;
         public string postScript;
 

@@ -264,29 +264,7 @@ namespace OnlineBackupService
         /// </summary>
         internal static bool Takes(ScheduleTask task, string file)
         {
-            if (task.FilterType == DataFilterType.None)
-            {
-                return true;
-            }
-            string path = file.Replace('/', '\\');
-            bool matches = task.Filter.Any(item => Matches(item, path));
-            return task.FilterType == DataFilterType.Include ? matches : !matches;
-        }
-
-        private static bool Matches(FilterItem item, string path)
-        {
-            string content = item.Content.Replace('/', '\\');
-            switch (item.Type)
-            {
-                case FilterItemType.Folder:
-                case FilterItemType.Path:
-                    return path.StartsWith(content.TrimEnd('\\') + "\\", StringComparison.OrdinalIgnoreCase);
-                case FilterItemType.AnyExtension:
-                case FilterItemType.NamePattern:
-                    return Filtering.MatchPattern(content, Path.GetFileName(path.Replace('\\', Path.DirectorySeparatorChar)));
-                default:
-                    return Filtering.MatchPattern(content, path);
-            }
+            return FilterItem.Takes(task.FilterType, task.Filter, file);
         }
 
         public event DalnoVan.Known.Objects.Framework.Action TasksLoaded;

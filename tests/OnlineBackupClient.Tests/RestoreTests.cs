@@ -1,4 +1,5 @@
 using System;
+using DalnoVan.Common.Scheduler;
 using System.Collections;
 using System.IO;
 using System.Linq;
@@ -143,6 +144,11 @@ namespace OnlineBackupClient.Tests
                 engine.Restore(task);
                 Assert.Equal(1, asked);
                 Assert.Equal("one", File.ReadAllText(restored));
+
+                task.FilterType = DataFilterType.Exclude;
+                task.Filter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.txt" });
+                Assert.Empty(engine.Restore(task));
+                Assert.Equal(1, asked);
             }
         }
     }
