@@ -1,5 +1,5 @@
 // Stand-in for the online backup web service: its storage, a data folder holding accounts.xml (accounts,
-// their computers, language and encryption key hash) and, per account and computer,
+// their computers, language, encryption key hash, active flag and status) and, per account and computer,
 // USER/COMPUTER.xml with the stored files and their versions.
 using System;
 using System.Collections.Generic;

@@ -54,6 +54,8 @@ namespace BAWebService
             info.accountType = (int)account.Attribute("accountType");
             info.userProfile = (UserProfileTypes)Enum.Parse(typeof(UserProfileTypes), (string)account.Attribute("userProfile"));
             info.hasEncryptionKey = checkEncryptionKey && !string.IsNullOrEmpty((string)account.Attribute("keyHash"));
+            info.active = (bool?)account.Attribute("active") ?? true;
+            info.status = (int?)account.Attribute("status") ?? 0;
             return info;
         }
 

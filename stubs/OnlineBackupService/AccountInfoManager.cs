@@ -1,7 +1,7 @@
 // Part of the stand-in for the local backup service: the account info it gets from the backup
 // server (the server stand-in) for the account of its settings, fetched at start and whenever the
 // settings change. The server has no quota call, so the storage counts as unlimited; the used
-// storage is what the server holds for this computer.
+// storage is what the server holds for this computer; type, active flag, status and profile are the server's.
 using System;
 using System.Linq;
 using System.Threading;
@@ -38,8 +38,8 @@ namespace OnlineBackupService
                     settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
                 try
                 {
-                    CommunicationService.Service.GetAccountInfo(settings.Account.UserName);
-                    account = new AccountData(-1, UsedMegabytes(CommunicationService.Service));
+                    AccountInfo info = CommunicationService.Service.GetAccountInfo(settings.Account.UserName);
+                    account = new AccountData(-1, UsedMegabytes(CommunicationService.Service), info);
                 }
                 catch (Exception)
                 {
@@ -81,10 +81,14 @@ namespace OnlineBackupService
 
         private class AccountData : MarshalByRefObject, IAccountInfo
         {
-            public AccountData(double maxSize, double usedSize)
+            public AccountData(double maxSize, double usedSize, AccountInfo info)
             {
                 MaxSize = maxSize;
                 UsedSize = usedSize;
+                AccountType = info.accountType;
+                Active = info.active;
+                Status = info.status;
+                UserProfile = info.userProfile;
             }
 
             public override object InitializeLifetimeService()
@@ -95,6 +99,14 @@ namespace OnlineBackupService
             public double MaxSize { get; private set; }
 
             public double UsedSize { get; private set; }
+
+            public int AccountType { get; private set; }
+
+            public bool Active { get; private set; }
+
+            public int Status { get; private set; }
+
+            public UserProfileTypes UserProfile { get; private set; }
         }
     }
 }

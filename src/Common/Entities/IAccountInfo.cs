@@ -14,5 +14,25 @@ namespace DalnoVan.Common.Entities
         /// The storage the account uses, in MB.
         /// </summary>
         double UsedSize { get; }
+
+        /// <summary>
+        /// The account type; 0 for a group account.
+        /// </summary>
+        int AccountType { get; }
+
+        /// <summary>
+        /// Whether the server has the account enabled.
+        /// </summary>
+        bool Active { get; }
+
+        /// <summary>
+        /// The server's status code of the account.
+        /// </summary>
+        int Status { get; }
+
+        /// <summary>
+        /// The profile that decides which options the client shows.
+        /// </summary>
+        DalnoVan.WebService.BAService.UserProfileTypes UserProfile { get; }
     }
 }

@@ -486,7 +486,7 @@ namespace DalnoVan.Facade.Options
                         // The service restarts first, then the client exits and relaunches; an
                         // exception at any point is logged and the flags are still reset.
                         BAServiceManager.Instance.Restart();
-                        DalnoVan.Client.BAApplication.Exit(true);
+                        DalnoVan.Facade.BAApplication.Exit(true);
 						System.Windows.Forms.Application.Restart();
 
 					}

@@ -14,5 +14,9 @@ namespace DalnoVan.WebService.BAService
         public int accountType;
         public UserProfileTypes userProfile;
         public bool hasEncryptionKey;
+        /// <summary>False while the server has the account disabled.</summary>
+        public bool active;
+        /// <summary>The server's status code of the account.</summary>
+        public int status;
     }
 }
