@@ -8,12 +8,16 @@ using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Common.Entities;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Facade;
 using DalnoVan.Facade.Options;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Options.Facade;
 using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Views;
+using DalnoVan.WebService.BAService;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -172,6 +176,52 @@ namespace OnlineBackupClient.Tests
                     Assert.Equal("old", afterWrongPassword);
                     Assert.Equal(DialogResult.OK, result);
                     Assert.Equal("secret", Node(file, "/ServiceSettings/Account/Password"));
+                });
+            }
+        }
+
+        [Fact]
+        public void OptionsReloadWhenTheServerChangesTheAccountStatus()
+        {
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(
+                "<accounts><account userName='anna' password='old' accountType='1' userProfile='BusinessUser' language='EN' /></accounts>"))
+            {
+                WithService(server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", folder =>
+                {
+                    IAccountInfoManager manager = FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager;
+                    Func<Func<IAccountInfo, bool>, IAccountInfo> waitFor = condition =>
+                    {
+                        for (int i = 0; i < 100; i++)
+                        {
+                            IAccountInfo account = manager.CurrentAccount;
+                            if (account != null && condition(account))
+                            {
+                                return account;
+                            }
+                            System.Threading.Thread.Sleep(100);
+                        }
+                        throw new System.TimeoutException();
+                    };
+                    IAccountInfo before = waitFor(a => true);
+                    Assert.True(before.Active);
+                    Assert.Equal(0, before.Status);
+                    Assert.Equal(UserProfileTypes.BusinessUser, before.UserProfile);
+
+                    string accounts = Path.Combine(server.DataFolder, "accounts.xml");
+                    File.WriteAllText(accounts, File.ReadAllText(accounts).Replace("language=", "status='2' language="));
+                    Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService").ExecuteCommand(ServiceCommands.WatchSettings);
+                    IAccountInfo after = waitFor(a => a.Status == 2);
+
+                    PropertyInfo cached = typeof(AccountEngine).GetProperty("Account");
+                    object previous = cached.GetValue(AccountEngine.Instance);
+                    cached.SetValue(AccountEngine.Instance, before);
+                    using (OptionsTabView view = new OptionsTabView())
+                    {
+                        MethodInfo shouldReload = typeof(OptionsTabView).GetMethod("ShouldBeSettingsReloaded", BindingFlags.NonPublic | BindingFlags.Instance);
+                        Assert.True((bool)shouldReload.Invoke(view, new object[] { after }));
+                        Assert.False((bool)shouldReload.Invoke(view, new object[] { before }));
+                    }
+                    cached.SetValue(AccountEngine.Instance, previous);
                 });
             }
         }
