@@ -1,7 +1,7 @@
 // Part of the stand-in for the local backup service: the account info it gets from the backup
-// server (the server stand-in) for the account of its settings, fetched at start and whenever the
-// settings change. The server has no quota call, so the storage counts as unlimited; the used
-// storage is what the server holds for this computer.
+// server (the server stand-in) for the account of its settings, fetched at start, whenever the
+// settings change and after each backup. The server has no quota call, so the storage counts as
+// unlimited; the used storage is what the server holds for this computer.
 using System;
 using System.Linq;
 using System.Threading;

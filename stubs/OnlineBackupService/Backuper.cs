@@ -48,6 +48,11 @@ namespace OnlineBackupService
             this.reporting = reporting;
         }
 
+        /// <summary>
+        /// Raised when a backup has ended; what the server holds has changed.
+        /// </summary>
+        internal event System.Action BackupFinished;
+
         public bool IsRunning
         {
             get
@@ -80,6 +85,7 @@ namespace OnlineBackupService
                 running = run;
                 tasks.CurrentTaskName = taskName;
             }
+            tasks.Started(task);
             appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
             messages.Add("backup-started", taskName);
             Thread thread = new Thread(() => RunBackup(run, task));
@@ -122,6 +128,11 @@ namespace OnlineBackupService
             }
             appStatus.Set(new AppStatus());
             messages.Add("backup-finished", taskName);
+            System.Action finished = BackupFinished;
+            if (finished != null)
+            {
+                finished();
+            }
             if (task.IsShutDownComputerChecked || gui.IsShutdownChecked())
             {
                 // This stand-in does not turn the computer off; it notes the request.

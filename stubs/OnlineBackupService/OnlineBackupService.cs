@@ -66,6 +66,7 @@ namespace OnlineBackupService
             SettingsManager settingsManager = new SettingsManager();
             accountInfoManager = new AccountInfoManager();
             settingsManager.ServiceSettingsChanged += (old, settings) => accountInfoManager.Refresh();
+            backuper.BackupFinished += accountInfoManager.Refresh;
             System.Threading.ThreadPool.QueueUserWorkItem(delegate { accountInfoManager.Refresh(); });
             RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);

@@ -143,6 +143,24 @@ namespace OnlineBackupService
             Raise(TasksSaved);
         }
 
+        /// <summary>
+        /// Notes on the stored task that its backup starts now.
+        /// </summary>
+        internal void Started(ScheduleTask task)
+        {
+            lock (sync)
+            {
+                ScheduleTask stored = All.FirstOrDefault(t => t.Equals(task));
+                if (stored == null)
+                {
+                    return;
+                }
+                stored.RealScheduler.LastStart = task.RealScheduler.LastStart = DateTime.Now;
+                Save();
+            }
+            Raise(TasksSaved);
+        }
+
         public void DeleteTask(string taskName)
         {
             lock (sync)

@@ -26,7 +26,8 @@ namespace OnlineBackupClient.Tests
         /// Backs a temp folder up twice through the service stand-in: the first run stores every
         /// file the task's filter lets through, the second only a new version of the changed one;
         /// the status messages come back through GetStatus, the progress through the
-        /// ProgressManager, and the service asks the client whether to shut down.
+        /// ProgressManager, and the service asks the client whether to shut down. The task keeps its
+        /// last start and the account info its new used storage.
         /// </summary>
         [Fact]
         public void BackupStoresTakenFilesThenNewVersionsOfChangedOnesAndQueuesStatusMessages()
@@ -81,6 +82,8 @@ namespace OnlineBackupClient.Tests
                     Assert.Equal(new long[] { 2, 2, 1, 1, 0 }, new[] { last.TotalFiles, last.TotalProcessedFiles, last.FullFileProcessedFiles,
                         last.NoNeedFileProcessedFiles, last.SkippedFileProcessedFiles });
                     WaitUntil(() => File.ReadAllText(Path.Combine(service, "Logs.xml")).Contains("asked to shut the computer down"));
+                    Assert.True(factory.TasksManager.GetTaskByName("docs").RealScheduler.LastStart > DateTime.Now.AddMinutes(-5));
+                    WaitUntil(() => factory.AccountInfoManager.CurrentAccount != null && factory.AccountInfoManager.CurrentAccount.UsedSize > 0);
                 }
                 finally
                 {
