@@ -30,7 +30,20 @@ namespace DalnoVan.Reporter
         /// </summary>
         public string StatusCaption
         {
-            get { return ResourceStrings.GetString(Status == BackuperStateStatus.Error ? "REPORT_STATUS_FAILED" : "REPORT_STATUS_PASSED"); }
+            get
+            {
+                switch (Status)
+                {
+                    case BackuperStateStatus.Error:
+                        return ResourceStrings.GetString("REPORT_STATUS_FAILED");
+                    case BackuperStateStatus.Warning:
+                        return ResourceStrings.GetString("WARNING_LOG_TYPE");
+                    case BackuperStateStatus.Cancelled:
+                        return ResourceStrings.GetString("REPORT_STATUS_CANCELLED");
+                    default:
+                        return ResourceStrings.GetString("REPORT_STATUS_PASSED");
+                }
+            }
         }
 
         /// <summary>

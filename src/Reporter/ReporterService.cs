@@ -30,7 +30,8 @@ namespace DalnoVan.Reporter
         }
 
         /// <summary>
-        /// Subscribes to the service's reports, once.
+        /// Subscribes to the service's reports, once ("reporter-service-reload", sent after each new
+        /// report); the first time, the observers hear of the report that came before.
         /// </summary>
         public void Load()
         {
@@ -43,6 +44,7 @@ namespace DalnoVan.Reporter
                 Singleton<FactoryManager>.Instance.RemoteObjectsFactory.Reporting.ReportItemAdded += OnReportItemAdded;
                 loaded = true;
             }
+            subject.Notify("report-item-added", null);
         }
 
         private void OnReportItemAdded(ReportEvent report)

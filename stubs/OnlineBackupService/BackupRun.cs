@@ -1,10 +1,13 @@
 // Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
-// that changed since its last stored version is sent to the server as a new version; the progress
-// goes to the ProgressManager.
+// that changed since its last stored version is sent to the server as a new version, between the
+// task's pre- and post-script; the progress goes to the ProgressManager.
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using DalnoVan.Backuper;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Entities.Progress;
 using DalnoVan.Remoting.Client.Interfaces;
@@ -39,6 +42,18 @@ namespace OnlineBackupService
         }
 
         /// <summary>
+        /// How the run ended: cancelled, with files skipped (not stored), or passed.
+        /// </summary>
+        public BackuperStateStatus Status
+        {
+            get
+            {
+                return cancelled ? BackuperStateStatus.Cancelled
+                    : data.SkippedFileProcessedFiles > 0 ? BackuperStateStatus.Warning : BackuperStateStatus.Passed;
+            }
+        }
+
+        /// <summary>
         /// Runs the backup; returns its summary, which also goes to the log.
         /// </summary>
         public string Run()
@@ -48,6 +63,10 @@ namespace OnlineBackupService
             progress.Reset();
             progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", task.TaskName), Progress = Snapshot() });
 
+            if (!RunScript(task.PreScript, SharedAction.PreScriptRunning) && !task.ContinueExecuting)
+            {
+                throw new InvalidOperationException("The pre-script " + task.PreScript + " failed.");
+            }
             List<FileInfo> files = TakenFiles();
             data.TotalFiles = files.Count;
             data.TotalBytes = files.Sum(f => f.Length);
@@ -73,6 +92,7 @@ namespace OnlineBackupService
                 progress.Report(new ProgressData { Progress = Snapshot() });
             }
             state.Save();
+            RunScript(task.PostScript, SharedAction.PostScriptRunning);
             string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", task.TaskName,
                 data.FullFileProcessedFiles, data.NoNeedFileProcessedFiles, data.SkippedFileProcessedFiles, cancelled ? ", cancelled" : string.Empty);
             if (data.SkippedFileProcessedFiles > 0)
@@ -84,6 +104,32 @@ namespace OnlineBackupService
                 logging.LogInformation(summary);
             }
             return summary;
+        }
+
+        /// <summary>
+        /// Runs the script as the restore does (the file itself, waited for); false when it could
+        /// not start or ended with an error code.
+        /// </summary>
+        private bool RunScript(string script, SharedAction action)
+        {
+            if (string.IsNullOrEmpty(script))
+            {
+                return true;
+            }
+            progress.Report(new ProgressData { File = new FileProgressText(LineFormat, script, action) });
+            try
+            {
+                using (Process process = Process.Start(new ProcessStartInfo(script) { UseShellExecute = false }))
+                {
+                    process.WaitForExit();
+                    return process.ExitCode == 0;
+                }
+            }
+            catch (Win32Exception ex)
+            {
+                logging.LogWarning("Could not run " + script, ex);
+                return false;
+            }
         }
 
         private void Backup(FileInfo file)
@@ -175,7 +221,7 @@ namespace OnlineBackupService
             long sent = data.TotalSendBytes + data.CurrentFileProcessedBytes;
             if (seconds > 0)
             {
-                data.CurrentSpeed = StringUtils.BytesToStr((long)(sent / seconds)) + "/s";
+                data.CurrentSpeed = StringUtils.BytesToStr((long)(sent / seconds)) + " MB/s";
             }
             return new ProcessedSizeProgressData
             {

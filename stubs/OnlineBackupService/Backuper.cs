@@ -1,9 +1,11 @@
 // Part of the stand-in for the local backup service: its backup engine. A backup runs on its own
 // thread, one at a time; the service's status, the client's status messages and the progress follow
-// it, and its report is kept when it ends. Restores, retention deletes and retention changes run on
-// a worker thread against the server stand-in and are logged.
+// it, and its report is kept when it ends. Restores and retention changes run on a worker thread
+// against the server stand-in, deletes before the call returns; all are logged.
 using System;
 using System.Collections;
+using System.IO;
+using System.Linq;
 using System.Threading;
 using DalnoVan.Backuper;
 using DalnoVan.Common;
@@ -26,6 +28,7 @@ namespace OnlineBackupService
         private readonly object sync = new object();
         private readonly TasksManager tasks;
         private readonly string statePath;
+        private readonly string runningPath;
         private readonly ProgressManager progress;
         private readonly StatusMessages messages;
         private readonly AppStatusManager appStatus;
@@ -40,6 +43,7 @@ namespace OnlineBackupService
         {
             this.tasks = tasks;
             this.statePath = statePath;
+            runningPath = Path.Combine(Path.GetDirectoryName(statePath), "RunningTask.txt");
             this.progress = progress;
             this.messages = messages;
             this.appStatus = appStatus;
@@ -72,6 +76,16 @@ namespace OnlineBackupService
                 logging.LogError("There is no backup task " + taskName + ".", null);
                 return;
             }
+            StartBackup(task);
+        }
+
+        /// <summary>
+        /// Starts the task's backup unless a job is running. The task's name stays in the
+        /// RunningTask.txt file while the backup runs.
+        /// </summary>
+        internal void StartBackup(ScheduleTask task)
+        {
+            string taskName = task.TaskName;
             ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
             ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
             BackupRun run = new BackupRun(task, server, new BackupState(statePath), progress, logging);
@@ -86,6 +100,7 @@ namespace OnlineBackupService
                 tasks.CurrentTaskName = taskName;
             }
             tasks.Started(task);
+            File.WriteAllText(runningPath, task.ID);
             appStatus.Set(new AppStatus { IsProcessingBackupOrRestore = true, IsBackuping = true });
             messages.Add("backup-started", taskName);
             Thread thread = new Thread(() => RunBackup(run, task));
@@ -109,10 +124,11 @@ namespace OnlineBackupService
         {
             string taskName = task.TaskName;
             string summary;
-            BackuperStateStatus status = BackuperStateStatus.Passed;
+            BackuperStateStatus status;
             try
             {
                 summary = run.Run();
+                status = run.Status;
             }
             catch (Exception ex)
             {
@@ -125,6 +141,7 @@ namespace OnlineBackupService
             {
                 running = null;
                 tasks.CurrentTaskName = null;
+                File.Delete(runningPath);
             }
             appStatus.Set(new AppStatus());
             messages.Add("backup-finished", taskName);
@@ -133,10 +150,38 @@ namespace OnlineBackupService
             {
                 finished();
             }
-            if (task.IsShutDownComputerChecked || gui.IsShutdownChecked())
+            if ((task.IsShutDownComputerChecked || gui.IsShutdownChecked()) && gui.ShouldTurnOffComputer())
             {
-                // This stand-in does not turn the computer off; it notes the request.
-                logging.LogInformation("The user asked to shut the computer down after the backup of task " + taskName + ".");
+                // This stand-in does not turn the computer off; it notes that it would.
+                logging.LogInformation("The computer would be shut down now, after the backup of task " + taskName + ".");
+            }
+        }
+
+        /// <summary>
+        /// AllowBackupProcess: a backup that the service's stop broke off (its task is still in
+        /// RunningTask.txt) starts again unless a job runs.
+        /// </summary>
+        internal void AllowBackupProcess()
+        {
+            string id = File.Exists(runningPath) ? File.ReadAllText(runningPath) : null;
+            ScheduleTask task = tasks.GetAllTasks().Cast<ScheduleTask>().FirstOrDefault(t => t.ID == id);
+            if (task != null && !IsRunning)
+            {
+                StartBackup(task);
+            }
+        }
+
+        /// <summary>
+        /// BackupCompleted: the client saw the job end; a backup broken off is not started again.
+        /// </summary>
+        internal void BackupCompleted()
+        {
+            lock (sync)
+            {
+                if (running == null)
+                {
+                    File.Delete(runningPath);
+                }
             }
         }
 
@@ -167,9 +212,13 @@ namespace OnlineBackupService
             });
         }
 
+        /// <summary>
+        /// Deletes before it returns, so that the client's refresh right after no longer shows what was deleted.
+        /// </summary>
         public void StartDelete(Resources resources, string rootNodeName, DeleteCriteria criteria)
         {
-            Run("Delete", delegate
+            SignIn();
+            Execute("Delete", delegate
             {
                 foreach (Resource resource in (ArrayList)resources)
                 {
@@ -201,20 +250,28 @@ namespace OnlineBackupService
         /// <summary>Signs in to the server with the settings' account and runs the job on a worker thread.</summary>
         private void Run(string job, Func<string> work)
         {
+            SignIn();
+            ThreadPool.QueueUserWorkItem(delegate { Execute(job, work); });
+        }
+
+        private static void SignIn()
+        {
             ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
             CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
                 settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
-            ThreadPool.QueueUserWorkItem(delegate
+        }
+
+        /// <summary>Runs the job and logs its outcome.</summary>
+        private void Execute(string job, Func<string> work)
+        {
+            try
             {
-                try
-                {
-                    logging.LogInformation(job + ": " + work());
-                }
-                catch (Exception ex)
-                {
-                    logging.LogError(job + " failed", ex);
-                }
-            });
+                logging.LogInformation(job + ": " + work());
+            }
+            catch (Exception ex)
+            {
+                logging.LogError(job + " failed", ex);
+            }
         }
     }
 }

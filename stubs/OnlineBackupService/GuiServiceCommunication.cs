@@ -18,11 +18,12 @@ namespace OnlineBackupService
         }
 
         /// <summary>
-        /// Whether to run the task whose start was missed; None without a client or an answer.
+        /// Whether to run the task whose start was missed; None when the user gave no answer, null
+        /// when no client could ask the user (none listens, or it has no handler yet).
         /// </summary>
-        public BackupRunAnswers SchouldRunExpiredTask(string taskName)
+        public BackupRunAnswers? SchouldRunExpiredTask(string taskName)
         {
-            return (BackupRunAnswers)Ask("SchouldRunExpiredTaskHandler", TimeSpan.FromMinutes(10), BackupRunAnswers.None, taskName);
+            return (BackupRunAnswers?)Ask("SchouldRunExpiredTaskHandler", TimeSpan.FromMinutes(10), null, taskName);
         }
 
         /// <summary>

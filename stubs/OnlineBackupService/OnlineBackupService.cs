@@ -10,6 +10,7 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Tcp;
 using System.Runtime.Serialization.Formatters;
 using System.ServiceProcess;
+using DalnoVan.Backuper;
 using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Facade;
@@ -24,6 +25,8 @@ namespace OnlineBackupService
     {
         private TcpChannel channel;
         private AccountInfoManager accountInfoManager;
+        private Backuper backuper;
+        private Scheduler scheduler;
 
         private static void Main()
         {
@@ -67,6 +70,12 @@ namespace OnlineBackupService
             accountInfoManager = new AccountInfoManager();
             settingsManager.ServiceSettingsChanged += (old, settings) => accountInfoManager.Refresh();
             backuper.BackupFinished += accountInfoManager.Refresh;
+            this.backuper = backuper;
+            scheduler = new Scheduler(tasks, backuper, gui, messages, Path.Combine(folder, "Scheduler.txt"));
+            tasks.TasksSaved += scheduler.Reload;
+            tasks.TasksSaved += () => messages.Add("scheduler-tasks-saved", string.Empty);
+            settingsManager.ServiceSettingsChanged += (old, settings) => messages.Add("application-settings-saved", string.Empty);
+            reporting.ReportItemAdded += report => messages.Add("reporter-service-reload", string.Empty);
             System.Threading.ThreadPool.QueueUserWorkItem(delegate { accountInfoManager.Refresh(); });
             RemotingServices.Marshal(settingsManager, typeof(ISettingsManager).Name);
             RemotingServices.Marshal(logging, typeof(ILogging).Name);
@@ -86,6 +95,8 @@ namespace OnlineBackupService
 
         /// <summary>
         /// WatchSettings: reads ServiceSettings.xml again and, with it, the account info.
+        /// ScheduleReload: reads the tasks' schedules again. AllowBackupProcess: starts a backup
+        /// broken off by a stop of the service again. BackupCompleted: forgets such a backup.
         /// </summary>
         protected override void OnCustomCommand(int command)
         {
@@ -93,6 +104,18 @@ namespace OnlineBackupService
             {
                 Singleton<ServiceSettingsEngine>.Instance.Load();
                 accountInfoManager.Refresh();
+            }
+            else if (command == ServiceCommands.ScheduleReload)
+            {
+                scheduler.Reload();
+            }
+            else if (command == (int)BackupCommands.AllowBackupProcess)
+            {
+                backuper.AllowBackupProcess();
+            }
+            else if (command == (int)BackupCommands.BackupCompleted)
+            {
+                backuper.BackupCompleted();
             }
         }
 

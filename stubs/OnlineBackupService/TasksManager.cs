@@ -128,12 +128,15 @@ namespace OnlineBackupService
             }
         }
 
+        /// <summary>
+        /// Saves the task in place of the one with its ID; tasks are kept by ID, so a task may bear
+        /// another's name.
+        /// </summary>
         public void AddOrUpdateTask(ScheduleTask task, string oldTaskName)
         {
-            string replaced = string.IsNullOrEmpty(oldTaskName) ? task.TaskName : oldTaskName;
             lock (sync)
             {
-                ScheduleTask old = All.FirstOrDefault(t => t.Equals(task) || t.TaskName == replaced);
+                ScheduleTask old = All.FirstOrDefault(t => t.Equals(task));
                 int index = old == null ? tasks.Count : tasks.IndexOf(old);
                 tasks.Remove(old);
                 task.IsNewTask = false;

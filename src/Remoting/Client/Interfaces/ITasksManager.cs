@@ -34,8 +34,8 @@ namespace DalnoVan.Remoting.Client.Interfaces
         string CreateNewTaskName();
 
         /// <summary>
-        /// Saves the task in place of the one with the same ID, or of the one named oldTaskName
-        /// (or the task's own name when that is empty), and raises TasksSaved.
+        /// Saves the task in place of the one with the same ID, or as a new one, and raises
+        /// TasksSaved; oldTaskName is the name the task had.
         /// </summary>
         void AddOrUpdateTask(ScheduleTask task, string oldTaskName);
 

@@ -7,8 +7,8 @@ namespace DalnoVan.Remoting.Client.Proxy
 {
     /// <summary>
     /// Keeps the client's answering handlers here; the service's question arrives through the
-    /// sink as an event named after the handler, with the RemoteAnswer to give the answer to (false
-    /// while no handler is set).
+    /// sink as an event named after the handler, with the RemoteAnswer to give the answer to (false,
+    /// or null for a missed task, while no handler is set).
     /// </summary>
     public class GuiServiceCommunicationProxy : RemoteProxy, IGuiServiceCommunication
     {
@@ -34,7 +34,7 @@ namespace DalnoVan.Remoting.Client.Proxy
             else if (eventName == "SchouldRunExpiredTaskHandler")
             {
                 SchouldRunExpiredTaskHandler expired = SchouldRunExpiredTaskHandler;
-                ((RemoteAnswer)arguments[0]).Give(expired == null ? BackupRunAnswers.None : expired((string)arguments[1]));
+                ((RemoteAnswer)arguments[0]).Give(expired == null ? (object)null : expired((string)arguments[1]));
             }
             else if (eventName == "SelectedOverwriteStateByUserHandler")
             {
