@@ -184,12 +184,17 @@ namespace DalnoVan.Utils.System
 		}
 
 		/// <summary>
-		/// True when this user may shut the computer down (holds SeShutdownPrivilege).
+		/// True when this user may shut the computer down (holds SeShutdownPrivilege; without
+		/// Windows, is the superuser).
 		/// </summary>
 		public static bool CanShutDownComputer
 		{
 			get
 			{
+				if (Environment.OSVersion.Platform == PlatformID.Unix)
+				{
+					return Environment.UserName == "root";
+				}
 				bool can = SetPrivilege("SeShutdownPrivilege", true);
 				if (can)
 				{
