@@ -1,20 +1,10 @@
-using System;
-using System.Collections;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
-using System.Xml;
-using System.Xml.Linq;
-using DalnoVan.Common;
-using DalnoVan.Common.Entities.Settings;
+using System.Windows.Forms;
 using DalnoVan.Common.Scheduler;
-using DalnoVan.Entities.Progress;
-using DalnoVan.Known.Objects.Framework;
-using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Forms;
+using DalnoVan.Reporter;
+using DalnoVan.Resources.Constants.Language;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -23,122 +13,61 @@ namespace OnlineBackupClient.Tests
     public class BackupRunTests
     {
         /// <summary>
-        /// Backs a temp folder up twice through the service stand-in: the first run stores every
-        /// file the task's filter lets through, the second only a new version of the changed one;
-        /// the status messages come back through GetStatus, the progress through the
-        /// ProgressManager, and the service asks the client whether to shut down. The task keeps its
-        /// last start and the account info its new used storage.
+        /// Starts a task from the main window's task list: the progress panel shows the task's
+        /// pre-script running, which has written its file while the server holds nothing yet; the
+        /// panel's Cancel, answered Yes, stops the backup, the open reports list shows the run without
+        /// a restart, and Home shows it cancelled.
         /// </summary>
         [Fact]
-        public void BackupStoresTakenFilesThenNewVersionsOfChangedOnesAndQueuesStatusMessages()
+        public void TaskStartedFromTheListShowsItsProgressAndACancelledRunIsShownCancelled()
         {
-            string accounts = "<accounts><account userName='anna' password='secret' accountType='1' userProfile='BusinessUser' language='EN'>" +
-                "<computer id='1' name='" + Environment.MachineName + "' /></account></accounts>";
-            using (BAWebServiceStandIn server = new BAWebServiceStandIn(accounts))
+            string folder = SchedulerTests.NewFolder();
+            string docs = Directory.CreateDirectory(Path.Combine(folder, "docs")).FullName;
+            File.WriteAllText(Path.Combine(docs, "a.txt"), "first");
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                string service = Path.Combine(server.DataFolder, "service");
-                string docs = Path.Combine(server.DataFolder, "docs");
-                Directory.CreateDirectory(service);
-                Directory.CreateDirectory(Path.Combine(docs, "sub"));
-                File.WriteAllText(Path.Combine(docs, "a.txt"), "first");
-                File.WriteAllText(Path.Combine(docs, "sub", "b.txt"), "second");
-                File.WriteAllText(Path.Combine(docs, "skip.tmp"), "left out");
-                Process process = StartService(service, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx");
-                try
-                {
-                    Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => service;
-                    Singleton<ServiceSettingsEngine>.Instance.Load();
-                    RemoteObjectsFatoryImpl factory = new RemoteObjectsFatoryImpl();
-                    WaitUntil(() =>
+                // The pre-script notes how many files the server holds for the account, then waits.
+                string script = Path.Combine(folder, "pre.sh");
+                File.WriteAllText(script, "#!/bin/sh\nls \"" + server.DataFolder + "/demo\" 2>/dev/null | wc -l > \"" + folder + "/pre.txt\"\nsleep 3\n");
+                Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
+                ScheduleTask task = new ScheduleTask { TaskName = "docs", PreScript = script };
+                task.Folders.Add(docs);
+                ScheduleTasks tasks = new ScheduleTasks();
+                tasks.Add(task);
+                MainWindow.Run(server, folder, tasks,
+                    data => MainWindow.Show("schedule"),
+                    data =>
                     {
-                        try
-                        {
-                            return factory.TasksManager.IsTasksLoaded();
-                        }
-                        catch (Exception)
-                        {
-                            return false;
-                        }
+                        ListView list = MainWindow.Find<ListView>("TasksView");
+                        return list.Items.Count == 1 && (list.Items[0].Selected = true) && MainWindow.Find<Button>("StartButton").Enabled;
+                    },
+                    data => MainWindow.Click("StartButton"),
+                    data => MainWindow.Find<Label>("FileProgressLabel").Text == ResourceStrings.GetString("PRE_SCRIPT_RUNNING")
+                        && File.Exists(Path.Combine(data, "pre.txt")),
+                    data =>
+                    {
+                        Assert.Equal("0", File.ReadAllText(Path.Combine(data, "pre.txt")).Trim());
+                        return MainWindow.Show("logs-reports");
+                    },
+                    data =>
+                    {
+                        Assert.Equal(0, MainWindow.Find<ListView>("ReportsView").Items.Count);
+                        MainWindow.Answer("MessageBoxForm", "Yes");
+                        return MainWindow.Click("btnCancelBackup");
+                    },
+                    data => MainWindow.Find<ListView>("ReportsView").Items.Count == 1,
+                    data =>
+                    {
+                        Assert.Contains("cancelled", ((ReportEvent)MainWindow.Find<ListView>("ReportsView").Items[0].Tag).Message);
+                        return MainWindow.Show("home");
+                    },
+                    data => MainWindow.Find<ListView>("listViewTasks").Items.Count == 1,
+                    data =>
+                    {
+                        ListViewItem last = MainWindow.Find<ListView>("listViewTasks").Items[0];
+                        Assert.Equal(new[] { "docs", "Cancelled" }, new[] { last.Text, last.SubItems[2].Text });
+                        return MainWindow.Find<Label>("lblLastBackupStatus").Text == "Warning";
                     });
-                    ScheduleTask task = new ScheduleTask { TaskName = "docs", FilterType = DataFilterType.Exclude };
-                    task.Folders.Add(docs);
-                    task.ExceptFilesFilter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" });
-                    factory.TasksManager.AddOrUpdateTask(task, string.Empty);
-                    factory.GuiServiceCommunication.IsShutdownCheckedHandler = () => true;
-
-                    Assert.Equal(new[] { "backup-started", "backup-finished" }, Run(factory.ClientCommunication));
-                    File.WriteAllText(Path.Combine(docs, "a.txt"), "first, changed");
-                    File.SetLastWriteTimeUtc(Path.Combine(docs, "a.txt"), DateTime.UtcNow.AddMinutes(1));
-                    Assert.Equal(new[] { "backup-started", "backup-finished" }, Run(factory.ClientCommunication));
-
-                    XDocument stored = XDocument.Load(Path.Combine(server.DataFolder, "anna", Environment.MachineName + ".xml"));
-                    Dictionary<string, int> versions = stored.Root.Elements("file").ToDictionary(
-                        f => Path.GetFileName((string)f.Attribute("path")), f => f.Elements("version").Count());
-                    Assert.Equal(new Dictionary<string, int> { { "a.txt", 2 }, { "b.txt", 1 } }, versions);
-                    string path = (string)stored.Root.Elements("file").Single(f => ((string)f.Attribute("path")).EndsWith(@"\a.txt")).Attribute("path");
-                    Assert.Equal("first, changed", File.ReadAllText(Path.Combine(server.DataFolder, "anna", Environment.MachineName, path.Replace('\\', Path.DirectorySeparatorChar), "2")));
-
-                    ProcessedSizeProgressData last = factory.ProgressManager.Progress.Progress;
-                    Assert.Equal(new long[] { 2, 2, 1, 1, 0 }, new[] { last.TotalFiles, last.TotalProcessedFiles, last.FullFileProcessedFiles,
-                        last.NoNeedFileProcessedFiles, last.SkippedFileProcessedFiles });
-                    WaitUntil(() => File.ReadAllText(Path.Combine(service, "Logs.xml")).Contains("asked to shut the computer down"));
-                    Assert.True(factory.TasksManager.GetTaskByName("docs").RealScheduler.LastStart > DateTime.Now.AddMinutes(-5));
-                    WaitUntil(() => factory.AccountInfoManager.CurrentAccount != null && factory.AccountInfoManager.CurrentAccount.UsedSize > 0);
-                }
-                finally
-                {
-                    process.Kill();
-                    process.WaitForExit();
-                }
-            }
-        }
-
-        /// <summary>
-        /// Starts the task through BackupTask and polls GetStatus until the backup is finished.
-        /// </summary>
-        private static List<string> Run(IClientCommunication client)
-        {
-            List<string> modes = new List<string>();
-            client.BackupTask("docs");
-            WaitUntil(() =>
-            {
-                string[] taken = null;
-                ArrayList data = null;
-                client.GetStatus(ref taken, ref data, modes.Count);
-                modes.AddRange(taken);
-                Assert.All(data.Cast<object>(), d => Assert.Equal("docs", d));
-                return modes.Contains("backup-finished");
-            });
-            Assert.Equal("idle", client.ServiceState);
-            return modes;
-        }
-
-        private static Process StartService(string folder, string webref)
-        {
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = webref;
-            XmlNode account = xml.SelectSingleNode("/ServiceSettings/Account");
-            account.AppendChild(xml.CreateElement("UserName")).InnerText = "anna";
-            account.AppendChild(xml.CreateElement("Password")).InnerText = "secret";
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
-            info.UseShellExecute = false;
-            info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
-            return Process.Start(info);
-        }
-
-        private static void WaitUntil(Func<bool> condition)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Thread.Sleep(100);
             }
         }
     }

@@ -1,0 +1,187 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.ServiceProcess;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using DalnoVan;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Facade;
+using DalnoVan.Forms;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Service.Communication;
+
+namespace OnlineBackupClient.Tests
+{
+    /// <summary>
+    /// Runs the client's main window as Bootstrap runs it without arguments, in an AppDomain of its
+    /// own (so the client's singletons start afresh), with the service stand-in started through the
+    /// service controller on a data folder holding the given tasks, and the server stand-in with
+    /// account demo/demo. Once the window is shown, the steps run in turn on the window's thread
+    /// between its messages, each again until it returns true (a minute at most); they get the
+    /// data folder.
+    /// </summary>
+    internal static class MainWindow
+    {
+        internal const string Accounts = "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
+
+        internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, params Func<string, bool>[] steps)
+        {
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientSettings.xml"), Path.Combine(folder, "ClientSettings.xml"), true);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
+            probe.Stop();
+            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>demo</UserName><Password>demo</Password><SecretKey>secret1</SecretKey>";
+            xml.SelectSingleNode("/ServiceSettings/UpdateFolder").InnerText = Path.Combine(folder, "Updates");
+            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            using (FileStream stream = File.Create(Path.Combine(folder, "Tasks.dat")))
+            {
+                new BinaryFormatter().Serialize(stream, tasks);
+            }
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            service.Start();
+            AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+            try
+            {
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                string failure = runner.Run(folder, steps);
+                if (failure != null)
+                {
+                    throw new Exception(failure);
+                }
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+                service.Stop();
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+            }
+        }
+
+        /// <summary>
+        /// Clicks the button of that text on the first window of that type to be shown, also while
+        /// a modal dialog runs.
+        /// </summary>
+        internal static void Answer(string formType, string button)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formType && f.Visible);
+                Button found = form == null ? null : Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == button);
+                if (found != null)
+                {
+                    timer.Dispose();
+                    found.PerformClick();
+                }
+            };
+            timer.Start();
+        }
+
+        /// <summary>
+        /// Shows the view, as its link in the main window does.
+        /// </summary>
+        internal static bool Show(string view)
+        {
+            Controller.GoTo(view);
+            return true;
+        }
+
+        internal static bool Click(string button)
+        {
+            Find<Button>(button).PerformClick();
+            return true;
+        }
+
+        internal static IEnumerable<Control> Controls(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(Controls(c)));
+        }
+
+        /// <summary>
+        /// The control of that name that the main window shows.
+        /// </summary>
+        internal static T Find<T>(string name) where T : Control
+        {
+            return Controller.MainForm.Controls.Find(name, true).OfType<T>().First(c => c.Visible);
+        }
+
+        private sealed class Runner : MarshalByRefObject
+        {
+            /// <summary>
+            /// Does in its AppDomain what Bootstrap.Start does once the service runs, then runs the
+            /// client; returns the steps' failure, if any.
+            /// </summary>
+            public string Run(string folder, Func<string, bool>[] steps)
+            {
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ClientSettingsEngine>.Instance.Load();
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                ServiceSettings settings = RemoteServiceSettings.Settings;
+                CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
+                    settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+                Bootstrap.SplashForm = new SplashFormProviderService();
+                typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { true });
+                string failure = null;
+                int step = 0;
+                bool busy = false;
+                DateTime end = DateTime.UtcNow.AddMinutes(1);
+                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+                timer.Tick += delegate
+                {
+                    if (busy || Controller.MainForm == null || !Controller.MainForm.Visible)
+                    {
+                        return;
+                    }
+                    busy = true;
+                    try
+                    {
+                        if (steps[step](folder))
+                        {
+                            step++;
+                            end = DateTime.UtcNow.AddMinutes(1);
+                        }
+                        else if (DateTime.UtcNow > end)
+                        {
+                            throw new System.TimeoutException("step " + step + " timed out");
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex.ToString();
+                    }
+                    busy = false;
+                    if (failure != null || step == steps.Length)
+                    {
+                        timer.Dispose();
+                        // Closed, the window hides (no question); the end of the loop lets RunClient exit.
+                        Singleton<ClientSettingsEngine>.Instance.Settings.MinimizeToTray = true;
+                        Application.ExitThread();
+                    }
+                };
+                timer.Start();
+                typeof(Bootstrap).GetMethod("RunClient", BindingFlags.NonPublic | BindingFlags.Static)
+                    .Invoke(null, new object[] { new List<string>() });
+                return failure;
+            }
+        }
+    }
+}
