@@ -4,13 +4,17 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.ServiceProcess;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Backuper;
 using DalnoVan.Common;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Reporter;
 using DalnoVan.Service.Communication;
 using Xunit;
 
@@ -23,14 +27,23 @@ namespace OnlineBackupClient.Tests
         /// With the service stand-in started through the controller and the server stand-in, runs
         /// Bootstrap's command line in an AppDomain of its own (the client exits at the end): /task
         /// without a name starts nothing, a second instance refuses the task and logs why, and the
-        /// first instance has the service start the named task's backup.
+        /// first instance has the service back the named task up: its report passed and the server
+        /// holds its file.
         /// </summary>
         [Fact]
         public void TaskArgumentStartsTheNamedBackupOnlyInTheFirstInstance()
         {
             string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
-            BAWebServiceStandIn server = new BAWebServiceStandIn("<accounts><account userName='anna' password='secret' accountType='1' userProfile='HomeUser' language='EN'/></accounts>");
+            BAWebServiceStandIn server = new BAWebServiceStandIn("<accounts><account userName='anna' password='secret' accountType='1' userProfile='HomeUser' language='EN'>"
+                + "<computer id='1' name='" + Environment.MachineName + "' /></account></accounts>");
+            ScheduleTask nightly = new ScheduleTask { TaskName = "nightly" };
+            nightly.Files.Add(Path.Combine(folder, "notes.txt"));
+            File.WriteAllText(Path.Combine(folder, "notes.txt"), "notes");
+            using (FileStream stream = File.Create(Path.Combine(folder, "Tasks.dat")))
+            {
+                new BinaryFormatter().Serialize(stream, new ScheduleTasks { nightly });
+            }
             string file = Path.Combine(folder, "ServiceSettings.xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
             XmlDocument xml = new XmlDocument();
@@ -58,7 +71,10 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(new[] { "The application is already running." }, logging.GetItems().ConvertAll(e => e.Message).ToArray());
 
                 RunClient(folder, true, "/task", "nightly");
-                Assert.Contains(logging.GetItems(), e => e.Message.Contains("nightly"));
+                SchedulerTests.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count == 1);
+                ReportEvent report = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems()[0];
+                Assert.Equal(new object[] { "nightly", BackuperStateStatus.Passed }, new object[] { report.TaskName, report.Status });
+                Assert.Contains("notes.txt", File.ReadAllText(Path.Combine(server.DataFolder, "anna", Environment.MachineName + ".xml")));
             }
             finally
             {

@@ -25,13 +25,14 @@ namespace OnlineBackupClient.Tests
     /// Runs the client's main window as Bootstrap runs it without arguments, in an AppDomain of its
     /// own (so the client's singletons start afresh), with the service stand-in started through the
     /// service controller on a data folder holding the given tasks, and the server stand-in with
-    /// account demo/demo. Once the window is shown, the steps run in turn on the window's thread
-    /// between its messages, each again until it returns true (a minute at most); they get the
+    /// account demo/demo; the data folder is removed afterwards. Once the window is shown, the steps run in turn on the window's thread
+    /// between its messages, each again until it returns true (two minutes at most); they get the
     /// data folder.
     /// </summary>
     internal static class MainWindow
     {
-        internal const string Accounts = "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
+        internal static readonly string Accounts = "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN'>"
+            + "<computer id='1' name='" + Environment.MachineName + "' /></account></accounts>";
 
         internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, params Func<string, bool>[] steps)
         {
@@ -71,24 +72,31 @@ namespace OnlineBackupClient.Tests
                 AppDomain.Unload(domain);
                 service.Stop();
                 service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                Directory.Delete(folder, true);
             }
         }
 
         /// <summary>
-        /// Clicks the button of that text on the first window of that type to be shown, also while
-        /// a modal dialog runs.
+        /// Clicks the button of that text on the first window of that type to be shown.
         /// </summary>
         internal static void Answer(string formType, string button)
+        {
+            Answer(formType, form => Controls(form).OfType<Button>().First(b => b.Text == button).PerformClick());
+        }
+
+        /// <summary>
+        /// Answers the first window of that type to be shown, also while a modal dialog runs.
+        /// </summary>
+        internal static void Answer(string formType, Action<Form> answer)
         {
             System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
             timer.Tick += delegate
             {
                 Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == formType && f.Visible);
-                Button found = form == null ? null : Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == button);
-                if (found != null)
+                if (form != null)
                 {
                     timer.Dispose();
-                    found.PerformClick();
+                    answer(form);
                 }
             };
             timer.Start();
@@ -143,9 +151,9 @@ namespace OnlineBackupClient.Tests
                 string failure = null;
                 int step = 0;
                 bool busy = false;
-                DateTime end = DateTime.UtcNow.AddMinutes(1);
-                System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-                timer.Tick += delegate
+                DateTime end = DateTime.UtcNow.AddMinutes(2);
+                System.Windows.Forms.Timer timer = null;
+                EventHandler tick = delegate
                 {
                     if (busy || Controller.MainForm == null || !Controller.MainForm.Visible)
                     {
@@ -157,7 +165,7 @@ namespace OnlineBackupClient.Tests
                         if (steps[step](folder))
                         {
                             step++;
-                            end = DateTime.UtcNow.AddMinutes(1);
+                            end = DateTime.UtcNow.AddMinutes(2);
                         }
                         else if (DateTime.UtcNow > end)
                         {
@@ -177,9 +185,31 @@ namespace OnlineBackupClient.Tests
                         Application.ExitThread();
                     }
                 };
-                timer.Start();
-                typeof(Bootstrap).GetMethod("RunClient", BindingFlags.NonPublic | BindingFlags.Static)
-                    .Invoke(null, new object[] { new List<string>() });
+                EventHandler idle = null;
+                idle = delegate
+                {
+                    Application.Idle -= idle;
+                    timer = new System.Windows.Forms.Timer { Interval = 100 };
+                    timer.Tick += tick;
+                    timer.Start();
+                };
+                // A thread of its own: the client names its main thread.
+                Thread client = new Thread(delegate()
+                {
+                    Application.Idle += idle;
+                    try
+                    {
+                        typeof(Bootstrap).GetMethod("RunClient", BindingFlags.NonPublic | BindingFlags.Static)
+                            .Invoke(null, new object[] { new List<string>() });
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = failure ?? ex.ToString();
+                    }
+                });
+                client.SetApartmentState(ApartmentState.STA);
+                client.Start();
+                client.Join();
                 return failure;
             }
         }

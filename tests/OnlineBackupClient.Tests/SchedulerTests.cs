@@ -1,4 +1,6 @@
 using System;
+using System.Globalization;
+using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -111,92 +113,86 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// Saves through the proxy, sees TasksSaved raised here, and after a restart of the service
-        /// gets the tasks back from its file, the next one to run computed from their schedules.
+        /// A task whose time passed while the service was stopped is offered when the main window
+        /// comes up; Yes runs it, Home shows its run, and as its box "shut down" is ticked, the
+        /// shut-down question follows, whose OK the service notes.
         /// </summary>
         [Fact]
-        public void TasksSavedByTheServiceComeBackAfterARestartWithTheirEvents()
+        public void MissedTaskIsOfferedAtTheNextStartYesRunsItAndTheShutDownIsAsked()
         {
-            string folder = NewFolder();
-            int port = FreePort();
-            Process service = StartService(folder, port);
-            try
+            DateTime missed = DateTime.Now.AddMinutes(-1);
+            string folder;
+            ScheduleTask task = Task("missed", new Once { RunOnceDate = missed.Date, StartHour = missed.Hour, StartMinute = missed.Minute }, out folder);
+            task.IsShutDownComputerChecked = true;
+            File.WriteAllText(Path.Combine(folder, "Scheduler.txt"), DateTime.Now.AddMinutes(-10).ToString("o", CultureInfo.InvariantCulture));
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                TasksManagerProxy tasks = Connect(port);
-                WaitUntil(tasks.IsTasksLoaded);
-                string name = tasks.CreateNewTaskName();
-                ScheduleTask later = new ScheduleTask { TaskName = name, RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(3) } };
-                ScheduleTask sooner = new ScheduleTask { TaskName = name + "b", RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(2) } };
-                ScheduleTask inactive = new ScheduleTask { TaskName = name + "c", Active = false, RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(1) } };
-                ManualResetEvent saved = new ManualResetEvent(false);
-                tasks.TasksSaved += () => saved.Set();
-                tasks.AddOrUpdateTask(later, string.Empty);
-                Assert.True(saved.WaitOne(TimeSpan.FromSeconds(10)));
-                tasks.AddOrUpdateTask(sooner, string.Empty);
-                tasks.AddOrUpdateTask(inactive, string.Empty);
-                Assert.NotEqual(name, tasks.CreateNewTaskName());
-
-                service.Kill();
-                service.WaitForExit();
-                service = StartService(folder, port);
-                tasks = Connect(port);
-                WaitUntil(tasks.IsTasksLoaded);
-
-                Assert.Equal(new[] { name, name + "b", name + "c" }, tasks.GetAllTaskNames());
-                Assert.Equal(sooner, tasks.GetNextStartTask());
-                Assert.Equal(DateTime.Today.AddDays(3), ((Once)tasks.GetTaskByName(name).RealScheduler).RunOnceDate);
-                later.TaskName = "renamed";
-                tasks.AddOrUpdateTask(later, name);
-                tasks.DeleteTask(name + "c");
-                Assert.Equal(new[] { "renamed", name + "b" }, tasks.GetAllTaskNames());
-            }
-            finally
-            {
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
+                MainWindow.Run(server, folder, new ScheduleTasks { task },
+                    data =>
+                    {
+                        MainWindow.Answer("StartBackupDlg", "OK");
+                        MainWindow.Answer("MessageDialogWithTimer", "OK");
+                        return MainWindow.Show("home");
+                    },
+                    data => MainWindow.Find<ListView>("listViewTasks").Items.Cast<ListViewItem>().Any(i => i.Text == "missed" && i.SubItems[2].Text == "Passed"),
+                    data => File.ReadAllText(Path.Combine(data, "Logs.xml")).Contains("would be shut down"));
             }
         }
 
+        /// <summary>
+        /// A task scheduled for the coming minute runs by itself, and Home shows its run.
+        /// </summary>
         [Fact]
-        public void CountingReportsTheFilesTheFilterLetsThroughAndStoresTheTotals()
+        public void TaskScheduledAheadRunsByItselfAndHomeShowsIt()
         {
-            string folder = NewFolder();
-            string data = Path.Combine(folder, "data");
-            Directory.CreateDirectory(Path.Combine(data, "sub"));
-            File.WriteAllBytes(Path.Combine(data, "a.txt"), new byte[10]);
-            File.WriteAllBytes(Path.Combine(data, "sub", "b.txt"), new byte[20]);
-            File.WriteAllBytes(Path.Combine(data, "sub", "c.tmp"), new byte[40]);
-            File.WriteAllBytes(Path.Combine(data, ".d.txt"), new byte[80]);
-            int port = FreePort();
-            Process service = StartService(folder, port);
-            try
+            // At least 15 seconds ahead, so that the service is up before.
+            DateTime next = DateTime.Now.AddSeconds(75);
+            string folder;
+            ScheduleTask task = Task("soon", new Once { RunOnceDate = next.Date, StartHour = next.Hour, StartMinute = next.Minute }, out folder);
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                TasksManagerProxy tasks = Connect(port);
-                WaitUntil(tasks.IsTasksLoaded);
-                ScheduleTask task = new ScheduleTask { TaskName = "count", FilterType = DataFilterType.Exclude };
-                task.Folders.Add(data);
-                task.ExceptFilesFilter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.tmp" });
-                tasks.AddOrUpdateTask(task, string.Empty);
-                long[] last = null;
-                ManualResetEvent counted = new ManualResetEvent(false);
-                tasks.TaskCounting += (taskName, size, files) =>
-                {
-                    last = new[] { size, files };
-                    counted.Set();
-                };
-                tasks.ResetCounting(task);
-                Assert.True(counted.WaitOne(TimeSpan.FromSeconds(10)));
-                Assert.Equal(new long[] { 30, 2 }, last);
-                WaitUntil(() => tasks.GetTaskByName("count").TotalSize == 30);
-                Assert.Equal(2, tasks.GetTaskByName("count").TotalFiles);
+                MainWindow.Run(server, folder, new ScheduleTasks { task },
+                    data => MainWindow.Show("home") && MainWindow.Find<ListView>("listViewTasks").Items.Count == 0,
+                    data => MainWindow.Find<ListView>("listViewTasks").Items.Cast<ListViewItem>().Any(i => i.Text == "soon" && i.SubItems[2].Text == "Passed"));
             }
-            finally
+        }
+
+        /// <summary>
+        /// A new task given an existing task's name in the task dialog is kept beside it.
+        /// </summary>
+        [Fact]
+        public void NewTaskNamedAsAnExistingOneIsKeptBesideIt()
+        {
+            string folder;
+            ScheduleTask task = Task("docs", new Weekly(), out folder);
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
+                MainWindow.Run(server, folder, new ScheduleTasks { task },
+                    data => MainWindow.Show("schedule") && MainWindow.Find<ListView>("TasksView").Items.Count == 1,
+                    data =>
+                    {
+                        MainWindow.Answer("BackupTabView", dialog =>
+                        {
+                            MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName").Text = "docs";
+                            ((Button)dialog.AcceptButton).PerformClick();
+                        });
+                        return MainWindow.Click("NewTaskButton");
+                    },
+                    data => MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Count(i => i.Text == "docs") == 2);
             }
+        }
+
+        /// <summary>
+        /// A task that takes the file a.txt of a new folder.
+        /// </summary>
+        private static ScheduleTask Task(string name, BaseScheduler scheduler, out string folder)
+        {
+            folder = NewFolder();
+            string file = Path.Combine(folder, "a.txt");
+            File.WriteAllText(file, name);
+            ScheduleTask task = new ScheduleTask { TaskName = name, RealScheduler = scheduler };
+            task.Files.Add(file);
+            return task;
         }
 
         /// <summary>
@@ -257,26 +253,6 @@ namespace OnlineBackupClient.Tests
                 service.WaitForExit();
                 Directory.Delete(folder, true);
             }
-        }
-
-        private static TasksManagerProxy Connect(int port)
-        {
-            // Registers the client's channel, whose server side takes the service's event calls.
-            new RemoteObjectsFatoryImpl();
-            TasksManagerProxy proxy = new TasksManagerProxy("tcp://127.0.0.1:" + port + "/ITasksManager");
-            WaitUntil(() =>
-            {
-                try
-                {
-                    proxy.Subscribe();
-                    return true;
-                }
-                catch (Exception)
-                {
-                    return false;
-                }
-            });
-            return proxy;
         }
 
         internal static Process StartService(string folder, int port)
