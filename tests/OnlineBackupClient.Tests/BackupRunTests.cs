@@ -1,8 +1,12 @@
+using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
+using DalnoVan;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Forms;
+using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Reporter;
 using DalnoVan.Resources.Constants.Language;
 using Xunit;
@@ -67,6 +71,55 @@ namespace OnlineBackupClient.Tests
                         ListViewItem last = MainWindow.Find<ListView>("listViewTasks").Items[0];
                         Assert.Equal(new[] { "docs", "Cancelled" }, new[] { last.Text, last.SubItems[2].Text });
                         return MainWindow.Find<Label>("lblLastBackupStatus").Text == "Warning";
+                    });
+            }
+        }
+
+        /// <summary>
+        /// After a backup of two folders, one of them deleted in the main window's Online storage
+        /// (More, Delete, OK) is gone from the tree at once, and the other stays.
+        /// </summary>
+        [Fact]
+        public void FolderDeletedInOnlineStorageIsGoneFromTheTreeAtOnce()
+        {
+            string folder = SchedulerTests.NewFolder();
+            string docs = Path.Combine(folder, "docs");
+            foreach (string name in new[] { "keep", "gone" })
+            {
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(docs, name)).FullName, "a.txt"), name);
+            }
+            ScheduleTask task = new ScheduleTask { TaskName = "docs" };
+            task.Folders.Add(docs);
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
+            {
+                MainWindow.Run(server, folder, new ScheduleTasks { task },
+                    data =>
+                    {
+                        RemoteBackup.Instance.StartBackup("docs");
+                        return true;
+                    },
+                    data => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count == 1 && MainWindow.Show("remote"),
+                    data =>
+                    {
+                        // Expands the tree down to the docs folder: computer, drive, then the path.
+                        TreeNode node = MainWindow.Find<TreeView>("RemoteTree").Nodes[0];
+                        foreach (string name in new[] { Environment.MachineName, null }.Concat(Path.Combine(data, "docs").Trim('/').Split('/')))
+                        {
+                            node.Expand();
+                            node = name == null ? node.Nodes[0] : node.Nodes.Cast<TreeNode>().FirstOrDefault(n => n.Text == name);
+                            if (node == null)
+                            {
+                                return false;
+                            }
+                        }
+                        node.Expand();
+                        TreeNode gone = node.Nodes.Cast<TreeNode>().Single(n => n.Text == "gone");
+                        gone.TreeView.Focus();
+                        gone.TreeView.SelectedNode = gone;
+                        MainWindow.Answer("RetentionDeleteDlg", "OK");
+                        MainWindow.Find<Button>("btnMore").ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Delete").PerformClick();
+                        Assert.Equal(new[] { "keep" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                        return true;
                     });
             }
         }

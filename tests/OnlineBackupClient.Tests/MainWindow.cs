@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Backuper;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Facade;
@@ -56,12 +57,15 @@ namespace OnlineBackupClient.Tests
             Singleton<ServiceSettingsEngine>.Instance.Load();
             ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
             service.Start();
+            // Mono fails on the client settings' generic engine made first in a second AppDomain.
+            Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
             AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+            string failure = null;
             try
             {
                 service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
                 Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                string failure = runner.Run(folder, steps);
+                failure = runner.Run(folder, steps);
                 if (failure != null)
                 {
                     throw new Exception(failure);
@@ -69,9 +73,17 @@ namespace OnlineBackupClient.Tests
             }
             finally
             {
+                // The calls the service was making to the client end before its AppDomain goes.
+                Thread.Sleep(2000);
                 AppDomain.Unload(domain);
                 service.Stop();
-                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                try
+                {
+                    service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                }
+                catch (System.ServiceProcess.TimeoutException) when (failure != null)
+                {
+                }
                 Directory.Delete(folder, true);
             }
         }
@@ -162,7 +174,10 @@ namespace OnlineBackupClient.Tests
                     busy = true;
                     try
                     {
-                        if (steps[step](folder))
+                        if (step == steps.Length)
+                        {
+                        }
+                        else if (steps[step](folder))
                         {
                             step++;
                             end = DateTime.UtcNow.AddMinutes(2);
@@ -177,7 +192,10 @@ namespace OnlineBackupClient.Tests
                         failure = ex.ToString();
                     }
                     busy = false;
-                    if (failure != null || step == steps.Length)
+                    // The window closes only once no job runs: closed during one, it waits for the
+                    // progress panel, which waits for it.
+                    if (failure != null || (step == steps.Length && !BackupService.Instance.IsProcessing
+                        && !FactoryManager.Instance.RemoteObjectsFactory.AppStatusManager.AppStatus.IsProcessingBackupOrRestore))
                     {
                         timer.Dispose();
                         // Closed, the window hides (no question); the end of the loop lets RunClient exit.
