@@ -11,7 +11,6 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
-using DalnoVan.Backuper;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Facade;
@@ -192,10 +191,9 @@ namespace OnlineBackupClient.Tests
                         failure = ex.ToString();
                     }
                     busy = false;
-                    // The window closes only once no job runs: closed during one, it waits for the
-                    // progress panel, which waits for it.
-                    if (failure != null || (step == steps.Length && !BackupService.Instance.IsProcessing
-                        && !FactoryManager.Instance.RemoteObjectsFactory.AppStatusManager.AppStatus.IsProcessingBackupOrRestore))
+                    // The window closes only once its progress panel follows no job (its Cancel is
+                    // off): closed before, it would wait for the panel, which waits for it.
+                    if (failure != null || (step == steps.Length && !Controller.MainForm.Controls.Find("btnCancelBackup", true)[0].Enabled))
                     {
                         timer.Dispose();
                         // Closed, the window hides (no question); the end of the loop lets RunClient exit.
