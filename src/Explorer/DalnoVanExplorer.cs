@@ -17,14 +17,14 @@ namespace DalnoVan.Explorer
 {
     /// <summary>
     /// The local view's tree of this computer: drives, folders and files read from the file system,
-    /// then the plugins' resources (Exchange stores, SQL Server instances, System State items).
+    /// then the plugins' resources (Exchange stores, also through VSS, SQL Server instances, System State items).
     /// Ticking a node puts it into the selection lists, a ticked folder covers all it holds.
     /// Whether plugin resources are offered is asked from the host's private static methods
     /// GetUserProfileType, ActivateExchange and IsDomainController.
     /// </summary>
     public class DalnoVanExplorer : UserControl
     {
-        private enum Kind { Folder, File, Group, Exchange, Sql, SystemState }
+        private enum Kind { Folder, File, Group, Exchange, ExchangeVss, Sql, SystemState }
 
         private class Entry
         {
@@ -81,10 +81,10 @@ namespace DalnoVan.Explorer
 
         public List<ExchangeStoreMetadata> ExchangeVssStores { get; set; }
 
-        /// <summary>Name of the MAPI tree's root; null, as the MAPI wrapper lists no mailboxes.</summary>
+        /// <summary>Name of the MAPI tree's root, the text of a MAPI root node; a task's MAPI paths are shown from it.</summary>
         public string MapiRoot
         {
-            get { return null; }
+            get { return new MAPIRootNode(null).Text; }
         }
 
         /// <summary>Set when the user changed the selection.</summary>
@@ -109,10 +109,9 @@ namespace DalnoVan.Explorer
             }
         }
 
-        /// <summary>Setting it true shows the selection lists' state on the loaded nodes again.</summary>
+        /// <summary>Setting it true shows the selection lists' state on the loaded nodes again; there is nothing to read back.</summary>
         public bool ForceResourcesRefresh
         {
-            get { return false; }
             set
             {
                 if (value)
@@ -243,6 +242,10 @@ namespace DalnoVan.Explorer
             if (Resolve<bool>("ActivateExchange") && PluginConstants.ExchServBackend != null)
             {
                 AddGroup(ResourceStrings.GetString("EXCHANGESERVER_TAB_TEXT"), PluginConstants.ExchServBackend.GetBackupItems(), Kind.Exchange);
+            }
+            if (Resolve<bool>("ActivateExchange") && PluginConstants.ExchangeVssBackend != null)
+            {
+                AddGroup(ResourceStrings.GetString("EXCHANGEVSS_NODE"), PluginConstants.ExchangeVssBackend.GetBackupItems().ConvertAll(store => store.Name), Kind.ExchangeVss);
             }
             List<string> sqlServers = new List<string>();
             if (PluginConstants.SqlServerPluginList != null)
@@ -423,6 +426,8 @@ namespace DalnoVan.Explorer
                     return false;
                 case Kind.Group:
                     return false;
+                case Kind.ExchangeVss:
+                    return ExchangeVssStores.Exists(store => store.Name == entry.Path);
                 default:
                     return ListOf(entry.Kind).Contains(entry.Path);
             }
@@ -479,6 +484,14 @@ namespace DalnoVan.Explorer
                 if (e.Node.Checked)
                 {
                     Resources.Add(item);
+                }
+            }
+            else if (entry.Kind == Kind.ExchangeVss)
+            {
+                ExchangeVssStores.RemoveAll(store => store.Name == entry.Path);
+                if (e.Node.Checked)
+                {
+                    ExchangeVssStores.Add(new ExchangeStoreMetadata(entry.Path));
                 }
             }
             else

@@ -15,6 +15,8 @@ using SeviceNotFoundException = DalnoVan.Exceptions.SeviceNotFoundException;
 using DalnoVan.Utils.System;
 using DalnoVan.Remoting.Client.Exceptions;
 using DalnoVan.Common;
+using DalnoVan.Backuper;
+using DalnoVan.Remoting.Client.Factory;
 
 using IClientCommunication = DalnoVan.Common.IClientCommunication;
 using Thread = System.Threading.Thread;
@@ -339,13 +341,19 @@ namespace DalnoVan.Facade
             if (!registered)
             {
                 registered = true;
-                service = DalnoVan.Known.Objects.Framework.Singleton<DalnoVan.Remoting.Client.Factory.FactoryManager>.Instance.RemoteObjectsFactory.ClientCommunication;
-                if (RemotingServices.GetLifetimeService((MarshalByRefObject)service) != null) BAClientSponsor.Register((MarshalByRefObject)service);
+                service = FactoryManager.Instance.RemoteObjectsFactory.ClientCommunication;
+                if (RemotingServices.GetLifetimeService((MarshalByRefObject)service) != null)
+                {
+                    BAClientSponsor.Register((MarshalByRefObject)service);
+                }
                 subject = this;
-                this.observer = DalnoVan.Backuper.BackupService.Instance;
+                this.observer = BackupService.Instance;
                 Attach((IObserver)this.observer);
                 this.observer.Attach(this);
-                new Thread(() => ServicePollManager(service)) { IsBackground = true, Name = "ServicePollManager" }.Start();
+                Thread pollThread = new Thread(delegate() { ServicePollManager(service); });
+                pollThread.IsBackground = true;
+                pollThread.Name = "ServicePollManager";
+                pollThread.Start();
             }
             bool lockTaken = false;
 

@@ -10,9 +10,12 @@ namespace DalnoVan.ResourceModel
     [Serializable]
     public class ClientMAPIResources : ArrayList
     {
-        /// <param name="taskId">The task that takes the node.</param>
+        /// <summary>
+        /// Adds the node, shown from the root. The task's ID that the local view hands on is not
+        /// kept: the list belongs to its task already.
+        /// </summary>
         /// <param name="root">Name of the MAPI root the node's path starts from.</param>
-        public int Add(ELEMENT element, string taskId, string root)
+        public int Add(ELEMENT element, string _, string root)
         {
             return Add(new ClientMAPIResource(element, root));
         }

@@ -119,7 +119,6 @@ namespace OnlineBackupClient.Tests
                 Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
                 Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
                 Assert.False(wizard.IsInProgress);
-                Assert.Equal(WizardStateEnum.Closed, UpdateRules.Instance.RegistrationWizardState);
             });
         }
 

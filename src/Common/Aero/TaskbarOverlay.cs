@@ -11,7 +11,8 @@ namespace DalnoVan.Common.Aero
     /// </summary>
     public static class TaskbarOverlay
     {
-        private static readonly Lazy<ITaskbarList3> taskbar = new Lazy<ITaskbarList3>(Create);
+        /// <summary>The shell's taskbar list, made on first use; null where it is missing.</summary>
+        internal static readonly Lazy<ITaskbarList3> Taskbar = new Lazy<ITaskbarList3>(Create);
 
         private static ITaskbarList3 Create()
         {
@@ -37,9 +38,9 @@ namespace DalnoVan.Common.Aero
         /// </summary>
         public static void SetTaskbarOverlayIcon(this Form form, Icon icon, string description)
         {
-            if (taskbar.Value != null && form.IsHandleCreated)
+            if (Taskbar.Value != null && form.IsHandleCreated)
             {
-                taskbar.Value.SetOverlayIcon(form.Handle, icon == null ? IntPtr.Zero : icon.Handle, description);
+                Taskbar.Value.SetOverlayIcon(form.Handle, icon == null ? IntPtr.Zero : icon.Handle, description);
             }
         }
     }

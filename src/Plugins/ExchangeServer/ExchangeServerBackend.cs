@@ -6,7 +6,8 @@ namespace DalnoVan.Plugins.ExchangeServer
 {
     /// <summary>
     /// Mailstore-level backup of a local Exchange 2000/2003 or 2007 server: the store databases
-    /// (*.edb) under the server's install folder.
+    /// (*.edb) under the server's install folder. Exchange 2010's are listed the same way for
+    /// ExchangeVssBackend.
     /// </summary>
     public class ExchangeServerBackend
     {
@@ -46,12 +47,12 @@ namespace DalnoVan.Plugins.ExchangeServer
         }
 
         /// <summary>
-        /// Paths of the store databases of the installed server.
+        /// Paths of the store databases of the installed server, the newest found as in InstalledExchangeVersion.
         /// </summary>
         public List<string> GetBackupItems()
         {
             List<string> items = new List<string>();
-            string installPath = GetInstallPath(Exchange2007Key, "MsiInstallPath") ?? GetInstallPath(Exchange2000Key, "Services");
+            string installPath = GetInstallPath(Exchange2010Key, "MsiInstallPath") ?? GetInstallPath(Exchange2007Key, "MsiInstallPath") ?? GetInstallPath(Exchange2000Key, "Services");
             if (installPath != null && Directory.Exists(installPath))
             {
                 items.AddRange(Directory.GetFiles(installPath, "*.edb", SearchOption.AllDirectories));

@@ -1,7 +1,7 @@
 namespace DalnoVan.Views.Wizard
 {
     /// <summary>
-    /// Whether the registration wizard is open, as UpdateRules records it.
+    /// Whether the registration wizard is open, as the wizard reports it to UpdateRules.
     /// </summary>
     public enum WizardStateEnum
     {
