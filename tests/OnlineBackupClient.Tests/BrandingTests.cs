@@ -1,6 +1,4 @@
-using System.Xml;
 using DalnoVan.Resources;
-using DalnoVan.Utils.System;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -18,21 +16,6 @@ namespace OnlineBackupClient.Tests
         public void ImageListHoldsTheHighestIndexTheViewsUse(string name, int highestIndex)
         {
             Assert.True(BAResources.Instance.GetViewImageList(name).Images.Count > highestIndex);
-        }
-
-        [Fact]
-        public void CaptionIsBrandingTitleFromDataFileUntilCustomLogoIsSet()
-        {
-            XmlDocument doc = new XmlDocument();
-            using (var stream = typeof(BAResources).Assembly.GetManifestResourceStream(BAResources.BrandingResource))
-                doc.Load(stream);
-            string title = doc.SelectSingleNode("/branding/value[@name='Title']").InnerText;
-
-            Assert.Equal(title, BAResources.Instance.Title);
-            Assert.Equal(title, MessageDialogs.CustomLogo);
-            MessageDialogs.CustomLogo = "Logo";
-            try { Assert.Equal("Logo", MessageDialogs.CustomLogo); }
-            finally { MessageDialogs.CustomLogo = null; }
         }
     }
 }

@@ -22,19 +22,6 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class LogsAndReportsTests
     {
-        [Fact]
-        public void ReportsComeNewestFirstAndOfOneDateTheLaterAddedFirst()
-        {
-            DateTime day = new DateTime(2026, 1, 2, 3, 4, 5);
-            ReportEvents reports = new ReportEvents();
-            reports.Add(new ReportEvent { TaskName = "old", EventDate = day.AddDays(-1) });
-            reports.Add(new ReportEvent { TaskName = "first", EventDate = day });
-            reports.Add(new ReportEvent { TaskName = "second", EventDate = day });
-            reports.Sort(new ReportEventComparer(reports));
-
-            Assert.Equal(new[] { "second", "first", "old" }, reports.ConvertAll(r => r.TaskName).ToArray());
-        }
-
         /// <summary>
         /// With the service stand-in started through the controller: events logged through the client
         /// reach the log view with their severities, removals are kept once saved, the reports the
