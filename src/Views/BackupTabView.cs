@@ -24,10 +24,13 @@ namespace DalnoVan.Views
             { "task", "MANAGETASK_VIEW", "SaveEditTaskInformation" },
             { "task-data", "MANAGETASKS_DATAVIEW", "SaveDataInformation" },
             { "schedule-filter", "MANAGETASKS_FILTERVIEW", "SaveFilterTask" },
-            { "schedule-task", "MANAGETASKS_SCHEDULEVIEW", null }
+            { "schedule-task", "MANAGETASKS_SCHEDULEVIEW", null },
+            { "schedule-localbackup", "LOCALBACKUP_TITLE", null },
+            { "schedule-advanced", "ADVANCE_TAB_TEXT", "DoSaveTask" }
         };
 
         private readonly Dictionary<TabPage, string> saveMethods = new Dictionary<TabPage, string>();
+        private readonly Dictionary<TabPage, Control> views = new Dictionary<TabPage, Control>();
         private readonly TabControl tabs = new TabControl();
         private readonly CheckBox startNow = new CheckBox();
         private readonly ITasksManager tasksManager;
@@ -55,9 +58,13 @@ namespace DalnoVan.Views
                     continue;
                 }
                 Control view = (Control)Activator.CreateInstance(type);
-                view.Dock = DockStyle.Fill;
+                // A view that is a form shows its MainPanel: Mono drops clicks to a form inside a
+                // modal dialog.
+                Control content = view is Form ? (Control)type.GetField("MainPanel").GetValue(view) : view;
+                content.Dock = DockStyle.Fill;
                 TabPage page = new TabPage(ResourceStrings.GetString(pages[i, 1]));
-                page.Controls.Add(view);
+                page.Controls.Add(content);
+                views[page] = view;
                 saveMethods[page] = pages[i, 2];
                 tabs.TabPages.Add(page);
             }
@@ -73,6 +80,15 @@ namespace DalnoVan.Views
             cancel.Location = new System.Drawing.Point(buttons.Width - cancel.Width - 10, 8);
             ok.Location = new System.Drawing.Point(cancel.Left - ok.Width - 8, 8);
             ok.Click += Ok_Click;
+            foreach (TabPage page in tabs.TabPages)
+            {
+                TaskView taskView = views[page] as TaskView;
+                if (taskView != null)
+                {
+                    taskView.OnTaskNameChanged += (sender, name) => ok.Enabled = name.Length > 0;
+                }
+            }
+            KeyPreview = true;
             AcceptButton = ok;
             CancelButton = cancel;
             Controls.Add(tabs);
@@ -80,6 +96,7 @@ namespace DalnoVan.Views
 
             tasksManager.TasksSaved += TasksManager_TasksSaved;
             tasksManager.TaskCounting += TasksManager_TaskCounting;
+            Application.Idle += Application_Idle;
         }
 
         /// <summary>
@@ -107,6 +124,7 @@ namespace DalnoVan.Views
         {
             tasksManager.TasksSaved -= TasksManager_TasksSaved;
             tasksManager.TaskCounting -= TasksManager_TaskCounting;
+            Application.Idle -= Application_Idle;
             if (activePage != null && DialogResult != DialogResult.OK)
             {
                 View(activePage).Deactivated();
@@ -114,9 +132,14 @@ namespace DalnoVan.Views
             base.OnFormClosed(e);
         }
 
-        private static IView View(TabPage page)
+        private IView View(TabPage page)
         {
-            return (IView)page.Controls[0];
+            return (IView)views[page];
+        }
+
+        private Control ActiveView
+        {
+            get { return activePage == null ? null : views[activePage]; }
         }
 
         private void Activate(TabPage page)
@@ -126,6 +149,43 @@ namespace DalnoVan.Views
                 View(page).BeforeActivate();
                 View(page).Activated();
                 activePage = page;
+                AdvancedOptionsView advanced = views[page] as AdvancedOptionsView;
+                if (advanced != null)
+                {
+                    advanced.InitializeView();
+                }
+                if (views[page] is LocalSystemView)
+                {
+                    tasksManager.ResetCounting(task);
+                }
+            }
+        }
+
+        /// <summary>
+        /// A change of the data view's selection is kept in the task at once and the task's files
+        /// are counted again, so that the view shows the new number of files and size.
+        /// </summary>
+        private void Application_Idle(object sender, EventArgs e)
+        {
+            LocalSystemView data = ActiveView as LocalSystemView;
+            if (data != null && data.TaskModified)
+            {
+                data.SaveDataInformation();
+                tasksManager.ResetCounting(task);
+            }
+        }
+
+        /// <summary>
+        /// F5 refreshes the data view's tree, as in the main form.
+        /// </summary>
+        protected override void OnKeyUp(KeyEventArgs e)
+        {
+            base.OnKeyUp(e);
+            LocalSystemView data = ActiveView as LocalSystemView;
+            if (!e.Handled && e.KeyCode == Keys.F5 && data != null)
+            {
+                data.KeyF5Pressed();
+                e.Handled = true;
             }
         }
 
@@ -139,9 +199,16 @@ namespace DalnoVan.Views
             {
                 return true;
             }
-            Control view = activePage.Controls[0];
+            Control view = ActiveView;
             string save = saveMethods[activePage];
-            if (save == null)
+            LocalBackupView local = view as LocalBackupView;
+            if (local != null)
+            {
+                task.LocalBackupActive = local.LocalBackupActive;
+                task.LocalBackupLocation = local.LocalBackupLocation;
+                task.CompressionEnabled = local.CompressionEnabled;
+            }
+            else if (save == null)
             {
                 ((ScheduleTaskView)view).SaveTaskWhenDeactivate = true;
             }

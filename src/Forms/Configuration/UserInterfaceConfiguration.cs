@@ -40,6 +40,7 @@ namespace DalnoVan.Forms.Configuration
             SetView("schedule-task", V + "ScheduleTaskView", ViewHost.Main);
             SetView("schedule-filter", V + "FilterView", ViewHost.Main);
             SetView("schedule-localbackup", V + "LocalBackupView", ViewHost.Main);
+            SetView("schedule-advanced", V + "AdvancedOptionsView", ViewHost.Main);
             SetView("backuptabview", V + "BackupTabView", ViewHost.Main);
             SetView("logs-reports", V + "LogsAndReports", ViewHost.Main);
             SetView("logs", V + "LogView", ViewHost.Main);

@@ -23,6 +23,7 @@ namespace DalnoVan.Views.Backup
         private readonly ScheduleTaskView scheduleView = new ScheduleTaskView();
         private readonly PaintPanel dataPanel = new PaintPanel();
         private readonly Panel buttonPanel = new Panel();
+        private readonly PaintPanel MainPanel = new PaintPanel();
         private readonly Label lblStep = new Label();
         private readonly Button backButton = new Button();
         private readonly Button finishButton = new Button();
@@ -32,8 +33,9 @@ namespace DalnoVan.Views.Backup
         public BackupWizardDefaultSchedulerView()
         {
             ClientSize = new Size(711, 559);
-            BackColor = Color.FromArgb(186, 211, 233);
-            Font = new Font("Tahoma", 8.25F);
+            MainPanel.BackColor = Color.FromArgb(186, 211, 233);
+            MainPanel.Font = new Font("Tahoma", 8.25F);
+            MainPanel.Size = ClientSize;
             ControlBox = false;
 
             PictureBox logo = new PictureBox { Dock = DockStyle.Right, SizeMode = PictureBoxSizeMode.CenterImage, Image = BAResources.Instance.Get40pxLogo() };
@@ -56,9 +58,10 @@ namespace DalnoVan.Views.Backup
             AddButton(finishButton, "RW_FINISHBUTTON", 190, (s, e) => NextView());
             AddButton(backButton, "RW_BACKBUTTON", 285, (s, e) => Controller.GoTo(previousView, "initialization", task));
 
-            Controls.Add(dataPanel);
-            Controls.Add(header);
-            Controls.Add(buttonPanel);
+            MainPanel.Controls.Add(dataPanel);
+            MainPanel.Controls.Add(header);
+            MainPanel.Controls.Add(buttonPanel);
+            Controls.Add(MainPanel);
         }
 
         private void AddButton(Button button, string textKey, int right, EventHandler click)

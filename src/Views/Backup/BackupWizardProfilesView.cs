@@ -568,11 +568,21 @@ namespace DalnoVan.Views.Backup
 
 		private void NextView()
 		{
+            // Enter reaches here through the wizard form even while Next is disabled.
+            if (!NextButton.Enabled)
+            {
+                return;
+            }
             if (this.editedTask == null)
 			{
                 this.editedTask = new ScheduleTask();
                 editedTask.RetentionValue = RemoteServiceSettings.Settings.RetentionValue;
                 editedTask.ExceptFilesFilter.AddRange(RemoteServiceSettings.Settings.DefaultFilters);
+                // The default start is 15 minutes from now, as for a task made in the task list.
+                DateTime start = DateTime.Now.AddMinutes(15);
+                editedTask.RealScheduler.StartHour = start.Hour;
+                editedTask.RealScheduler.StartMinute = start.Minute;
+                ((Once)editedTask.RealScheduler).RunOnceDate = start.Date;
 			}
 			
 			editedTask.TaskName = tbxName.Text;

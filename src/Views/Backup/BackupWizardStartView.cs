@@ -16,13 +16,15 @@ namespace DalnoVan.Views.Backup
     {
         private readonly Button nextButton = new Button();
         private readonly Panel buttonPanel = new Panel();
+        private readonly PaintPanel MainPanel = new PaintPanel();
         private readonly PaintPanel textPanel = new PaintPanel();
 
         public BackupWizardStartView()
         {
             ClientSize = new Size(711, 559);
-            BackColor = Color.FromArgb(186, 211, 233);
-            Font = new Font("Tahoma", 8.25F);
+            MainPanel.BackColor = Color.FromArgb(186, 211, 233);
+            MainPanel.Font = new Font("Tahoma", 8.25F);
+            MainPanel.Size = ClientSize;
             ControlBox = false;
 
             PictureBox logo = new PictureBox { Dock = DockStyle.Right, SizeMode = PictureBoxSizeMode.CenterImage, Image = BAResources.Instance.Get40pxLogo() };
@@ -47,9 +49,10 @@ namespace DalnoVan.Views.Backup
             AddButton(new Button(), "CANCELBUTTON", 95, (s, e) => Controller.WizardForm.Close());
             AddButton(nextButton, "RW_NEXTBUTTON", 190, (s, e) => NextView());
 
-            Controls.Add(textPanel);
-            Controls.Add(header);
-            Controls.Add(buttonPanel);
+            MainPanel.Controls.Add(textPanel);
+            MainPanel.Controls.Add(header);
+            MainPanel.Controls.Add(buttonPanel);
+            Controls.Add(MainPanel);
         }
 
         private void AddButton(Button button, string textKey, int right, EventHandler click)
