@@ -201,6 +201,8 @@ namespace DalnoVan.Views
             }
             Control view = ActiveView;
             string save = saveMethods[activePage];
+            FilterView filter = view as FilterView;
+            bool filterModified = filter != null && filter.IsFilterModified();
             LocalBackupView local = view as LocalBackupView;
             if (local != null)
             {
@@ -215,6 +217,10 @@ namespace DalnoVan.Views
             else
             {
                 view.GetType().GetMethod(save, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null).Invoke(view, null);
+            }
+            if (filterModified)
+            {
+                tasksManager.ResetCounting(task);
             }
             if (!((IView)view).CanDeactivate(true))
             {
