@@ -13,6 +13,7 @@ using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.ResourceModel;
+using DalnoVan.Resources.Constants.Language;
 using DalnoVan.Views;
 using Xunit;
 
@@ -94,7 +95,7 @@ namespace OnlineBackupClient.Tests
                 ITasksManager tasks = Connect(folder);
                 Controller.WizardForm.Show();
                 Controller.GoTo("backup-start", "initialization", null);
-                ((IWizardView)Controller.GetViewInstance("backup-start")).NextView();
+                Click("RW_NEXTBUTTON");
                 string name = ((TextBox)Field(Controller.GetViewInstance("backup-profiles"), "tbxName")).Text;
                 Assert.Equal(tasks.CreateNewTaskName(), name);
                 ((IWizardView)Controller.GetViewInstance("backup-profiles")).NextView();
@@ -103,14 +104,14 @@ namespace OnlineBackupClient.Tests
                 LocalSystemView dataView = (LocalSystemView)Field(Controller.GetViewInstance("backup-data"), "dataView");
                 dataView.rslLocal.GoToFolder(data);
                 ((TreeView)dataView.rslLocal.Controls[0]).SelectedNode.Checked = true;
-                ((ScheduleTask)Controller.State.Data).RealScheduler = new Weekly();
                 ((IWizardView)Controller.GetViewInstance("backup-data")).NextView();
                 Assert.Equal("backup-schedule", Controller.ActiveView);
-                ((IWizardView)Controller.GetViewInstance("backup-schedule")).NextView();
+                Assert.Equal(TaskValidationStatus.Correct, ((ScheduleTask)Controller.State.Data).RealScheduler.IsValid);
+                Click("RW_FINISHBUTTON");
 
                 ScheduleTask saved = tasks.GetTaskByName(name);
                 Assert.Equal(new[] { data }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
-                Assert.IsType<Weekly>(saved.RealScheduler);
+                Assert.InRange(saved.NextStart(), DateTime.Now, DateTime.Now.AddMinutes(16));
             }
             finally
             {
@@ -122,12 +123,26 @@ namespace OnlineBackupClient.Tests
             }
         }
 
+        /// <summary>Clicks the wizard page's button, which must be the wizard form's own control.</summary>
+        private static void Click(string textKey)
+        {
+            Button button = Controller.WizardForm.Controls.Find("Views", false)[0].Controls.Cast<Control>()
+                .SelectMany(Buttons).Single(b => b.Text == ResourceStrings.GetString(textKey));
+            Assert.Same(Controller.WizardForm, button.FindForm());
+            button.PerformClick();
+        }
+
+        private static System.Collections.Generic.IEnumerable<Button> Buttons(Control control)
+        {
+            return control.Controls.Cast<Control>().SelectMany(Buttons).Concat(control is Button ? new[] { (Button)control } : new Button[0]);
+        }
+
         private static object Field(object owner, string name)
         {
             return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
         }
 
-        private static ITasksManager Connect(string folder)
+        internal static ITasksManager Connect(string folder)
         {
             Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
             Singleton<ServiceSettingsEngine>.Instance.Load();

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -238,8 +239,8 @@ namespace OnlineBackupClient.Tests
                     dialog.Show();
                     Application.DoEvents();
                     TabControl tabs = (TabControl)dialog.Controls[0];
-                    tabs.SelectedIndex = tabs.TabPages.Count - 1;
-                    Control view = tabs.TabPages[tabs.TabPages.Count - 1].Controls[0];
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Controls[0] is ScheduleTaskView);
+                    Control view = tabs.SelectedTab.Controls[0];
                     CheckBox monday = (CheckBox)view.GetType().GetField("cbxDay1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
                     Assert.True(monday.Checked);
                     monday.Checked = false;
