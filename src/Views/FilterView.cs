@@ -374,6 +374,9 @@ namespace DalnoVan.Views
             lstFiles.DataSource = filters[DataFilterType.Exclude];
             // lstFilesToExclude is bound to the Include list and lstFiles to the Exclude list.
             lstFilesToExclude.DataSource = filters[DataFilterType.Include];
+            // The lists are refilled in place, and binding the same list again does not redraw.
+            RefreshBindingList(DataFilterType.Exclude);
+            RefreshBindingList(DataFilterType.Include);
         }
 
         private void FilterItemFormat(object sender, ListControlConvertEventArgs e)

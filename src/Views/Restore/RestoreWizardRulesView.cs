@@ -284,7 +284,7 @@ namespace DalnoVan.Views.Restore
             this.btnAlternative.ForeColor = System.Drawing.SystemColors.ControlText;
             this.btnAlternative.Location = new System.Drawing.Point(585, 0);
             this.btnAlternative.Name = "btnAlternative";
-            this.btnAlternative.Size = new System.Drawing.Size(80, 21);
+            this.btnAlternative.Size = new System.Drawing.Size(80, 22);
             this.btnAlternative.TabIndex = 1;
             this.btnAlternative.Text = "Browse";
             this.btnAlternative.UseVisualStyleBackColor = false;

@@ -20,6 +20,16 @@ namespace DalnoVan.Views.Restore
             Page.Controls.Add(new Label { Dock = DockStyle.Fill, BackColor = Color.Transparent, Text = ResourceStrings.GetString("RESTOREWIZARD_INTRO") });
         }
 
+        protected override void BeforeActivate()
+        {
+            // Mono's ShowDialog keeps the result of the wizard's last run, which Cancel (Close)
+            // would then return; a new run (no task yet) starts from none.
+            if (Controller.State.Data == null)
+            {
+                Controller.WizardForm.DialogResult = DialogResult.None;
+            }
+        }
+
         protected override void NextView()
         {
             Controller.GoTo("restore-data", "initialization", Controller.State.Data as RestoreTask ?? new RestoreTask());
