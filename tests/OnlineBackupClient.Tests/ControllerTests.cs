@@ -203,7 +203,8 @@ namespace OnlineBackupClient.Tests
         public void UnknownNameOrClassNotBuiltFailsClearly()
         {
             Assert.Contains("'no-such-view'", Assert.Throws<InvalidOperationException>(() => Controller.GetViewInstance("no-such-view")).Message);
-            Assert.Contains("RestoreWizardStartView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("restore-start")).Message);
+            UserInterfaceConfiguration.SetView("t-missing", "DalnoVan.Views.NoSuchView", ViewHost.Main);
+            Assert.Contains("NoSuchView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("t-missing")).Message);
             Assert.True(Controller.IsWizardView("restore-start"));
             Assert.True(Controller.IsRefactoredWizardView("intro-start"));
             Assert.False(Controller.IsWizardView("home"));

@@ -1,0 +1,190 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.ServiceProcess;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using DalnoVan;
+using DalnoVan.Common;
+using DalnoVan.Common.Controls;
+using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Forms;
+using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Reporter;
+using DalnoVan.Views;
+using Xunit;
+
+namespace OnlineBackupClient.Tests
+{
+    [Collection("OnlineBackupService")]
+    public class RestoreWizardTests
+    {
+        /// <summary>
+        /// Home's "Restore your data": nothing chosen keeps Next off; two stored files with the
+        /// letter's older version, another folder and Overwrite, a filter that leaves the photo out;
+        /// Back keeps the choices; Finish restores through the service. Cancel in a later run
+        /// closes the wizard without a restore.
+        /// </summary>
+        [Fact]
+        public void RestoreWizardFromHomeRestoresTheChosenVersionByItsRulesAndFilter()
+        {
+            using (BAWebServiceStandIn server = RestoreTests.Server())
+            {
+                File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"), "<files>" +
+                    "<file path='C_ROOT\\Docs\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
+                    "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-04-15T16:30:00Z' size='3' /></file>" +
+                    "<file path='C_ROOT\\Docs\\photo.jpg'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' /></file></files>");
+                string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs");
+                Directory.CreateDirectory(Path.Combine(stored, "letter.txt"));
+                Directory.CreateDirectory(Path.Combine(stored, "photo.jpg"));
+                File.WriteAllText(Path.Combine(stored, "letter.txt", "1"), "one");
+                File.WriteAllText(Path.Combine(stored, "letter.txt", "2"), "two");
+                File.WriteAllText(Path.Combine(stored, "photo.jpg", "1"), "jpg");
+                string target = Path.Combine(server.DataFolder, "restored");
+                string letter = Path.Combine(target, "C_ROOT", "Docs", "letter.txt");
+                Directory.CreateDirectory(Path.GetDirectoryName(letter));
+                File.WriteAllText(letter, "old");
+
+                string folder = Directory.CreateDirectory(Path.Combine(server.DataFolder, "service")).FullName;
+                XmlDocument xml = new XmlDocument();
+                xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
+                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
+                xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+                try
+                {
+                    controller.Start();
+                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                    RemoteServiceSettings.Load();
+                    Controller.StartUp();
+                    HomeView home = (HomeView)Controller.GetViewInstance("home");
+
+                    RunWizard(home, delegate
+                    {
+                        Click("restore-start", "NextButton");
+                        BASystemView data = Field<BASystemView>("restore-data", "dataView");
+                        WaitUntil(() => data.RemoteTree.Nodes.Count > 0 && data.RemoteTree.Nodes[0].Nodes.Count > 0);
+                        Assert.False(Field<Button>("restore-data", "NextButton").Enabled);
+                        TreeNode node = data.RemoteTree.Nodes[0];
+                        foreach (string name in new[] { "ANNA-PC", "C:", "Docs" })
+                        {
+                            node.Expand();
+                            node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+                        }
+                        data.RemoteTree.SelectedNode = node;
+                        Assert.Equal("letter.txt", data.FilesView.Items[0].Text);
+                        data.FilesView.Items[0].Selected = true;
+                        Field<RadioButton>("restore-data", "radioVersionSpecific").Checked = true;
+                        data.FilesView.Items[1].Selected = true;
+                        Click("restore-data", "NextButton");
+
+                        Field<TextBox>("restore-rules", "tbxAlternative").Text = target;
+                        Field<RadioButton>("restore-rules", "radioAlternativeLocation").Checked = true;
+                        Field<OverwriteRuleControl>("restore-rules", "overwriteRuleControl").Rule = OverWriteStatus.Overwrite;
+                        Click("restore-rules", "NextButton");
+
+                        FilterView filter = Field<FilterView>("restore-filter", "filterView");
+                        filter.FileFilterType = DataFilterType.Exclude;
+                        filter.Filter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.jpg" });
+                        Click("restore-filter", "BackButton");
+                        Click("restore-rules", "BackButton");
+                        Assert.Equal(2, data.FilesView.SelectedItems.Count);
+                        Assert.True(Field<RadioButton>("restore-data", "radioVersionSpecific").Checked);
+                        Click("restore-data", "NextButton");
+                        Click("restore-rules", "NextButton");
+                        Assert.Equal(DataFilterType.Exclude, filter.FileFilterType);
+                        Click("restore-filter", "NextButton");
+                    });
+                    WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Exists(r => r.Type == ReportType.Restore));
+                    Assert.Equal("one", File.ReadAllText(letter));
+                    Assert.False(File.Exists(Path.Combine(target, "C_ROOT", "Docs", "photo.jpg")));
+
+                    RunWizard(home, delegate
+                    {
+                        Click("restore-start", "NextButton");
+                        Click("restore-data", "NextButton");
+                        Click("restore-rules", "CancelButton");
+                    });
+                    Assert.Equal(DialogResult.Cancel, Controller.WizardForm.DialogResult);
+                }
+                finally
+                {
+                    Controller.ShutDown();
+                    typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                    controller.Stop();
+                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                }
+            }
+        }
+
+        /// <summary>Clicks Home's "Restore your data" and runs the steps on the wizard once it shows.</summary>
+        private static void RunWizard(HomeView home, System.Action steps)
+        {
+            Exception failure = null;
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
+            {
+                if (Controller.WizardForm.Visible)
+                {
+                    timer.Stop();
+                    try
+                    {
+                        steps();
+                    }
+                    catch (Exception ex)
+                    {
+                        failure = ex;
+                        Controller.WizardForm.Close();
+                    }
+                }
+            };
+            timer.Start();
+            typeof(HomeView).GetField("m_acceptLinkclick", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(home, true);
+            typeof(HomeView).GetMethod("RestoreWizardLabel_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null });
+            timer.Dispose();
+            if (failure != null)
+            {
+                throw new Exception("The wizard's steps failed", failure);
+            }
+        }
+
+        private static void Click(string view, string button)
+        {
+            Field<Button>(view, button).PerformClick();
+            Application.DoEvents();
+        }
+
+        /// <summary>A field of a wizard step, declared by its class or the class it extends.</summary>
+        private static T Field<T>(string view, string name)
+        {
+            object owner = Controller.GetViewInstance(view);
+            FieldInfo field = null;
+            for (Type type = owner.GetType(); field == null; type = type.BaseType)
+            {
+                field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
+            }
+            return (T)field.GetValue(owner);
+        }
+
+        private static void WaitUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            while (!condition())
+            {
+                Assert.True(DateTime.UtcNow < end, "timed out");
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+        }
+    }
+}
