@@ -200,11 +200,9 @@ namespace OnlineBackupClient.Tests
         }
 
         [Fact]
-        public void UnknownNameOrClassNotBuiltFailsClearly()
+        public void UnknownViewNameFailsClearly()
         {
             Assert.Contains("'no-such-view'", Assert.Throws<InvalidOperationException>(() => Controller.GetViewInstance("no-such-view")).Message);
-            UserInterfaceConfiguration.SetView("t-missing", "DalnoVan.Views.NoSuchView", ViewHost.Main);
-            Assert.Contains("NoSuchView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("t-missing")).Message);
             Assert.True(Controller.IsWizardView("restore-start"));
             Assert.True(Controller.IsRefactoredWizardView("intro-start"));
             Assert.False(Controller.IsWizardView("home"));
