@@ -184,12 +184,16 @@ namespace OnlineBackupClient.Tests
 
             ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
             AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+            bool exited = false;
             try
             {
                 controller.Start();
                 controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
                 ClientRun run = (ClientRun)domain.CreateInstanceAndUnwrap(typeof(TRun).Assembly.FullName, typeof(TRun).FullName);
-                string failure = run.Run(folder, files, arguments);
+                string failure = "The client did not exit.";
+                Thread client = new Thread(() => failure = run.Run(folder, files, arguments)) { IsBackground = true };
+                client.Start();
+                exited = client.Join(TimeSpan.FromMinutes(3));
                 if (failure != null)
                 {
                     throw new Xunit.Sdk.XunitException(failure);
@@ -200,7 +204,10 @@ namespace OnlineBackupClient.Tests
             {
                 controller.Stop();
                 controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                AppDomain.Unload(domain);
+                if (exited)
+                {
+                    AppDomain.Unload(domain);
+                }
                 server.Dispose();
                 Directory.Delete(folder, true);
             }
@@ -221,6 +228,7 @@ namespace OnlineBackupClient.Tests
                 string failure = null;
                 Thread main = new Thread(() => failure = RunOnMainThread(folder, serverFiles, arguments));
                 main.SetApartmentState(ApartmentState.STA);
+                main.IsBackground = true;
                 main.Start();
                 main.Join();
                 return failure;
