@@ -1116,7 +1116,7 @@ namespace DalnoVan
                     ((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.LanguageChanged = false;
                     serviceSettings.SQLSettingsChanged = false;
                     serviceSettings.ExchangeSettingsChanged = false;
-                    serviceSettings.Diagnostics = false;
+                    serviceSettings.DiagnosticsChanged = false;
                     serviceSettings.MAPISettingsChanged = false;
                     serviceSettings.LogReportsChanged = false;
 				}

@@ -228,6 +228,7 @@ namespace DalnoVan.Options
 
                 // Flag that settings changed, so settings can be saved
                 RemoteServiceSettings.Settings.MAPISettingsChanged = true;
+                OnOptionsChanged();
             }
         }
     }

@@ -134,6 +134,7 @@ namespace DalnoVan.Options
 			if (RemoteServiceSettings.Settings.VSSEnabled != VSSEnabled.Checked) 
 			{
 				RemoteServiceSettings.Settings.VSSEnabled = VSSEnabled.Checked;
+				OnOptionsChanged();
 			}
 		}
 		#endregion

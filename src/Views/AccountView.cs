@@ -10,11 +10,15 @@ using DalnoVan.Utils.System;
 namespace DalnoVan.Views
 {
 	/// <summary>
-	/// Takes the account's new password: it is kept only once the backup server accepts it.
+	/// Changes the account's password on the backup server: the request is signed in with the
+	/// current password typed here, so a wrong one is refused; the new one is kept once the server
+	/// has taken it.
 	/// </summary>
 	public class AccountView : Form
 	{
-		private readonly TextBox txtPassword;
+		private readonly TextBox txtOldPassword;
+		private readonly TextBox txtNewPassword;
+		private readonly TextBox txtConfirmPassword;
 
 		public AccountView()
 		{
@@ -23,52 +27,62 @@ namespace DalnoVan.Views
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			StartPosition = FormStartPosition.CenterParent;
 			MaximizeBox = MinimizeBox = ShowInTaskbar = false;
-			ClientSize = new Size(340, 130);
+			ClientSize = new Size(380, 170);
 
-			Label lblQuery = new Label { Text = ResourceStrings.GetString("PASSWORD_QUERY"), Location = new Point(12, 12), AutoSize = true };
-			Label lblUserName = new Label { Text = ResourceStrings.GetString("LBLUSERNAME") + " " + RemoteServiceSettings.Settings.Account.UserName, Location = new Point(12, 36), AutoSize = true };
-			Label lblPassword = new Label { Text = ResourceStrings.GetString("LBLPASSWORD"), Location = new Point(12, 63), AutoSize = true };
-			txtPassword = new TextBox { Location = new Point(120, 60), Width = 208, UseSystemPasswordChar = true };
-			Button btnOk = new Button { Text = ResourceStrings.GetString("BTNOK"), Location = new Point(172, 96), FlatStyle = FlatStyle.System };
-			Button btnCancel = new Button { Text = ResourceStrings.GetString("CANCELBUTTON"), Location = new Point(253, 96), FlatStyle = FlatStyle.System, DialogResult = DialogResult.Cancel };
+			Label lblUserName = new Label { Text = ResourceStrings.GetString("LBLUSERNAME") + " " + RemoteServiceSettings.Settings.Account.UserName, Location = new Point(12, 12), AutoSize = true };
+			txtOldPassword = AddPasswordRow("LBLOLDPASSWORD", 40);
+			txtNewPassword = AddPasswordRow("LBLNEWPASSWORD", 68);
+			txtConfirmPassword = AddPasswordRow("LBLCONFIRMPASSWORD", 96);
+			Button btnOk = new Button { Text = ResourceStrings.GetString("BTNOK"), Location = new Point(212, 134), FlatStyle = FlatStyle.System };
+			Button btnCancel = new Button { Text = ResourceStrings.GetString("CANCELBUTTON"), Location = new Point(293, 134), FlatStyle = FlatStyle.System, DialogResult = DialogResult.Cancel };
 			btnOk.Click += btnOk_Click;
-			Controls.AddRange(new Control[] { lblQuery, lblUserName, lblPassword, txtPassword, btnOk, btnCancel });
+			Controls.AddRange(new Control[] { lblUserName, btnOk, btnCancel });
 			AcceptButton = btnOk;
 			CancelButton = btnCancel;
 		}
 
-		/// <summary>
-		/// Signs in with the new password; on success it is stored, otherwise the old one stays in use.
-		/// </summary>
-		private void btnOk_Click(object sender, EventArgs e)
+		private TextBox AddPasswordRow(string captionKey, int top)
 		{
-			Common.Entities.Settings.ServiceSettings settings = RemoteServiceSettings.Settings;
-			if (SignIn(settings, txtPassword.Text))
-			{
-				settings.Account.Password = txtPassword.Text;
-				RemoteServiceSettings.Update();
-				DialogResult = DialogResult.OK;
-			}
-			else
-			{
-				SignIn(settings, settings.Account.Password);
-				MessageDialogs.ShowErrorMessage(ResourceStrings.GetString("SIGN_IN_WRONG_USERNAME_OR_PASSWORD"));
-			}
+			Controls.Add(new Label { Text = ResourceStrings.GetString(captionKey), Location = new Point(12, top + 3), AutoSize = true });
+			TextBox box = new TextBox { Location = new Point(160, top), Width = 208, UseSystemPasswordChar = true };
+			Controls.Add(box);
+			return box;
 		}
 
-		private static bool SignIn(Common.Entities.Settings.ServiceSettings settings, string password)
+		private void btnOk_Click(object sender, EventArgs e)
 		{
-			CommunicationService.InitCommunicationService(settings.Account.UserName, password, settings.ServiceTimeOut,
-				settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+			if (txtNewPassword.Text.Length == 0)
+			{
+				MessageDialogs.ShowErrorMessage(ResourceStrings.GetString("PASSWORD_QUERY"));
+				return;
+			}
+			if (txtNewPassword.Text != txtConfirmPassword.Text)
+			{
+				MessageDialogs.ShowErrorMessage(ResourceStrings.GetString("PASSWORDNOTCONFIRMEDMSG"));
+				return;
+			}
+			Common.Entities.Settings.ServiceSettings settings = RemoteServiceSettings.Settings;
+			SignIn(settings, txtOldPassword.Text);
 			try
 			{
-				CommunicationService.Service.GetAccountInfo(settings.Account.UserName);
-				return true;
+				CommunicationService.Service.ChangePassword(txtNewPassword.Text);
 			}
 			catch (Exception)
 			{
-				return false;
+				SignIn(settings, settings.Account.Password);
+				MessageDialogs.ShowErrorMessage(ResourceStrings.GetString("SIGN_IN_WRONG_USERNAME_OR_PASSWORD"));
+				return;
 			}
+			settings.Account.Password = txtNewPassword.Text;
+			RemoteServiceSettings.Update();
+			SignIn(settings, txtNewPassword.Text);
+			DialogResult = DialogResult.OK;
+		}
+
+		private static void SignIn(Common.Entities.Settings.ServiceSettings settings, string password)
+		{
+			CommunicationService.InitCommunicationService(settings.Account.UserName, password, settings.ServiceTimeOut,
+				settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
 		}
 	}
 }

@@ -79,6 +79,13 @@ namespace BAWebService
             store.SaveAccounts();
         }
 
+        /// <summary>The request was signed in with the current password; the new one replaces it.</summary>
+        public void ChangePassword(string newPassword)
+        {
+            account.SetAttributeValue("password", newPassword);
+            store.SaveAccounts();
+        }
+
         public void StoreEncryptionKey(string keyHash)
         {
             account.SetAttributeValue("keyHash", keyHash);

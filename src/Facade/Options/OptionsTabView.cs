@@ -32,6 +32,8 @@ namespace DalnoVan.Facade.Options
 		private YaTabPage AdvancedTab;
 		private YaTabPage PluginTab;
 		private YaTabPage SQLTab;
+		private YaTabPage VSSTab;
+		private YaTabPage MAPITab;
 		private Button btnCancelButton;
 		private Button btnApplyButton;
 		private GeneralOptions objGeneralOptions;
@@ -98,6 +100,15 @@ namespace DalnoVan.Facade.Options
                 CreatePluginControls();
 
                 //
+                // VSS and MAPI
+                //
+                this.VSSTab = new YaTabPage() { BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("VSS_TAB_TEXT") };
+                this.MAPITab = new YaTabPage() { BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("MAPI_TAB_TEXT") };
+                this.OptionsTabControl.Controls.Add(this.VSSTab);
+                this.OptionsTabControl.Controls.Add(this.MAPITab);
+                CreateVSSAndMAPIPages();
+
+                //
                 // Init Panels
                 //
                 InitPanelsDependOnUserProfile();
@@ -122,6 +133,26 @@ namespace DalnoVan.Facade.Options
 
             this.objExchangeSettings = new ExchangeSettings() { Visible = true, Dock = DockStyle.Fill };
             this.objExchangeSettings.OptionsChanged += new OptionsChangedEventHandler(EnvironmentOptionsChanged);
+        }
+
+        /// <summary>
+        /// Puts new VSS and MAPI pages, which read the settings as they are built, on their tabs.
+        /// </summary>
+        private void CreateVSSAndMAPIPages()
+        {
+            SetPage(this.VSSTab, new VSSSettings());
+            SetPage(this.MAPITab, new MAPISettings());
+        }
+
+        private void SetPage(YaTabPage tab, BaseOptionsForm page)
+        {
+            if (tab.Controls.Count > 0)
+            {
+                tab.Controls[0].Dispose();
+            }
+            page.Dock = DockStyle.Fill;
+            page.OptionsChanged += new OptionsChangedEventHandler(EnvironmentOptionsChanged);
+            tab.Controls.Add(page);
         }
 
         void InitPanelsDependOnUserProfile()
@@ -546,6 +577,8 @@ namespace DalnoVan.Facade.Options
             
 			if (this.objSQLServerSettings != null)
 			this.objSQLServerSettings.ApplyApplicationSettings();
+
+			CreateVSSAndMAPIPages();
 
 			// Navigates back to the options view and clears the dirty state last, so controls
 			// raising change events while refreshing do not leave the buttons enabled.

@@ -84,6 +84,12 @@ namespace DalnoVan.WebService.BAService
             this.Invoke("ChangeDefaultLaungage", new object[] { language });
         }
 
+        [SoapDocumentMethod(ServiceNamespace + "ChangePassword", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
+        public void ChangePassword(string newPassword)
+        {
+            this.Invoke("ChangePassword", new object[] { newPassword });
+        }
+
         [SoapDocumentMethod(ServiceNamespace + "StoreEncryptionKey", RequestNamespace = ServiceNamespace, ResponseNamespace = ServiceNamespace, Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         public void StoreEncryptionKey(string keyHash)
         {

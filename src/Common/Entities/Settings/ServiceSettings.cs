@@ -179,9 +179,9 @@ namespace DalnoVan.Common.Entities.Settings
         public bool IsDomainController { get; set; }
 
         /// <summary>
-        /// Steps of this run's plugin set-up that finished; not stored.
+        /// The plugin set-up finished; stored, so that it outlives a restart of the service (as
+        /// after the introductory wizard). The steps of this run that finished are not stored.
         /// </summary>
-        [XmlIgnore]
         public bool PluginsReady { get; set; }
         [XmlIgnore]
         public bool PluginReadyExchange { get; set; }
