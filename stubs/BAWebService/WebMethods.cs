@@ -56,6 +56,7 @@ namespace BAWebService
             info.hasEncryptionKey = checkEncryptionKey && !string.IsNullOrEmpty((string)account.Attribute("keyHash"));
             info.active = (bool?)account.Attribute("active") ?? true;
             info.status = (int?)account.Attribute("status") ?? 0;
+            info.maxSize = (double?)account.Attribute("quota") ?? -1;
             return info;
         }
 

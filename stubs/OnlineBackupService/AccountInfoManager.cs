@@ -1,8 +1,7 @@
 // Part of the stand-in for the local backup service: the account info it gets from the backup
 // server (the server stand-in) for the account of its settings, fetched at start, whenever the
-// settings change and after each backup. The server has no quota call, so the storage counts as
-// unlimited; the used storage is what the server holds for this computer; type, active flag, status
-// and profile are the server's.
+// settings change and after each backup. The storage (MB, -1 for unlimited), type, active flag,
+// status and profile are the server's; the used storage (bytes) is what it holds for this computer.
 using System;
 using System.Linq;
 using System.Threading;
@@ -40,7 +39,7 @@ namespace OnlineBackupService
                 try
                 {
                     AccountInfo info = CommunicationService.Service.GetAccountInfo(settings.Account.UserName);
-                    account = new AccountData(-1, UsedMegabytes(CommunicationService.Service), info);
+                    account = new AccountData(info.maxSize, UsedBytes(CommunicationService.Service), info);
                 }
                 catch (Exception)
                 {
@@ -56,9 +55,9 @@ namespace OnlineBackupService
         }
 
         /// <summary>
-        /// The size of all versions the server holds for this computer, in MB (0 when it holds none).
+        /// The size of all versions the server holds for this computer, in bytes (0 when it holds none).
         /// </summary>
-        private static double UsedMegabytes(BAWebService2 server)
+        private static double UsedBytes(BAWebService2 server)
         {
             string computer = Environment.MachineName;
             try
@@ -69,7 +68,7 @@ namespace OnlineBackupService
                     FolderSizeCalculationResult result = server.GetFolderSizeCalculationResult(computer);
                     if (result.State == FolderSizeCalculationJobState.Finished)
                     {
-                        return result.Result.Last().Value / (1024.0 * 1024.0);
+                        return result.Result.Last().Value;
                     }
                     Thread.Sleep(100);
                 }

@@ -266,6 +266,11 @@ namespace OnlineBackupService
             {
                 Raise(TasksSaved);
             }
+            DalnoVan.Known.Objects.Framework.Action<string, long, long> counted = TaskCounted;
+            if (counted != null)
+            {
+                counted(task.TaskName, size, files);
+            }
         }
 
         private void ReportCounting(string taskName, long size, long files)
@@ -290,5 +295,7 @@ namespace OnlineBackupService
         public event DalnoVan.Known.Objects.Framework.Action TasksSaved;
 
         public event DalnoVan.Known.Objects.Framework.Action<string, long, long> TaskCounting;
+
+        public event DalnoVan.Known.Objects.Framework.Action<string, long, long> TaskCounted;
     }
 }

@@ -11,7 +11,7 @@ namespace DalnoVan.Common.Entities
         double MaxSize { get; }
 
         /// <summary>
-        /// The storage the account uses, in MB.
+        /// The storage the account uses, in bytes.
         /// </summary>
         double UsedSize { get; }
 

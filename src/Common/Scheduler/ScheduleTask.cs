@@ -35,6 +35,7 @@ namespace DalnoVan.Common.Scheduler
             MAPIResources = new ClientMAPIResources();
             MappedDrives = new List<MapDriveInfo>();
             TotalSize = -1;
+            TotalFiles = -1;
             LocalBackupLocation = string.Empty;
             PreScript = string.Empty;
             PostScript = string.Empty;
@@ -136,6 +137,9 @@ namespace DalnoVan.Common.Scheduler
             }
         }
 
+        /// <summary>
+        /// Number of files the task takes; negative while unknown.
+        /// </summary>
         public long TotalFiles { get; set; }
 
         /// <summary>

@@ -665,7 +665,7 @@ namespace DalnoVan.Views.Backup
         private void OnTaskSizeKnown(ScheduleTask task)
         {
             //if the warning was not shown yet
-            if (Singleton<AccountEngine>.Instance.Account != null && !task.LocalBackupActive && !task.WarningShown)
+            if (Singleton<AccountEngine>.Instance.Account != null && !Singleton<AccountEngine>.Instance.IsUnlimited && !task.LocalBackupActive && !task.WarningShown)
             {
                 // MaxSize is scaled from megabytes to bytes so it can be compared with UsedSize
                 // and TotalSize. For example, MaxSize 500 gives 524,288,000 bytes; with

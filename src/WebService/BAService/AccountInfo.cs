@@ -18,5 +18,7 @@ namespace DalnoVan.WebService.BAService
         public bool active;
         /// <summary>The server's status code of the account.</summary>
         public int status;
+        /// <summary>The account's storage in MB; -1 when unlimited.</summary>
+        public double maxSize;
     }
 }

@@ -77,7 +77,7 @@ namespace DalnoVan.Remoting.Client.Factory
             {
                 return 0;
             }
-            return (int)Math.Min(100, Math.Max(0, account.UsedSize * 100 / account.MaxSize));
+            return (int)Math.Min(100, Math.Max(0, account.UsedSize * 100 / (account.MaxSize * 1048576)));
         }
 
         /// <summary>
@@ -90,7 +90,7 @@ namespace DalnoVan.Remoting.Client.Factory
             {
                 return ResourceStrings.GetString("UNKNOWN");
             }
-            string used = StringUtils.DisplaySizeFromBytes(account.UsedSize * 1024 * 1024);
+            string used = StringUtils.DisplaySizeFromBytes(account.UsedSize);
             return IsUnlimited
                 ? MessageFormat.DoFormat(ResourceStrings.GetString("ACCOUNT_USAGE_UNLIMITED"), used)
                 : MessageFormat.DoFormat(ResourceStrings.GetString("ACCOUNT_USAGE"), used,

@@ -58,7 +58,7 @@ namespace DalnoVan.Remoting.Client.Interfaces
 
         /// <summary>
         /// Counts the task's files again in the background: TaskCounting reports the progress, then
-        /// the task is saved with its new size.
+        /// the task is saved with its new size (when the service has it) and TaskCounted reports it.
         /// </summary>
         void ResetCounting(ScheduleTask task);
 
@@ -70,5 +70,10 @@ namespace DalnoVan.Remoting.Client.Interfaces
         /// Task name, size in bytes and number of files found so far.
         /// </summary>
         event Action<string, long, long> TaskCounting;
+
+        /// <summary>
+        /// Task name, size in bytes and number of files once a count has finished.
+        /// </summary>
+        event Action<string, long, long> TaskCounted;
     }
 }

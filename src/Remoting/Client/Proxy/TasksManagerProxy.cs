@@ -1,15 +1,21 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Remoting.Client.Interfaces;
 
 namespace DalnoVan.Remoting.Client.Proxy
 {
     /// <summary>
-    /// Forwards to the service's tasks manager and raises its events here.
+    /// Forwards to the service's tasks manager and raises its events here. A task handed to
+    /// ResetCounting gets its counted size and number of files when the count has finished, on the
+    /// thread that asked (as a task not saved yet has no other copy to take them).
     /// </summary>
     public class TasksManagerProxy : RemoteProxy, ITasksManager
     {
         private readonly ITasksManager remote;
+        private readonly Dictionary<string, KeyValuePair<ScheduleTask, SynchronizationContext>> counted =
+            new Dictionary<string, KeyValuePair<ScheduleTask, SynchronizationContext>>();
 
         public TasksManagerProxy(string url) : base(url)
         {
@@ -73,6 +79,10 @@ namespace DalnoVan.Remoting.Client.Proxy
 
         public void ResetCounting(ScheduleTask task)
         {
+            lock (counted)
+            {
+                counted[task.TaskName] = new KeyValuePair<ScheduleTask, SynchronizationContext>(task, SynchronizationContext.Current);
+            }
             remote.ResetCounting(task);
         }
 
@@ -81,6 +91,8 @@ namespace DalnoVan.Remoting.Client.Proxy
         public event Known.Objects.Framework.Action TasksSaved;
 
         public event Known.Objects.Framework.Action<string, long, long> TaskCounting;
+
+        public event Known.Objects.Framework.Action<string, long, long> TaskCounted;
 
         protected override void OnRemoteEvent(string eventName, object[] arguments)
         {
@@ -93,6 +105,43 @@ namespace DalnoVan.Remoting.Client.Proxy
             if (eventName == "TaskCounting" && counting != null)
             {
                 counting((string)arguments[0], (long)arguments[1], (long)arguments[2]);
+            }
+            if (eventName == "TaskCounted")
+            {
+                OnTaskCounted((string)arguments[0], (long)arguments[1], (long)arguments[2]);
+            }
+        }
+
+        private void OnTaskCounted(string taskName, long size, long files)
+        {
+            KeyValuePair<ScheduleTask, SynchronizationContext> entry;
+            lock (counted)
+            {
+                if (counted.TryGetValue(taskName, out entry))
+                {
+                    counted.Remove(taskName);
+                }
+            }
+            SendOrPostCallback fill = delegate
+            {
+                if (entry.Key != null)
+                {
+                    entry.Key.TotalFiles = files;
+                    entry.Key.TotalSize = size;
+                }
+                Known.Objects.Framework.Action<string, long, long> handler = TaskCounted;
+                if (handler != null)
+                {
+                    handler(taskName, size, files);
+                }
+            };
+            if (entry.Value != null)
+            {
+                entry.Value.Post(fill, null);
+            }
+            else
+            {
+                fill(null);
             }
         }
     }
