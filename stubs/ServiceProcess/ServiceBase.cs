@@ -30,7 +30,9 @@ namespace System.ServiceProcess
         }
 
         /// <summary>
-        /// Starts the service, answers control requests until it is asked to stop, then stops it.
+        /// Starts the service, answers control requests until it is asked to stop, then stops it
+        /// and ends the process, as the service control manager does (connections that clients
+        /// still hold open would otherwise keep it running).
         /// </summary>
         public static void Run(ServiceBase service)
         {
@@ -41,6 +43,7 @@ namespace System.ServiceProcess
             RemotingServices.Marshal(new ServiceControl(service), ControlUri);
             service.stopRequested.WaitOne();
             service.OnStop();
+            Environment.Exit(0);
         }
 
         /// <summary>
