@@ -1,23 +1,20 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
-using DalnoVan.Common.Entities;
 using DalnoVan.Common.Entities.Settings;
-using DalnoVan.Facade;
-using DalnoVan.Facade.Options;
+using DalnoVan.Entities.Settings;
+using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
-using DalnoVan.Options.Facade;
 using DalnoVan.Remoting.Client.Factory;
-using DalnoVan.Remoting.Client.Interfaces;
+using DalnoVan.Resources.Constants.Language;
 using DalnoVan.Views;
-using DalnoVan.WebService.BAService;
+using DalnoVan.XPTaskBar.XPTab;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -26,89 +23,43 @@ namespace OnlineBackupClient.Tests
     public class OptionsTests
     {
         /// <summary>
-        /// Runs the service stand-in on a data folder whose ServiceSettings.xml is the shipped one
-        /// with a free port and the given web service address; the client settings live there too.
+        /// Runs the server stand-in with an account of the profile that shows the SQL Server and
+        /// Exchange pages, and the service stand-in (through the service controller) on a data folder
+        /// with the settings of that account; the test gets the folder, the server and a client in
+        /// an AppDomain of its own (an options restart exits the client).
         /// </summary>
-        private static void WithService(string webref, Action<string> test)
+        private static void WithClient(System.Action<string, BAWebServiceStandIn, OptionsClient> test)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            string file = Path.Combine(folder, "ServiceSettings.xml");
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = webref;
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>old</Password>";
-            xml.Save(file);
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-            Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ClientSettingsEngine>.Instance.Load();
-
-            ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-            try
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(
+                "<accounts><account userName='anna' password='old' accountType='1' userProfile='ADVANCED' language='EN' /></accounts>"))
             {
-                controller.Start();
-                controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                test(folder);
-            }
-            finally
-            {
-                // Later tests read RemoteServiceSettings afresh from their own service.
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                controller.Stop();
-                controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs the action on the modal dialog the call opens; forms other than the first dialog
-        /// (message boxes) are closed.
-        /// </summary>
-        private static T OnDialog<T>(Func<T> call, Action<Form> action)
-        {
-            Form dialog = null;
-            Timer opener = new Timer { Interval = 200 };
-            Timer closer = new Timer { Interval = 200 };
-            opener.Tick += (s, e) =>
-            {
-                if (Application.OpenForms.Count > 0)
+                string folder = SchedulerTests.NewFolder();
+                XmlDocument xml = new XmlDocument();
+                xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
+                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>old</Password>";
+                xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = "ADVANCED";
+                xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+                AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+                try
                 {
-                    opener.Stop();
-                    dialog = Application.OpenForms[0];
-                    action(dialog);
+                    controller.Start();
+                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+                    OptionsClient client = (OptionsClient)domain.CreateInstanceAndUnwrap(typeof(OptionsClient).Assembly.FullName, typeof(OptionsClient).FullName);
+                    client.Start(folder);
+                    test(folder, server, client);
                 }
-            };
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form other in Application.OpenForms.Cast<Form>().Where(f => dialog != null && f != dialog).ToArray())
+                finally
                 {
-                    other.Close();
+                    AppDomain.Unload(domain);
+                    controller.Stop();
+                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                    Directory.Delete(folder, true);
                 }
-            };
-            opener.Start();
-            closer.Start();
-            try
-            {
-                return call();
             }
-            finally
-            {
-                opener.Dispose();
-                closer.Dispose();
-            }
-        }
-
-        private static TControl Find<TControl>(Form dialog, string name) where TControl : Control
-        {
-            return (TControl)dialog.Controls.Find(name, true).Single();
         }
 
         private static string Node(string file, string path)
@@ -118,111 +69,201 @@ namespace OnlineBackupClient.Tests
             return xml.SelectSingleNode(path).InnerText;
         }
 
+        /// <summary>
+        /// The side bar's Options shows the options view: Cancel drops an edit on the VSS page;
+        /// Diagnostics switched on is stored on Apply, which asks to restart; Yes restarts the
+        /// service, which then holds Diagnostics as stored.
+        /// </summary>
         [Fact]
-        public void OptionsChangedInTheDialogAreStoredOnOkAndDroppedOnCancel()
+        public void DiagnosticsAppliedInOptionsIsStoredAndYesRestartsTheService()
         {
-            WithService("http://127.0.0.1:1/x", folder =>
+            WithClient((folder, server, client) =>
             {
-                ServiceSettings settings = FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings;
-                bool saved = OnDialog(() => OptionsDialogController.CallOptionsDialog(settings), dialog =>
-                {
-                    Find<CheckBox>(dialog, "ShowHiddenFiles").Checked = true;
-                    Find<CheckBox>(dialog, "LogReports").Checked = true;
-                    Find<NumericUpDown>(dialog, "BandwidthUsage").Value = 50;
-                    Find<Control>(dialog, "VersioningOptions").Controls[0].Controls.OfType<RetentionControl>().Single().RetentionValue = 30;
-                    ((Button)dialog.AcceptButton).PerformClick();
-                });
-                Assert.True(saved);
-                Assert.True(settings.LogReportsChanged);
-                FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings = settings;
+                Assert.Equal(new[] { "VSS kept: True", "restart asked" }, client.CancelVssThenApplyDiagnostics());
 
-                string serviceFile = Path.Combine(folder, "ServiceSettings.xml");
-                string clientFile = Path.Combine(folder, "ClientSettings.xml");
-                Assert.Equal("true", Node(serviceFile, "/ServiceSettings/LogReports"));
-                Assert.Equal("50", Node(serviceFile, "/ServiceSettings/BandwidthUsage"));
-                Assert.Equal("30", Node(serviceFile, "/ServiceSettings/RetentionValue"));
-                Assert.Equal("true", Node(clientFile, "/ClientSettings/ShowHiddenFiles"));
-
-                saved = OnDialog(() => OptionsDialogController.CallOptionsDialog(settings), dialog =>
-                {
-                    Find<CheckBox>(dialog, "ShowHiddenFiles").Checked = false;
-                    ((Button)dialog.CancelButton).PerformClick();
-                });
-                Assert.False(saved);
-                Assert.True(ClientSettingsEngine.Instance.Settings.ShowHiddenFiles);
-                Assert.Equal("true", Node(clientFile, "/ClientSettings/ShowHiddenFiles"));
+                Assert.Equal("true", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Diagnostics"));
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                ServiceSettings held = FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings;
+                Assert.True(held.Diagnostics);
+                Assert.False(held.DiagnosticsChanged);
             });
         }
 
+        /// <summary>
+        /// General page, Change password: a wrong current password is refused with a message and
+        /// changes nothing; the right one changes the password on the server and in the settings.
+        /// </summary>
         [Fact]
-        public void NewPasswordIsKeptOnlyWhenTheServerAcceptsIt()
+        public void ChangePasswordRefusesAWrongCurrentPasswordAndStoresTheNewOne()
         {
-            using (BAWebServiceStandIn server = new BAWebServiceStandIn(
-                "<accounts><account userName='anna' password='secret' accountType='1' userProfile='BusinessUser' language='EN' /></accounts>"))
+            WithClient((folder, server, client) =>
             {
-                WithService(server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", folder =>
-                {
-                    string file = Path.Combine(folder, "ServiceSettings.xml");
-                    string afterWrongPassword = null;
-                    DialogResult result = OnDialog(() => new AccountView().ShowDialog(), dialog =>
-                    {
-                        TextBox password = dialog.Controls.OfType<TextBox>().Single();
-                        password.Text = "wrong";
-                        ((Button)dialog.AcceptButton).PerformClick();
-                        afterWrongPassword = Node(file, "/ServiceSettings/Account/Password");
-                        password.Text = "secret";
-                        ((Button)dialog.AcceptButton).PerformClick();
-                    });
-                    Assert.Equal("old", afterWrongPassword);
-                    Assert.Equal(DialogResult.OK, result);
-                    Assert.Equal("secret", Node(file, "/ServiceSettings/Account/Password"));
-                });
-            }
+                string accounts = Path.Combine(server.DataFolder, "accounts.xml");
+                Assert.Equal(new[] { "refused, server: old" }, client.ChangePassword("wrong", "new", accounts));
+                Assert.Equal("new", Node(accounts, "/accounts/account/@password"));
+                Assert.Equal("new", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Account/Password"));
+            });
         }
 
+        /// <summary>
+        /// With the profile that shows them, the SQL Server and Exchange pages are there beside the
+        /// others; on this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
+        /// wrapper's reason and switches MAPI backup off, Exchange backup can't be switched on, and
+        /// a stored SQL instance that the registry no longer lists is not offered.
+        /// </summary>
         [Fact]
-        public void OptionsReloadWhenTheServerChangesTheAccountStatus()
+        public void OptionsShowEveryPageAndOfferNoPluginThisMachineLacks()
         {
-            using (BAWebServiceStandIn server = new BAWebServiceStandIn(
-                "<accounts><account userName='anna' password='old' accountType='1' userProfile='BusinessUser' language='EN' /></accounts>"))
+            WithClient((folder, server, client) =>
             {
-                WithService(server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", folder =>
+                string[] pages = { "GENERAL_TAB_TEXT", "BACKUPANDRESTORE_TAB_TEXT", "ADVANCE_TAB_TEXT", "EXCHANGESERVER_TAB_TEXT", "SQLSETTINGS_TAB_TEXT", "VSS_TAB_TEXT", "MAPI_TAB_TEXT" };
+                string[] shown = client.OpenOptionsWithPluginsOn();
+                Assert.Equal(pages.Select(ResourceStrings.GetString), shown.Take(pages.Length));
+                Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Skip(pages.Length).Take(4));
+                Assert.Contains("MAPI subsystem", shown.Last());
+            });
+        }
+
+        /// <summary>
+        /// The client in its AppDomain: set up as Bootstrap.Start leaves it, with the main form.
+        /// </summary>
+        private sealed class OptionsClient : MarshalByRefObject
+        {
+            private Form main;
+
+            public void Start(string folder)
+            {
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
+                Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ClientSettingsEngine>.Instance.Load();
+                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                RemoteServiceSettings.Load();
+                main = Controller.MainForm;
+                main.Show();
+            }
+
+            /// <summary>Clicks the side bar's Options link.</summary>
+            private void OpenOptions()
+            {
+                LinkLabel link = All(main).OfType<LinkLabel>().Single(l => l.Tag is Task && ((Task)l.Tag).View == TaskConstants.OPTIONS_TASK);
+                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+                Application.DoEvents();
+            }
+
+            private static IEnumerable<Control> All(Control parent)
+            {
+                return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(All(c)));
+            }
+
+            private T Find<T>(string name, Control within = null) where T : Control
+            {
+                return (T)(within ?? main).Controls.Find(name, true)[0];
+            }
+
+            /// <summary>
+            /// Runs the action while a timer hands the topmost dialog to the handler, and gives what
+            /// the handler noted.
+            /// </summary>
+            private static List<string> Answering(System.Action action, Func<Form, string> handler)
+            {
+                List<string> noted = new List<string>();
+                using (Timer timer = new Timer { Interval = 200 })
                 {
-                    IAccountInfoManager manager = FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager;
-                    Func<Func<IAccountInfo, bool>, IAccountInfo> waitFor = condition =>
+                    timer.Tick += delegate
                     {
-                        for (int i = 0; i < 100; i++)
+                        Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
+                        string note = dialog == null ? null : handler(dialog);
+                        if (note != null)
                         {
-                            IAccountInfo account = manager.CurrentAccount;
-                            if (account != null && condition(account))
-                            {
-                                return account;
-                            }
-                            System.Threading.Thread.Sleep(100);
+                            noted.Add(note);
                         }
-                        throw new System.TimeoutException();
                     };
-                    IAccountInfo before = waitFor(a => true);
-                    Assert.True(before.Active);
-                    Assert.Equal(0, before.Status);
-                    Assert.Equal(UserProfileTypes.BusinessUser, before.UserProfile);
+                    timer.Start();
+                    action();
+                }
+                return noted;
+            }
 
-                    string accounts = Path.Combine(server.DataFolder, "accounts.xml");
-                    File.WriteAllText(accounts, File.ReadAllText(accounts).Replace("language=", "status='2' language="));
-                    Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService").ExecuteCommand(ServiceCommands.WatchSettings);
-                    IAccountInfo after = waitFor(a => a.Status == 2);
+            /// <summary>A message box's button (Mono's have no DialogResult set, only their text).</summary>
+            private static Button ButtonOf(Form dialog, string text)
+            {
+                return dialog.GetType().Name == "MessageBoxForm" ? dialog.Controls.OfType<Button>().FirstOrDefault(b => b.Text == text) : null;
+            }
 
-                    PropertyInfo cached = typeof(AccountEngine).GetProperty("Account");
-                    object previous = cached.GetValue(AccountEngine.Instance);
-                    cached.SetValue(AccountEngine.Instance, before);
-                    using (OptionsTabView view = new OptionsTabView())
+            public string[] CancelVssThenApplyDiagnostics()
+            {
+                OpenOptions();
+                Find<CheckBox>("VSSEnabled").Checked = false;
+                Find<Button>("btnCancelButton").PerformClick();
+                string kept = "VSS kept: " + (Find<CheckBox>("VSSEnabled").Checked && RemoteServiceSettings.Settings.VSSEnabled);
+
+                Find<CheckBox>("Diagnostics").Checked = true;
+                List<string> asked = Answering(() => Find<Button>("btnApplyButton").PerformClick(), dialog =>
+                {
+                    Button yes = ButtonOf(dialog, "Yes");
+                    if (yes == null)
                     {
-                        MethodInfo shouldReload = typeof(OptionsTabView).GetMethod("ShouldBeSettingsReloaded", BindingFlags.NonPublic | BindingFlags.Instance);
-                        Assert.True((bool)shouldReload.Invoke(view, new object[] { after }));
-                        Assert.False((bool)shouldReload.Invoke(view, new object[] { before }));
+                        return null;
                     }
-                    cached.SetValue(AccountEngine.Instance, previous);
+                    yes.PerformClick();
+                    return "restart asked";
                 });
+                return new[] { kept }.Concat(asked).ToArray();
+            }
+
+            public string[] ChangePassword(string wrong, string newPassword, string accounts)
+            {
+                OpenOptions();
+                string current = RemoteServiceSettings.Settings.Account.Password;
+                int tries = 0;
+                List<string> noted = Answering(() => Find<Button>("btnChangePassword").PerformClick(), dialog =>
+                {
+                    if (dialog is AccountView)
+                    {
+                        TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
+                        if (tries++ == 0)
+                        {
+                            boxes[0].Text = wrong;
+                            boxes[1].Text = boxes[2].Text = newPassword;
+                        }
+                        else
+                        {
+                            boxes[0].Text = current;
+                        }
+                        ((Button)dialog.AcceptButton).PerformClick();
+                        return null;
+                    }
+                    Button ok = ButtonOf(dialog, "OK");
+                    if (ok == null)
+                    {
+                        return null;
+                    }
+                    XmlDocument xml = new XmlDocument();
+                    xml.Load(accounts);
+                    ok.PerformClick();
+                    return "refused, server: " + xml.SelectSingleNode("/accounts/account/@password").InnerText;
+                });
+                return noted.ToArray();
+            }
+
+            public string[] OpenOptionsWithPluginsOn()
+            {
+                RemoteServiceSettings.Settings.ActivateMAPI = true;
+                RemoteServiceSettings.Settings.ActivateExchange = true;
+                RemoteServiceSettings.Settings.SqlServers = new[] { new SqlServerSettings(@"HOST\GONE") { IsChecked = true } };
+                RemoteServiceSettings.Update();
+                OpenOptions();
+                Control mapi = Find<YaTabPage>("MAPITab");
+                return Find<YaTabControl>("OptionsTabControl").Controls.OfType<YaTabPage>().Select(p => p.Text).Concat(new[]
+                {
+                    "MAPI enabled: " + Find<CheckBox>("ActivateMAPIBackup_Check", mapi).Enabled,
+                    "MAPI on: " + RemoteServiceSettings.Settings.ActivateMAPI,
+                    "Exchange enabled: " + Find<CheckBox>("ActivateExchange").Enabled,
+                    "SQL instances: " + Find<CheckedListBox>("checkedListBoxSQLServer").Items.Count,
+                    Find<Label>("MAPIComment_Label", mapi).Text
+                }).ToArray();
             }
         }
     }

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.ServiceProcess;
-using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 using DalnoVan;
@@ -14,7 +12,6 @@ using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities.Settings;
 using DalnoVan.Facade.Options;
 using DalnoVan.Known.Objects.Framework;
-using DalnoVan.Options;
 using DalnoVan.Plugins.ExchangeServer;
 using DalnoVan.Plugins.SQLServer;
 using DalnoVan.Plugins.SystemState;
@@ -62,47 +59,6 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(folder, PluginConstants.MapiBackend.AppTempDirectory);
                 RemoteServiceSettings.Load();
                 Assert.True(RemoteServiceSettings.Settings.PluginsReady);
-            }
-            finally
-            {
-                controller.Stop();
-                controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// The options pages on a machine without Outlook, Exchange or SQL Server: MAPI backup is
-        /// switched off with the wrapper's reason shown, Exchange backup can't be switched on, and a
-        /// stored SQL instance that the registry no longer lists is not offered.
-        /// </summary>
-        [Fact]
-        public void OptionsPagesOfferNoPluginThisMachineLacks()
-        {
-            string folder = PrepareServiceFolder();
-            ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-            try
-            {
-                controller.Start();
-                controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                RemoteServiceSettings.Settings.ActivateMAPI = true;
-                RemoteServiceSettings.Settings.ActivateExchange = true;
-                RemoteServiceSettings.Settings.SqlServers = new[] { new SqlServerSettings(@"HOST\GONE") { IsChecked = true } };
-                RemoteServiceSettings.Update();
-
-                MAPISettings mapi = new MAPISettings();
-                Assert.False(Field<CheckBox>(mapi, "ActivateMAPIBackup_Check").Enabled);
-                Assert.Contains("MAPI subsystem", Field<Label>(mapi, "MAPIComment_Label").Text);
-                Assert.False(RemoteServiceSettings.Settings.ActivateMAPI);
-
-                ExchangeSettings exchange = new ExchangeSettings();
-                Assert.False(Field<CheckBox>(exchange, "ActivateExchange").Enabled);
-                Assert.False(Field<CheckBox>(exchange, "ActivateExchange").Checked);
-
-                SQLServerSettings sql = new SQLServerSettings();
-                Assert.Equal(0, Field<CheckedListBox>(sql, "checkedListBoxSQLServer").Items.Count);
             }
             finally
             {
@@ -207,11 +163,6 @@ namespace OnlineBackupClient.Tests
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             return port;
-        }
-
-        private static T Field<T>(object page, string name)
-        {
-            return (T)page.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
         }
     }
 }

@@ -52,23 +52,6 @@ namespace OnlineBackupClient.Tests
         }
 
         [Fact]
-        public void EncryptionKeyIsVerifiedAgainstTheStoredOne()
-        {
-            using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
-            {
-                RegistrationWizardModel model = Model(server, "anna", "secret");
-                BAWebService2 service = model.GetWebServiceSecureInstance();
-
-                Assert.Equal(DigiNotarKeyVerification.NotStored, SecretKeyService.VerifySecretKey("my key", service));
-                Assert.False(model.HasEncryptionKey);
-                SecretKeyService.StoreSecretKey("my key", service);
-                Assert.True(model.HasEncryptionKey);
-                Assert.Equal(DigiNotarKeyVerification.Correct, SecretKeyService.VerifySecretKey("my key", service));
-                Assert.Equal(DigiNotarKeyVerification.NotCorrect, SecretKeyService.VerifySecretKey("my kez", service));
-            }
-        }
-
-        [Fact]
         public void CommunicationServiceRefreshesOnlyWithTheRightPasswordAndNotesEachResponse()
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))

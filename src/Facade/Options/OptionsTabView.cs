@@ -102,8 +102,8 @@ namespace DalnoVan.Facade.Options
                 //
                 // VSS and MAPI
                 //
-                this.VSSTab = new YaTabPage() { BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("VSS_TAB_TEXT") };
-                this.MAPITab = new YaTabPage() { BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("MAPI_TAB_TEXT") };
+                this.VSSTab = new YaTabPage() { Name = "VSSTab", BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("VSS_TAB_TEXT") };
+                this.MAPITab = new YaTabPage() { Name = "MAPITab", BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("MAPI_TAB_TEXT") };
                 this.OptionsTabControl.Controls.Add(this.VSSTab);
                 this.OptionsTabControl.Controls.Add(this.MAPITab);
                 CreateVSSAndMAPIPages();

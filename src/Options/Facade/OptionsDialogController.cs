@@ -1,3 +1,5 @@
+using System.Windows.Forms;
+
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Forms;
 
@@ -10,12 +12,13 @@ namespace DalnoVan.Options.Facade
 	public static class OptionsDialogController
 	{
 		/// <summary>
-		/// Shows the options view and gives false: nothing is saved by this call, so the caller
-		/// reloads the settings the view starts from.
+		/// Gives false, as nothing is saved by this call, so the caller reloads the settings; the
+		/// options view is shown after that (posted to the main form), so that its pages start
+		/// from the reloaded settings.
 		/// </summary>
 		public static bool CallOptionsDialog(ServiceSettings serviceSettings)
 		{
-			Controller.GoTo(TaskConstants.OPTIONS_TASK);
+			Controller.MainForm.BeginInvoke(new MethodInvoker(delegate { Controller.GoTo(TaskConstants.OPTIONS_TASK); }));
 			return false;
 		}
 	}
