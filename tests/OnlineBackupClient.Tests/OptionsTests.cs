@@ -42,6 +42,8 @@ namespace OnlineBackupClient.Tests
                 xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = "ADVANCED";
                 xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
                 Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                Singleton<ServiceSettingsEngine>.Instance.Load();
                 ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
                 AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
                 try
@@ -164,7 +166,8 @@ namespace OnlineBackupClient.Tests
 
             /// <summary>
             /// Runs the action while a timer hands the topmost dialog to the handler, and gives what
-            /// the handler noted.
+            /// the handler noted. The handler posts its clicks (Click), as a timer does not tick
+            /// again while a dialog opened in its tick is shown.
             /// </summary>
             private static List<string> Answering(System.Action action, Func<Form, string> handler)
             {
@@ -175,6 +178,11 @@ namespace OnlineBackupClient.Tests
                     {
                         Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible);
                         string note = dialog == null ? null : handler(dialog);
+                        if (note == null && dialog != null && dialog.GetType().Name == "MessageBoxForm")
+                        {
+                            note = "unexpected: " + dialog.Text;
+                            dialog.BeginInvoke(new MethodInvoker(dialog.Close));
+                        }
                         if (note != null)
                         {
                             noted.Add(note);
@@ -184,6 +192,11 @@ namespace OnlineBackupClient.Tests
                     action();
                 }
                 return noted;
+            }
+
+            private static void Click(Button button)
+            {
+                button.BeginInvoke(new MethodInvoker(button.PerformClick));
             }
 
             /// <summary>A message box's button (Mono's have no DialogResult set, only their text).</summary>
@@ -207,7 +220,7 @@ namespace OnlineBackupClient.Tests
                     {
                         return null;
                     }
-                    yes.PerformClick();
+                    Click(yes);
                     return "restart asked";
                 });
                 return new[] { kept }.Concat(asked).ToArray();
@@ -232,7 +245,7 @@ namespace OnlineBackupClient.Tests
                         {
                             boxes[0].Text = current;
                         }
-                        ((Button)dialog.AcceptButton).PerformClick();
+                        Click((Button)dialog.AcceptButton);
                         return null;
                     }
                     Button ok = ButtonOf(dialog, "OK");
@@ -242,7 +255,7 @@ namespace OnlineBackupClient.Tests
                     }
                     XmlDocument xml = new XmlDocument();
                     xml.Load(accounts);
-                    ok.PerformClick();
+                    Click(ok);
                     return "refused, server: " + xml.SelectSingleNode("/accounts/account/@password").InnerText;
                 });
                 return noted.ToArray();
