@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using DalnoVan.Common;
+using DalnoVan.Utils.Helpers.IO;
 
 namespace DalnoVan.Backuper
 {
@@ -13,8 +14,10 @@ namespace DalnoVan.Backuper
         public const string MetadataFileName = "metadata.xml";
 
         /// <summary>
-        /// The versions of the files of a folder of a local backup (root\user\computer\...), by file name,
-        /// oldest first, from the folder's metadata file; none when it has none.
+        /// The versions of the files of a folder of a local backup (localBackupRoot\userName\computer\...),
+        /// by file name, oldest first, from the folder's metadata file, which names each version's file;
+        /// none when it has none. Each version gets the full name of its file from the folder's place
+        /// below the user's folder, "computer\C_ROOT\Docs\a.txt", as the server names it.
         /// </summary>
         public static Dictionary<string, List<LocalFileVersion>> ReadMetadata(string directoryPath, string localBackupRoot, string userName)
         {
@@ -29,9 +32,13 @@ namespace DalnoVan.Backuper
             {
                 versions = (LocalFileVersion[])new XmlSerializer(typeof(LocalFileVersion[])).Deserialize(reader);
             }
+            string userFolder = Path.GetFullPath(Path.Combine(DirectoryHelper.Normalize(localBackupRoot), userName));
+            string place = Path.GetFullPath(DirectoryHelper.Normalize(directoryPath)).Substring(userFolder.Length)
+                .Trim(Path.DirectorySeparatorChar).Replace(Path.DirectorySeparatorChar, '\\');
             foreach (LocalFileVersion version in versions.OrderBy(v => v.versionNumber))
             {
                 string name = version.fullName.Substring(version.fullName.LastIndexOf('\\') + 1);
+                version.fullName = place + @"\" + name;
                 List<LocalFileVersion> list;
                 if (!result.TryGetValue(name, out list))
                 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
 using System.Windows.Forms;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Plugins.MAPI;
@@ -33,7 +32,6 @@ namespace DalnoVan.ResourceModel
         }
 
         private readonly string computerName;
-        private string localComputerFolder;
         private bool activated;
         public Exception Error;
         public TreeNode ExplorerTree;
@@ -41,12 +39,6 @@ namespace DalnoVan.ResourceModel
         public ServerMAPIResources(string computerName)
         {
             this.computerName = computerName;
-        }
-
-        /// <summary>The mailboxes of an imported local backup, read from the computer's folder in it.</summary>
-        public static ServerMAPIResources FromLocalBackup(string computerFolder)
-        {
-            return new ServerMAPIResources(Path.GetFileName(computerFolder.TrimEnd('\\', '/'))) { localComputerFolder = computerFolder };
         }
 
         /// <summary>Loads the stored mailboxes while MAPI backup is activated in the settings; a failure is kept in Error.</summary>
@@ -73,11 +65,6 @@ namespace DalnoVan.ResourceModel
                 return result;
             }
             string mapi = MAPIHelper.Server_GetMAPIDirectory();
-            if (localComputerFolder != null)
-            {
-                LoadLocal(result, mapi);
-                return result;
-            }
             foreach (string mailbox in CommunicationService.Service.GetFolders(mapi, computerName))
             {
                 string folder = mapi + @"\" + mailbox;
@@ -94,35 +81,8 @@ namespace DalnoVan.ResourceModel
             return result;
         }
 
-        /// <summary>A local backup keeps the same layout as the server: MAPI\mailbox\Folders\file.</summary>
-        private void LoadLocal(ArrayList result, string mapi)
-        {
-            string mapiFolder = Path.Combine(localComputerFolder, mapi);
-            if (!Directory.Exists(mapiFolder))
-            {
-                return;
-            }
-            foreach (string mailboxFolder in Directory.GetDirectories(mapiFolder))
-            {
-                string mailbox = Path.GetFileName(mailboxFolder);
-                string folder = mapi + @"\" + mailbox;
-                result.Add(new ServerFolder(computerName, folder));
-                TreeNode mailboxNode = ExplorerTree.Nodes.Add(mailbox);
-                mailboxNode.Tag = Describe(computerName + @"\" + folder, folder, string.Empty);
-                string folders = Path.Combine(mailboxFolder, "Folders");
-                if (Directory.Exists(folders))
-                {
-                    foreach (string file in Directory.GetFiles(folders))
-                    {
-                        string fileName = Path.GetFileName(file);
-                        mailboxNode.Nodes.Add(fileName).Tag = file;
-                        Describe(computerName + @"\" + folder + @"\Folders\" + fileName, folder, fileName);
-                    }
-                }
-            }
-        }
-
-        private ServerItemFolderDescription Describe(string id, string folder, string fileName)
+        /// <summary>Notes where the stored item of that MAPI node ID lives.</summary>
+        public ServerItemFolderDescription Describe(string id, string folder, string fileName)
         {
             ServerItemFolderDescription description = new ServerItemFolderDescription { Computer = computerName, ServerFolder = folder, FileName = fileName };
             lock (MapiObjectsDescription)

@@ -3213,7 +3213,7 @@ namespace DalnoVan.Views
                     Directory.CreateDirectory(localBackupRootDestination);                
 
                 Controller.MainForm.Cursor = Cursors.WaitCursor;
-                DalnoVan.ZipLib.Common.ZipHelper.UnzipLocalBakupStructure(this.localBackupFullName, this.localBackupRootDestination, RemoteServiceSettings.Settings.TempDirectoryPath);
+                DalnoVan.ZipLib.Common.ZipHelper.UnzipLocalBakupStructure(this.localBackupFullName, this.localBackupRootDestination);
                 Controller.MainForm.Cursor = Cursors.Default;
 
                 PopulateLocalRestoreRoot(RenderLocalRestoreName(Path.GetFileName(localBackupFullName)));                

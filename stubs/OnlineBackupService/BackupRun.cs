@@ -1,12 +1,14 @@
 // Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
-// that changed since its last stored version is sent to the server as a new version; the progress
-// goes to the ProgressManager.
+// that changed since its last stored version is sent to the server as a new version, or, for a task
+// with local backup, stored as one in its local backup; the progress goes to the ProgressManager.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Entities.Progress;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.ResourceModel;
 using DalnoVan.Utils.Text;
@@ -22,6 +24,7 @@ namespace OnlineBackupService
         private readonly ProgressManager progress;
         private readonly ILogging logging;
         private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
+        private LocalBackup local;
         private volatile bool cancelled;
 
         public BackupRun(ScheduleTask task, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
@@ -52,6 +55,7 @@ namespace OnlineBackupService
             data.TotalFiles = files.Count;
             data.TotalBytes = files.Sum(f => f.Length);
             string folder = null;
+            local = task.LocalBackupActive ? new LocalBackup(task, Singleton<ServiceSettingsEngine>.Instance.Settings.Account.UserName, Environment.MachineName) : null;
             foreach (FileInfo file in files)
             {
                 if (cancelled)
@@ -72,6 +76,10 @@ namespace OnlineBackupService
                 data.CurrentFileProcessedBytes = 0;
                 progress.Report(new ProgressData { Progress = Snapshot() });
             }
+            if (local != null)
+            {
+                local.Dispose();
+            }
             state.Save();
             string summary = string.Format("Backup of task {0}: {1} files stored, {2} unchanged, {3} skipped{4}.", task.TaskName,
                 data.FullFileProcessedFiles, data.NoNeedFileProcessedFiles, data.SkippedFileProcessedFiles, cancelled ? ", cancelled" : string.Empty);
@@ -90,7 +98,7 @@ namespace OnlineBackupService
         {
             string serverPath = ServerFiles.ServerPath(file.FullName);
             progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
-            if (!state.IsChanged(serverPath, file))
+            if (local != null ? !local.IsChanged(file) : !state.IsChanged(serverPath, file))
             {
                 data.NoNeedFileProcessedFiles++;
                 data.NoNeedFileProcessedBytes += file.Length;
@@ -100,7 +108,7 @@ namespace OnlineBackupService
             try
             {
                 DateTime lastReport = DateTime.MinValue;
-                server.Store(file, sent =>
+                Action<long> sending = sent =>
                 {
                     data.CurrentFileProcessedBytes = sent;
                     data.CurrentProgress = file.Length == 0 ? 100 : (int)(sent * 100 / file.Length);
@@ -109,8 +117,16 @@ namespace OnlineBackupService
                         lastReport = DateTime.Now;
                         progress.Report(new ProgressData { Progress = Snapshot() });
                     }
-                });
-                state.Stored(serverPath, file);
+                };
+                if (local != null)
+                {
+                    local.Store(file, sending);
+                }
+                else
+                {
+                    server.Store(file, sending);
+                    state.Stored(serverPath, file);
+                }
                 data.CurrentProgress = 100;
                 data.FullFileProcessedFiles++;
                 data.FullFileProcessedBytes += file.Length;

@@ -142,8 +142,8 @@ namespace OnlineBackupService
 
         /// <summary>
         /// The client hears "restore-started" and "restore-finished" and the restore is reported.
-        /// Nobody can be asked from here yet, so an existing file under the Ask rule gets the answer
-        /// the client gives when it cannot prompt: No.
+        /// An existing file under the Ask rule is put to the client's user, whose answer "to all"
+        /// holds for the rest of the restore; without a client or an answer it is No.
         /// </summary>
         public void StartRestore(RestoreTask task, string rootNodeName)
         {
@@ -153,9 +153,9 @@ namespace OnlineBackupService
             {
                 try
                 {
-                    RestoreEngine engine = new RestoreEngine(v => CommunicationService.Service.GetFileVersionData(v),
-                        path => new OverWriteState(OverWriteStatus.No, false));
-                    string summary = engine.Restore(task).Length + " file(s) restored";
+                    RestoreRun restore = new RestoreRun(v => CommunicationService.Service.GetFileVersionData(v),
+                        path => gui.SelectOverwriteState(path, ResourceFileType.File), Singleton<ServiceSettingsEngine>.Instance.Settings.Account.UserName);
+                    string summary = restore.Restore(task).Length + " file(s) restored";
                     reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Restore, TaskName = rootNodeName, Message = summary });
                     return summary;
                 }

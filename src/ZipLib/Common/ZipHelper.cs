@@ -5,9 +5,10 @@ namespace DalnoVan.ZipLib.Common
     public static class ZipHelper
     {
         /// <summary>
-        /// Extracts a zipped local backup (user\computer\... folders) into destination.
+        /// Extracts a zipped local backup (user\computer\... folders) straight into destination,
+        /// which needs no temp folder beside it.
         /// </summary>
-        public static void UnzipLocalBakupStructure(string zipFileName, string destination, string tempDirectory)
+        public static void UnzipLocalBakupStructure(string zipFileName, string destination)
         {
             ZipFile.ExtractToDirectory(zipFileName, destination);
         }
