@@ -645,6 +645,9 @@ namespace DalnoVan.Views
             // removing all nodes except rootNode
             if (this.RemoteTree.Nodes.Count > 1)
             {
+                // Mono keeps a removed node selected, where .NET selects a remaining one.
+                if (this.RemoteTree.SelectedNode != null && this.RemoteTree.SelectedNode.FullPath.StartsWith(localBackupCaption))
+                    this.RemoteTree.SelectedNode = this.RemoteTree.Nodes[0];
                 int rootNodeIdx = this.RemoteTree.Nodes.Count - 1;
                 for (int index = rootNodeIdx; index > 0; index--)
                 {
@@ -3178,9 +3181,9 @@ namespace DalnoVan.Views
 
             if (!string.IsNullOrEmpty(rootBackupFolder))
             {                
-                localRestoreSource = LocalRestoreSource.ImportFolder;                
                 this.ClearRemoteTree();
                 DeleteLocalRestoreTempFolder();
+                localRestoreSource = LocalRestoreSource.ImportFolder;                
                 this.localBackupRootDestination = rootBackupFolder;
                 
                 PopulateLocalRestoreRoot(RenderLocalRestoreName(Path.GetFileName(rootBackupFolder)));
@@ -3196,11 +3199,11 @@ namespace DalnoVan.Views
 
             if (!string.IsNullOrEmpty(localZipFileName))
             {
-                localRestoreSource = LocalRestoreSource.FileImport;
                 ClearRemoteTree();
-                // The old temp folder is removed while the source is already set to the file
+                // The old temp folder is removed while the source still names the previous
                 // import, so only an extracted copy is deleted, never a user-chosen folder.
                 DeleteLocalRestoreTempFolder();                
+                localRestoreSource = LocalRestoreSource.FileImport;
                 // A zip import is extracted to a new folder at the root of the temp directory's
                 // drive, named by the first 8 characters of a GUID, e.g. "D:\" + "3f2a9c1b" + "\".
                 // This folder is deleted again on deactivate, dispose, or the next import.
