@@ -1,21 +1,27 @@
 using System;
-using DalnoVan.Common.Scheduler;
-using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceProcess;
+using System.Reflection;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
-using DalnoVan.Backuper;
+using Timer = System.Windows.Forms.Timer;
+using DalnoVan;
 using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Dialogs;
+using DalnoVan.Facade.Dialogs;
+using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Reporter;
+using DalnoVan.Resources.Constants.Language;
 using DalnoVan.ResourceModel;
 using DalnoVan.Service.Communication;
+using DalnoVan.Views;
 using DalnoVan.WebService.BAService;
 using Xunit;
 
@@ -102,6 +108,266 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(7, inbox.SizeBytes);
                 Assert.Equal(@"ANNA-PC\MAPI\john\Folders\Inbox.dat", new ServerFile(inbox, new FileVersion[0]).FullName);
             }
+        }
+    }
+
+    /// <summary>
+    /// Online storage in the main window, on the service and server stand-ins with anna's account:
+    /// the user's restores, from the server and from an imported local backup, through the
+    /// view's buttons and the dialogs they open.
+    /// </summary>
+    [Collection("OnlineBackupService")]
+    public class OnlineStorageRestoreTests : IDisposable
+    {
+        private readonly BAWebServiceStandIn server;
+        private readonly string folder = SchedulerTests.NewFolder();
+        private readonly Process service;
+        private readonly List<string> asked = new List<string>();
+        private readonly Timer dialogs = new Timer { Interval = 100 };
+        private readonly HashSet<Form> handled = new HashSet<Form>();
+        private Func<Form, bool> answer = f => false;
+
+        public OnlineStorageRestoreTests()
+        {
+            server = RestoreTests.Server(false);
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
+            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
+            xml.SelectSingleNode("/ServiceSettings/RestoreDirectory").InnerText = Path.Combine(folder, "Restore");
+            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
+            service = Process.Start(info);
+
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+            FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+            SchedulerTests.WaitUntil(() =>
+            {
+                try
+                {
+                    return FactoryManager.Instance.RemoteObjectsFactory.TasksManager.IsTasksLoaded();
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            });
+            RemoteServiceSettings.Load();
+            SchedulerTests.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager.CurrentAccount != null);
+            Singleton<AccountEngine>.Instance.RefreshAccount();
+            typeof(RemoteBackup).GetField("backuper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, FactoryManager.Instance.RemoteObjectsFactory.Backuper);
+            CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
+
+            // Each dialog the view or the service opens is answered once, by the test's answer.
+            dialogs.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Controller.MainForm && !handled.Contains(f)).ToArray())
+                {
+                    YesNoAllDialog question = form as YesNoAllDialog;
+                    if (question != null)
+                    {
+                        asked.Add(Find<Label>(question, "lblQuery").Text);
+                    }
+                    if (answer(form))
+                    {
+                        handled.Add(form);
+                    }
+                }
+            };
+            dialogs.Start();
+            Controller.MainForm.Show();
+            Controller.GoTo("remote");
+            Pump(() => Tree.Nodes.Count > 0);
+        }
+
+        private static TreeView Tree
+        {
+            get { return Find<TreeView>(Controller.MainForm, "RemoteTree"); }
+        }
+
+        private static ListView List
+        {
+            get { return Find<ListView>(Controller.MainForm, "FilesView"); }
+        }
+
+        public void Dispose()
+        {
+            dialogs.Dispose();
+            Controller.ShutDown();
+            typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            service.Kill();
+            service.WaitForExit();
+            server.Dispose();
+            Directory.Delete(folder, true);
+        }
+
+        /// <summary>
+        /// Restores two stored files over the ones in the restore folder under "Ask me": the user is
+        /// asked for each, No keeps the file and Yes restores it; next time "Yes to all" answers
+        /// the first question for both.
+        /// </summary>
+        [Fact]
+        public void RestoreUnderAskPutsEachExistingFileToTheUserAndAppliesTheAnswers()
+        {
+            string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs");
+            File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"),
+                "<files><file path='C_ROOT\\Docs\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
+                "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-04-15T16:30:00Z' size='3' /></file>" +
+                "<file path='C_ROOT\\Docs\\note.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='4' /></file></files>");
+            Directory.CreateDirectory(Path.Combine(stored, "letter.txt"));
+            File.WriteAllText(Path.Combine(stored, "letter.txt", "2"), "two");
+            Directory.CreateDirectory(Path.Combine(stored, "note.txt"));
+            File.WriteAllText(Path.Combine(stored, "note.txt", "1"), "note");
+            string restored = Path.Combine(folder, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT", "Docs");
+            Directory.CreateDirectory(restored);
+            File.WriteAllText(Path.Combine(restored, "letter.txt"), "old");
+            File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
+
+            Select(Tree.Nodes[0], "ANNA-PC", "C:", "Docs");
+            Assert.Equal(new[] { "letter.txt", "note.txt" }, List.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+            Func<Form, bool> ask = form =>
+            {
+                Find<RadioButton>(form, "rbAsk").Checked = true;
+                return Click(form, "btnOK");
+            };
+            Restore(ask, "btnNo", "btnYes");
+            Assert.Equal(2, asked.Count);
+            Assert.Contains("letter.txt", asked[0]);
+            Assert.Equal("old", File.ReadAllText(Path.Combine(restored, "letter.txt")));
+            Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+
+            File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
+            asked.Clear();
+            Restore(ask, "btnYesToAll");
+            Assert.Single(asked);
+            Assert.Equal("two", File.ReadAllText(Path.Combine(restored, "letter.txt")));
+            Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+        }
+
+        /// <summary>
+        /// A task with a compressed local backup run twice, a file changed between, leaves a zip
+        /// that Online storage imports, lists with both versions of the file, and restores the
+        /// first version from byte for byte.
+        /// </summary>
+        [Fact]
+        public void LocalBackupZipIsImportedListedWithVersionsAndRestoredByVersion()
+        {
+            string data = Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
+            byte[] first = { 0, 1, 2, 255 };
+            File.WriteAllBytes(Path.Combine(data, "a.bin"), first);
+            ScheduleTask task = new ScheduleTask { TaskName = "local", LocalBackupActive = true, LocalBackupLocation = Path.Combine(folder, "local"), CompressionEnabled = true };
+            task.Folders.Add(data);
+            FactoryManager.Instance.RemoteObjectsFactory.TasksManager.AddOrUpdateTask(task, string.Empty);
+            Backup("local");
+            File.WriteAllBytes(Path.Combine(data, "a.bin"), new byte[] { 9, 9 });
+            File.SetLastWriteTimeUtc(Path.Combine(data, "a.bin"), DateTime.UtcNow.AddMinutes(1));
+            Backup("local");
+
+            answer = form =>
+            {
+                Button ok = form.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK");
+                ComboBox name = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList);
+                if (name != null)
+                {
+                    name.Text = Path.Combine(folder, "local", "local.zip");
+                    form.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                    return true;
+                }
+                return ok != null && Click(ok);
+            };
+            ToolStripDropDownButton import = (ToolStripDropDownButton)Find<ToolStrip>(Controller.MainForm, "BASystemToolStrip").Items["stripBtnImportLocalBackup"];
+            import.DropDownItems["btnImportFromFile"].PerformClick();
+            Pump(() => Tree.Nodes.Count > 1);
+
+            string[] place = data.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
+            Select(Tree.Nodes[1], new[] { Environment.MachineName, "c:\\" }.Concat(place).ToArray());
+            ListViewItem file = List.Items.Cast<ListViewItem>().Single();
+            Assert.Equal("a.bin", file.Text);
+            Assert.Equal(new[] { 1, 2 }, ((List<LocalFileVersion>)file.Tag).Select(v => v.versionNumber));
+
+            Restore(form =>
+            {
+                Find<RadioButton>(form, "radioVersionSpecific").Checked = true;
+                Find<ComboBox>(form, "comboVersionSpecific").SelectedIndex = 0;
+                return Click(form, "btnOK");
+            });
+            string restored = Path.Combine(new[] { folder, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT" }.Concat(place).ToArray());
+            Assert.Equal(first, File.ReadAllBytes(Path.Combine(restored, "a.bin")));
+        }
+
+        /// <summary>Expands the nodes below the given one along the path and selects the last.</summary>
+        private static void Select(TreeNode node, params string[] path)
+        {
+            foreach (string name in path)
+            {
+                node.Expand();
+                Pump(() => true);
+                node = node.Nodes.Cast<TreeNode>().Single(n => string.Equals(n.Text, name, StringComparison.OrdinalIgnoreCase));
+            }
+            Tree.SelectedNode = node;
+            Pump(() => true);
+        }
+
+        /// <summary>
+        /// Selects every file of the list and clicks Restore: the restore dialog gets the given
+        /// answer, then each question of the service the next of the buttons; returns when the
+        /// service has reported the restore.
+        /// </summary>
+        private void Restore(Func<Form, bool> setUp, params string[] buttons)
+        {
+            int reports = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore);
+            Queue<string> answers = new Queue<string>(buttons);
+            answer = form => form is RestoreDlg ? setUp(form) : form is YesNoAllDialog && Click(form, answers.Dequeue());
+            foreach (ListViewItem item in List.Items)
+            {
+                item.Selected = true;
+            }
+            List.Focus();
+            Button restore = Find<Button>(Controller.MainForm, "restoreButton");
+            Pump(() => restore.Enabled);
+            restore.PerformClick();
+            Pump(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore) > reports);
+        }
+
+        private static void Backup(string taskName)
+        {
+            int reports = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Backup);
+            FactoryManager.Instance.RemoteObjectsFactory.Backuper.StartBackup(taskName);
+            SchedulerTests.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Backup) > reports);
+        }
+
+        /// <summary>Keeps the forms' messages and idle work going until the condition holds.</summary>
+        private static void Pump(Func<bool> condition)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            do
+            {
+                Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
+                Thread.Sleep(50);
+                Assert.True(DateTime.UtcNow < end, "timed out");
+            }
+            while (!condition());
+        }
+
+        private static bool Click(Form form, string button)
+        {
+            return Click(Find<Button>(form, button));
+        }
+
+        private static bool Click(Button button)
+        {
+            button.PerformClick();
+            return true;
+        }
+
+        private static T Find<T>(Control owner, string name) where T : Control
+        {
+            return (T)owner.Controls.Find(name, true).Single();
         }
     }
 }
