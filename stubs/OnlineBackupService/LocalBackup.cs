@@ -65,20 +65,12 @@ namespace OnlineBackupService
             using (FileStream input = file.OpenRead())
             using (Stream output = Create(Folder(file) + DataFileName(file.Name, version.versionNumber)))
             {
-                byte[] buffer = new byte[65536];
-                long written = 0;
-                int read;
-                while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
-                {
-                    output.Write(buffer, 0, read);
-                    written += read;
-                    progress(written);
-                }
+                ServerFiles.Copy(input, output, progress);
             }
             FolderVersions(Folder(file)).Add(version);
         }
 
-        /// <summary>Writes the metadata of the folders stored into and closes the zip.</summary>
+        /// <summary>Writes the metadata of the folders the run went through and closes the zip.</summary>
         public void Dispose()
         {
             foreach (KeyValuePair<string, List<LocalFileVersion>> folder in folders)

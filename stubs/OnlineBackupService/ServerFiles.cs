@@ -37,6 +37,20 @@ namespace OnlineBackupService
             return "C_ROOT" + path.TrimEnd('\\');
         }
 
+        /// <summary>Copies the stream; progress gets the bytes copied so far.</summary>
+        public static void Copy(Stream input, Stream output, Action<long> progress)
+        {
+            byte[] buffer = new byte[65536];
+            long copied = 0;
+            int read;
+            while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                output.Write(buffer, 0, read);
+                copied += read;
+                progress(copied);
+            }
+        }
+
         /// <summary>
         /// Uploads the file; progress gets the bytes sent so far. Returns the number of the stored version.
         /// </summary>
@@ -56,15 +70,7 @@ namespace OnlineBackupService
                 request.ContentLength = input.Length;
                 using (Stream output = request.GetRequestStream())
                 {
-                    byte[] buffer = new byte[65536];
-                    long sent = 0;
-                    int read;
-                    while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
-                    {
-                        output.Write(buffer, 0, read);
-                        sent += read;
-                        progress(sent);
-                    }
+                    Copy(input, output, progress);
                 }
             }
             try
