@@ -34,18 +34,9 @@ namespace OnlineBackupClient.Tests
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(
                 "<accounts><account userName='anna' password='secret' accountType='1' userProfile='HomeUser' quota='0.001' language='EN' /></accounts>"))
             {
-                string folder = SchedulerTests.NewFolder();
+                string folder = OptionsTests.ServiceFolder(server, "secret", null);
                 string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
                 File.WriteAllBytes(Path.Combine(data, "report.doc"), new byte[2048]);
-                XmlDocument xml = new XmlDocument();
-                xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
-                xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
                 Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
                 Singleton<ClientSettingsEngine>.Instance.Load();
                 ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");

@@ -33,17 +33,7 @@ namespace OnlineBackupClient.Tests
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(
                 "<accounts><account userName='anna' password='old' accountType='1' userProfile='ADVANCED' language='EN' /></accounts>"))
             {
-                string folder = SchedulerTests.NewFolder();
-                XmlDocument xml = new XmlDocument();
-                xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>old</Password>";
-                xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = "ADVANCED";
-                xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
+                string folder = ServiceFolder(server, "old", "ADVANCED");
                 ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
                 AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
                 try
@@ -62,6 +52,29 @@ namespace OnlineBackupClient.Tests
                     Directory.Delete(folder, true);
                 }
             }
+        }
+
+        /// <summary>
+        /// A new data folder with the service's settings for the server's account anna (and the
+        /// given profile, if any); the service controller and this side's settings point at it.
+        /// </summary>
+        internal static string ServiceFolder(BAWebServiceStandIn server, string password, string profile)
+        {
+            string folder = SchedulerTests.NewFolder();
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
+            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>" + password + "</Password>";
+            if (profile != null)
+            {
+                xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = profile;
+            }
+            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+            return folder;
         }
 
         private static string Node(string file, string path)
