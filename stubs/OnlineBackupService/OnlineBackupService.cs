@@ -28,9 +28,6 @@ namespace OnlineBackupService
         private static void Main()
         {
             ServiceBase.Run(new OnlineBackupService { ServiceName = "OnlineBackupService" });
-            // Mono's remoting keeps a foreground thread on each client connection still open; the
-            // process ends with the service, as under the service control manager.
-            Environment.Exit(0);
         }
 
         internal static string DataFolder
