@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading;
 using System.ServiceProcess;
+using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using DalnoVan;
 using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
@@ -25,7 +22,7 @@ using Xunit;
 namespace OnlineBackupClient.Tests
 {
     /// <summary>
-    /// The client run from Bootstrap's command line, with the server stand-in (account demo, whose
+    /// The client run from Bootstrap's command line, with the server stand-in (account anna, whose
     /// computer DEMO-PC holds one file) and the service stand-in started through the controller
     /// (one task, Documents, due tomorrow at 10:00). What the user does and sees is driven on the
     /// client's UI thread; the active view is the one shown in the main form.
@@ -43,7 +40,7 @@ namespace OnlineBackupClient.Tests
         {
             protected override IEnumerable<bool> Drive()
             {
-                while (!MainWindowUp() || Text(MainForm, "AccountInfoUser") != "demo")
+                while (!MainWindowUp() || Text(MainForm, "AccountInfoUser") != "anna")
                     yield return false;
                 Assert.Equal("Online Backup", MainForm.Text);
                 Assert.Equal("home", Controller.ActiveView);
@@ -160,27 +157,13 @@ namespace OnlineBackupClient.Tests
         /// </summary>
         private static string Run<TRun>(params string[] arguments) where TRun : ClientRun
         {
-            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
             BAWebServiceStandIn server = new BAWebServiceStandIn(
-                "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN'><computer id='1' name='DEMO-PC'/></account></accounts>");
-            string files = Path.Combine(server.DataFolder, "demo", "DEMO-PC.xml");
+                "<accounts><account userName='anna' password='secret' accountType='1' userProfile='HomeUser' language='EN'><computer id='1' name='DEMO-PC'/></account></accounts>");
+            string files = Path.Combine(server.DataFolder, "anna", "DEMO-PC.xml");
             Directory.CreateDirectory(Path.GetDirectoryName(files));
             File.WriteAllText(files, "<files><file path='C_ROOT\\Documents\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='37'/></file></files>");
-            foreach (string name in new[] { "ServiceSettings.xml", "ClientSettings.xml" })
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(folder, name));
-            }
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(folder, "ServiceSettings.xml"));
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>demo</UserName><Password>demo</Password>";
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            string folder = OptionsTests.ServiceFolder(server, "secret", null);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientSettings.xml"), Path.Combine(folder, "ClientSettings.xml"));
 
             ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
             AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
