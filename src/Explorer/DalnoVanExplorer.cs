@@ -76,7 +76,7 @@ namespace DalnoVan.Explorer
 
         public ArrayList SystemStateResources { get; set; }
 
-        /// <summary>Ticked MAPI nodes; none here, as no MAPI tree is offered (see MapiRoot).</summary>
+        /// <summary>Ticked MAPI nodes; none here, as the MAPI wrapper lists no mailboxes to offer.</summary>
         public MAPIArrayList MAPIResources { get; set; }
 
         public List<ExchangeStoreMetadata> ExchangeVssStores { get; set; }
