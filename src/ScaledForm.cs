@@ -1,4 +1,6 @@
 using System;
+using System.ComponentModel;
+using System.Threading;
 using System.Windows.Forms;
 using System.Drawing;
 
@@ -14,6 +16,17 @@ namespace DalnoVan
         void ScaledForm_Load(object sender, System.EventArgs e)
         {
             MakeScale();
+        }
+
+        /// <summary>
+        /// Application.Exit raises FormClosing alone on .NET Framework; Mono's raises the obsolete
+        /// Closing event too (holding the lock of Application.OpenForms), where a handler that
+        /// cancels the close would stop the exit. There, as on .NET Framework, Closing is not raised.
+        /// </summary>
+        protected override void OnClosing(CancelEventArgs e)
+        {
+            if (!Monitor.IsEntered(Application.OpenForms))
+                base.OnClosing(e);
         }
 
         public void MakeScale()
