@@ -1654,10 +1654,6 @@ namespace DalnoVan
 					UserInterfaceConfiguration.SetPluginsInitialized( false,
 						String.Format( "{0} ({1})", ResourceStrings.GetString( "LOCALSTORAGELABEL_TRIMMED" ), ResourceStrings.GetString( "INITPLUGINS" ) ) );
 				}
-                if (CommonTasks != null)
-                {
-                    CommonTasks.Refresh();
-                }
 				IViewIdle viewIdle = Controller.GetViewInstance( Controller.ActiveView ?? Controller.HomeView ) as IViewIdle;
 				if ( viewIdle != null )
 				{

@@ -43,7 +43,9 @@ namespace DalnoVan.Backuper
         }
 
         /// <summary>
-        /// Drops every plugin backend, so the plugins are set up again by the next InitPlugins.
+        /// Drops every plugin backend, so the plugins are set up again by the next InitPlugins. The
+        /// MAPI backend holds only settings and stays: the options' restart still sets its temp
+        /// folder after the exit has disposed the plugins.
         /// </summary>
         public static void DisposePlugins()
         {
@@ -56,7 +58,6 @@ namespace DalnoVan.Backuper
             }
             PluginConstants.SystemStateBackend = null;
             PluginConstants.SystemStateConf = null;
-            PluginConstants.MapiBackend = null;
         }
     }
 }
