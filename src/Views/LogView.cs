@@ -176,7 +176,7 @@ namespace DalnoVan.Views
 
 				if(this.MainPanel.IsHandleCreated)
 				{
-					EndSendReport();
+					this.MainPanel.Invoke(new SimpleCall(EndSendReport));
 				}//end - if
 
 				logsToSend.Clear();
@@ -269,6 +269,10 @@ namespace DalnoVan.Views
 			TasksView.ListViewItemSorter = new LogEventComparer(SortOrder.Descending, 1);
 
 			SubscribeOnLoggingEvents();
+
+			// EventsChanged skips the events that come while the list has no handle (the Logs tab
+			// not shown yet): the list is read again when it gets one.
+			TasksView.HandleCreated += delegate { UpdateLogs(); };
 		}		
 
 		/// <summary>
