@@ -39,6 +39,11 @@ namespace DalnoVan.ResourceModel
             get { return mapi ?? (mapi = new ServerMAPIResources(Name)); }
         }
 
+        internal override void Unload()
+        {
+            folders = null;
+        }
+
         public void MapiClientRefresh(ServiceSettings settings)
         {
             MAPI.Refresh(settings);

@@ -17,6 +17,11 @@ namespace DalnoVan.ResourceModel
             return (Resource)MemberwiseClone();
         }
 
+        /// <summary>Drops what the resource loaded below it, so that it is loaded anew when asked for.</summary>
+        internal virtual void Unload()
+        {
+        }
+
         /// <summary>Deletes the versions the criteria select.</summary>
         public abstract void Delete(DeleteCriteria criteria);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 
 namespace DalnoVan.ResourceModel
@@ -23,8 +24,21 @@ namespace DalnoVan.ResourceModel
                 return;
             }
             Modified = Count != loaded.Count || !this.Cast<Resource>().Select(Key).SequenceEqual(loaded.Cast<Resource>().Select(Key));
+            // A computer or folder that is still there stays the same object, since the remote view
+            // finds a tree node by its resource; what it had loaded below it is loaded anew. Files
+            // come anew with their versions and retention.
+            Dictionary<string, Resource> kept = this.Cast<Resource>().Where(r => !(r is ServerFile))
+                .GroupBy(Key).ToDictionary(g => g.Key, g => g.First());
             Clear();
-            AddRange(loaded);
+            foreach (Resource resource in loaded)
+            {
+                Resource same;
+                if (kept.TryGetValue(Key(resource), out same))
+                {
+                    same.Unload();
+                }
+                Add(same ?? resource);
+            }
         }
 
         public object GetResourceAsObject(int index)

@@ -55,6 +55,12 @@ namespace DalnoVan.ResourceModel
             }
         }
 
+        internal override void Unload()
+        {
+            folders = null;
+            files = null;
+        }
+
         /// <summary>Loads the folders and files anew.</summary>
         public void Refresh()
         {

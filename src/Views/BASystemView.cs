@@ -580,9 +580,10 @@ namespace DalnoVan.Views
 
         void IView.BeforeActivate()
         {
-            // The tree's FullPath is built with this separator, which is ';' on Windows. GoToNode,
-            // GetItemImageIndex and the local-restore path splits all rely on it.
-            RemoteTree.PathSeparator = Path.PathSeparator.ToString();
+            // The tree's FullPath is built with this separator, ';' (Path.PathSeparator on Windows;
+            // under Mono it is ':', as in "C:"). GoToNode, GetItemImageIndex and the local-restore
+            // path splits all rely on it.
+            RemoteTree.PathSeparator = ";";
         }
 
         /// <summary>
@@ -2400,6 +2401,8 @@ namespace DalnoVan.Views
             }
             else
             {
+                // A computer's drives come into the tree when its node is expanded.
+                RemoteTree.SelectedNode.Expand();
                 TreeNode node = FindNodeByTag(GetRootNode().Nodes, resource);
                 if (node != null)
                 {
@@ -2457,7 +2460,7 @@ namespace DalnoVan.Views
                     // behaviour for files
                     localFilesVersions.Add(new LocalFileVersions((List<LocalFileVersion>)item.Tag));                    
                     localFilePaths.Add(RemoteTree.SelectedNode.Tag + @"\");
-                    string[] path = RemoteTree.SelectedNode.FullPath.Split(Path.PathSeparator);
+                    string[] path = RemoteTree.SelectedNode.FullPath.Split(RemoteTree.PathSeparator[0]);
                     
                     if (path.Length > 1)
                     {
