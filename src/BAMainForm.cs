@@ -1253,7 +1253,7 @@ namespace DalnoVan
                         this.updateProgressionDlg = null;
                     }
 
-                    BAApplication.Exit(true);
+                    BeginInvoke(new MethodInvoker(delegate { BAApplication.Exit(true); }));
                 }
             }
         }

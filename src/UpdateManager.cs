@@ -74,7 +74,7 @@ namespace DalnoVan
         public void OnUpdateAvailable(Version version)
         {
             Notify(string.Empty, version);
-            RunAutomaticUpdate(version);
+            MainForm.BeginInvoke(new Action<Version>(RunAutomaticUpdate), version);
         }
         
         private void RunAutomaticUpdate(Version version)

@@ -49,7 +49,7 @@ namespace OnlineBackupService
             return null;
         }
 
-        public void Subscribe(IRemoteEventSink sink)
+        public virtual void Subscribe(IRemoteEventSink sink)
         {
             lock (sinks)
             {

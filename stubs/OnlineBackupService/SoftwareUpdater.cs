@@ -1,7 +1,10 @@
 // Part of the stand-in for the local backup service: its software updater. A newer client is an
-// OnlineBackupClient.exe with a higher assembly version in the folder of the UpdateFolder setting
-// (looked at 30 seconds after start and then each minute); the update downloads that folder's
-// files into the updater's temp folder. Nothing is found when the folder holds no newer version.
+// OnlineBackupClient.exe in the folder of the UpdateFolder setting with a higher assembly version
+// than the client's, or than the one it installed last (looked at 30 seconds after start and then
+// each minute, and announced once to the clients subscribed by then); the update downloads that
+// folder's files into the updater's temp folder, then installs them in place of the client's files
+// and signals Global\ClientStarterEvent, on which the client's ClientStarter waits to start it
+// again. Nothing is found when the folder holds no newer version.
 using System;
 using System.IO;
 using System.Reflection;
@@ -18,14 +21,14 @@ namespace OnlineBackupService
         private readonly object sync = new object();
         private readonly string skippedPath;
         private readonly Timer timer;
-        private Version available;
         private Version announced;
+        private Version installed;
         private bool inProgress;
 
         public SoftwareUpdater(string skippedPath)
         {
             this.skippedPath = skippedPath;
-            timer = new Timer(delegate { Check(); }, null, TimeSpan.FromSeconds(30), TimeSpan.FromMinutes(1));
+            timer = new Timer(delegate { Announce(); }, null, TimeSpan.FromSeconds(30), TimeSpan.FromMinutes(1));
         }
 
         private static ServiceSettings Settings
@@ -75,36 +78,54 @@ namespace OnlineBackupService
             new Thread(Download) { IsBackground = true }.Start();
         }
 
+        /// <summary>A client that subscribes hears of the newer version at the next look.</summary>
+        public override void Subscribe(IRemoteEventSink sink)
+        {
+            base.Subscribe(sink);
+            lock (sync)
+            {
+                announced = null;
+            }
+        }
+
         public event UpdateAvailableHandler UpdateAvailable;
 
         public event UpdateProcessChangedHandler UpdateProcessChanged;
 
         /// <summary>
-        /// The newer version in the update folder, or null; raises UpdateAvailable once per version found.
+        /// The version of the client's exe in the folder, or null when it has none.
         /// </summary>
-        private Version Check()
+        private static Version ClientVersion(string folder)
         {
-            string folder = Settings.UpdateFolder;
             string exe = string.IsNullOrEmpty(folder) ? null : Path.Combine(folder, "OnlineBackupClient.exe");
-            Version found = null;
             try
             {
-                if (exe != null && File.Exists(exe))
-                {
-                    Version version = AssemblyName.GetAssemblyName(exe).Version;
-                    if (version > typeof(ServiceSettings).Assembly.GetName().Version)
-                    {
-                        found = version;
-                    }
-                }
+                return exe != null && File.Exists(exe) ? AssemblyName.GetAssemblyName(exe).Version : null;
             }
             catch (BadImageFormatException)
             {
+                return null;
             }
+        }
+
+        /// <summary>
+        /// The version in the update folder when it is newer than the client's, or null.
+        /// </summary>
+        private Version Check()
+        {
+            Version found = ClientVersion(Settings.UpdateFolder);
+            return found != null && found > (installed ?? typeof(ServiceSettings).Assembly.GetName().Version) ? found : null;
+        }
+
+        /// <summary>
+        /// Raises UpdateAvailable for a newer version not yet announced to the subscribed clients.
+        /// </summary>
+        private void Announce()
+        {
+            Version found = Check();
             bool announce;
             lock (sync)
             {
-                available = found;
                 announce = found != null && found != announced;
                 if (announce)
                 {
@@ -116,7 +137,6 @@ namespace OnlineBackupService
             {
                 handler(found);
             }
-            return found;
         }
 
         private void Download()
@@ -146,10 +166,30 @@ namespace OnlineBackupService
                     }
                 }
                 Changed(UpdateStatus.Done, processed, total);
+                Install();
             }
             finally
             {
                 inProgress = false;
+            }
+        }
+
+        /// <summary>
+        /// Puts the downloaded files in place of the client's (a client still running keeps the
+        /// file it started from), then lets the client's ClientStarter start the new client.
+        /// </summary>
+        private void Install()
+        {
+            installed = ClientVersion(TempDirectory);
+            foreach (string file in Directory.GetFiles(TempDirectory))
+            {
+                string installed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(file));
+                File.Delete(installed);
+                File.Copy(file, installed);
+            }
+            using (EventWaitHandle installedEvent = new EventWaitHandle(false, EventResetMode.ManualReset, @"Global\ClientStarterEvent"))
+            {
+                installedEvent.Set();
             }
         }
 
