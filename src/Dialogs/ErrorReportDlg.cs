@@ -1,7 +1,9 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using DalnoVan.Common;
 using DalnoVan.Common.Utils;
+using DalnoVan.Facade;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Factory;
 using DalnoVan.Resources.Constants.Language;
@@ -59,6 +61,14 @@ namespace DalnoVan.Dialogs
         {
             try
             {
+                if (Singleton<FactoryManager>.Instance.RemoteObjectsFactory == null)
+                {
+                    // An error at start can come before Bootstrap has started the service and
+                    // connected to it.
+                    BAServiceClient.Instance.StartService();
+                    ServiceHelper.WaitServiceForStart(60, 1000);
+                    Singleton<FactoryManager>.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                }
                 Singleton<FactoryManager>.Instance.RemoteObjectsFactory.EMailService.SendEMail("error", report);
                 MessageDialogs.ShowInformationMessage(ResourceStrings.GetString("NOTIFICATION_REPORT_SUCCESS"));
                 Close();

@@ -13,9 +13,12 @@ namespace DalnoVan.Utils.IO
             get { return InDataFolder("Logs.xml"); }
         }
 
+        /// <summary>
+        /// The backup tasks and their schedules, as the service keeps them.
+        /// </summary>
         public static string ShedulerFilePath
         {
-            get { return InDataFolder("Schedule.xml"); }
+            get { return InDataFolder("Tasks.dat"); }
         }
 
         public static string ServiceSettingsFilePath

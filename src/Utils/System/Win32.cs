@@ -109,9 +109,12 @@ namespace DalnoVan.Utils.System
 			return folder.TrimEnd('\\', '/') + Path.DirectorySeparatorChar + name.TrimStart('\\', '/');
 		}
 
+		/// <summary>
+		/// The text of the file; a file that is not there (no task saved yet) reads as empty.
+		/// </summary>
 		public static string LoadStringFromFile(string path)
 		{
-			return File.ReadAllText(path);
+			return File.Exists(path) ? File.ReadAllText(path) : string.Empty;
 		}
 
 		/// <summary>
