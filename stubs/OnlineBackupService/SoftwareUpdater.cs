@@ -1,10 +1,10 @@
 // Part of the stand-in for the local backup service: its software updater. A newer client is an
 // OnlineBackupClient.exe in the folder of the UpdateFolder setting with a higher assembly version
-// than the client's, or than the one it installed last (looked at 30 seconds after start and then
-// each minute, and announced once to the clients subscribed by then); the update downloads that
-// folder's files into the updater's temp folder, then installs them in place of the client's files
-// and signals Global\ClientStarterEvent, on which the client's ClientStarter waits to start it
-// again. Nothing is found when the folder holds no newer version.
+// than the client's, or than the one it installed last (looked at 30 seconds after start, 5 seconds
+// after a client subscribes and then each minute, and announced once to the clients subscribed by
+// then); the update downloads that folder's files into the updater's temp folder, then installs
+// them in place of the client's files and signals Global\ClientStarterEvent, on which the client's
+// ClientStarter waits to start it again. Nothing is found when the folder holds no newer version.
 using System;
 using System.IO;
 using System.Reflection;
@@ -78,7 +78,10 @@ namespace OnlineBackupService
             new Thread(Download) { IsBackground = true }.Start();
         }
 
-        /// <summary>A client that subscribes hears of the newer version at the next look.</summary>
+        /// <summary>
+        /// A client that subscribes hears of the newer version at the next look, a few seconds on
+        /// (once it has attached its handlers).
+        /// </summary>
         public override void Subscribe(IRemoteEventSink sink)
         {
             base.Subscribe(sink);
@@ -86,6 +89,7 @@ namespace OnlineBackupService
             {
                 announced = null;
             }
+            timer.Change(TimeSpan.FromSeconds(5), TimeSpan.FromMinutes(1));
         }
 
         public event UpdateAvailableHandler UpdateAvailable;
