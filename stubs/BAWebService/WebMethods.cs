@@ -56,6 +56,7 @@ namespace BAWebService
             info.hasEncryptionKey = checkEncryptionKey && !string.IsNullOrEmpty((string)account.Attribute("keyHash"));
             info.active = (bool?)account.Attribute("active") ?? true;
             info.status = (int?)account.Attribute("status") ?? 0;
+            info.maxSize = (double?)account.Attribute("quota") ?? -1;
             return info;
         }
 
@@ -76,6 +77,13 @@ namespace BAWebService
         public void ChangeDefaultLaungage(ClientLanguageType language)
         {
             account.SetAttributeValue("language", language.ToString());
+            store.SaveAccounts();
+        }
+
+        /// <summary>The request was signed in with the current password; the new one replaces it.</summary>
+        public void ChangePassword(string newPassword)
+        {
+            account.SetAttributeValue("password", newPassword);
             store.SaveAccounts();
         }
 
