@@ -299,6 +299,46 @@ namespace OnlineBackupClient.Tests
             Assert.Equal(first, File.ReadAllBytes(Path.Combine(restored, "a.bin")));
         }
 
+        /// <summary>
+        /// Online storage lists the account's computers; a double-click in the list opens a
+        /// computer, its drive and a folder in the tree, and Back and Forward walk below the drive.
+        /// </summary>
+        [Fact]
+        public void DoubleClickedRowsOpenInTheTreeAndBackAndForwardWalkBelowTheDrive()
+        {
+            Pump(() => List.Items.Count > 0);
+            Assert.Equal(new[] { "ANNA-PC", "OLD-PC" }, Listed());
+            DoubleClick("ANNA-PC");
+            Assert.Equal("ANNA-PC", Tree.SelectedNode.Text);
+            Assert.Equal(new[] { "C_ROOT" }, Listed());
+            DoubleClick("C_ROOT");
+            string drive = Tree.SelectedNode.FullPath;
+            Assert.EndsWith(";ANNA-PC;C:", drive);
+            Assert.Equal(new[] { "Docs" }, Listed());
+            DoubleClick("Docs");
+            Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
+            Assert.Equal(new[] { "Photos", "letter.txt" }, Listed());
+
+            ToolStrip tools = Find<ToolStrip>(Controller.MainForm, "BASystemToolStrip");
+            tools.Items["sbBackButton"].PerformClick();
+            Assert.Equal(drive, Tree.SelectedNode.FullPath);
+            tools.Items["sbForwardButton"].PerformClick();
+            Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
+        }
+
+        private static string[] Listed()
+        {
+            return List.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t, StringComparer.Ordinal).ToArray();
+        }
+
+        /// <summary>Selects the row and double-clicks it, as the user does.</summary>
+        private static void DoubleClick(string row)
+        {
+            List.Items.Cast<ListViewItem>().Single(i => i.Text == row).Selected = true;
+            typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List, new object[] { EventArgs.Empty });
+            Pump(() => true);
+        }
+
         /// <summary>Expands the nodes below the given one along the path and selects the last.</summary>
         private static void Select(TreeNode node, params string[] path)
         {

@@ -78,6 +78,7 @@ namespace OnlineBackupClient.Tests
                 RemoteServiceSettings.Load();
                 RemoteServiceSettings.Settings.UpdateFolder = updates;
                 RemoteServiceSettings.Update();
+                Singleton<AccountEngine>.Instance.RefreshAccount();
 
                 main = (BAMainForm)Controller.MainForm;
                 main.Show();
