@@ -74,6 +74,10 @@ namespace DalnoVan
         public void OnUpdateAvailable(Version version)
         {
             Notify(string.Empty, version);
+            if (UpdateRules.Instance.RegistrationWizardState == Views.Wizard.WizardStateEnum.Opened)
+            {
+                return;
+            }
             MainForm.BeginInvoke(new Action<Version>(RunAutomaticUpdate), version);
         }
         

@@ -4,12 +4,12 @@ using DalnoVan.Views.Wizard;
 namespace DalnoVan
 {
     /// <summary>
-    /// What the client's updates must wait for. The registration wizard reports here when it opens
-    /// and closes, but no update offer asks (UpdateManager offers an update as soon as the service
-    /// announces it), so no state is kept.
+    /// What the client's updates must wait for: no update is offered while the registration wizard is open.
     /// </summary>
     public class UpdateRules
     {
+        private WizardStateEnum registrationWizardState = WizardStateEnum.Closed;
+
         private UpdateRules()
         {
         }
@@ -19,9 +19,14 @@ namespace DalnoVan
             get { return Singleton<UpdateRules>.Instance; }
         }
 
-        /// <param name="state">Whether the wizard opens or closes; nothing reads it.</param>
+        public WizardStateEnum RegistrationWizardState
+        {
+            get { return registrationWizardState; }
+        }
+
         public void SetRegistrationWizardState(WizardStateEnum state)
         {
+            registrationWizardState = state;
         }
     }
 }
