@@ -1116,7 +1116,7 @@ namespace DalnoVan
                     ((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.LanguageChanged = false;
                     serviceSettings.SQLSettingsChanged = false;
                     serviceSettings.ExchangeSettingsChanged = false;
-                    serviceSettings.Diagnostics = false;
+                    serviceSettings.DiagnosticsChanged = false;
                     serviceSettings.MAPISettingsChanged = false;
                     serviceSettings.LogReportsChanged = false;
 				}
@@ -1253,7 +1253,7 @@ namespace DalnoVan
                         this.updateProgressionDlg = null;
                     }
 
-                    BAApplication.Exit(true);
+                    BeginInvoke(new MethodInvoker(delegate { BAApplication.Exit(true); }));
                 }
             }
         }
@@ -1654,10 +1654,6 @@ namespace DalnoVan
 					UserInterfaceConfiguration.SetPluginsInitialized( false,
 						String.Format( "{0} ({1})", ResourceStrings.GetString( "LOCALSTORAGELABEL_TRIMMED" ), ResourceStrings.GetString( "INITPLUGINS" ) ) );
 				}
-                if (CommonTasks != null)
-                {
-                    CommonTasks.Refresh();
-                }
 				IViewIdle viewIdle = Controller.GetViewInstance( Controller.ActiveView ?? Controller.HomeView ) as IViewIdle;
 				if ( viewIdle != null )
 				{

@@ -74,7 +74,11 @@ namespace DalnoVan
         public void OnUpdateAvailable(Version version)
         {
             Notify(string.Empty, version);
-            RunAutomaticUpdate(version);
+            if (UpdateRules.Instance.RegistrationWizardState == Views.Wizard.WizardStateEnum.Opened)
+            {
+                return;
+            }
+            MainForm.BeginInvoke(new Action<Version>(RunAutomaticUpdate), version);
         }
         
         private void RunAutomaticUpdate(Version version)

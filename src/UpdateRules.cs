@@ -4,7 +4,7 @@ using DalnoVan.Views.Wizard;
 namespace DalnoVan
 {
     /// <summary>
-    /// What the client's updates must wait for; for now, the registration wizard being open.
+    /// What the client's updates must wait for: no update is offered while the registration wizard is open.
     /// </summary>
     public class UpdateRules
     {

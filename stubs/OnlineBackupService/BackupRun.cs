@@ -1,6 +1,7 @@
 // Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
-// that changed since its last stored version is sent to the server as a new version, between the
-// task's pre- and post-script; the progress goes to the ProgressManager.
+// that changed since its last stored version is sent to the server as a new version, or, for a task
+// with local backup, stored as one in its local backup, between the task's pre- and post-script; the
+// progress goes to the ProgressManager.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,8 +9,10 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DalnoVan.Backuper;
+using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Entities.Progress;
+using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.ResourceModel;
 using DalnoVan.Utils.Text;
@@ -25,6 +28,7 @@ namespace OnlineBackupService
         private readonly ProgressManager progress;
         private readonly ILogging logging;
         private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
+        private LocalBackup local;
         private volatile bool cancelled;
 
         public BackupRun(ScheduleTask task, ServerFiles server, BackupState state, ProgressManager progress, ILogging logging)
@@ -71,6 +75,7 @@ namespace OnlineBackupService
             data.TotalFiles = files.Count;
             data.TotalBytes = files.Sum(f => f.Length);
             string folder = null;
+            local = task.LocalBackupActive ? new LocalBackup(task, Singleton<ServiceSettingsEngine>.Instance.Settings.Account.UserName, Environment.MachineName) : null;
             foreach (FileInfo file in files)
             {
                 if (cancelled)
@@ -90,6 +95,10 @@ namespace OnlineBackupService
                 data.TotalProcessedBytes += file.Length;
                 data.CurrentFileProcessedBytes = 0;
                 progress.Report(new ProgressData { Progress = Snapshot() });
+            }
+            if (local != null)
+            {
+                local.Dispose();
             }
             state.Save();
             RunScript(task.PostScript, SharedAction.PostScriptRunning);
@@ -136,7 +145,7 @@ namespace OnlineBackupService
         {
             string serverPath = ServerFiles.ServerPath(file.FullName);
             progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
-            if (!state.IsChanged(serverPath, file))
+            if (local != null ? !local.IsChanged(file) : !state.IsChanged(serverPath, file))
             {
                 data.NoNeedFileProcessedFiles++;
                 data.NoNeedFileProcessedBytes += file.Length;
@@ -146,7 +155,7 @@ namespace OnlineBackupService
             try
             {
                 DateTime lastReport = DateTime.MinValue;
-                server.Store(file, sent =>
+                Action<long> sending = sent =>
                 {
                     data.CurrentFileProcessedBytes = sent;
                     data.CurrentProgress = file.Length == 0 ? 100 : (int)(sent * 100 / file.Length);
@@ -155,8 +164,16 @@ namespace OnlineBackupService
                         lastReport = DateTime.Now;
                         progress.Report(new ProgressData { Progress = Snapshot() });
                     }
-                });
-                state.Stored(serverPath, file);
+                };
+                if (local != null)
+                {
+                    local.Store(file, sending);
+                }
+                else
+                {
+                    server.Store(file, sending);
+                    state.Stored(serverPath, file);
+                }
                 data.CurrentProgress = 100;
                 data.FullFileProcessedFiles++;
                 data.FullFileProcessedBytes += file.Length;

@@ -30,7 +30,9 @@ namespace System.ServiceProcess
         }
 
         /// <summary>
-        /// Starts the service, answers control requests until it is asked to stop, then stops it.
+        /// Starts the service, answers control requests until it is asked to stop, then stops it
+        /// and ends the process, as the service control manager does (connections that clients
+        /// still hold open would otherwise keep it running).
         /// </summary>
         public static void Run(ServiceBase service)
         {
@@ -41,6 +43,14 @@ namespace System.ServiceProcess
             RemotingServices.Marshal(new ServiceControl(service), ControlUri);
             service.stopRequested.WaitOne();
             service.OnStop();
+            // Mono's Environment.Exit can wait for ever on a thread held by a remoting call; the
+            // process ends all the same, as the service control manager would end it.
+            new Thread(delegate()
+            {
+                Thread.Sleep(5000);
+                Diagnostics.Process.GetCurrentProcess().Kill();
+            }) { IsBackground = true }.Start();
+            Environment.Exit(0);
         }
 
         /// <summary>

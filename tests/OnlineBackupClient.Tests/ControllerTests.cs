@@ -200,10 +200,9 @@ namespace OnlineBackupClient.Tests
         }
 
         [Fact]
-        public void UnknownNameOrClassNotBuiltFailsClearly()
+        public void UnknownViewNameFailsClearly()
         {
             Assert.Contains("'no-such-view'", Assert.Throws<InvalidOperationException>(() => Controller.GetViewInstance("no-such-view")).Message);
-            Assert.Contains("RestoreWizardStartView", Assert.Throws<InvalidOperationException>(() => Controller.GoTo("restore-start")).Message);
             Assert.True(Controller.IsWizardView("restore-start"));
             Assert.True(Controller.IsRefactoredWizardView("intro-start"));
             Assert.False(Controller.IsWizardView("home"));

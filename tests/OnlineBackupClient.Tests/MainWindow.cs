@@ -11,6 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Backuper;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Facade;
@@ -162,6 +163,7 @@ namespace OnlineBackupClient.Tests
                 string failure = null;
                 int step = 0;
                 bool busy = false;
+                bool jobSeen = false;
                 DateTime end = DateTime.UtcNow.AddMinutes(2);
                 System.Windows.Forms.Timer timer = null;
                 EventHandler tick = delegate
@@ -191,9 +193,18 @@ namespace OnlineBackupClient.Tests
                         failure = ex.ToString();
                     }
                     busy = false;
-                    // The window closes only once its progress panel follows no job (its Cancel is
-                    // off): closed before, it would wait for the panel, which waits for it.
-                    if (failure != null || (step == steps.Length && !Controller.MainForm.Controls.Find("btnCancelBackup", true)[0].Enabled))
+                    // The window closes only once no job runs and the progress panel that followed
+                    // a job has let it go (its Cancel is then off): closed before, it would wait for
+                    // the panel, which waits for it.
+                    bool processing = BackupService.Instance.IsProcessing
+                        || FactoryManager.Instance.RemoteObjectsFactory.AppStatusManager.AppStatus.IsProcessingBackupOrRestore;
+                    jobSeen |= processing;
+                    if (failure == null && step == steps.Length && DateTime.UtcNow > end)
+                    {
+                        failure = "the job did not end";
+                    }
+                    if (failure != null || (step == steps.Length && !processing
+                        && (!jobSeen || !Controller.MainForm.Controls.Find("btnCancelBackup", true)[0].Enabled)))
                     {
                         timer.Dispose();
                         // Closed, the window hides (no question); the end of the loop lets RunClient exit.
