@@ -55,7 +55,7 @@ namespace OnlineBackupClient.Tests
                     },
                     data =>
                     {
-                        Assert.Equal(0, MainWindow.Find<ListView>("ReportsView").Items.Count);
+                        Assert.Empty(MainWindow.Find<ListView>("ReportsView").Items);
                         MainWindow.Answer("MessageBoxForm", "Yes");
                         return MainWindow.Click("btnCancelBackup");
                     },

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
