@@ -79,8 +79,9 @@ namespace OnlineBackupService
                         expired.Remove(id);
                     }
                 }
+                // The next time after the one checked, so that a time reached meanwhile is not lost.
                 DateTime next = tasks.GetAllTasks().Cast<ScheduleTask>().Where(t => t.Active)
-                    .Select(t => t.NextStart()).DefaultIfEmpty(DateTime.MaxValue).Min();
+                    .Select(t => t.RealScheduler.GetNextStart(now)).DefaultIfEmpty(DateTime.MaxValue).Min();
                 // Woken at least each minute, so that Scheduler.txt tells when the service stopped;
                 // every 5 seconds while a missed task waits for a client to be asked.
                 TimeSpan wait = TimeSpan.FromSeconds(expired.Count > 0 ? 5 : 60);

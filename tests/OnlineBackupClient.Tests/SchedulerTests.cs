@@ -140,7 +140,7 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// A task scheduled for the coming minute runs by itself, and Home shows its run.
+        /// A task scheduled for the coming minute runs by itself in that minute, and Home shows its run.
         /// </summary>
         [Fact]
         public void TaskScheduledAheadRunsByItselfAndHomeShowsIt()
@@ -149,11 +149,14 @@ namespace OnlineBackupClient.Tests
             DateTime next = DateTime.Now.AddSeconds(75);
             string folder;
             ScheduleTask task = Task("soon", new Once { RunOnceDate = next.Date, StartHour = next.Hour, StartMinute = next.Minute }, out folder);
+            // The report's time starts with that minute (the steps run in the client's AppDomain).
+            File.WriteAllText(Path.Combine(folder, "minute.txt"), next.ToString("yyyy-MM-ddTHH:mm", CultureInfo.InvariantCulture));
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
                 MainWindow.Run(server, folder, new ScheduleTasks { task },
                     data => MainWindow.Show("home") && MainWindow.Find<ListView>("listViewTasks").Items.Count == 0,
-                    data => MainWindow.Find<ListView>("listViewTasks").Items.Cast<ListViewItem>().Any(i => i.Text == "soon" && i.SubItems[2].Text == "Passed"));
+                    data => MainWindow.Find<ListView>("listViewTasks").Items.Cast<ListViewItem>().Any(i => i.Text == "soon" && i.SubItems[2].Text == "Passed")
+                        && File.ReadAllText(Path.Combine(data, "Reports.xml")).Contains(File.ReadAllText(Path.Combine(data, "minute.txt"))));
             }
         }
 
