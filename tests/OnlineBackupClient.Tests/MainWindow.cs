@@ -164,6 +164,7 @@ namespace OnlineBackupClient.Tests
                 int step = 0;
                 bool busy = false;
                 bool jobSeen = false;
+                DateTime busySince = DateTime.UtcNow;
                 DateTime end = DateTime.UtcNow.AddMinutes(2);
                 System.Windows.Forms.Timer timer = null;
                 EventHandler tick = delegate
@@ -199,11 +200,16 @@ namespace OnlineBackupClient.Tests
                     bool processing = BackupService.Instance.IsProcessing
                         || FactoryManager.Instance.RemoteObjectsFactory.AppStatusManager.AppStatus.IsProcessingBackupOrRestore;
                     jobSeen |= processing;
+                    if (processing || step < steps.Length)
+                    {
+                        busySince = DateTime.UtcNow;
+                    }
                     if (failure == null && step == steps.Length && DateTime.UtcNow > end)
                     {
                         failure = "the job did not end";
                     }
-                    if (failure != null || (step == steps.Length && !processing
+                    // A second without a job lets the job's last notices reach the panel.
+                    if (failure != null || (DateTime.UtcNow - busySince > TimeSpan.FromSeconds(1)
                         && (!jobSeen || !Controller.MainForm.Controls.Find("btnCancelBackup", true)[0].Enabled)))
                     {
                         timer.Dispose();
