@@ -15,7 +15,7 @@ namespace DalnoVan.ResourceModel
         /// kept: the list belongs to its task already.
         /// </summary>
         /// <param name="root">Name of the MAPI root the node's path starts from.</param>
-        public int Add(ELEMENT element, string _, string root)
+        public int Add(ELEMENT element, string taskID, string root)
         {
             return Add(new ClientMAPIResource(element, root));
         }

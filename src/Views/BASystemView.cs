@@ -3219,7 +3219,7 @@ namespace DalnoVan.Views
                     Directory.CreateDirectory(localBackupRootDestination);                
 
                 Controller.MainForm.Cursor = Cursors.WaitCursor;
-                DalnoVan.ZipLib.Common.ZipHelper.UnzipLocalBakupStructure(this.localBackupFullName, this.localBackupRootDestination);
+                DalnoVan.ZipLib.Common.ZipHelper.UnzipLocalBakupStructure(this.localBackupFullName, this.localBackupRootDestination, RemoteServiceSettings.Settings.TempDirectoryPath);
                 Controller.MainForm.Cursor = Cursors.Default;
 
                 PopulateLocalRestoreRoot(RenderLocalRestoreName(Path.GetFileName(localBackupFullName)));                

@@ -187,9 +187,9 @@ namespace OnlineBackupService
             installed = ClientVersion(TempDirectory);
             foreach (string file in Directory.GetFiles(TempDirectory))
             {
-                string installed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(file));
-                File.Delete(installed);
-                File.Copy(file, installed);
+                string target = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(file));
+                File.Delete(target);
+                File.Copy(file, target);
             }
             using (EventWaitHandle installedEvent = new EventWaitHandle(false, EventResetMode.ManualReset, @"Global\ClientStarterEvent"))
             {

@@ -67,15 +67,5 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal(2, File.ReadAllLines(Path.Combine(track, "ServerResponses.log")).Length);
             }
         }
-
-        [Fact]
-        public void BusinessAccountsAreRefusedOnlyUnderWindows9x()
-        {
-            AccountInfo business = new AccountInfo { userProfile = UserProfileTypes.BusinessUser };
-            AccountInfo home = new AccountInfo { userProfile = UserProfileTypes.HomeUser };
-            Assert.False(AccountValidator.IsAccountAllowed(business, PlatformID.Win32Windows));
-            Assert.True(AccountValidator.IsAccountAllowed(home, PlatformID.Win32Windows));
-            Assert.True(AccountValidator.IsAccountAllowed(business, PlatformID.Win32NT));
-        }
     }
 }

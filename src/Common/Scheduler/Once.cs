@@ -8,9 +8,15 @@ namespace DalnoVan.Common.Scheduler
     [Serializable]
     public class Once : BaseScheduler
     {
+        /// <summary>
+        /// A new schedule starts 15 minutes from now.
+        /// </summary>
         public Once()
         {
-            RunOnceDate = DateTime.Today;
+            DateTime start = DateTime.Now.AddMinutes(15);
+            RunOnceDate = start.Date;
+            StartHour = start.Hour;
+            StartMinute = start.Minute;
         }
 
         public override ScheduleType ScheduleType

@@ -102,8 +102,18 @@ namespace DalnoVan.Facade.Options
                 //
                 // VSS and MAPI
                 //
-                this.VSSTab = new YaTabPage() { Name = "VSSTab", BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("VSS_TAB_TEXT") };
-                this.MAPITab = new YaTabPage() { Name = "MAPITab", BackColor = Color.White, Dock = DockStyle.Fill, ImageIndex = -1, Text = ResourceStrings.GetString("MAPI_TAB_TEXT") };
+                this.VSSTab = new YaTabPage();
+                this.VSSTab.BackColor = Color.White;
+                this.VSSTab.Dock = DockStyle.Fill;
+                this.VSSTab.ImageIndex = -1;
+                this.VSSTab.Name = "VSSTab";
+                this.VSSTab.Text = ResourceStrings.GetString("VSS_TAB_TEXT");
+                this.MAPITab = new YaTabPage();
+                this.MAPITab.BackColor = Color.White;
+                this.MAPITab.Dock = DockStyle.Fill;
+                this.MAPITab.ImageIndex = -1;
+                this.MAPITab.Name = "MAPITab";
+                this.MAPITab.Text = ResourceStrings.GetString("MAPI_TAB_TEXT");
                 this.OptionsTabControl.Controls.Add(this.VSSTab);
                 this.OptionsTabControl.Controls.Add(this.MAPITab);
                 CreateVSSAndMAPIPages();

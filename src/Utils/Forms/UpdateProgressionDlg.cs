@@ -41,7 +41,7 @@ namespace DalnoVan.Utils.Forms
         /// Shows the bytes downloaded so far. The status is not looked at: the main form hands on
         /// only Downloading here, and Done goes to OnFinishDownload.
         /// </summary>
-        public void OnUpdateProgress(UpdateStatus _, long processedBytes, long totalBytes)
+        public void OnUpdateProgress(UpdateStatus status, long processedBytes, long totalBytes)
         {
             OnOwnerThread(delegate
             {

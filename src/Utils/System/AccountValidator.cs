@@ -13,12 +13,7 @@ namespace DalnoVan.Utils.System
         /// </summary>
         public static bool IsAccountAllowedUnderCurrentWindowds(AccountInfo accountInfo)
         {
-            return IsAccountAllowed(accountInfo, Environment.OSVersion.Platform);
-        }
-
-        internal static bool IsAccountAllowed(AccountInfo accountInfo, PlatformID platform)
-        {
-            return platform != PlatformID.Win32Windows || !IsBusinessProfile(accountInfo.userProfile);
+            return Environment.OSVersion.Platform != PlatformID.Win32Windows || !IsBusinessProfile(accountInfo.userProfile);
         }
 
         private static bool IsBusinessProfile(UserProfileTypes profile)

@@ -578,11 +578,6 @@ namespace DalnoVan.Views.Backup
                 this.editedTask = new ScheduleTask();
                 editedTask.RetentionValue = RemoteServiceSettings.Settings.RetentionValue;
                 editedTask.ExceptFilesFilter.AddRange(RemoteServiceSettings.Settings.DefaultFilters);
-                // The default start is 15 minutes from now, as for a task made in the task list.
-                DateTime start = DateTime.Now.AddMinutes(15);
-                editedTask.RealScheduler.StartHour = start.Hour;
-                editedTask.RealScheduler.StartMinute = start.Minute;
-                ((Once)editedTask.RealScheduler).RunOnceDate = start.Date;
 			}
 			
 			editedTask.TaskName = tbxName.Text;
