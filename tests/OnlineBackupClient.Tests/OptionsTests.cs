@@ -87,7 +87,7 @@ namespace OnlineBackupClient.Tests
         /// <summary>
         /// The side bar's Options shows the options view: Cancel drops an edit on the VSS page;
         /// Diagnostics switched on is stored on Apply, which asks to restart; Yes restarts the
-        /// service, which then holds Diagnostics as stored.
+        /// service, which then holds Diagnostics as stored; a changed flag stays on the client's side.
         /// </summary>
         [Fact]
         public void DiagnosticsAppliedInOptionsIsStoredAndYesRestartsTheService()
@@ -100,7 +100,9 @@ namespace OnlineBackupClient.Tests
                 FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
                 ServiceSettings held = FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings;
                 Assert.True(held.Diagnostics);
-                Assert.False(held.DiagnosticsChanged);
+                held.DiagnosticsChanged = true;
+                FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings = held;
+                Assert.False(FactoryManager.Instance.RemoteObjectsFactory.SettingsManager.Settings.DiagnosticsChanged);
             });
         }
 

@@ -119,16 +119,16 @@ namespace DalnoVan.Common.Entities.Settings
         public int BandwidthUsageLimitationOfficeEndHour { get; set; }
 
         /// <summary>
-        /// Set when the change of TempDirectory, Diagnostics or LogReports is not applied yet
-        /// (the service takes it at its restart).
+        /// Set by the options pages when the change of TempDirectory, Diagnostics or LogReports is not
+        /// applied yet (the service takes it at its restart); the client's own, not stored nor sent.
         /// </summary>
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool TempDirectoryChanged { get; set; }
 
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool DiagnosticsChanged { get; set; }
 
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool LogReportsChanged { get; set; }
 
         /// <summary>
@@ -193,13 +193,13 @@ namespace DalnoVan.Common.Entities.Settings
         public bool PluginReadyMAPI { get; set; }
 
         /// <summary>
-        /// Set by the options pages when their plugin's settings changed; not stored.
+        /// Set by the options pages when their plugin's settings changed; not stored nor sent.
         /// </summary>
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool ExchangeSettingsChanged { get; set; }
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool SQLSettingsChanged { get; set; }
-        [XmlIgnore]
+        [XmlIgnore][field: NonSerialized]
         public bool MAPISettingsChanged { get; set; }
 
         /// <summary>
