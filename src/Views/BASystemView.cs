@@ -2836,6 +2836,7 @@ namespace DalnoVan.Views
                         RemoteTree.SelectedNode = node;                        
                         TryRefreshNode(node, true);                        
                         RemoteTree.Focus();
+                        ViewNodeResources(RemoteTree.SelectedNode);
                     }
                     else
                     {

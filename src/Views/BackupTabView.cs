@@ -85,7 +85,9 @@ namespace DalnoVan.Views
                 TaskView taskView = views[page] as TaskView;
                 if (taskView != null)
                 {
-                    taskView.OnTaskNameChanged += (sender, name) => ok.Enabled = name.Length > 0;
+                    // As in the backup wizard, a name that another task has is refused; the task keeps its own.
+                    taskView.OnTaskNameChanged += (sender, name) => ok.Enabled = name.Length > 0
+                        && (name == oldTaskName || tasksManager.GetTaskByName(name) == null);
                 }
             }
             KeyPreview = true;

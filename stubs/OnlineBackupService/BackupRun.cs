@@ -1,5 +1,6 @@
 // Part of the stand-in for the local backup service: one backup of a task. Each file the task takes
-// that changed since its last stored version is sent to the server as a new version, or, for a task
+// that changed since its last stored version, or whose version the server no longer holds, is sent to
+// the server as a new version kept for the task's retention, or, for a task
 // with local backup, stored as one in its local backup, between the task's pre- and post-script; the
 // progress goes to the ProgressManager.
 using System;
@@ -15,6 +16,7 @@ using DalnoVan.Entities.Progress;
 using DalnoVan.Known.Objects.Framework;
 using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.ResourceModel;
+using DalnoVan.Service.Communication;
 using DalnoVan.Utils.Text;
 
 namespace OnlineBackupService
@@ -145,7 +147,7 @@ namespace OnlineBackupService
         {
             string serverPath = ServerFiles.ServerPath(file.FullName);
             progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
-            if (local != null ? !local.IsChanged(file) : !state.IsChanged(serverPath, file))
+            if (local != null ? !local.IsChanged(file) : !state.IsChanged(serverPath, file) && server.Holds(file))
             {
                 data.NoNeedFileProcessedFiles++;
                 data.NoNeedFileProcessedBytes += file.Length;
@@ -172,6 +174,7 @@ namespace OnlineBackupService
                 else
                 {
                     server.Store(file, sending);
+                    CommunicationService.Service.SetRetention(Environment.MachineName + @"\" + serverPath, task.RetentionValue);
                     state.Stored(serverPath, file);
                 }
                 data.CurrentProgress = 100;

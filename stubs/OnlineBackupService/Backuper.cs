@@ -87,6 +87,7 @@ namespace OnlineBackupService
         {
             string taskName = task.TaskName;
             ServiceSettings settings = Singleton<ServiceSettingsEngine>.Instance.Settings;
+            SignIn();
             ServerFiles server = new ServerFiles(settings.webref, settings.Account.UserName, settings.Account.Password, Environment.MachineName);
             BackupRun run = new BackupRun(task, server, new BackupState(statePath), progress, logging);
             lock (sync)

@@ -1,11 +1,14 @@
 // Part of the stand-in for the local backup service: sends a file to the backup server stand-in
 // (POST Files beside the web service's address, the account's user name and password as HTTP basic
-// credentials), where it becomes the file's next version.
+// credentials), where it becomes the file's next version, and asks the server whether it still holds it.
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
+using DalnoVan.Service.Communication;
+using DalnoVan.WebService.BAService;
 
 namespace OnlineBackupService
 {
@@ -35,6 +38,18 @@ namespace OnlineBackupService
                 return char.ToUpperInvariant(path[0]) + "_ROOT" + path.Substring(2).TrimEnd('\\');
             }
             return "C_ROOT" + path.TrimEnd('\\');
+        }
+
+        /// <summary>
+        /// Whether the server still holds a version of the file as last changed: one deleted in
+        /// Online storage since it was stored is stored again.
+        /// </summary>
+        public bool Holds(FileInfo file)
+        {
+            string path = ServerPath(file.FullName);
+            RemoteFile stored = CommunicationService.Service.GetFiles(path.Substring(0, path.LastIndexOf('\\')), computerName)
+                .FirstOrDefault(f => string.Equals(f.fullName, computerName + @"\" + path, StringComparison.OrdinalIgnoreCase));
+            return stored != null && stored.versions.Any(v => v.dateChanged.ToUniversalTime() == file.LastWriteTimeUtc);
         }
 
         /// <summary>Copies the stream; progress gets the bytes copied so far.</summary>

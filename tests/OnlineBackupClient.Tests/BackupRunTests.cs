@@ -77,7 +77,8 @@ namespace OnlineBackupClient.Tests
 
         /// <summary>
         /// After a backup of two folders, one of them deleted in the main window's Online storage
-        /// (More, Delete, OK) is gone from the tree at once, and the other stays.
+        /// (More, Delete, OK) is gone from the tree and its parent's list at once, and the other
+        /// stays; the next backup stores the deleted one's file again.
         /// </summary>
         [Fact]
         public void FolderDeletedInOnlineStorageIsGoneFromTheTreeAtOnce()
@@ -119,8 +120,11 @@ namespace OnlineBackupClient.Tests
                         MainWindow.Answer("RetentionDeleteDlg", "OK");
                         MainWindow.Find<Button>("btnMore").ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Delete").PerformClick();
                         Assert.Equal(new[] { "keep" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                        Assert.Equal(new[] { "keep" }, MainWindow.Find<ListView>("FilesView").Items.Cast<ListViewItem>().Select(i => i.Text));
+                        RemoteBackup.Instance.StartBackup("docs");
                         return true;
-                    });
+                    },
+                    data => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Any(r => r.Message.Contains("1 files stored, 1 unchanged")));
             }
         }
     }

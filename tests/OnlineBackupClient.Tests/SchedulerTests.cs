@@ -161,10 +161,11 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// A new task given an existing task's name in the task dialog is kept beside it.
+        /// The task dialog keeps OK off for the name of another task, of a new task and of an edited
+        /// one, and on for the edited task's own name.
         /// </summary>
         [Fact]
-        public void NewTaskNamedAsAnExistingOneIsKeptBesideIt()
+        public void TaskDialogRefusesAnotherTasksName()
         {
             string folder;
             ScheduleTask task = Task("docs", new Weekly(), out folder);
@@ -174,15 +175,40 @@ namespace OnlineBackupClient.Tests
                     data => MainWindow.Show("schedule") && MainWindow.Find<ListView>("TasksView").Items.Count == 1,
                     data =>
                     {
-                        MainWindow.Answer("BackupTabView", dialog =>
-                        {
-                            MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName").Text = "docs";
-                            ((Button)dialog.AcceptButton).PerformClick();
-                        });
+                        MainWindow.Answer("BackupTabView", dialog => Name(dialog, "docs", "mail"));
                         return MainWindow.Click("NewTaskButton");
                     },
-                    data => MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Count(i => i.Text == "docs") == 2);
+                    data =>
+                    {
+                        MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Single(i => i.Text == "docs").Selected = true;
+                        if (!MainWindow.Find<Button>("EditButton").Enabled)
+                        {
+                            return false;
+                        }
+                        MainWindow.Answer("BackupTabView", dialog => Name(dialog, "mail", "docs"));
+                        MainWindow.Click("EditButton");
+                        Assert.Equal(new[] { "docs", "mail" }, MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+                        Assert.Equal(2, accepted);
+                        return true;
+                    });
             }
+        }
+
+        private static int accepted;
+
+        /// <summary>
+        /// Types the taken name, then the free one, and presses OK if it was off for the first and is
+        /// on for the second (counted), else Cancel.
+        /// </summary>
+        private static void Name(Form dialog, string taken, string free)
+        {
+            TextBox name = MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName");
+            Button ok = (Button)dialog.AcceptButton;
+            name.Text = taken;
+            bool refused = !ok.Enabled;
+            name.Text = free;
+            accepted += refused && ok.Enabled ? 1 : 0;
+            (refused && ok.Enabled ? ok : (Button)dialog.CancelButton).PerformClick();
         }
 
         /// <summary>
