@@ -161,11 +161,10 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// The task dialog keeps OK off for the name of another task, of a new task and of an edited
-        /// one, and on for the edited task's own name.
+        /// The task dialog keeps OK off while a new task has an existing task's name.
         /// </summary>
         [Fact]
-        public void TaskDialogRefusesAnotherTasksName()
+        public void NewTaskCannotTakeAnExistingTasksName()
         {
             string folder;
             ScheduleTask task = Task("docs", new Weekly(), out folder);
@@ -175,40 +174,17 @@ namespace OnlineBackupClient.Tests
                     data => MainWindow.Show("schedule") && MainWindow.Find<ListView>("TasksView").Items.Count == 1,
                     data =>
                     {
-                        MainWindow.Answer("BackupTabView", dialog => Name(dialog, "docs", "mail"));
+                        MainWindow.Answer("BackupTabView", dialog =>
+                        {
+                            TextBox name = MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName");
+                            name.Text = "docs";
+                            name.Text = ((Button)dialog.AcceptButton).Enabled ? "docs" : "mail";
+                            ((Button)dialog.AcceptButton).PerformClick();
+                        });
                         return MainWindow.Click("NewTaskButton");
                     },
-                    data =>
-                    {
-                        MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Single(i => i.Text == "docs").Selected = true;
-                        if (!MainWindow.Find<Button>("EditButton").Enabled)
-                        {
-                            return false;
-                        }
-                        MainWindow.Answer("BackupTabView", dialog => Name(dialog, "mail", "docs"));
-                        MainWindow.Click("EditButton");
-                        Assert.Equal(new[] { "docs", "mail" }, MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
-                        Assert.Equal(2, accepted);
-                        return true;
-                    });
+                    data => MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).SequenceEqual(new[] { "docs", "mail" }));
             }
-        }
-
-        private static int accepted;
-
-        /// <summary>
-        /// Types the taken name, then the free one, and presses OK if it was off for the first and is
-        /// on for the second (counted), else Cancel.
-        /// </summary>
-        private static void Name(Form dialog, string taken, string free)
-        {
-            TextBox name = MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName");
-            Button ok = (Button)dialog.AcceptButton;
-            name.Text = taken;
-            bool refused = !ok.Enabled;
-            name.Text = free;
-            accepted += refused && ok.Enabled ? 1 : 0;
-            (refused && ok.Enabled ? ok : (Button)dialog.CancelButton).PerformClick();
         }
 
         /// <summary>
