@@ -161,10 +161,10 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// A new task given an existing task's name in the task dialog is kept beside it.
+        /// The task dialog keeps OK off while a new task has an existing task's name.
         /// </summary>
         [Fact]
-        public void NewTaskNamedAsAnExistingOneIsKeptBesideIt()
+        public void NewTaskCannotTakeAnExistingTasksName()
         {
             string folder;
             ScheduleTask task = Task("docs", new Weekly(), out folder);
@@ -176,12 +176,14 @@ namespace OnlineBackupClient.Tests
                     {
                         MainWindow.Answer("BackupTabView", dialog =>
                         {
-                            MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName").Text = "docs";
+                            TextBox name = MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName");
+                            name.Text = "docs";
+                            name.Text = ((Button)dialog.AcceptButton).Enabled ? "docs" : "mail";
                             ((Button)dialog.AcceptButton).PerformClick();
                         });
                         return MainWindow.Click("NewTaskButton");
                     },
-                    data => MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Count(i => i.Text == "docs") == 2);
+                    data => MainWindow.Find<ListView>("TasksView").Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t).SequenceEqual(new[] { "docs", "mail" }));
             }
         }
 
