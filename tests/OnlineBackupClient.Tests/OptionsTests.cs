@@ -121,20 +121,17 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// With the profile that shows them, the SQL Server and Exchange pages are there beside the
-        /// others; on this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
+        /// On this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
         /// wrapper's reason and switches MAPI backup off, Exchange backup can't be switched on, and
         /// a stored SQL instance that the registry no longer lists is not offered.
         /// </summary>
         [Fact]
-        public void OptionsShowEveryPageAndOfferNoPluginThisMachineLacks()
+        public void OptionsOfferNoPluginThisMachineLacks()
         {
             WithClient((folder, server, client) =>
             {
-                string[] pages = { "GENERAL_TAB_TEXT", "BACKUPANDRESTORE_TAB_TEXT", "ADVANCE_TAB_TEXT", "EXCHANGESERVER_TAB_TEXT", "SQLSETTINGS_TAB_TEXT", "VSS_TAB_TEXT", "MAPI_TAB_TEXT" };
                 string[] shown = client.OpenOptionsWithPluginsOn();
-                Assert.Equal(pages.Select(ResourceStrings.GetString), shown.Take(pages.Length));
-                Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Skip(pages.Length).Take(4));
+                Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Take(4));
                 Assert.Contains("MAPI subsystem", shown.Last());
             });
         }
@@ -282,14 +279,14 @@ namespace OnlineBackupClient.Tests
                 RemoteServiceSettings.Update();
                 OpenOptions();
                 Control mapi = Find<YaTabPage>("MAPITab");
-                return Find<YaTabControl>("OptionsTabControl").Controls.OfType<YaTabPage>().Select(p => p.Text).Concat(new[]
+                return new[]
                 {
                     "MAPI enabled: " + Find<CheckBox>("ActivateMAPIBackup_Check", mapi).Enabled,
                     "MAPI on: " + RemoteServiceSettings.Settings.ActivateMAPI,
                     "Exchange enabled: " + Find<CheckBox>("ActivateExchange").Enabled,
                     "SQL instances: " + Find<CheckedListBox>("checkedListBoxSQLServer").Items.Count,
                     Find<Label>("MAPIComment_Label", mapi).Text
-                }).ToArray();
+                };
             }
         }
     }

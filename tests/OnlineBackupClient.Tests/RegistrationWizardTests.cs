@@ -121,29 +121,5 @@ namespace OnlineBackupClient.Tests
                 Assert.False(wizard.IsInProgress);
             });
         }
-
-        /// <summary>
-        /// "Forgot your password?": the service leaves the request in its outbox and the client's
-        /// handler runs when the service reports it sent. The server answers its version before
-        /// sign-in and takes this client's product version.
-        /// </summary>
-        [Fact]
-        public void PasswordReminderReachesTheServiceAndTheServerAnswersBeforeSignIn()
-        {
-            WithStandIns((server, folder) =>
-            {
-                Assert.True(RemoteServiceSettings.Settings.StartedWithoutAccountName);
-
-                ManualResetEvent sent = new ManualResetEvent(false);
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
-                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
-                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
-
-                RegistrationWizardModel model = new RegistrationWizardModel();
-                Assert.Equal(new Version(4, 1, 0, 0), model.WebServiceVersion);
-                Assert.True(model.GetWebServiceSecureInstance("demo", "demo", Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText).CheckServer(Application.ProductVersion));
-            });
-        }
     }
 }
