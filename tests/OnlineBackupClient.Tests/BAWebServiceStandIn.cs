@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 
 namespace OnlineBackupClient.Tests
 {
@@ -20,10 +18,7 @@ namespace OnlineBackupClient.Tests
             Directory.CreateDirectory(DataFolder);
             File.WriteAllText(Path.Combine(DataFolder, "accounts.xml"), accountsXml);
 
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            int port = MainWindow.FreePort();
 
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BAWebService.exe");
             string arguments = port + " \"" + DataFolder + "\"";

@@ -169,43 +169,65 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void TickingAFolderInTheDataTabShowsTheNewCountAndSize()
         {
-            Run((folder, tasks) =>
+            Edit(data => Open(dialog =>
             {
-                string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
-                File.WriteAllBytes(Path.Combine(data, "a.bin"), new byte[2048]);
-                File.WriteAllBytes(Path.Combine(data, "b.bin"), new byte[1024]);
-                using (BackupTabView dialog = Open(tasks, new ScheduleTask { TaskName = "count" }))
-                {
-                    TabPage page = Select(dialog, "MANAGETASKS_DATAVIEW");
-                    LocalSystemView view = (LocalSystemView)page.Controls[0];
-                    view.rslLocal.GoToFolder(data);
-                    ((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked = true;
-                    Control files = page.Controls.Find("lblNbFilesValue", true)[0];
-                    Pump(() => files.Text == "2");
-                    Assert.Equal("3 KB", page.Controls.Find("lblSizeValue", true)[0].Text);
-                }
-            });
+                string chosen = Directory.CreateDirectory(Path.Combine(MainWindow.NewFolder(), "Data")).FullName;
+                File.WriteAllBytes(Path.Combine(chosen, "a.bin"), new byte[2048]);
+                File.WriteAllBytes(Path.Combine(chosen, "b.bin"), new byte[1024]);
+                TabPage page = Select(dialog, "MANAGETASKS_DATAVIEW");
+                LocalSystemView view = (LocalSystemView)page.Controls[0];
+                view.rslLocal.GoToFolder(chosen);
+                ((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked = true;
+                Control files = page.Controls.Find("lblNbFilesValue", true)[0];
+                MainWindow.WaitUntil(() => files.Text == "2");
+                Assert.Equal("3 KB", page.Controls.Find("lblSizeValue", true)[0].Text);
+                Directory.Delete(Path.GetDirectoryName(chosen), true);
+                ((Button)dialog.CancelButton).PerformClick();
+            }));
         }
 
         [Fact]
         public void F5InTheDataTabShowsAFolderMadeSince()
         {
-            Run((folder, tasks) =>
+            Edit(data => Open(dialog =>
             {
-                using (BackupTabView dialog = Open(tasks, new ScheduleTask { TaskName = "refresh" }))
+                string folder = MainWindow.NewFolder();
+                LocalSystemView view = (LocalSystemView)Select(dialog, "MANAGETASKS_DATAVIEW").Controls[0];
+                view.rslLocal.GoToFolder(folder);
+                TreeNode node = ((TreeView)view.rslLocal.Controls[0]).SelectedNode;
+                node.Expand();
+                int before = node.Nodes.Count;
+                Directory.CreateDirectory(Path.Combine(folder, "New"));
+                typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { new KeyEventArgs(Keys.F5) });
+                Application.DoEvents();
+                node = ((TreeView)view.rslLocal.Controls[0]).SelectedNode;
+                Assert.Equal(before + 1, node.Nodes.Count);
+                Directory.Delete(folder, true);
+                ((Button)dialog.CancelButton).PerformClick();
+            }));
+        }
+
+        /// <summary>
+        /// Runs the main window with the task "docs" selected in the task list, then the steps.
+        /// </summary>
+        private static void Edit(params Func<string, bool>[] steps)
+        {
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
+            {
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "docs" } }, new Func<string, bool>[]
                 {
-                    LocalSystemView view = (LocalSystemView)Select(dialog, "MANAGETASKS_DATAVIEW").Controls[0];
-                    view.rslLocal.GoToFolder(folder);
-                    TreeNode node = ((TreeView)view.rslLocal.Controls[0]).SelectedNode;
-                    node.Expand();
-                    int before = node.Nodes.Count;
-                    Directory.CreateDirectory(Path.Combine(folder, "New"));
-                    typeof(Control).GetMethod("OnKeyUp", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, new object[] { new KeyEventArgs(Keys.F5) });
-                    Application.DoEvents();
-                    node = ((TreeView)view.rslLocal.Controls[0]).SelectedNode;
-                    Assert.Equal(before + 1, node.Nodes.Count);
-                }
-            });
+                    data => MainWindow.Show("schedule"),
+                    data => MainWindow.Find<ListView>("TasksView").Items.Count == 1 && (MainWindow.Find<ListView>("TasksView").Items[0].Selected = true)
+                        && MainWindow.Find<Button>("EditButton").Enabled
+                }.Concat(steps).ToArray());
+            }
+        }
+
+        /// <summary>Clicks the task list's Edit; the edit runs on the dialog it opens.</summary>
+        private static bool Open(Action<BackupTabView> edit)
+        {
+            MainWindow.Answer("BackupTabView", dialog => edit((BackupTabView)dialog));
+            return MainWindow.Click("EditButton");
         }
 
         /// <summary>

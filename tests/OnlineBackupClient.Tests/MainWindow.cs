@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
 using DalnoVan.Backuper;
+using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Facade;
@@ -23,68 +24,169 @@ using DalnoVan.Service.Communication;
 namespace OnlineBackupClient.Tests
 {
     /// <summary>
-    /// Runs the client's main window as Bootstrap runs it without arguments, in an AppDomain of its
-    /// own (so the client's singletons start afresh), with the service stand-in started through the
-    /// service controller on a data folder holding the given tasks, and the server stand-in with
-    /// account demo/demo; the data folder is removed afterwards. Once the window is shown, the steps run in turn on the window's thread
-    /// between its messages, each again until it returns true (two minutes at most); they get the
-    /// data folder.
+    /// The one start-up of the tests: the service's settings in a data folder, the service stand-in
+    /// started through the service controller, and the client run as Bootstrap runs it, in an
+    /// AppDomain of its own (so the client's singletons start afresh). Once the client shows a
+    /// window, the steps run in turn on its thread between its messages, each again until it
+    /// returns true (two minutes at most); they get the data folder.
     /// </summary>
     internal static class MainWindow
     {
         internal static readonly string Accounts = "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN'>"
             + "<computer id='1' name='" + Environment.MachineName + "' /></account></accounts>";
 
+        private static string answerFailure;
+
+        internal const string Demo = "<UserName>demo</UserName><Password>demo</Password><SecretKey>secret1</SecretKey>";
+
+        /// <summary>A client run with the arguments, as the first copy unless Second.</summary>
+        internal sealed class Client
+        {
+            internal string[] Arguments = new string[0];
+            internal bool Second;
+        }
+
+        /// <summary>The main window on the account demo, with the tasks, the data folder removed afterwards.</summary>
         internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, params Func<string, bool>[] steps)
         {
+            Run(server, folder, tasks, Demo, new[] { new Client() }, steps);
+        }
+
+        /// <summary>
+        /// Runs each client in turn on the one service, the steps in each that shows a window; the
+        /// service's settings have the account (the inner XML of Account; none: null).
+        /// </summary>
+        internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, string account, Client[] clients, params Func<string, bool>[] steps)
+        {
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ClientSettings.xml"), Path.Combine(folder, "ClientSettings.xml"), true);
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>demo</UserName><Password>demo</Password><SecretKey>secret1</SecretKey>";
-            xml.SelectSingleNode("/ServiceSettings/UpdateFolder").InnerText = Path.Combine(folder, "Updates");
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            Settings(folder, server, account);
             using (FileStream stream = File.Create(Path.Combine(folder, "Tasks.dat")))
             {
                 new BinaryFormatter().Serialize(stream, tasks);
             }
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-            service.Start();
             // Mono fails on the client settings' generic engine made first in a second AppDomain.
             Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
             string failure = null;
             try
             {
-                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                failure = runner.Run(folder, steps);
-                if (failure != null)
+                using (Service())
                 {
-                    throw new Exception(failure);
+                    foreach (Client client in clients)
+                    {
+                        AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+                        try
+                        {
+                            Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                            failure = runner.Run(folder, client.Arguments, !client.Second, steps);
+                            if (failure != null)
+                            {
+                                throw new Exception(failure);
+                            }
+                        }
+                        finally
+                        {
+                            // The calls the service was making to the client end before its AppDomain goes.
+                            Thread.Sleep(2000);
+                            AppDomain.Unload(domain);
+                        }
+                    }
                 }
+            }
+            catch (System.ServiceProcess.TimeoutException) when (failure != null)
+            {
+                throw new Exception(failure);
             }
             finally
             {
-                // The calls the service was making to the client end before its AppDomain goes.
-                Thread.Sleep(2000);
-                AppDomain.Unload(domain);
-                service.Stop();
-                try
-                {
-                    service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                }
-                catch (System.ServiceProcess.TimeoutException) when (failure != null)
-                {
-                }
                 Directory.Delete(folder, true);
+            }
+        }
+
+        /// <summary>
+        /// Writes the service's settings into the folder: a free port, the server's address, the
+        /// account (the inner XML of Account; none: null), updates from folder/Updates, and the
+        /// given nodes (name, value, ...); the service controller and this side's settings point at it.
+        /// </summary>
+        internal static void Settings(string folder, BAWebServiceStandIn server, string account, params string[] nodes)
+        {
+            XmlDocument xml = new XmlDocument();
+            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = FreePort().ToString();
+            if (server != null)
+            {
+                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
+            }
+            if (account != null)
+            {
+                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = account;
+            }
+            xml.SelectSingleNode("/ServiceSettings/UpdateFolder").InnerText = Path.Combine(folder, "Updates");
+            for (int i = 0; i < nodes.Length; i += 2)
+            {
+                (xml.SelectSingleNode("/ServiceSettings/" + nodes[i]) ?? xml.DocumentElement.AppendChild(xml.CreateElement(nodes[i]))).InnerText = nodes[i + 1];
+            }
+            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
+            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+            Singleton<ServiceSettingsEngine>.Instance.Load();
+        }
+
+        /// <summary>Starts the service stand-in through the service controller on the last settings; Dispose stops it.</summary>
+        internal static IDisposable Service()
+        {
+            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            service.Start();
+            Stopping stopping = new Stopping { Service = service };
+            try
+            {
+                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
+            }
+            catch
+            {
+                stopping.Dispose();
+                throw;
+            }
+            return stopping;
+        }
+
+        private sealed class Stopping : IDisposable
+        {
+            internal ServiceController Service;
+
+            public void Dispose()
+            {
+                Service.Stop();
+                Service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+            }
+        }
+
+        internal static string NewFolder()
+        {
+            return Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"))).FullName;
+        }
+
+        internal static int FreePort()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        /// <summary>Waits until the condition holds, 30 seconds at most, running the calling thread's messages and idle work (Mono's DoEvents raises no Idle).</summary>
+        internal static void WaitUntil(Func<bool> condition)
+        {
+            DateTime end = DateTime.UtcNow.AddSeconds(30);
+            while (!condition())
+            {
+                if (DateTime.UtcNow > end)
+                {
+                    throw new System.TimeoutException("timed out");
+                }
+                Application.DoEvents();
+                Application.RaiseIdle(EventArgs.Empty);
+                Thread.Sleep(100);
             }
         }
 
@@ -97,7 +199,8 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// Answers the first window of that type to be shown, also while a modal dialog runs.
+        /// Answers the first window of that type to be shown, also while a modal dialog runs; the
+        /// answer's failure fails the run.
         /// </summary>
         internal static void Answer(string formType, Action<Form> answer)
         {
@@ -108,7 +211,14 @@ namespace OnlineBackupClient.Tests
                 if (form != null)
                 {
                     timer.Dispose();
-                    answer(form);
+                    try
+                    {
+                        answer(form);
+                    }
+                    catch (Exception ex)
+                    {
+                        answerFailure = answerFailure ?? ex.ToString();
+                    }
                 }
             };
             timer.Start();
@@ -120,6 +230,17 @@ namespace OnlineBackupClient.Tests
         internal static bool Show(string view)
         {
             Controller.GoTo(view);
+            return true;
+        }
+
+        /// <summary>
+        /// Clicks the main window's link of the view's task.
+        /// </summary>
+        internal static bool Link(string view)
+        {
+            LinkLabel link = Controls(Controller.MainForm).OfType<LinkLabel>().First(l => l.Tag is Task && ((Task)l.Tag).View == view);
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
             return true;
         }
 
@@ -146,9 +267,9 @@ namespace OnlineBackupClient.Tests
         {
             /// <summary>
             /// Does in its AppDomain what Bootstrap.Start does once the service runs, then runs the
-            /// client; returns the steps' failure, if any.
+            /// client with the arguments; returns the steps' failure, if any.
             /// </summary>
-            public string Run(string folder, Func<string, bool>[] steps)
+            public string Run(string folder, string[] arguments, bool firstInstance, Func<string, bool>[] steps)
             {
                 Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
                 Singleton<ServiceSettingsEngine>.Instance.Load();
@@ -159,7 +280,9 @@ namespace OnlineBackupClient.Tests
                 CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
                     settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
                 Bootstrap.SplashForm = new SplashFormProviderService();
-                typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { true });
+                typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { firstInstance });
+                // Help shows only its message; otherwise the steps wait for the main window.
+                bool help = arguments.Contains("/help") || arguments.Contains("/?");
                 string failure = null;
                 int step = 0;
                 bool busy = false;
@@ -169,7 +292,7 @@ namespace OnlineBackupClient.Tests
                 System.Windows.Forms.Timer timer = null;
                 EventHandler tick = delegate
                 {
-                    if (busy || Controller.MainForm == null || !Controller.MainForm.Visible)
+                    if (busy || !(help ? Application.OpenForms.Cast<Form>().Any(f => f.Visible) : Controller.MainForm.Visible))
                     {
                         return;
                     }
@@ -194,6 +317,7 @@ namespace OnlineBackupClient.Tests
                         failure = ex.ToString();
                     }
                     busy = false;
+                    failure = failure ?? answerFailure;
                     // The window closes only once no job runs and the progress panel that followed
                     // a job has let it go (its Cancel is then off): closed before, it would wait for
                     // the panel, which waits for it.
@@ -233,7 +357,7 @@ namespace OnlineBackupClient.Tests
                     try
                     {
                         typeof(Bootstrap).GetMethod("RunClient", BindingFlags.NonPublic | BindingFlags.Static)
-                            .Invoke(null, new object[] { new List<string>() });
+                            .Invoke(null, new object[] { new List<string>(arguments) });
                     }
                     catch (Exception ex)
                     {
@@ -243,6 +367,8 @@ namespace OnlineBackupClient.Tests
                 client.SetApartmentState(ApartmentState.STA);
                 client.Start();
                 client.Join();
+                // The client's start-up thread ends before its AppDomain goes.
+                AppConstants.InitAppThread?.Join();
                 return failure;
             }
         }

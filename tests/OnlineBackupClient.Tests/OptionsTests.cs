@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
@@ -34,21 +33,25 @@ namespace OnlineBackupClient.Tests
                 "<accounts><account userName='anna' password='old' accountType='1' userProfile='ADVANCED' language='EN' /></accounts>"))
             {
                 string folder = ServiceFolder(server, "old", "ADVANCED");
-                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-                AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
                 try
                 {
-                    controller.Start();
-                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                    OptionsClient client = (OptionsClient)domain.CreateInstanceAndUnwrap(typeof(OptionsClient).Assembly.FullName, typeof(OptionsClient).FullName);
-                    client.Start(folder);
-                    test(folder, server, client);
+                    using (MainWindow.Service())
+                    {
+                        AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
+                        try
+                        {
+                            OptionsClient client = (OptionsClient)domain.CreateInstanceAndUnwrap(typeof(OptionsClient).Assembly.FullName, typeof(OptionsClient).FullName);
+                            client.Start(folder);
+                            test(folder, server, client);
+                        }
+                        finally
+                        {
+                            AppDomain.Unload(domain);
+                        }
+                    }
                 }
                 finally
                 {
-                    AppDomain.Unload(domain);
-                    controller.Stop();
-                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                     Directory.Delete(folder, true);
                 }
             }
@@ -60,20 +63,8 @@ namespace OnlineBackupClient.Tests
         /// </summary>
         internal static string ServiceFolder(BAWebServiceStandIn server, string password, string profile)
         {
-            string folder = SchedulerTests.NewFolder();
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>" + password + "</Password>";
-            if (profile != null)
-            {
-                xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = profile;
-            }
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
+            string folder = MainWindow.NewFolder();
+            MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>" + password + "</Password>", profile == null ? new string[0] : new[] { "UserProfile", profile });
             return folder;
         }
 

@@ -1,11 +1,7 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using DalnoVan;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Forms;
@@ -29,36 +25,20 @@ namespace OnlineBackupClient.Tests
         /// </summary>
         private static void WithStandIns(System.Action<BAWebServiceStandIn, string> test)
         {
-            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
+            string folder = MainWindow.NewFolder();
             BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
-            string file = Path.Combine(folder, "ServiceSettings.xml");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
-            XmlDocument xml = new XmlDocument();
-            xml.Load(file);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.Save(file);
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-
-            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            MainWindow.Settings(folder, server, null);
             try
             {
-                service.Start();
-                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                test(server, folder);
+                using (MainWindow.Service())
+                {
+                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                    RemoteServiceSettings.Load();
+                    test(server, folder);
+                }
             }
             finally
             {
-                service.Stop();
-                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
                 server.Dispose();
                 Directory.Delete(folder, true);
             }

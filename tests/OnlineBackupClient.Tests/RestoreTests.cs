@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using Timer = System.Windows.Forms.Timer;
 using DalnoVan;
 using DalnoVan.Common;
@@ -80,8 +78,8 @@ namespace OnlineBackupClient.Tests
     public class OnlineStorageRestoreTests : IDisposable
     {
         private readonly BAWebServiceStandIn server;
-        private readonly string folder = SchedulerTests.NewFolder();
-        private readonly Process service;
+        private readonly string folder = MainWindow.NewFolder();
+        private readonly IDisposable service;
         private readonly List<string> asked = new List<string>();
         private readonly Timer dialogs = new Timer { Interval = 100 };
         private readonly HashSet<Form> handled = new HashSet<Form>();
@@ -90,34 +88,11 @@ namespace OnlineBackupClient.Tests
         public OnlineStorageRestoreTests()
         {
             server = RestoreTests.Server(false);
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
-            xml.SelectSingleNode("/ServiceSettings/RestoreDirectory").InnerText = Path.Combine(folder, "Restore");
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
-            info.UseShellExecute = false;
-            info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
-            service = Process.Start(info);
-
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
+            MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>secret</Password>", "RestoreDirectory", Path.Combine(folder, "Restore"));
+            service = MainWindow.Service();
             FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-            SchedulerTests.WaitUntil(() =>
-            {
-                try
-                {
-                    return FactoryManager.Instance.RemoteObjectsFactory.TasksManager.IsTasksLoaded();
-                }
-                catch (Exception)
-                {
-                    return false;
-                }
-            });
             RemoteServiceSettings.Load();
-            SchedulerTests.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager.CurrentAccount != null);
+            MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager.CurrentAccount != null);
             Singleton<AccountEngine>.Instance.RefreshAccount();
             typeof(RemoteBackup).GetField("backuper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, FactoryManager.Instance.RemoteObjectsFactory.Backuper);
             CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
@@ -141,7 +116,7 @@ namespace OnlineBackupClient.Tests
             dialogs.Start();
             Controller.MainForm.Show();
             Controller.GoTo("remote");
-            Pump(() => Tree.Nodes.Count > 0);
+            MainWindow.WaitUntil(() => Tree.Nodes.Count > 0);
         }
 
         private static TreeView Tree
@@ -159,8 +134,7 @@ namespace OnlineBackupClient.Tests
             dialogs.Dispose();
             Controller.ShutDown();
             typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            service.Kill();
-            service.WaitForExit();
+            service.Dispose();
             server.Dispose();
             Directory.Delete(folder, true);
         }
@@ -241,7 +215,7 @@ namespace OnlineBackupClient.Tests
             };
             ToolStripDropDownButton import = (ToolStripDropDownButton)Find<ToolStrip>(Controller.MainForm, "BASystemToolStrip").Items["stripBtnImportLocalBackup"];
             import.DropDownItems["btnImportFromFile"].PerformClick();
-            Pump(() => Tree.Nodes.Count > 1);
+            MainWindow.WaitUntil(() => Tree.Nodes.Count > 1);
 
             string[] place = data.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
             Select(Tree.Nodes[1], new[] { Environment.MachineName, "c:\\" }.Concat(place).ToArray());
@@ -266,7 +240,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void DoubleClickedRowsOpenInTheTreeAndBackAndForwardWalkBelowTheDrive()
         {
-            Pump(() => List.Items.Count > 0);
+            MainWindow.WaitUntil(() => List.Items.Count > 0);
             Assert.Equal(new[] { "ANNA-PC", "OLD-PC" }, Listed());
             DoubleClick("ANNA-PC");
             Assert.Equal("ANNA-PC", Tree.SelectedNode.Text);
@@ -296,7 +270,7 @@ namespace OnlineBackupClient.Tests
         {
             List.Items.Cast<ListViewItem>().Single(i => i.Text == row).Selected = true;
             typeof(Control).GetMethod("OnDoubleClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(List, new object[] { EventArgs.Empty });
-            Pump(() => true);
+            MainWindow.WaitUntil(() => true);
         }
 
         /// <summary>Expands the nodes below the given one along the path and selects the last.</summary>
@@ -305,11 +279,11 @@ namespace OnlineBackupClient.Tests
             foreach (string name in path)
             {
                 node.Expand();
-                Pump(() => true);
+                MainWindow.WaitUntil(() => true);
                 node = node.Nodes.Cast<TreeNode>().Single(n => string.Equals(n.Text, name, StringComparison.OrdinalIgnoreCase));
             }
             Tree.SelectedNode = node;
-            Pump(() => true);
+            MainWindow.WaitUntil(() => true);
         }
 
         /// <summary>
@@ -328,30 +302,16 @@ namespace OnlineBackupClient.Tests
             }
             List.Focus();
             Button restore = Find<Button>(Controller.MainForm, "restoreButton");
-            Pump(() => restore.Enabled);
+            MainWindow.WaitUntil(() => restore.Enabled);
             restore.PerformClick();
-            Pump(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore) > reports);
+            MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore) > reports);
         }
 
         private static void Backup(string taskName)
         {
             int reports = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Backup);
             FactoryManager.Instance.RemoteObjectsFactory.Backuper.StartBackup(taskName);
-            SchedulerTests.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Backup) > reports);
-        }
-
-        /// <summary>Keeps the forms' messages and idle work going until the condition holds.</summary>
-        private static void Pump(Func<bool> condition)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            do
-            {
-                Application.DoEvents();
-                Application.RaiseIdle(EventArgs.Empty);
-                Thread.Sleep(50);
-                Assert.True(DateTime.UtcNow < end, "timed out");
-            }
-            while (!condition());
+            MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Backup) > reports);
         }
 
         private static bool Click(Form form, string button)

@@ -2,10 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using DalnoVan;
 using DalnoVan.Common;
 using DalnoVan.Common.Controls;
@@ -50,20 +48,10 @@ namespace OnlineBackupClient.Tests
                 File.WriteAllText(letter, "old");
 
                 string folder = Directory.CreateDirectory(Path.Combine(server.DataFolder, "service")).FullName;
-                XmlDocument xml = new XmlDocument();
-                xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-                xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-                xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-                xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>secret</Password>";
-                xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-                Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+                MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>secret</Password>");
+                IDisposable service = MainWindow.Service();
                 try
                 {
-                    controller.Start();
-                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
                     FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
                     RemoteServiceSettings.Load();
                     Controller.StartUp();
@@ -73,7 +61,7 @@ namespace OnlineBackupClient.Tests
                     {
                         Click("restore-start", "NextButton");
                         BASystemView data = Field<BASystemView>("restore-data", "dataView");
-                        WaitUntil(() => data.RemoteTree.Nodes.Count > 0 && data.RemoteTree.Nodes[0].Nodes.Count > 0);
+                        MainWindow.WaitUntil(() => data.RemoteTree.Nodes.Count > 0 && data.RemoteTree.Nodes[0].Nodes.Count > 0);
                         Assert.False(Field<Button>("restore-data", "NextButton").Enabled);
                         TreeNode node = data.RemoteTree.Nodes[0];
                         foreach (string name in new[] { "ANNA-PC", "C:", "Docs" })
@@ -105,7 +93,7 @@ namespace OnlineBackupClient.Tests
                         Assert.Equal(DataFilterType.Exclude, filter.FileFilterType);
                         Click("restore-filter", "NextButton");
                     });
-                    WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Exists(r => r.Type == ReportType.Restore));
+                    MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Exists(r => r.Type == ReportType.Restore));
                     Assert.Equal("one", File.ReadAllText(letter));
                     Assert.False(File.Exists(Path.Combine(target, "C_ROOT", "Docs", "photo.jpg")));
 
@@ -121,8 +109,7 @@ namespace OnlineBackupClient.Tests
                 {
                     Controller.ShutDown();
                     typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                    controller.Stop();
-                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                    service.Dispose();
                 }
             }
         }
@@ -174,17 +161,6 @@ namespace OnlineBackupClient.Tests
                 field = type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance);
             }
             return (T)field.GetValue(owner);
-        }
-
-        private static void WaitUntil(Func<bool> condition)
-        {
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Application.DoEvents();
-                Thread.Sleep(50);
-            }
         }
     }
 }

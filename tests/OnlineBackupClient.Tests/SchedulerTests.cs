@@ -3,12 +3,9 @@ using System.Globalization;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Reflection;
 using System.Windows.Forms;
-using System.Xml;
 using DalnoVan;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
@@ -258,12 +255,10 @@ namespace OnlineBackupClient.Tests
             }
         }
 
+        // For the tests that move onto MainWindow.Run in issue #25's other part; they go with them.
         internal static Process StartService(string folder, int port)
         {
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = port.ToString();
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
+            MainWindow.Settings(folder, null, null, "ServicePort", port.ToString());
             ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
             info.UseShellExecute = false;
             info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
@@ -272,28 +267,17 @@ namespace OnlineBackupClient.Tests
 
         internal static void WaitUntil(Func<bool> condition)
         {
-            DateTime end = DateTime.UtcNow.AddSeconds(30);
-            while (!condition())
-            {
-                Assert.True(DateTime.UtcNow < end, "timed out");
-                Thread.Sleep(200);
-            }
+            MainWindow.WaitUntil(condition);
         }
 
         internal static string NewFolder()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            return folder;
+            return MainWindow.NewFolder();
         }
 
         internal static int FreePort()
         {
-            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
+            return MainWindow.FreePort();
         }
     }
 }

@@ -1,17 +1,13 @@
 using System;
 using System.CodeDom.Compiler;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Forms;
 using DalnoVan;
 using DalnoVan.Common.Entities.Settings;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Dialogs;
-using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
-using DalnoVan.Remoting.Client.Factory;
 using Microsoft.CSharp;
 using Xunit;
 
@@ -36,78 +32,32 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void NewerClientIsOfferedAndASkippedVersionIsNotOfferedAgainWhileANewerOneIs()
         {
-            string folder = SchedulerTests.NewFolder();
-            string updates = Directory.CreateDirectory(Path.Combine(folder, "Updates")).FullName;
-            NewClient(updates, "99.0.0.0");
-            Process service = SchedulerTests.StartService(folder, SchedulerTests.FreePort());
-            string offered = null;
-            BAMainForm main = null;
-            System.Windows.Forms.Timer clicker = new System.Windows.Forms.Timer { Interval = 200 };
-            clicker.Tick += delegate
+            string folder = MainWindow.NewFolder();
+            NewClient(Directory.CreateDirectory(Path.Combine(folder, "Updates")).FullName, "99.0.0.0");
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    if (form is AutomaticUpdateDlg && offered == null)
+                MainWindow.Run(server, folder, new ScheduleTasks(),
+                    data =>
                     {
-                        offered = form.Text;
-                        // Clicked after this tick: the click's message box needs the timer again.
-                        form.BeginInvoke(new MethodInvoker(((Button)form.Controls.Find("_btnSkipUpdate", true)[0]).PerformClick));
-                    }
-                    else if (form.GetType().Name == "MessageBoxForm")
+                        MainWindow.Answer("AutomaticUpdateDlg", dialog =>
+                        {
+                            File.WriteAllText(Path.Combine(data, "offered.txt"), dialog.Text);
+                            MainWindow.Answer("MessageBoxForm", box => box.Close());
+                            ((Button)dialog.Controls.Find("_btnSkipUpdate", true)[0]).PerformClick();
+                        });
+                        return true;
+                    },
+                    data => File.Exists(Path.Combine(data, "SkippedVersion.txt")),
+                    data =>
                     {
-                        form.Close();
-                    }
-                }
-            };
-            try
-            {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                SchedulerTests.WaitUntil(() =>
-                {
-                    try
-                    {
-                        return FactoryManager.Instance.RemoteObjectsFactory.TasksManager.IsTasksLoaded();
-                    }
-                    catch (Exception)
-                    {
-                        return false;
-                    }
-                });
-                RemoteServiceSettings.Load();
-                RemoteServiceSettings.Settings.UpdateFolder = updates;
-                RemoteServiceSettings.Update();
-                Singleton<AccountEngine>.Instance.RefreshAccount();
-
-                main = (BAMainForm)Controller.MainForm;
-                main.Show();
-                clicker.Start();
-                for (DateTime end = DateTime.UtcNow.AddSeconds(30); !File.Exists(Path.Combine(folder, "SkippedVersion.txt")); Thread.Sleep(50))
-                {
-                    Assert.True(DateTime.UtcNow < end, "no offer");
-                    Application.DoEvents();
-                }
-
-                Assert.Contains("99.0.0.0", offered);
-                Assert.Equal("99.0.0.0", File.ReadAllText(Path.Combine(folder, "SkippedVersion.txt")));
-                Assert.True(Singleton<UpdateManager>.Instance.IsUpdateSkipped);
-                NewClient(updates, "100.0.0.0");
-                Assert.False(Singleton<UpdateManager>.Instance.IsUpdateSkipped);
-                Assert.True(Singleton<UpdateManager>.Instance.IsUpdateAvailable);
-            }
-            finally
-            {
-                clicker.Dispose();
-                if (main != null)
-                {
-                    Application.Idle -= main.OnIdle;
-                }
-                Controller.ShutDown();
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
+                        Assert.Contains("99.0.0.0", File.ReadAllText(Path.Combine(data, "offered.txt")));
+                        Assert.Equal("99.0.0.0", File.ReadAllText(Path.Combine(data, "SkippedVersion.txt")));
+                        Assert.True(Singleton<UpdateManager>.Instance.IsUpdateSkipped);
+                        NewClient(Path.Combine(data, "Updates"), "100.0.0.0");
+                        Assert.False(Singleton<UpdateManager>.Instance.IsUpdateSkipped);
+                        Assert.True(Singleton<UpdateManager>.Instance.IsUpdateAvailable);
+                        return true;
+                    });
             }
         }
     }
