@@ -22,65 +22,47 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class LocalSystemViewTests
     {
-        /// <summary>Selects the dialog's task-data tab and gives its view.</summary>
-        private static LocalSystemView DataTab(BackupTabView dialog)
-        {
-            TabControl tabs = (TabControl)dialog.Controls[0];
-            tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Controls[0] is LocalSystemView);
-            Application.DoEvents();
-            return (LocalSystemView)tabs.SelectedTab.Controls[0];
-        }
-
+        /// <summary>
+        /// The task list's Edit opens the task dialog: a folder ticked in the data tab, local backup
+        /// and a pre-script, Monday unticked in the schedule; OK saves them with the task, and Edit
+        /// again shows the folder's content ticked and the pre-script.
+        /// </summary>
         [Fact]
-        public void FolderTickedInTheTaskDialogIsSavedWithTheTaskAndShownTickedWithItsContent()
+        public void TaskEditedInTheDialogIsSavedWithItsFolderScheduleLocalBackupAndPreScript()
         {
-            string folder = SchedulerTests.NewFolder();
-            string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
-            string inner = Directory.CreateDirectory(Path.Combine(data, "Inner")).FullName;
-            int port = SchedulerTests.FreePort();
-            Process service = SchedulerTests.StartService(folder, port);
-            try
-            {
-                ITasksManager tasks = Connect(folder);
-                tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "data" }, string.Empty);
-                Controller.State.Name = "edit-scheduler-task";
-
-                Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName("data"), null);
-                using (BackupTabView dialog = new BackupTabView())
+            Edit(
+                data => Open(dialog =>
                 {
-                    dialog.Show();
-                    Application.DoEvents();
-                    LocalSystemView view = DataTab(dialog);
-                    view.rslLocal.GoToFolder(data);
-                    Assert.Equal(data, view.rslLocal.GetSelectedPath());
+                    LocalSystemView view = (LocalSystemView)Select(dialog, "MANAGETASKS_DATAVIEW").Controls[0];
+                    view.rslLocal.GoToFolder(Directory.CreateDirectory(Path.Combine(data, "Data", "Inner")).Parent.FullName);
                     ((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked = true;
-                    Assert.True(view.TaskModified);
+                    ((RadioButton)Select(dialog, "LOCALBACKUP_TITLE").Controls.Find("rdbOffline", true)[0]).Checked = true;
+                    Select(dialog, "ADVANCE_TAB_TEXT").Controls.Find("PreScript", true)[0].Text = Path.Combine(data, "pre.cmd");
+                    TabControl tabs = (TabControl)dialog.Controls[0];
+                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Controls[0] is ScheduleTaskView);
+                    Control schedule = tabs.SelectedTab.Controls[0];
+                    CheckBox monday = (CheckBox)schedule.GetType().GetField("cbxDay1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(schedule);
+                    Assert.True(monday.Checked);
+                    monday.Checked = false;
                     ((Button)dialog.AcceptButton).PerformClick();
-                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
-                }
-                ScheduleTask saved = tasks.GetTaskByName("data");
-                Assert.Equal(new[] { data }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
-
-                Controller.State.Data = new ScheduleTaskStateData(saved, null);
-                using (BackupTabView dialog = new BackupTabView())
+                }),
+                Selected,
+                data =>
                 {
-                    dialog.Show();
-                    Application.DoEvents();
-                    LocalSystemView view = DataTab(dialog);
-                    view.rslLocal.GoToFolder(inner);
-                    Assert.Equal(inner, view.rslLocal.GetSelectedPath());
-                    Assert.True(((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked);
-                }
-            }
-            finally
-            {
-                Controller.State.Name = string.Empty;
-                Controller.State.Data = null;
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
-            }
+                    ScheduleTask saved = FactoryManager.Instance.RemoteObjectsFactory.TasksManager.GetTaskByName("docs");
+                    Assert.Equal(new[] { Path.Combine(data, "Data") }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
+                    Assert.Equal(new[] { 2, 3, 4, 5, 6, 7 }, ((Weekly)saved.RealScheduler).StartDays);
+                    Assert.True(saved.LocalBackupActive);
+                    Assert.Equal(Path.Combine(data, "pre.cmd"), saved.PreScript);
+                    return Open(dialog =>
+                    {
+                        LocalSystemView view = (LocalSystemView)Select(dialog, "MANAGETASKS_DATAVIEW").Controls[0];
+                        view.rslLocal.GoToFolder(Path.Combine(data, "Data", "Inner"));
+                        Assert.True(((TreeView)view.rslLocal.Controls[0]).SelectedNode.Checked);
+                        Assert.Equal(Path.Combine(data, "pre.cmd"), Select(dialog, "ADVANCE_TAB_TEXT").Controls.Find("PreScript", true)[0].Text);
+                        ((Button)dialog.CancelButton).PerformClick();
+                    });
+                });
         }
 
         [Fact]
@@ -208,53 +190,26 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// Runs the main window with the task "docs" selected in the task list, then the steps.
+        /// Runs the main window with the weekly task "docs" selected in the task list, then the steps.
         /// </summary>
         private static void Edit(params Func<string, bool>[] steps)
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "docs" } }, new Func<string, bool>[]
-                {
-                    data => MainWindow.Show("schedule"),
-                    data => MainWindow.Find<ListView>("TasksView").Items.Count == 1 && (MainWindow.Find<ListView>("TasksView").Items[0].Selected = true)
-                        && MainWindow.Find<Button>("EditButton").Enabled
-                }.Concat(steps).ToArray());
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "docs", RealScheduler = new Weekly() } },
+                    new Func<string, bool>[] { data => MainWindow.Show("schedule"), Selected }.Concat(steps).ToArray());
             }
         }
+
+        /// <summary>The task list shows the task, selected, and Edit is on.</summary>
+        private static readonly Func<string, bool> Selected = data => MainWindow.Find<ListView>("TasksView").Items.Count == 1
+            && (MainWindow.Find<ListView>("TasksView").Items[0].Selected = true) && MainWindow.Find<Button>("EditButton").Enabled;
 
         /// <summary>Clicks the task list's Edit; the edit runs on the dialog it opens.</summary>
         private static bool Open(Action<BackupTabView> edit)
         {
             MainWindow.Answer("BackupTabView", dialog => edit((BackupTabView)dialog));
             return MainWindow.Click("EditButton");
-        }
-
-        /// <summary>
-        /// The local backup and advanced pages keep their edits in the task that OK saves, and the
-        /// advanced page shows the saved pre-script again.
-        /// </summary>
-        [Fact]
-        public void LocalBackupAndPreScriptSetInTheDialogAreSavedWithTheTask()
-        {
-            Run((folder, tasks) =>
-            {
-                string script = Path.Combine(folder, "pre.cmd");
-                using (BackupTabView dialog = Open(tasks, new ScheduleTask { TaskName = "advanced" }))
-                {
-                    ((RadioButton)Select(dialog, "LOCALBACKUP_TITLE").Controls.Find("rdbOffline", true)[0]).Checked = true;
-                    Select(dialog, "ADVANCE_TAB_TEXT").Controls.Find("PreScript", true)[0].Text = script;
-                    ((Button)dialog.AcceptButton).PerformClick();
-                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
-                }
-                ScheduleTask saved = tasks.GetTaskByName("advanced");
-                Assert.True(saved.LocalBackupActive);
-                Assert.Equal(script, saved.PreScript);
-                using (BackupTabView dialog = Open(tasks, saved))
-                {
-                    Assert.Equal(script, Select(dialog, "ADVANCE_TAB_TEXT").Controls.Find("PreScript", true)[0].Text);
-                }
-            });
         }
 
         [Fact]

@@ -195,66 +195,6 @@ namespace OnlineBackupClient.Tests
             return task;
         }
 
-        /// <summary>
-        /// The edit dialog hosts the schedule view on the task from the controller's state; OK keeps
-        /// the view's edits in the task and saves it with the service.
-        /// </summary>
-        [Fact]
-        public void TaskDialogSavesTheScheduleViewsEditsWithTheService()
-        {
-            string folder = NewFolder();
-            int port = FreePort();
-            Process service = StartService(folder, port);
-            try
-            {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                ITasksManager tasks = null;
-                WaitUntil(() =>
-                {
-                    try
-                    {
-                        tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
-                        return tasks.IsTasksLoaded();
-                    }
-                    catch (Exception)
-                    {
-                        return false;
-                    }
-                });
-                RemoteServiceSettings.Load();
-                RemoteServiceSettings.Settings.PluginsReady = true;
-                RemoteServiceSettings.Update();
-                tasks.AddOrUpdateTask(new ScheduleTask { TaskName = "dialog", RealScheduler = new Weekly() }, string.Empty);
-                Controller.State.Name = "edit-scheduler-task";
-                Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName("dialog"), null);
-                using (BackupTabView dialog = new BackupTabView())
-                {
-                    dialog.Show();
-                    Application.DoEvents();
-                    TabControl tabs = (TabControl)dialog.Controls[0];
-                    tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Controls[0] is ScheduleTaskView);
-                    Control view = tabs.SelectedTab.Controls[0];
-                    CheckBox monday = (CheckBox)view.GetType().GetField("cbxDay1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
-                    Assert.True(monday.Checked);
-                    monday.Checked = false;
-                    ((Button)dialog.AcceptButton).PerformClick();
-                    Assert.Equal(DialogResult.OK, dialog.DialogResult);
-                }
-                Assert.Equal(new[] { 2, 3, 4, 5, 6, 7 }, ((Weekly)tasks.GetTaskByName("dialog").RealScheduler).StartDays);
-            }
-            finally
-            {
-                Controller.State.Name = string.Empty;
-                Controller.State.Data = null;
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
-            }
-        }
-
         // For the tests that move onto MainWindow.Run in issue #25's other part; they go with them.
         internal static Process StartService(string folder, int port)
         {
