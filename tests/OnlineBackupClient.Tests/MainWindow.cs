@@ -53,7 +53,7 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// Runs each client in turn on the one service, the steps in each that shows a window; the
+        /// Runs each client in turn on the one service, the steps in the last; the
         /// service's settings have the account (the inner XML of Account; none: null).
         /// </summary>
         internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, string account, Client[] clients, params Func<string, bool>[] steps)
@@ -77,7 +77,7 @@ namespace OnlineBackupClient.Tests
                         try
                         {
                             Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                            failure = runner.Run(folder, client.Arguments, !client.Second, steps);
+                            failure = runner.Run(folder, client.Arguments, !client.Second, client == clients.Last() ? steps : new Func<string, bool>[0]);
                             if (failure != null)
                             {
                                 throw new Exception(failure);
@@ -104,7 +104,8 @@ namespace OnlineBackupClient.Tests
 
         /// <summary>
         /// Writes the service's settings into the folder: a free port, the server's address, the
-        /// account (the inner XML of Account; none: null), updates from folder/Updates, and the
+        /// account (the inner XML of Account; none: null), updates from folder/Updates, restores to
+        /// folder/Restore, and the
         /// given nodes (name, value, ...); the service controller and this side's settings point at it.
         /// </summary>
         internal static void Settings(string folder, BAWebServiceStandIn server, string account, params string[] nodes)
@@ -121,6 +122,7 @@ namespace OnlineBackupClient.Tests
                 xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = account;
             }
             xml.SelectSingleNode("/ServiceSettings/UpdateFolder").InnerText = Path.Combine(folder, "Updates");
+            xml.SelectSingleNode("/ServiceSettings/RestoreDirectory").InnerText = Path.Combine(folder, "Restore");
             for (int i = 0; i < nodes.Length; i += 2)
             {
                 (xml.SelectSingleNode("/ServiceSettings/" + nodes[i]) ?? xml.DocumentElement.AppendChild(xml.CreateElement(nodes[i]))).InnerText = nodes[i + 1];
@@ -367,6 +369,10 @@ namespace OnlineBackupClient.Tests
                 client.SetApartmentState(ApartmentState.STA);
                 client.Start();
                 client.Join();
+                if (failure == null && step < steps.Length)
+                {
+                    failure = "the client ended before step " + step;
+                }
                 // The client's start-up thread ends before its AppDomain goes.
                 AppConstants.InitAppThread?.Join();
                 return failure;

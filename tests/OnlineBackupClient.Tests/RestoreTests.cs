@@ -75,68 +75,60 @@ namespace OnlineBackupClient.Tests
     /// view's buttons and the dialogs they open.
     /// </summary>
     [Collection("OnlineBackupService")]
-    public class OnlineStorageRestoreTests : IDisposable
+    public class OnlineStorageRestoreTests
     {
-        private readonly BAWebServiceStandIn server;
-        private readonly string folder = MainWindow.NewFolder();
-        private readonly IDisposable service;
-        private readonly List<string> asked = new List<string>();
-        private readonly Timer dialogs = new Timer { Interval = 100 };
-        private readonly HashSet<Form> handled = new HashSet<Form>();
-        private Func<Form, bool> answer = f => false;
+        private static readonly List<string> asked = new List<string>();
+        private static readonly HashSet<Form> handled = new HashSet<Form>();
+        private static Func<Form, bool> answer = f => false;
 
-        public OnlineStorageRestoreTests()
+        /// <summary>
+        /// Runs the main window on anna's account in Online storage once its tree is there, then the
+        /// test; each dialog the view or the service opens is answered once, by the test's answer.
+        /// The data folder holds server.txt, the server's data folder.
+        /// </summary>
+        private static void Run(Func<string, bool> test)
         {
-            server = RestoreTests.Server(false);
-            MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>secret</Password>", "RestoreDirectory", Path.Combine(folder, "Restore"));
-            service = MainWindow.Service();
-            FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-            RemoteServiceSettings.Load();
-            MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.AccountInfoManager.CurrentAccount != null);
-            Singleton<AccountEngine>.Instance.RefreshAccount();
-            typeof(RemoteBackup).GetField("backuper", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, FactoryManager.Instance.RemoteObjectsFactory.Backuper);
-            CommunicationService.InitCommunicationService("anna", "secret", 10000, server.ServerUrl + "/DalnoVanServices/BAWebService.asmx", null, false);
-
-            // Each dialog the view or the service opens is answered once, by the test's answer.
-            dialogs.Tick += delegate
+            using (BAWebServiceStandIn server = RestoreTests.Server(false))
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Controller.MainForm && !handled.Contains(f)).ToArray())
-                {
-                    YesNoAllDialog question = form as YesNoAllDialog;
-                    if (question != null)
+                string folder = MainWindow.NewFolder();
+                File.WriteAllText(Path.Combine(folder, "server.txt"), server.DataFolder);
+                MainWindow.Run(server, folder, new ScheduleTasks(), "<UserName>anna</UserName><Password>secret</Password>", new[] { new MainWindow.Client() },
+                    data => MainWindow.Show("remote"),
+                    data =>
                     {
-                        asked.Add(Find<Label>(question, "lblQuery").Text);
-                    }
-                    if (answer(form))
-                    {
-                        handled.Add(form);
-                    }
-                }
-            };
-            dialogs.Start();
-            Controller.MainForm.Show();
-            Controller.GoTo("remote");
-            MainWindow.WaitUntil(() => Tree.Nodes.Count > 0);
+                        if (Tree.Nodes.Count == 0)
+                            return false;
+                        Timer dialogs = new Timer { Interval = 100 };
+                        dialogs.Tick += delegate
+                        {
+                            foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f != Controller.MainForm && !handled.Contains(f)).ToArray())
+                            {
+                                YesNoAllDialog question = form as YesNoAllDialog;
+                                if (question != null)
+                                {
+                                    asked.Add(Find<Label>(question, "lblQuery").Text);
+                                }
+                                if (answer(form))
+                                {
+                                    handled.Add(form);
+                                }
+                            }
+                        };
+                        dialogs.Start();
+                        return true;
+                    },
+                    test);
+            }
         }
 
         private static TreeView Tree
         {
-            get { return Find<TreeView>(Controller.MainForm, "RemoteTree"); }
+            get { return MainWindow.Find<TreeView>("RemoteTree"); }
         }
 
         private static ListView List
         {
-            get { return Find<ListView>(Controller.MainForm, "FilesView"); }
-        }
-
-        public void Dispose()
-        {
-            dialogs.Dispose();
-            Controller.ShutDown();
-            typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            service.Dispose();
-            server.Dispose();
-            Directory.Delete(folder, true);
+            get { return MainWindow.Find<ListView>("FilesView"); }
         }
 
         /// <summary>
@@ -147,39 +139,44 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void RestoreUnderAskPutsEachExistingFileToTheUserAndAppliesTheAnswers()
         {
-            string stored = Path.Combine(server.DataFolder, "anna", "ANNA-PC", "C_ROOT", "Docs");
-            File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"),
-                "<files><file path='C_ROOT\\Docs\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
-                "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-04-15T16:30:00Z' size='3' /></file>" +
-                "<file path='C_ROOT\\Docs\\note.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='4' /></file></files>");
-            Directory.CreateDirectory(Path.Combine(stored, "letter.txt"));
-            File.WriteAllText(Path.Combine(stored, "letter.txt", "2"), "two");
-            Directory.CreateDirectory(Path.Combine(stored, "note.txt"));
-            File.WriteAllText(Path.Combine(stored, "note.txt", "1"), "note");
-            string restored = Path.Combine(folder, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT", "Docs");
-            Directory.CreateDirectory(restored);
-            File.WriteAllText(Path.Combine(restored, "letter.txt"), "old");
-            File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
-
-            Select(Tree.Nodes[0], "ANNA-PC", "C:", "Docs");
-            Assert.Equal(new[] { "letter.txt", "note.txt" }, List.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
-            Func<Form, bool> ask = form =>
+            Run(data =>
             {
-                Find<RadioButton>(form, "rbAsk").Checked = true;
-                return Click(form, "btnOK");
-            };
-            Restore(ask, "btnNo", "btnYes");
-            Assert.Equal(2, asked.Count);
-            Assert.Contains("letter.txt", asked[0]);
-            Assert.Equal("old", File.ReadAllText(Path.Combine(restored, "letter.txt")));
-            Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+                string server = File.ReadAllText(Path.Combine(data, "server.txt"));
+                string stored = Path.Combine(server, "anna", "ANNA-PC", "C_ROOT", "Docs");
+                File.WriteAllText(Path.Combine(server, "anna", "ANNA-PC.xml"),
+                    "<files><file path='C_ROOT\\Docs\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
+                    "<version number='2' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-04-15T16:30:00Z' size='3' /></file>" +
+                    "<file path='C_ROOT\\Docs\\note.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='4' /></file></files>");
+                Directory.CreateDirectory(Path.Combine(stored, "letter.txt"));
+                File.WriteAllText(Path.Combine(stored, "letter.txt", "2"), "two");
+                Directory.CreateDirectory(Path.Combine(stored, "note.txt"));
+                File.WriteAllText(Path.Combine(stored, "note.txt", "1"), "note");
+                string restored = Path.Combine(data, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT", "Docs");
+                Directory.CreateDirectory(restored);
+                File.WriteAllText(Path.Combine(restored, "letter.txt"), "old");
+                File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
 
-            File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
-            asked.Clear();
-            Restore(ask, "btnYesToAll");
-            Assert.Single(asked);
-            Assert.Equal("two", File.ReadAllText(Path.Combine(restored, "letter.txt")));
-            Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+                Select(Tree.Nodes[0], "ANNA-PC", "C:", "Docs");
+                Assert.Equal(new[] { "letter.txt", "note.txt" }, List.Items.Cast<ListViewItem>().Select(i => i.Text).OrderBy(t => t));
+                Func<Form, bool> ask = form =>
+                {
+                    Find<RadioButton>(form, "rbAsk").Checked = true;
+                    return Click(form, "btnOK");
+                };
+                Restore(ask, "btnNo", "btnYes");
+                Assert.Equal(2, asked.Count);
+                Assert.Contains("letter.txt", asked[0]);
+                Assert.Equal("old", File.ReadAllText(Path.Combine(restored, "letter.txt")));
+                Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+
+                File.WriteAllText(Path.Combine(restored, "note.txt"), "old");
+                asked.Clear();
+                Restore(ask, "btnYesToAll");
+                Assert.Single(asked);
+                Assert.Equal("two", File.ReadAllText(Path.Combine(restored, "letter.txt")));
+                Assert.Equal("note", File.ReadAllText(Path.Combine(restored, "note.txt")));
+                return true;
+            });
         }
 
         /// <summary>
@@ -190,47 +187,51 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void LocalBackupZipIsImportedListedWithVersionsAndRestoredByVersion()
         {
-            string data = Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
-            byte[] first = { 0, 1, 2, 255 };
-            File.WriteAllBytes(Path.Combine(data, "a.bin"), first);
-            ScheduleTask task = new ScheduleTask { TaskName = "local", LocalBackupActive = true, LocalBackupLocation = Path.Combine(folder, "local"), CompressionEnabled = true };
-            task.Folders.Add(data);
-            FactoryManager.Instance.RemoteObjectsFactory.TasksManager.AddOrUpdateTask(task, string.Empty);
-            Backup("local");
-            File.WriteAllBytes(Path.Combine(data, "a.bin"), new byte[] { 9, 9 });
-            File.SetLastWriteTimeUtc(Path.Combine(data, "a.bin"), DateTime.UtcNow.AddMinutes(1));
-            Backup("local");
-
-            answer = form =>
+            Run(folder =>
             {
-                Button ok = form.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK");
-                ComboBox name = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList);
-                if (name != null)
+                string data = Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
+                byte[] first = { 0, 1, 2, 255 };
+                File.WriteAllBytes(Path.Combine(data, "a.bin"), first);
+                ScheduleTask task = new ScheduleTask { TaskName = "local", LocalBackupActive = true, LocalBackupLocation = Path.Combine(folder, "local"), CompressionEnabled = true };
+                task.Folders.Add(data);
+                FactoryManager.Instance.RemoteObjectsFactory.TasksManager.AddOrUpdateTask(task, string.Empty);
+                Backup("local");
+                File.WriteAllBytes(Path.Combine(data, "a.bin"), new byte[] { 9, 9 });
+                File.SetLastWriteTimeUtc(Path.Combine(data, "a.bin"), DateTime.UtcNow.AddMinutes(1));
+                Backup("local");
+
+                answer = form =>
                 {
-                    name.Text = Path.Combine(folder, "local", "local.zip");
-                    form.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
-                    return true;
-                }
-                return ok != null && Click(ok);
-            };
-            ToolStripDropDownButton import = (ToolStripDropDownButton)Find<ToolStrip>(Controller.MainForm, "BASystemToolStrip").Items["stripBtnImportLocalBackup"];
-            import.DropDownItems["btnImportFromFile"].PerformClick();
-            MainWindow.WaitUntil(() => Tree.Nodes.Count > 1);
+                    Button ok = form.Controls.OfType<Button>().FirstOrDefault(b => b.DialogResult == DialogResult.OK || b.Text == "OK");
+                    ComboBox name = form.Controls.OfType<ComboBox>().FirstOrDefault(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList);
+                    if (name != null)
+                    {
+                        name.Text = Path.Combine(folder, "local", "local.zip");
+                        form.Controls.OfType<Button>().Single(b => b.Text == "Open").PerformClick();
+                        return true;
+                    }
+                    return ok != null && Click(ok);
+                };
+                ToolStripDropDownButton import = (ToolStripDropDownButton)MainWindow.Find<ToolStrip>("BASystemToolStrip").Items["stripBtnImportLocalBackup"];
+                import.DropDownItems["btnImportFromFile"].PerformClick();
+                MainWindow.WaitUntil(() => Tree.Nodes.Count > 1);
 
-            string[] place = data.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
-            Select(Tree.Nodes[1], new[] { Environment.MachineName, "c:\\" }.Concat(place).ToArray());
-            ListViewItem file = List.Items.Cast<ListViewItem>().Single();
-            Assert.Equal("a.bin", file.Text);
-            Assert.Equal(new[] { 1, 2 }, ((List<LocalFileVersion>)file.Tag).Select(v => v.versionNumber));
+                string[] place = data.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
+                Select(Tree.Nodes[1], new[] { Environment.MachineName, "c:\\" }.Concat(place).ToArray());
+                ListViewItem file = List.Items.Cast<ListViewItem>().Single();
+                Assert.Equal("a.bin", file.Text);
+                Assert.Equal(new[] { 1, 2 }, ((List<LocalFileVersion>)file.Tag).Select(v => v.versionNumber));
 
-            Restore(form =>
-            {
-                Find<RadioButton>(form, "radioVersionSpecific").Checked = true;
-                Find<ComboBox>(form, "comboVersionSpecific").SelectedIndex = 0;
-                return Click(form, "btnOK");
+                Restore(form =>
+                {
+                    Find<RadioButton>(form, "radioVersionSpecific").Checked = true;
+                    Find<ComboBox>(form, "comboVersionSpecific").SelectedIndex = 0;
+                    return Click(form, "btnOK");
             });
             string restored = Path.Combine(new[] { folder, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT" }.Concat(place).ToArray());
             Assert.Equal(first, File.ReadAllBytes(Path.Combine(restored, "a.bin")));
+            return true;
+            });
         }
 
         /// <summary>
@@ -240,24 +241,28 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void DoubleClickedRowsOpenInTheTreeAndBackAndForwardWalkBelowTheDrive()
         {
-            MainWindow.WaitUntil(() => List.Items.Count > 0);
-            Assert.Equal(new[] { "ANNA-PC", "OLD-PC" }, Listed());
-            DoubleClick("ANNA-PC");
-            Assert.Equal("ANNA-PC", Tree.SelectedNode.Text);
-            Assert.Equal(new[] { "C_ROOT" }, Listed());
-            DoubleClick("C_ROOT");
-            string drive = Tree.SelectedNode.FullPath;
-            Assert.EndsWith(";ANNA-PC;C:", drive);
-            Assert.Equal(new[] { "Docs" }, Listed());
-            DoubleClick("Docs");
-            Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
-            Assert.Equal(new[] { "Photos", "letter.txt" }, Listed());
+            Run(data =>
+            {
+                MainWindow.WaitUntil(() => List.Items.Count > 0);
+                Assert.Equal(new[] { "ANNA-PC", "OLD-PC" }, Listed());
+                DoubleClick("ANNA-PC");
+                Assert.Equal("ANNA-PC", Tree.SelectedNode.Text);
+                Assert.Equal(new[] { "C_ROOT" }, Listed());
+                DoubleClick("C_ROOT");
+                string drive = Tree.SelectedNode.FullPath;
+                Assert.EndsWith(";ANNA-PC;C:", drive);
+                Assert.Equal(new[] { "Docs" }, Listed());
+                DoubleClick("Docs");
+                Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
+                Assert.Equal(new[] { "Photos", "letter.txt" }, Listed());
 
-            ToolStrip tools = Find<ToolStrip>(Controller.MainForm, "BASystemToolStrip");
-            tools.Items["sbBackButton"].PerformClick();
-            Assert.Equal(drive, Tree.SelectedNode.FullPath);
-            tools.Items["sbForwardButton"].PerformClick();
-            Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
+                ToolStrip tools = MainWindow.Find<ToolStrip>("BASystemToolStrip");
+                tools.Items["sbBackButton"].PerformClick();
+                Assert.Equal(drive, Tree.SelectedNode.FullPath);
+                tools.Items["sbForwardButton"].PerformClick();
+                Assert.Equal(drive + ";Docs", Tree.SelectedNode.FullPath);
+                return true;
+            });
         }
 
         private static string[] Listed()
@@ -291,7 +296,7 @@ namespace OnlineBackupClient.Tests
         /// answer, then each question of the service the next of the buttons; returns when the
         /// service has reported the restore.
         /// </summary>
-        private void Restore(Func<Form, bool> setUp, params string[] buttons)
+        private static void Restore(Func<Form, bool> setUp, params string[] buttons)
         {
             int reports = FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore);
             Queue<string> answers = new Queue<string>(buttons);
@@ -301,7 +306,7 @@ namespace OnlineBackupClient.Tests
                 item.Selected = true;
             }
             List.Focus();
-            Button restore = Find<Button>(Controller.MainForm, "restoreButton");
+            Button restore = MainWindow.Find<Button>("restoreButton");
             MainWindow.WaitUntil(() => restore.Enabled);
             restore.PerformClick();
             MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Count(r => r.Type == ReportType.Restore) > reports);

@@ -30,7 +30,11 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void RestoreWizardFromHomeRestoresTheChosenVersionByItsRulesAndFilter()
         {
-            using (BAWebServiceStandIn server = RestoreTests.Server())
+            string folder = MainWindow.NewFolder();
+            string letter = Path.Combine(folder, "restored", "C_ROOT", "Docs", "letter.txt");
+            Directory.CreateDirectory(Path.GetDirectoryName(letter));
+            File.WriteAllText(letter, "old");
+            using (BAWebServiceStandIn server = RestoreTests.Server(false))
             {
                 File.WriteAllText(Path.Combine(server.DataFolder, "anna", "ANNA-PC.xml"), "<files>" +
                     "<file path='C_ROOT\\Docs\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='3' />" +
@@ -42,41 +46,29 @@ namespace OnlineBackupClient.Tests
                 File.WriteAllText(Path.Combine(stored, "letter.txt", "1"), "one");
                 File.WriteAllText(Path.Combine(stored, "letter.txt", "2"), "two");
                 File.WriteAllText(Path.Combine(stored, "photo.jpg", "1"), "jpg");
-                string target = Path.Combine(server.DataFolder, "restored");
-                string letter = Path.Combine(target, "C_ROOT", "Docs", "letter.txt");
-                Directory.CreateDirectory(Path.GetDirectoryName(letter));
-                File.WriteAllText(letter, "old");
 
-                string folder = Directory.CreateDirectory(Path.Combine(server.DataFolder, "service")).FullName;
-                MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>secret</Password>");
-                IDisposable service = MainWindow.Service();
-                try
-                {
-                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                    RemoteServiceSettings.Load();
-                    Controller.StartUp();
-                    HomeView home = (HomeView)Controller.GetViewInstance("home");
-
-                    RunWizard(home, delegate
+                MainWindow.Run(server, folder, new ScheduleTasks(), "<UserName>anna</UserName><Password>secret</Password>", new[] { new MainWindow.Client() },
+                    data => MainWindow.Show("home"),
+                    data => RunWizard(delegate
                     {
                         Click("restore-start", "NextButton");
-                        BASystemView data = Field<BASystemView>("restore-data", "dataView");
-                        MainWindow.WaitUntil(() => data.RemoteTree.Nodes.Count > 0 && data.RemoteTree.Nodes[0].Nodes.Count > 0);
+                        BASystemView tree = Field<BASystemView>("restore-data", "dataView");
+                        MainWindow.WaitUntil(() => tree.RemoteTree.Nodes.Count > 0 && tree.RemoteTree.Nodes[0].Nodes.Count > 0);
                         Assert.False(Field<Button>("restore-data", "NextButton").Enabled);
-                        TreeNode node = data.RemoteTree.Nodes[0];
+                        TreeNode node = tree.RemoteTree.Nodes[0];
                         foreach (string name in new[] { "ANNA-PC", "C:", "Docs" })
                         {
                             node.Expand();
                             node = node.Nodes.Cast<TreeNode>().Single(n => n.Text == name);
                         }
-                        data.RemoteTree.SelectedNode = node;
-                        Assert.Equal("letter.txt", data.FilesView.Items[0].Text);
-                        data.FilesView.Items[0].Selected = true;
+                        tree.RemoteTree.SelectedNode = node;
+                        Assert.Equal("letter.txt", tree.FilesView.Items[0].Text);
+                        tree.FilesView.Items[0].Selected = true;
                         Field<RadioButton>("restore-data", "radioVersionSpecific").Checked = true;
-                        data.FilesView.Items[1].Selected = true;
+                        tree.FilesView.Items[1].Selected = true;
                         Click("restore-data", "NextButton");
 
-                        Field<TextBox>("restore-rules", "tbxAlternative").Text = target;
+                        Field<TextBox>("restore-rules", "tbxAlternative").Text = Path.Combine(data, "restored");
                         Field<RadioButton>("restore-rules", "radioAlternativeLocation").Checked = true;
                         Field<OverwriteRuleControl>("restore-rules", "overwriteRuleControl").Rule = OverWriteStatus.Overwrite;
                         Click("restore-rules", "NextButton");
@@ -86,63 +78,52 @@ namespace OnlineBackupClient.Tests
                         filter.Filter.Add(new FilterItem { Type = FilterItemType.AnyExtension, Content = "*.jpg" });
                         Click("restore-filter", "BackButton");
                         Click("restore-rules", "BackButton");
-                        Assert.Equal(2, data.FilesView.SelectedItems.Count);
+                        Assert.Equal(2, tree.FilesView.SelectedItems.Count);
                         Assert.True(Field<RadioButton>("restore-data", "radioVersionSpecific").Checked);
                         Click("restore-data", "NextButton");
                         Click("restore-rules", "NextButton");
                         Assert.Equal(DataFilterType.Exclude, filter.FileFilterType);
                         Click("restore-filter", "NextButton");
-                    });
-                    MainWindow.WaitUntil(() => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Exists(r => r.Type == ReportType.Restore));
-                    Assert.Equal("one", File.ReadAllText(letter));
-                    Assert.False(File.Exists(Path.Combine(target, "C_ROOT", "Docs", "photo.jpg")));
-
-                    RunWizard(home, delegate
+                    }),
+                    data => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Exists(r => r.Type == ReportType.Restore),
+                    data =>
                     {
-                        Click("restore-start", "NextButton");
-                        Click("restore-data", "NextButton");
-                        Click("restore-rules", "CancelButton");
+                        Assert.Equal("one", File.ReadAllText(Path.Combine(data, "restored", "C_ROOT", "Docs", "letter.txt")));
+                        Assert.False(File.Exists(Path.Combine(data, "restored", "C_ROOT", "Docs", "photo.jpg")));
+                        return RunWizard(delegate
+                        {
+                            Click("restore-start", "NextButton");
+                            Click("restore-data", "NextButton");
+                            Click("restore-rules", "CancelButton");
+                        });
+                    },
+                    data =>
+                    {
+                        Assert.Equal(DialogResult.Cancel, Controller.WizardForm.DialogResult);
+                        return true;
                     });
-                    Assert.Equal(DialogResult.Cancel, Controller.WizardForm.DialogResult);
-                }
-                finally
-                {
-                    Controller.ShutDown();
-                    typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                    service.Dispose();
-                }
             }
         }
 
         /// <summary>Clicks Home's "Restore your data" and runs the steps on the wizard once it shows.</summary>
-        private static void RunWizard(HomeView home, System.Action steps)
+        private static bool RunWizard(System.Action steps)
         {
-            Exception failure = null;
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
-            timer.Tick += delegate
+            MainWindow.Answer("WizardForm", wizard =>
             {
-                if (Controller.WizardForm.Visible)
+                try
                 {
-                    timer.Stop();
-                    try
-                    {
-                        steps();
-                    }
-                    catch (Exception ex)
-                    {
-                        failure = ex;
-                        Controller.WizardForm.Close();
-                    }
+                    steps();
                 }
-            };
-            timer.Start();
+                catch
+                {
+                    wizard.Close();
+                    throw;
+                }
+            });
+            HomeView home = (HomeView)Controller.GetViewInstance("home");
             typeof(HomeView).GetField("m_acceptLinkclick", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(home, true);
             typeof(HomeView).GetMethod("RestoreWizardLabel_LinkClicked", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(home, new object[] { null, null });
-            timer.Dispose();
-            if (failure != null)
-            {
-                throw new Exception("The wizard's steps failed", failure);
-            }
+            return true;
         }
 
         private static void Click(string view, string button)
