@@ -283,8 +283,9 @@ namespace OnlineBackupClient.Tests
                     settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
                 Bootstrap.SplashForm = new SplashFormProviderService();
                 typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { firstInstance });
-                // Help shows only its message; otherwise the steps wait for the main window.
-                bool help = arguments.Contains("/help") || arguments.Contains("/?");
+                // Help shows only its message, a client without an account the introductory
+                // wizard; otherwise the steps wait for the main window.
+                bool window = !arguments.Contains("/help") && !arguments.Contains("/?") && !settings.StartedWithoutAccountName;
                 string failure = null;
                 int step = 0;
                 bool busy = false;
@@ -294,7 +295,7 @@ namespace OnlineBackupClient.Tests
                 System.Windows.Forms.Timer timer = null;
                 EventHandler tick = delegate
                 {
-                    if (busy || !(help ? Application.OpenForms.Cast<Form>().Any(f => f.Visible) : Controller.MainForm.Visible))
+                    if (busy || !(window ? Controller.MainForm.Visible : Application.OpenForms.Cast<Form>().Any(f => f.Visible)))
                     {
                         return;
                     }

@@ -3,6 +3,8 @@ using System.IO;
 using System.Threading;
 using System.Windows.Forms;
 using DalnoVan;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Facade;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
@@ -20,86 +22,49 @@ namespace OnlineBackupClient.Tests
             "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
 
         /// <summary>
-        /// Runs the test with the server stand-in (account demo/demo) and the service stand-in
-        /// started on it through the service controller, its data in a temporary folder.
-        /// </summary>
-        private static void WithStandIns(System.Action<BAWebServiceStandIn, string> test)
-        {
-            string folder = MainWindow.NewFolder();
-            BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
-            MainWindow.Settings(folder, server, null);
-            try
-            {
-                using (MainWindow.Service())
-                {
-                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                    RemoteServiceSettings.Load();
-                    test(server, folder);
-                }
-            }
-            finally
-            {
-                server.Dispose();
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs the wizard in its form: sign-in registers this computer and leads to the key
-        /// step; a key whose confirmation differs keeps the wizard there; Back returns; Cancel
-        /// closes the form and the wizard.
+        /// Started without an account, the client runs the wizard in its form: sign-in registers
+        /// this computer and leads to the key step; a key whose confirmation differs keeps the
+        /// wizard there; Back returns; Cancel closes the form and the wizard.
         /// </summary>
         [Fact]
         public void SignInRegistersTheComputerAndAKeyMustBeConfirmedBeforeTheLastStep()
         {
-            WithStandIns((server, folder) =>
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
             {
-                RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
-                RegistrationWizardController wizard = new RegistrationWizardController();
-                string[] steps = new string[6];
-                Exception failure = null;
-                EventHandler drive = null;
-                drive = delegate
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(), null, new[] { new MainWindow.Client() }, data =>
                 {
-                    Application.Idle -= drive;
-                    try
-                    {
-                        steps[0] = Controller.ActiveView;
-                        wizard.NavigateNextView();
-                        steps[1] = Controller.ActiveView;
-                        IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
-                        account.UserName = "demo";
-                        account.Password = "demo";
-                        wizard.NavigateNextView();
-                        steps[2] = Controller.ActiveView;
+                    RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
+                    RegistrationWizardController wizard = BAApplication.RegistrationWizardController;
+                    string[] steps = new string[6];
+                    steps[0] = Controller.ActiveView;
+                    wizard.NavigateNextView();
+                    steps[1] = Controller.ActiveView;
+                    IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
+                    account.UserName = "demo";
+                    account.Password = "demo";
+                    wizard.NavigateNextView();
+                    steps[2] = Controller.ActiveView;
 
-                        IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
-                        key.EncryptionKey = "my secret key";
-                        key.textBoxConfirmKey.Text = "my secret kez";
-                        key.KeyReminder = "the usual one";
-                        wizard.NavigateNextView();
-                        steps[3] = Controller.ActiveView;
-                        key.textBoxConfirmKey.Text = "my secret key";
-                        wizard.NavigateNextView();
-                        steps[4] = Controller.ActiveView;
-                        wizard.NavigatePrevView();
-                        steps[5] = Controller.ActiveView;
-                    }
-                    catch (Exception ex)
-                    {
-                        failure = ex;
-                    }
+                    IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
+                    key.EncryptionKey = "my secret key";
+                    key.textBoxConfirmKey.Text = "my secret kez";
+                    key.KeyReminder = "the usual one";
+                    wizard.NavigateNextView();
+                    steps[3] = Controller.ActiveView;
+                    key.textBoxConfirmKey.Text = "my secret key";
+                    wizard.NavigateNextView();
+                    steps[4] = Controller.ActiveView;
+                    wizard.NavigatePrevView();
+                    steps[5] = Controller.ActiveView;
                     wizard.CancelRegistration();
-                };
-                Application.Idle += drive;
 
-                Assert.Equal(DialogResult.Cancel, wizard.StartRegistration());
-                Assert.Null(failure);
-                Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
+                    Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
+                    Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
+                    Assert.False(wizard.IsInProgress);
+                    return true;
+                });
                 Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
-                Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
-                Assert.False(wizard.IsInProgress);
-            });
+            }
         }
     }
 }
