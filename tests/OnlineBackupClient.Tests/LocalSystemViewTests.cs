@@ -256,17 +256,6 @@ namespace OnlineBackupClient.Tests
             return tabs.SelectedTab;
         }
 
-        /// <summary>Runs the message loop's work (Mono's DoEvents raises no Idle) until the condition holds.</summary>
-        private static void Pump(Func<bool> condition)
-        {
-            SchedulerTests.WaitUntil(() =>
-            {
-                Application.RaiseIdle(EventArgs.Empty);
-                Application.DoEvents();
-                return condition();
-            });
-        }
-
         private static void Run(System.Action<string, ITasksManager> test)
         {
             string folder = SchedulerTests.NewFolder();

@@ -39,11 +39,15 @@ namespace OnlineBackupClient.Tests
 
         internal const string Demo = "<UserName>demo</UserName><Password>demo</Password><SecretKey>secret1</SecretKey>";
 
-        /// <summary>A client run with the arguments, as the first copy unless Second.</summary>
+        /// <summary>
+        /// A client run with the arguments, as the first copy unless Second; After runs here once
+        /// it ended, while the service still runs.
+        /// </summary>
         internal sealed class Client
         {
             internal string[] Arguments = new string[0];
             internal bool Second;
+            internal System.Action After;
         }
 
         /// <summary>The main window on the account demo, with the tasks, the data folder removed afterwards.</summary>
@@ -89,6 +93,7 @@ namespace OnlineBackupClient.Tests
                             Thread.Sleep(2000);
                             AppDomain.Unload(domain);
                         }
+                        client.After?.Invoke();
                     }
                 }
             }

@@ -6,6 +6,8 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.WebService.BAService;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities.Settings;
 using DalnoVan.Forms;
@@ -23,37 +25,22 @@ namespace OnlineBackupClient.Tests
     {
         /// <summary>
         /// Runs the server stand-in with an account of the profile that shows the SQL Server and
-        /// Exchange pages, and the service stand-in (through the service controller) on a data folder
-        /// with the settings of that account; the test gets the folder, the server and a client in
-        /// an AppDomain of its own (an options restart exits the client).
+        /// Exchange pages, and the main window on it; once the profile has come from the server,
+        /// the step runs there (the data folder's accounts.txt names the server's accounts.xml).
+        /// Then, while the service still runs, the test gets the data folder, the server and what
+        /// the step noted.
         /// </summary>
-        private static void WithClient(System.Action<string, BAWebServiceStandIn, OptionsClient> test)
+        private static void WithClient(Func<string, bool> step, System.Action<string, BAWebServiceStandIn, string[]> test)
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(
                 "<accounts><account userName='anna' password='old' accountType='1' userProfile='ADVANCED' language='EN' /></accounts>"))
             {
-                string folder = ServiceFolder(server, "old", "ADVANCED");
-                try
-                {
-                    using (MainWindow.Service())
-                    {
-                        AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
-                        try
-                        {
-                            OptionsClient client = (OptionsClient)domain.CreateInstanceAndUnwrap(typeof(OptionsClient).Assembly.FullName, typeof(OptionsClient).FullName);
-                            client.Start(folder);
-                            test(folder, server, client);
-                        }
-                        finally
-                        {
-                            AppDomain.Unload(domain);
-                        }
-                    }
-                }
-                finally
-                {
-                    Directory.Delete(folder, true);
-                }
+                string folder = MainWindow.NewFolder();
+                File.WriteAllText(Path.Combine(folder, "accounts.txt"), Path.Combine(server.DataFolder, "accounts.xml"));
+                MainWindow.Run(server, folder, new ScheduleTasks(), "<UserName>anna</UserName><Password>old</Password>",
+                    new[] { new MainWindow.Client { After = () => test(folder, server, File.ReadAllLines(Path.Combine(folder, "noted.txt"))) } },
+                    data => RemoteServiceSettings.Settings.UserProfile == UserProfileTypes.ADVANCED,
+                    step);
             }
         }
 
@@ -83,9 +70,9 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void DiagnosticsAppliedInOptionsIsStoredAndYesRestartsTheService()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().CancelVssThenApplyDiagnostics()), (folder, server, noted) =>
             {
-                Assert.Equal(new[] { "VSS kept: True", "restart asked" }, client.CancelVssThenApplyDiagnostics());
+                Assert.Equal(new[] { "VSS kept: True", "restart asked" }, noted);
 
                 Assert.Equal("true", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Diagnostics"));
                 FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
@@ -102,10 +89,10 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void ChangePasswordRefusesAWrongCurrentPasswordAndStoresTheNewOne()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().ChangePassword("wrong", "new", File.ReadAllText(Path.Combine(data, "accounts.txt")))), (folder, server, noted) =>
             {
                 string accounts = Path.Combine(server.DataFolder, "accounts.xml");
-                Assert.Equal(new[] { "refused, server: old" }, client.ChangePassword("wrong", "new", accounts));
+                Assert.Equal(new[] { "refused, server: old" }, noted);
                 Assert.Equal("new", Node(accounts, "/accounts/account/@password"));
                 Assert.Equal("new", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Account/Password"));
             });
@@ -119,31 +106,25 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void OptionsOfferNoPluginThisMachineLacks()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().OpenOptionsWithPluginsOn()), (folder, server, shown) =>
             {
-                string[] shown = client.OpenOptionsWithPluginsOn();
                 Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Take(4));
                 Assert.Contains("MAPI subsystem", shown.Last());
             });
         }
 
         /// <summary>
-        /// The client in its AppDomain: set up as Bootstrap.Start leaves it, with the main form.
+        /// What the user does in the main window's options.
         /// </summary>
-        private sealed class OptionsClient : MarshalByRefObject
+        private sealed class OptionsClient
         {
-            private Form main;
+            private readonly Form main = Controller.MainForm;
 
-            public void Start(string folder)
+            /// <summary>Keeps the lines in the data folder's noted.txt.</summary>
+            public static bool Note(string folder, string[] lines)
             {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ClientSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                main = Controller.MainForm;
-                main.Show();
+                File.WriteAllLines(Path.Combine(folder, "noted.txt"), lines);
+                return true;
             }
 
             /// <summary>Clicks the side bar's Options link.</summary>
