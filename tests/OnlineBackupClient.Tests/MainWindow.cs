@@ -35,8 +35,6 @@ namespace OnlineBackupClient.Tests
         internal static readonly string Accounts = "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN'>"
             + "<computer id='1' name='" + Environment.MachineName + "' /></account></accounts>";
 
-        private static string answerFailure;
-
         internal const string Demo = "<UserName>demo</UserName><Password>demo</Password><SecretKey>secret1</SecretKey>";
 
         /// <summary>
@@ -57,8 +55,8 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
-        /// Runs each client in turn on the one service, the steps in the last; the
-        /// service's settings have the account (the inner XML of Account; none: null).
+        /// Runs each client in turn on the one service, the steps in the last; the service's
+        /// settings have the account (the inner XML of Account; none: null).
         /// </summary>
         internal static void Run(BAWebServiceStandIn server, string folder, ScheduleTasks tasks, string account, Client[] clients, params Func<string, bool>[] steps)
         {
@@ -110,8 +108,8 @@ namespace OnlineBackupClient.Tests
         /// <summary>
         /// Writes the service's settings into the folder: a free port, the server's address, the
         /// account (the inner XML of Account; none: null), updates from folder/Updates, restores to
-        /// folder/Restore, and the
-        /// given nodes (name, value, ...); the service controller and this side's settings point at it.
+        /// folder/Restore, and the given nodes (name, value, ...); the service controller and this
+        /// side's settings point at it.
         /// </summary>
         internal static void Settings(string folder, BAWebServiceStandIn server, string account, params string[] nodes)
         {
@@ -204,6 +202,8 @@ namespace OnlineBackupClient.Tests
         {
             Answer(formType, form => Controls(form).OfType<Button>().First(b => b.Text == button).PerformClick());
         }
+
+        private static string answerFailure;
 
         /// <summary>
         /// Answers the first window of that type to be shown, also while a modal dialog runs; the
