@@ -28,7 +28,7 @@ namespace OnlineBackupClient.Tests
     /// started through the service controller, and the client run as Bootstrap runs it, in an
     /// AppDomain of its own (so the client's singletons start afresh). Once the client shows a
     /// window, the steps run in turn on its thread between its messages, each again until it
-    /// returns true (two minutes at most); they get the data folder.
+    /// returns true (two minutes at most; the client ends within ten); they get the data folder.
     /// </summary>
     internal static class MainWindow
     {
@@ -76,20 +76,31 @@ namespace OnlineBackupClient.Tests
                     foreach (Client client in clients)
                     {
                         AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
-                        try
+                        Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                        Func<string, bool>[] own = client == clients.Last() ? steps : new Func<string, bool>[0];
+                        failure = "the client did not end in ten minutes";
+                        Thread run = new Thread(delegate()
                         {
-                            Runner runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                            failure = runner.Run(folder, client.Arguments, !client.Second, client == clients.Last() ? steps : new Func<string, bool>[0]);
-                            if (failure != null)
+                            try
                             {
-                                throw new Exception(failure);
+                                failure = runner.Run(folder, client.Arguments, !client.Second, own);
                             }
-                        }
-                        finally
+                            catch (Exception ex)
+                            {
+                                failure = ex.ToString();
+                            }
+                        }) { IsBackground = true };
+                        run.Start();
+                        // A client held up for good is left in its AppDomain.
+                        if (run.Join(TimeSpan.FromMinutes(10)))
                         {
                             // The calls the service was making to the client end before its AppDomain goes.
                             Thread.Sleep(2000);
                             AppDomain.Unload(domain);
+                        }
+                        if (failure != null)
+                        {
+                            throw new Exception(failure);
                         }
                         client.After?.Invoke();
                     }
@@ -380,7 +391,7 @@ namespace OnlineBackupClient.Tests
                     failure = "the client ended before step " + step;
                 }
                 // The client's start-up thread ends before its AppDomain goes.
-                AppConstants.InitAppThread?.Join();
+                AppConstants.InitAppThread?.Join(TimeSpan.FromSeconds(30));
                 return failure;
             }
         }
