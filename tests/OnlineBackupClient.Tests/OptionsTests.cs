@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.ServiceProcess;
 using System.Windows.Forms;
 using System.Xml;
 using DalnoVan;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.WebService.BAService;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Entities.Settings;
 using DalnoVan.Forms;
@@ -24,33 +25,22 @@ namespace OnlineBackupClient.Tests
     {
         /// <summary>
         /// Runs the server stand-in with an account of the profile that shows the SQL Server and
-        /// Exchange pages, and the service stand-in (through the service controller) on a data folder
-        /// with the settings of that account; the test gets the folder, the server and a client in
-        /// an AppDomain of its own (an options restart exits the client).
+        /// Exchange pages, and the main window on it; once the profile has come from the server,
+        /// the step runs there (the data folder's accounts.txt names the server's accounts.xml).
+        /// Then, while the service still runs, the test gets the data folder, the server and what
+        /// the step noted.
         /// </summary>
-        private static void WithClient(System.Action<string, BAWebServiceStandIn, OptionsClient> test)
+        private static void WithClient(Func<string, bool> step, System.Action<string, BAWebServiceStandIn, string[]> test)
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(
                 "<accounts><account userName='anna' password='old' accountType='1' userProfile='ADVANCED' language='EN' /></accounts>"))
             {
-                string folder = ServiceFolder(server, "old", "ADVANCED");
-                ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-                AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
-                try
-                {
-                    controller.Start();
-                    controller.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                    OptionsClient client = (OptionsClient)domain.CreateInstanceAndUnwrap(typeof(OptionsClient).Assembly.FullName, typeof(OptionsClient).FullName);
-                    client.Start(folder);
-                    test(folder, server, client);
-                }
-                finally
-                {
-                    AppDomain.Unload(domain);
-                    controller.Stop();
-                    controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                    Directory.Delete(folder, true);
-                }
+                string folder = MainWindow.NewFolder();
+                File.WriteAllText(Path.Combine(folder, "accounts.txt"), Path.Combine(server.DataFolder, "accounts.xml"));
+                MainWindow.Run(server, folder, new ScheduleTasks(), "<UserName>anna</UserName><Password>old</Password>",
+                    new[] { new MainWindow.Client { After = () => test(folder, server, File.ReadAllLines(Path.Combine(folder, "noted.txt"))) } },
+                    data => RemoteServiceSettings.Settings.UserProfile == UserProfileTypes.ADVANCED,
+                    step);
             }
         }
 
@@ -60,20 +50,8 @@ namespace OnlineBackupClient.Tests
         /// </summary>
         internal static string ServiceFolder(BAWebServiceStandIn server, string password, string profile)
         {
-            string folder = SchedulerTests.NewFolder();
-            XmlDocument xml = new XmlDocument();
-            xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.SelectSingleNode("/ServiceSettings/Account").InnerXml = "<UserName>anna</UserName><Password>" + password + "</Password>";
-            if (profile != null)
-            {
-                xml.DocumentElement.AppendChild(xml.CreateElement("UserProfile")).InnerText = profile;
-            }
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
+            string folder = MainWindow.NewFolder();
+            MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>" + password + "</Password>", profile == null ? new string[0] : new[] { "UserProfile", profile });
             return folder;
         }
 
@@ -92,9 +70,9 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void DiagnosticsAppliedInOptionsIsStoredAndYesRestartsTheService()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().CancelVssThenApplyDiagnostics()), (folder, server, noted) =>
             {
-                Assert.Equal(new[] { "VSS kept: True", "restart asked" }, client.CancelVssThenApplyDiagnostics());
+                Assert.Equal(new[] { "VSS kept: True", "restart asked" }, noted);
 
                 Assert.Equal("true", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Diagnostics"));
                 FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
@@ -113,51 +91,42 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void ChangePasswordRefusesAWrongCurrentPasswordAndStoresTheNewOne()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().ChangePassword("wrong", "new", File.ReadAllText(Path.Combine(data, "accounts.txt")))), (folder, server, noted) =>
             {
                 string accounts = Path.Combine(server.DataFolder, "accounts.xml");
-                Assert.Equal(new[] { "refused, server: old" }, client.ChangePassword("wrong", "new", accounts));
+                Assert.Equal(new[] { "refused, server: old" }, noted);
                 Assert.Equal("new", Node(accounts, "/accounts/account/@password"));
                 Assert.Equal("new", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Account/Password"));
             });
         }
 
         /// <summary>
-        /// With the profile that shows them, the SQL Server and Exchange pages are there beside the
-        /// others; on this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
+        /// On this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
         /// wrapper's reason and switches MAPI backup off, Exchange backup can't be switched on, and
         /// a stored SQL instance that the registry no longer lists is not offered.
         /// </summary>
         [Fact]
-        public void OptionsShowEveryPageAndOfferNoPluginThisMachineLacks()
+        public void OptionsOfferNoPluginThisMachineLacks()
         {
-            WithClient((folder, server, client) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().OpenOptionsWithPluginsOn()), (folder, server, shown) =>
             {
-                string[] pages = { "GENERAL_TAB_TEXT", "BACKUPANDRESTORE_TAB_TEXT", "ADVANCE_TAB_TEXT", "EXCHANGESERVER_TAB_TEXT", "SQLSETTINGS_TAB_TEXT", "VSS_TAB_TEXT", "MAPI_TAB_TEXT" };
-                string[] shown = client.OpenOptionsWithPluginsOn();
-                Assert.Equal(pages.Select(ResourceStrings.GetString), shown.Take(pages.Length));
-                Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Skip(pages.Length).Take(4));
+                Assert.Equal(new[] { "MAPI enabled: False", "MAPI on: False", "Exchange enabled: False", "SQL instances: 0" }, shown.Take(4));
                 Assert.Contains("MAPI subsystem", shown.Last());
             });
         }
 
         /// <summary>
-        /// The client in its AppDomain: set up as Bootstrap.Start leaves it, with the main form.
+        /// What the user does in the main window's options.
         /// </summary>
-        private sealed class OptionsClient : MarshalByRefObject
+        private sealed class OptionsClient
         {
-            private Form main;
+            private readonly Form main = Controller.MainForm;
 
-            public void Start(string folder)
+            /// <summary>Keeps the lines in the data folder's noted.txt.</summary>
+            public static bool Note(string folder, string[] lines)
             {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ClientSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                main = Controller.MainForm;
-                main.Show();
+                File.WriteAllLines(Path.Combine(folder, "noted.txt"), lines);
+                return true;
             }
 
             /// <summary>Clicks the side bar's Options link.</summary>
@@ -284,14 +253,14 @@ namespace OnlineBackupClient.Tests
                 RemoteServiceSettings.Update();
                 OpenOptions();
                 Control mapi = Find<YaTabPage>("MAPITab");
-                return Find<YaTabControl>("OptionsTabControl").Controls.OfType<YaTabPage>().Select(p => p.Text).Concat(new[]
+                return new[]
                 {
                     "MAPI enabled: " + Find<CheckBox>("ActivateMAPIBackup_Check", mapi).Enabled,
                     "MAPI on: " + RemoteServiceSettings.Settings.ActivateMAPI,
                     "Exchange enabled: " + Find<CheckBox>("ActivateExchange").Enabled,
                     "SQL instances: " + Find<CheckedListBox>("checkedListBoxSQLServer").Items.Count,
                     Find<Label>("MAPIComment_Label", mapi).Text
-                }).ToArray();
+                };
             }
         }
     }

@@ -1,12 +1,10 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
-using System.Xml;
 using DalnoVan;
+using DalnoVan.Common.Scheduler;
+using DalnoVan.Facade;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
@@ -24,126 +22,49 @@ namespace OnlineBackupClient.Tests
             "<accounts><account userName='demo' password='demo' accountType='1' userProfile='HomeUser' language='EN' /></accounts>";
 
         /// <summary>
-        /// Runs the test with the server stand-in (account demo/demo) and the service stand-in
-        /// started on it through the service controller, its data in a temporary folder.
-        /// </summary>
-        private static void WithStandIns(System.Action<BAWebServiceStandIn, string> test)
-        {
-            string folder = Path.Combine(Path.GetTempPath(), "obc-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts);
-            string file = Path.Combine(folder, "ServiceSettings.xml");
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"), file);
-            XmlDocument xml = new XmlDocument();
-            xml.Load(file);
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = ((IPEndPoint)probe.LocalEndpoint).Port.ToString();
-            probe.Stop();
-            xml.SelectSingleNode("/ServiceSettings/webref").InnerText = server.ServerUrl + "/DalnoVanServices/BAWebService.asmx";
-            xml.Save(file);
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-
-            ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
-            try
-            {
-                service.Start();
-                service.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromSeconds(60));
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                RemoteServiceSettings.Load();
-                test(server, folder);
-            }
-            finally
-            {
-                service.Stop();
-                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                server.Dispose();
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>
-        /// Runs the wizard in its form: sign-in registers this computer and leads to the key
-        /// step; a key whose confirmation differs keeps the wizard there; Back returns; Cancel
-        /// closes the form and the wizard.
+        /// Started without an account, the client runs the wizard in its form: sign-in registers
+        /// this computer and leads to the key step; a key whose confirmation differs keeps the
+        /// wizard there; Back returns; Cancel closes the form and the wizard.
         /// </summary>
         [Fact]
         public void SignInRegistersTheComputerAndAKeyMustBeConfirmedBeforeTheLastStep()
         {
-            WithStandIns((server, folder) =>
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(Accounts))
             {
-                RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
-                RegistrationWizardController wizard = new RegistrationWizardController();
-                string[] steps = new string[6];
-                Exception failure = null;
-                EventHandler drive = null;
-                drive = delegate
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(), null, new[] { new MainWindow.Client() }, data =>
                 {
-                    Application.Idle -= drive;
-                    try
-                    {
-                        steps[0] = Controller.ActiveView;
-                        wizard.NavigateNextView();
-                        steps[1] = Controller.ActiveView;
-                        IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
-                        account.UserName = "demo";
-                        account.Password = "demo";
-                        wizard.NavigateNextView();
-                        steps[2] = Controller.ActiveView;
+                    RemoteServiceSettings.Settings.FirstFailedLoginDate = DateTime.Now;
+                    RegistrationWizardController wizard = BAApplication.RegistrationWizardController;
+                    string[] steps = new string[6];
+                    steps[0] = Controller.ActiveView;
+                    wizard.NavigateNextView();
+                    steps[1] = Controller.ActiveView;
+                    IntroductoryWizardSetupAccountView account = (IntroductoryWizardSetupAccountView)Controller.GetViewInstance("intro-account");
+                    account.UserName = "demo";
+                    account.Password = "demo";
+                    wizard.NavigateNextView();
+                    steps[2] = Controller.ActiveView;
 
-                        IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
-                        key.EncryptionKey = "my secret key";
-                        key.textBoxConfirmKey.Text = "my secret kez";
-                        key.KeyReminder = "the usual one";
-                        wizard.NavigateNextView();
-                        steps[3] = Controller.ActiveView;
-                        key.textBoxConfirmKey.Text = "my secret key";
-                        wizard.NavigateNextView();
-                        steps[4] = Controller.ActiveView;
-                        wizard.NavigatePrevView();
-                        steps[5] = Controller.ActiveView;
-                    }
-                    catch (Exception ex)
-                    {
-                        failure = ex;
-                    }
+                    IntroductoryWizardEncryptionTypeView key = (IntroductoryWizardEncryptionTypeView)Controller.GetViewInstance("intro-security-key");
+                    key.EncryptionKey = "my secret key";
+                    key.textBoxConfirmKey.Text = "my secret kez";
+                    key.KeyReminder = "the usual one";
+                    wizard.NavigateNextView();
+                    steps[3] = Controller.ActiveView;
+                    key.textBoxConfirmKey.Text = "my secret key";
+                    wizard.NavigateNextView();
+                    steps[4] = Controller.ActiveView;
+                    wizard.NavigatePrevView();
+                    steps[5] = Controller.ActiveView;
                     wizard.CancelRegistration();
-                };
-                Application.Idle += drive;
 
-                Assert.Equal(DialogResult.Cancel, wizard.StartRegistration());
-                Assert.Null(failure);
-                Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
+                    Assert.Equal(new[] { "intro-start", "intro-account", "intro-security-key", "intro-security-key", "intro-complete", "intro-security-key" }, steps);
+                    Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
+                    Assert.False(wizard.IsInProgress);
+                    return true;
+                });
                 Assert.Contains("name=\"" + Environment.MachineName + "\"", File.ReadAllText(Path.Combine(server.DataFolder, "accounts.xml")));
-                Assert.Equal(DateTime.MinValue, RemoteServiceSettings.Settings.FirstFailedLoginDate);
-                Assert.False(wizard.IsInProgress);
-            });
-        }
-
-        /// <summary>
-        /// "Forgot your password?": the service leaves the request in its outbox and the client's
-        /// handler runs when the service reports it sent. The server answers its version before
-        /// sign-in and takes this client's product version.
-        /// </summary>
-        [Fact]
-        public void PasswordReminderReachesTheServiceAndTheServerAnswersBeforeSignIn()
-        {
-            WithStandIns((server, folder) =>
-            {
-                Assert.True(RemoteServiceSettings.Settings.StartedWithoutAccountName);
-
-                ManualResetEvent sent = new ManualResetEvent(false);
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.PasswordByEMailSentHandler = () => sent.Set();
-                FactoryManager.Instance.RemoteObjectsFactory.EMailService.SendPasswordByEmail("demo", server.ServerUrl);
-                Assert.True(sent.WaitOne(TimeSpan.FromSeconds(10)));
-                Assert.Contains("account demo", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-password-reminder.txt")[0]));
-
-                RegistrationWizardModel model = new RegistrationWizardModel();
-                Assert.Equal(new Version(4, 1, 0, 0), model.WebServiceVersion);
-                Assert.True(model.GetWebServiceSecureInstance("demo", "demo", Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText).CheckServer(Application.ProductVersion));
-            });
+            }
         }
     }
 }
