@@ -141,6 +141,18 @@ namespace OnlineBackupClient.Tests
             return true;
         }
 
+        /// <summary>
+        /// Has Mono's synchronization context post to the client's thread: the harness makes the
+        /// client's first controls on the test's thread, where the posts would wait for ever
+        /// (Bootstrap makes them on the client's own thread).
+        /// </summary>
+        internal static void PostToThisThread()
+        {
+            Control control = new Control();
+            control.CreateControl();
+            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, control);
+        }
+
         /// <summary>Clicks the wizard's button of that text once the wizard shows the view.</summary>
         internal static bool WizardButton(string view, string textKey)
         {
