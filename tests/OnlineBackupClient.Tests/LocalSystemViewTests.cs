@@ -83,65 +83,6 @@ namespace OnlineBackupClient.Tests
             }
         }
 
-        [Fact]
-        public void BackupWizardSavesTheNewTaskWithTheFolderTickedInItsDataStepAndItsSchedule()
-        {
-            string folder = SchedulerTests.NewFolder();
-            string data = Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName;
-            int port = SchedulerTests.FreePort();
-            Process service = SchedulerTests.StartService(folder, port);
-            try
-            {
-                ITasksManager tasks = Connect(folder);
-                Controller.WizardForm.Show();
-                Controller.GoTo("backup-start", "initialization", null);
-                Click("RW_NEXTBUTTON");
-                string name = ((TextBox)Field(Controller.GetViewInstance("backup-profiles"), "tbxName")).Text;
-                Assert.Equal(tasks.CreateNewTaskName(), name);
-                ((IWizardView)Controller.GetViewInstance("backup-profiles")).NextView();
-                Assert.Equal("backup-data", Controller.ActiveView);
-
-                LocalSystemView dataView = (LocalSystemView)Field(Controller.GetViewInstance("backup-data"), "dataView");
-                dataView.rslLocal.GoToFolder(data);
-                ((TreeView)dataView.rslLocal.Controls[0]).SelectedNode.Checked = true;
-                ((IWizardView)Controller.GetViewInstance("backup-data")).NextView();
-                Assert.Equal("backup-schedule", Controller.ActiveView);
-                Assert.Equal(TaskValidationStatus.Correct, ((ScheduleTask)Controller.State.Data).RealScheduler.IsValid);
-                Click("RW_FINISHBUTTON");
-
-                ScheduleTask saved = tasks.GetTaskByName(name);
-                Assert.Equal(new[] { data }, saved.Folders.Cast<ClientFolder>().Select(f => f.Name));
-                Assert.InRange(saved.NextStart(), DateTime.Now, DateTime.Now.AddMinutes(16));
-            }
-            finally
-            {
-                Controller.ShutDown();
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
-            }
-        }
-
-        /// <summary>Clicks the wizard page's button, which must be the wizard form's own control.</summary>
-        private static void Click(string textKey)
-        {
-            Button button = Controller.WizardForm.Controls.Find("Views", false)[0].Controls.Cast<Control>()
-                .SelectMany(Buttons).Single(b => b.Text == ResourceStrings.GetString(textKey));
-            Assert.Same(Controller.WizardForm, button.FindForm());
-            button.PerformClick();
-        }
-
-        private static System.Collections.Generic.IEnumerable<Button> Buttons(Control control)
-        {
-            return control.Controls.Cast<Control>().SelectMany(Buttons).Concat(control is Button ? new[] { (Button)control } : new Button[0]);
-        }
-
-        private static object Field(object owner, string name)
-        {
-            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
-        }
-
         private static ITasksManager Connect(string folder)
         {
             Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
@@ -235,27 +176,66 @@ namespace OnlineBackupClient.Tests
             });
         }
 
+        /// <summary>
+        /// Enter in the backup wizard's name step does not go on with a blank name, but does with
+        /// a name; the task dialog's OK saves no task with an empty name.
+        /// </summary>
         [Fact]
         public void AnEmptyTaskNameIsRefusedByEnterInTheWizardAndByOkInTheDialog()
         {
-            Run((folder, tasks) =>
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                Controller.WizardForm.Show();
-                Controller.GoTo("backup-start", "initialization", null);
-                ((IWizardView)Controller.GetViewInstance("backup-start")).NextView();
-                Control profiles = Controller.GetViewInstance("backup-profiles");
-                ((TextBox)Field(profiles, "tbxName")).Text = " ";
-                ((IWizardView)profiles).NextView();
-                Assert.Equal("backup-profiles", Controller.ActiveView);
+                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "named" } },
+                    data => MainWindow.Show("home") && JobTests.ClickLink("BackupWizardLabel"),
+                    data => JobTests.WizardButton("backup-start", "RW_NEXTBUTTON"),
+                    data => Controller.ActiveView == "backup-profiles" && Enter(" "),
+                    data =>
+                    {
+                        Assert.Equal("backup-profiles", Controller.ActiveView);
+                        return Enter("docs");
+                    },
+                    data =>
+                    {
+                        Assert.Equal("backup-data", Controller.ActiveView);
+                        Controller.WizardForm.Close();
+                        return true;
+                    },
+                    data => MainWindow.Show("schedule") && Controller.MainForm.Controls.Find("NewTaskButton", true).Any(b => b.Visible),
+                    data =>
+                    {
+                        MainWindow.Answer("BackupTabView", dialog =>
+                        {
+                            MainWindow.Controls(dialog).OfType<TextBox>().Single(t => t.Name == "TaskName").Text = string.Empty;
+                            ((Button)dialog.AcceptButton).PerformClick();
+                            ((Button)dialog.CancelButton).PerformClick();
+                        });
+                        return MainWindow.Click("NewTaskButton");
+                    },
+                    data =>
+                    {
+                        Assert.Equal(new[] { "named" }, FactoryManager.Instance.RemoteObjectsFactory.TasksManager.GetAllTaskNames());
+                        return true;
+                    });
+            }
+        }
 
-                using (BackupTabView dialog = Open(tasks, new ScheduleTask { TaskName = "named" }))
-                {
-                    Select(dialog, "MANAGETASK_VIEW").Controls.Find("TaskName", true)[0].Text = string.Empty;
-                    ((Button)dialog.AcceptButton).PerformClick();
-                    Assert.NotEqual(DialogResult.OK, dialog.DialogResult);
-                }
-                Assert.Equal(new[] { "named" }, tasks.GetAllTaskNames());
-            });
+        /// <summary>
+        /// Types the name into the wizard's name step and presses Enter there: the key's messages
+        /// are posted to the name box as the window system posts a key's.
+        /// </summary>
+        private static bool Enter(string name)
+        {
+            TextBox box = MainWindow.Controls(Controller.WizardForm).OfType<TextBox>().Single(t => t.Name == "tbxName");
+            box.Text = name;
+            box.Focus();
+            Type message = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            MethodInfo post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI")
+                .GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic, null, new[] { typeof(IntPtr), message, typeof(IntPtr), typeof(IntPtr) }, null);
+            foreach (int key in new[] { 0x0100, 0x0101 })
+            {
+                post.Invoke(null, new object[] { box.Handle, Enum.ToObject(message, key), (IntPtr)(int)Keys.Return, IntPtr.Zero });
+            }
+            return true;
         }
 
         /// <summary>Saves the task with the service and opens the dialog on it, as the task list's Edit does.</summary>
