@@ -1,13 +1,8 @@
-using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using DalnoVan.Common.Entities.Settings;
-using DalnoVan.Known.Objects.Framework;
+using DalnoVan.Common.Scheduler;
 using DalnoVan.Remoting.Client.Factory;
-using DalnoVan.Remoting.Client.Interfaces;
-using DalnoVan.Views;
 using DalnoVan.XPTaskBar.XPTab;
 using Xunit;
 
@@ -16,56 +11,52 @@ namespace OnlineBackupClient.Tests
     [Collection("OnlineBackupService")]
     public class LogsTabTests
     {
-        /// <summary>An event logged while the Reports tab shows is listed when the Logs tab is first opened.</summary>
-        [Fact]
-        public void EventLoggedBeforeTheLogsTabIsFirstShownIsListedThere()
-        {
-            string folder = SchedulerTests.NewFolder();
-            Process service = SchedulerTests.StartService(folder, SchedulerTests.FreePort());
-            try
-            {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                ILogging logging = null;
-                SchedulerTests.WaitUntil(() =>
-                {
-                    try
-                    {
-                        logging = FactoryManager.Instance.RemoteObjectsFactory.Logging;
-                        return true;
-                    }
-                    catch (Exception)
-                    {
-                        return false;
-                    }
-                });
-                using (Form host = new Form())
-                using (LogsAndReports view = new LogsAndReports())
-                {
-                    host.Controls.Add(view.MainPanel);
-                    host.Show();
-                    Application.DoEvents();
-                    bool logged = false;
-                    logging.LogQueueChanged += () => logged = true;
-                    logging.LogError("disk full", null);
-                    SchedulerTests.WaitUntil(() =>
-                    {
-                        Application.DoEvents();
-                        return logged;
-                    });
+        private static bool logged;
 
-                    ((YaTabControl)host.Controls.Find("tabControlReportLogs", true).Single()).SelectedIndex = 1;
-                    Application.DoEvents();
-                    ListView list = (ListView)host.Controls.Find("TasksView", true).Single();
-                    Assert.Equal(new[] { "disk full" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text));
-                }
-            }
-            finally
+        /// <summary>
+        /// An event logged while the Reports tab shows is listed when the Logs tab is first opened;
+        /// Send report with the event selected, answered Yes, sends it to the provider.
+        /// </summary>
+        [Fact]
+        public void EventLoggedBeforeTheLogsTabIsFirstShownIsListedThereAndSentWhenSelected()
+        {
+            using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
+                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks(),
+                    data =>
+                    {
+                        FactoryManager.Instance.RemoteObjectsFactory.Logging.LogQueueChanged += () => logged = true;
+                        FactoryManager.Instance.RemoteObjectsFactory.Logging.LogError("disk full", null);
+                        return MainWindow.Show("logs-reports");
+                    },
+                    data => logged && (MainWindow.Find<YaTabControl>("tabControlReportLogs").SelectedIndex = 1) == 1,
+                    data =>
+                    {
+                        ListView list = MainWindow.Find<ListView>("TasksView");
+                        Assert.Equal(new[] { "disk full" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text));
+                        list.Focus();
+                        return list.Items[0].Selected = true;
+                    },
+                    data =>
+                    {
+                        MainWindow.Answer("MessageBoxForm", "Yes");
+                        return MainWindow.Click("SendReportButton");
+                    },
+                    data =>
+                    {
+                        // The notice that the report went out.
+                        Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Visible);
+                        if (box != null)
+                        {
+                            MainWindow.Controls(box).OfType<Button>().First(b => b.Text == "OK").PerformClick();
+                        }
+                        return box != null;
+                    },
+                    data =>
+                    {
+                        Assert.Contains("disk full", File.ReadAllText(Directory.GetFiles(Path.Combine(data, "Outbox"), "*-logs.txt").Single()));
+                        return true;
+                    });
             }
         }
     }
