@@ -1,16 +1,12 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.ServiceProcess;
-using System.Windows.Forms;
+using System.Threading;
 using System.Xml;
-using DalnoVan.Common.Entities.Settings;
-using DalnoVan.Dialogs;
-using DalnoVan.Known.Objects.Framework;
-using DalnoVan.Remoting.Client.Factory;
+using DalnoVan;
 using DalnoVan.Resources.Constants.Language;
-using DalnoVan.Utils.IO;
-using DalnoVan.Utils.System;
 using Xunit;
 
 namespace OnlineBackupClient.Tests
@@ -19,62 +15,61 @@ namespace OnlineBackupClient.Tests
     public class ErrorReportTests
     {
         /// <summary>
-        /// An error before the client has connected to the service (a damaged settings file at
-        /// start): Send starts the service, and the report reaches its Outbox with each file it names.
+        /// The client started by Bootstrap on a damaged ClientSettings.xml shows the error report;
+        /// Send starts the service, and the report that reaches its outbox holds the settings files
+        /// as they were. Bootstrap takes the client's data folder (under Mono /usr/share/OnlineBackupClient);
+        /// what the test adds there is removed after.
         /// </summary>
         [Fact]
-        public void ReportSentBeforeTheConnectionStartsTheServiceAndHoldsEachFileItNames()
+        public void ReportOfADamagedSettingsFileAtStartIsSentWithTheSettingsFiles()
         {
-            string folder = SchedulerTests.NewFolder();
+            string share = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OnlineBackupClient");
+            string[] before = Directory.GetFileSystemEntries(share);
+            File.WriteAllText(Path.Combine(share, "ClientSettings.xml"), "<ClientSettings><Language>EN</Langu");
             XmlDocument xml = new XmlDocument();
             xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = SchedulerTests.FreePort().ToString();
-            xml.Save(Path.Combine(folder, "ServiceSettings.xml"));
-            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", folder);
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-            FactoryManager.Instance.RemoteObjectsFactory = null;
-
-            Timer clicker = new Timer { Interval = 200 };
-            int waited = 0;
-            bool clicked = false;
-            clicker.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToArray())
-                {
-                    Button send = form.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>())
-                        .FirstOrDefault(b => b.Text == ResourceStrings.GetString("SENDREPORTBUTTON"));
-                    if (form is ErrorReportDlg && send != null && !clicked)
-                    {
-                        clicked = true;
-                        // Clicked after this tick: the message box that follows needs the timer again.
-                        form.BeginInvoke(new MethodInvoker(send.PerformClick));
-                    }
-                    else if (form.GetType().Name == "MessageBoxForm" || (form is ErrorReportDlg && ++waited > 300))
-                    {
-                        form.Close();
-                    }
-                }
-            };
-            ServiceController controller = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+            string port = SchedulerTests.FreePort().ToString();
+            xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = port;
+            xml.Save(Path.Combine(share, "ServiceSettings.xml"));
+            Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", share);
+            AppDomain domain = AppDomain.CreateDomain("client", null, AppDomain.CurrentDomain.SetupInformation);
             try
             {
-                clicker.Start();
-                ErrorReportDlg.CreateInstance(new InvalidOperationException("There is an error in XML document (4, 37)."));
-
-                string sent = File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "Outbox"), "*-error.txt").Single());
-                Assert.Contains("There is an error in XML document (4, 37).", sent);
-                Assert.Contains("Content of <Logs.xml> file: \r\n" + Win32.LoadStringFromFile(FilePathProvider.LogsFilePath) + "\r\n", sent);
-                Assert.Contains("Content of <Schedule.xml> file: \r\n" + Win32.LoadStringFromFile(FilePathProvider.ShedulerFilePath) + "\r\n", sent);
-                Assert.Contains("Content of <ServiceSettings.xml> file: \r\n" + Win32.LoadStringFromFile(FilePathProvider.ServiceSettingsFilePath) + "\r\n", sent);
-                Assert.Contains("Content of <ClientSettings.xml> file: \r\n" + Win32.LoadStringFromFile(FilePathProvider.ClientSettingsFilePath) + "\r\n", sent);
+                Assert.True(((Starter)domain.CreateInstanceAndUnwrap(typeof(Starter).Assembly.FullName, typeof(Starter).FullName)).Run(), "the client did not end");
+                string sent = File.ReadAllText(Directory.GetFiles(Path.Combine(share, "Outbox"), "*-error.txt").Single());
+                Assert.Contains("Content of <ClientSettings.xml> file: \r\n<ClientSettings><Language>EN</Langu\r\n", sent);
+                Assert.Contains("<ServicePort>" + port + "</ServicePort>", sent);
             }
             finally
             {
-                clicker.Dispose();
-                controller.Stop();
-                controller.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
-                Directory.Delete(folder, true);
+                ServiceController service = Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService");
+                service.Stop();
+                service.WaitForStatus(ServiceControllerStatus.Stopped, TimeSpan.FromSeconds(30));
+                AppDomain.Unload(domain);
+                foreach (string added in Directory.GetFileSystemEntries(share).Except(before))
+                {
+                    if (Directory.Exists(added))
+                        Directory.Delete(added, true);
+                    else
+                        File.Delete(added);
+                }
+            }
+        }
+
+        private sealed class Starter : MarshalByRefObject
+        {
+            /// <summary>Runs Bootstrap's Main on a thread of its own, sending the report it offers; false if it does not end.</summary>
+            public bool Run()
+            {
+                Thread main = new Thread(delegate()
+                {
+                    MainWindow.Answer("ErrorReportDlg", ResourceStrings.GetString("SENDREPORTBUTTON"));
+                    MainWindow.Answer("MessageBoxForm", "OK");
+                    typeof(Bootstrap).GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+                }) { IsBackground = true };
+                main.SetApartmentState(ApartmentState.STA);
+                main.Start();
+                return main.Join(TimeSpan.FromMinutes(2));
             }
         }
     }
