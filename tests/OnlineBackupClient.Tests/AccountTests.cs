@@ -26,7 +26,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void BackupWizardFromHomeSavesTheNewTaskAndWarnsWhenItsDataExceedTheQuota()
         {
-            string folder = SchedulerTests.NewFolder();
+            string folder = MainWindow.NewFolder();
             File.WriteAllBytes(Path.Combine(Directory.CreateDirectory(Path.Combine(folder, "Data")).FullName, "report.doc"), new byte[2048]);
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts.Replace("language=", "quota='0.001' language=")))
             {
@@ -41,7 +41,6 @@ namespace OnlineBackupClient.Tests
                         {
                             return false;
                         }
-                        JobTests.PostToThisThread();
                         explorer.GoToFolder(Path.Combine(data, "Data"));
                         ((TreeView)explorer.Controls[0]).SelectedNode.Checked = true;
                         MainWindow.Answer("AccountToSmallWarningDlg", dialog =>

@@ -25,14 +25,15 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void TaskStartedFromTheListShowsItsProgressAndACancelledRunIsShownCancelled()
         {
-            string folder = SchedulerTests.NewFolder();
+            string folder = MainWindow.NewFolder();
             string docs = Directory.CreateDirectory(Path.Combine(folder, "docs")).FullName;
             File.WriteAllText(Path.Combine(docs, "a.txt"), "first");
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                // The pre-script notes how many files the server holds for the account, then waits.
+                // The pre-script notes how many files the server holds for the account, then waits
+                // long enough for the reports list to be shown under load.
                 string script = Path.Combine(folder, "pre.sh");
-                File.WriteAllText(script, "#!/bin/sh\nls \"" + server.DataFolder + "/demo\" 2>/dev/null | wc -l > \"" + folder + "/pre.txt\"\nsleep 3\n");
+                File.WriteAllText(script, "#!/bin/sh\nls \"" + server.DataFolder + "/demo\" 2>/dev/null | wc -l > \"" + folder + "/pre.txt\"\nsleep 8\n");
                 Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
                 ScheduleTask task = new ScheduleTask { TaskName = "docs", PreScript = script };
                 task.Folders.Add(docs);
@@ -83,7 +84,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void FolderDeletedInOnlineStorageIsGoneFromTheTreeAtOnce()
         {
-            string folder = SchedulerTests.NewFolder();
+            string folder = MainWindow.NewFolder();
             string docs = Path.Combine(folder, "docs");
             foreach (string name in new[] { "keep", "gone" })
             {

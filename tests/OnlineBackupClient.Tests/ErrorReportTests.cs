@@ -25,10 +25,13 @@ namespace OnlineBackupClient.Tests
         {
             string share = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "OnlineBackupClient");
             string[] before = Directory.GetFileSystemEntries(share);
+            // Settings an earlier start laid down there are put back after.
+            string[] kept = new[] { "ClientSettings.xml", "ServiceSettings.xml" }.Select(f => Path.Combine(share, f)).Where(File.Exists).ToArray();
+            string[] keptText = kept.Select(File.ReadAllText).ToArray();
             File.WriteAllText(Path.Combine(share, "ClientSettings.xml"), "<ClientSettings><Language>EN</Langu");
             XmlDocument xml = new XmlDocument();
             xml.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ServiceSettings.xml"));
-            string port = SchedulerTests.FreePort().ToString();
+            string port = MainWindow.FreePort().ToString();
             xml.SelectSingleNode("/ServiceSettings/ServicePort").InnerText = port;
             xml.Save(Path.Combine(share, "ServiceSettings.xml"));
             Environment.SetEnvironmentVariable("ONLINEBACKUP_DATA", share);
@@ -52,6 +55,10 @@ namespace OnlineBackupClient.Tests
                         Directory.Delete(added, true);
                     else
                         File.Delete(added);
+                }
+                for (int i = 0; i < kept.Length; i++)
+                {
+                    File.WriteAllText(kept[i], keptText[i]);
                 }
             }
         }

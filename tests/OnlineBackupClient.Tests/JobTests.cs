@@ -28,7 +28,7 @@ namespace OnlineBackupClient.Tests
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks(),
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(),
                     data =>
                     {
                         MainWindow.Answer("MessageBoxForm", "OK");
@@ -37,7 +37,7 @@ namespace OnlineBackupClient.Tests
                         Assert.Equal(ServiceControllerStatus.Running, Array.Find(ServiceController.GetServices(), c => c.DisplayName == "OnlineBackupService").Status);
                         return true;
                     },
-                    EndsByItself);
+                    MainWindow.EndsByItself);
             }
         }
 
@@ -46,7 +46,7 @@ namespace OnlineBackupClient.Tests
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "old" } },
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "old" } },
                     data => MainWindow.Show("schedule") && MainWindow.Find<ListView>("TasksView").Items.Count == 1,
                     data => (MainWindow.Find<ListView>("TasksView").Items[0].Selected = true) && MainWindow.Find<Button>("DeleteTaskButton").Enabled,
                     data =>
@@ -65,7 +65,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void AcceptedUpdatePutsTheNewClientBesideTheServiceAndEndsTheClient()
         {
-            string folder = SchedulerTests.NewFolder();
+            string folder = MainWindow.NewFolder();
             string updates = Directory.CreateDirectory(Path.Combine(folder, "Updates")).FullName;
             CompilerResults results = new CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters { GenerateExecutable = true, OutputAssembly = Path.Combine(updates, "OnlineBackupClient.exe") },
@@ -89,7 +89,7 @@ namespace OnlineBackupClient.Tests
                             MainWindow.Answer("AutomaticUpdateDlg", dialog => ((Button)dialog.Controls.Find("_btnOk", true)[0]).PerformClick());
                             return true;
                         },
-                        EndsByItself);
+                        MainWindow.EndsByItself);
                     // Its bytes: Mono answers the name of an assembly path it has loaded from memory.
                     Assert.Equal(update, File.ReadAllBytes(client));
                 }
@@ -109,7 +109,7 @@ namespace OnlineBackupClient.Tests
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks(),
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(),
                     data =>
                     {
                         File.WriteAllText(Path.Combine(data, "Messages", "offer.txt"), "Your storage grows to 10 GB\nhttps://www.example.com/offer\n");
@@ -117,12 +117,6 @@ namespace OnlineBackupClient.Tests
                     },
                     data => Controller.MainForm.Controls.Find("lblInfoMessageBox", true).Any(l => l.Visible && l.Text.StartsWith("Your storage grows to 10 GB")));
             }
-        }
-
-        /// <summary>The last step, for a client that ends by itself: it fails when the client does not.</summary>
-        private static bool EndsByItself(string data)
-        {
-            return false;
         }
 
         /// <summary>Clicks the main window's link with the left mouse button, as a user does.</summary>
@@ -139,18 +133,6 @@ namespace OnlineBackupClient.Tests
                 }
             });
             return true;
-        }
-
-        /// <summary>
-        /// Has Mono's synchronization context post to the client's thread: the harness makes the
-        /// client's first controls on the test's thread, where the posts would wait for ever
-        /// (Bootstrap makes them on the client's own thread).
-        /// </summary>
-        internal static void PostToThisThread()
-        {
-            Control control = new Control();
-            control.CreateControl();
-            typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, control);
         }
 
         /// <summary>Clicks the wizard's button of that text once the wizard shows the view.</summary>

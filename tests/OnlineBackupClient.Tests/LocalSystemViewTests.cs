@@ -65,30 +65,6 @@ namespace OnlineBackupClient.Tests
                 });
         }
 
-        private static ITasksManager Connect(string folder)
-        {
-            Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-            Singleton<ServiceSettingsEngine>.Instance.Load();
-            FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-            ITasksManager tasks = null;
-            SchedulerTests.WaitUntil(() =>
-            {
-                try
-                {
-                    tasks = FactoryManager.Instance.RemoteObjectsFactory.TasksManager;
-                    return tasks.IsTasksLoaded();
-                }
-                catch (Exception)
-                {
-                    return false;
-                }
-            });
-            RemoteServiceSettings.Load();
-            RemoteServiceSettings.Settings.PluginsReady = true;
-            RemoteServiceSettings.Update();
-            return tasks;
-        }
-
         [Fact]
         public void TickingAFolderInTheDataTabShowsTheNewCountAndSize()
         {
@@ -162,7 +138,7 @@ namespace OnlineBackupClient.Tests
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "named" } },
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks { new ScheduleTask { TaskName = "named" } },
                     data => MainWindow.Show("home") && JobTests.ClickLink("BackupWizardLabel"),
                     data => JobTests.WizardButton("backup-start", "RW_NEXTBUTTON"),
                     data => Controller.ActiveView == "backup-profiles" && Enter(" "),
@@ -215,18 +191,6 @@ namespace OnlineBackupClient.Tests
             return true;
         }
 
-        /// <summary>Saves the task with the service and opens the dialog on it, as the task list's Edit does.</summary>
-        private static BackupTabView Open(ITasksManager tasks, ScheduleTask task)
-        {
-            tasks.AddOrUpdateTask(task, string.Empty);
-            Controller.State.Name = "edit-scheduler-task";
-            Controller.State.Data = new ScheduleTaskStateData(tasks.GetTaskByName(task.TaskName), null);
-            BackupTabView dialog = new BackupTabView();
-            dialog.Show();
-            Application.DoEvents();
-            return dialog;
-        }
-
         /// <summary>Selects the tab of the given title and gives it.</summary>
         private static TabPage Select(BackupTabView dialog, string titleKey)
         {
@@ -234,24 +198,6 @@ namespace OnlineBackupClient.Tests
             tabs.SelectedTab = tabs.TabPages.Cast<TabPage>().Single(p => p.Text == ResourceStrings.GetString(titleKey));
             Application.DoEvents();
             return tabs.SelectedTab;
-        }
-
-        private static void Run(System.Action<string, ITasksManager> test)
-        {
-            string folder = SchedulerTests.NewFolder();
-            Process service = SchedulerTests.StartService(folder, SchedulerTests.FreePort());
-            try
-            {
-                test(folder, Connect(folder));
-            }
-            finally
-            {
-                Controller.ShutDown();
-                typeof(RemoteServiceSettings).GetField("serviceSettingsValue", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-                service.Kill();
-                service.WaitForExit();
-                Directory.Delete(folder, true);
-            }
         }
     }
 }

@@ -22,7 +22,7 @@ namespace OnlineBackupClient.Tests
         {
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, SchedulerTests.NewFolder(), new ScheduleTasks(),
+                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(),
                     data =>
                     {
                         FactoryManager.Instance.RemoteObjectsFactory.Logging.LogQueueChanged += () => logged = true;

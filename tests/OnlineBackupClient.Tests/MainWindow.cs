@@ -281,6 +281,12 @@ namespace OnlineBackupClient.Tests
             return Controller.MainForm.Controls.Find(name, true).OfType<T>().First(c => c.Visible);
         }
 
+        /// <summary>The last step of a run whose client ends by itself: it fails when the client does not.</summary>
+        internal static bool EndsByItself(string data)
+        {
+            return false;
+        }
+
         private sealed class Runner : MarshalByRefObject
         {
             /// <summary>
@@ -289,19 +295,7 @@ namespace OnlineBackupClient.Tests
             /// </summary>
             public string Run(string folder, string[] arguments, bool firstInstance, Func<string, bool>[] steps)
             {
-                Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ServiceSettingsEngine>.Instance.Load();
-                Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
-                Singleton<ClientSettingsEngine>.Instance.Load();
-                FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
-                ServiceSettings settings = RemoteServiceSettings.Settings;
-                CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
-                    settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
-                Bootstrap.SplashForm = new SplashFormProviderService();
-                typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { firstInstance });
-                // Help shows only its message, a client without an account the introductory
-                // wizard; otherwise the steps wait for the main window.
-                bool window = !arguments.Contains("/help") && !arguments.Contains("/?") && !settings.StartedWithoutAccountName;
+                bool window = true;
                 string failure = null;
                 int step = 0;
                 bool busy = false;
@@ -369,9 +363,23 @@ namespace OnlineBackupClient.Tests
                     timer.Tick += tick;
                     timer.Start();
                 };
-                // A thread of its own: the client names its main thread.
+                // A thread of its own, which also makes the client's first forms, as Bootstrap's one
+                // thread does: the client names its main thread.
                 Thread client = new Thread(delegate()
                 {
+                    Singleton<ServiceSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                    Singleton<ServiceSettingsEngine>.Instance.Load();
+                    Singleton<ClientSettingsEngine>.Instance.SettingsLocation = () => () => folder;
+                    Singleton<ClientSettingsEngine>.Instance.Load();
+                    FactoryManager.Instance.RemoteObjectsFactory = new RemoteObjectsFatoryImpl();
+                    ServiceSettings settings = RemoteServiceSettings.Settings;
+                    CommunicationService.InitCommunicationService(settings.Account.UserName, settings.Account.Password,
+                        settings.ServiceTimeOut, settings.webref, settings.TrackLogsFolder, settings.TrackServerResponse);
+                    Bootstrap.SplashForm = new SplashFormProviderService();
+                    typeof(Bootstrap).GetProperty("FirstInstance").GetSetMethod(true).Invoke(null, new object[] { firstInstance });
+                    // Help shows only its message, a client without an account the introductory
+                    // wizard; otherwise the steps wait for the main window.
+                    window = !arguments.Contains("/help") && !arguments.Contains("/?") && !settings.StartedWithoutAccountName;
                     Application.Idle += idle;
                     try
                     {
@@ -386,7 +394,8 @@ namespace OnlineBackupClient.Tests
                 client.SetApartmentState(ApartmentState.STA);
                 client.Start();
                 client.Join();
-                if (failure == null && step < steps.Length)
+                if (failure == null && step < steps.Length
+                    && !(step == steps.Length - 1 && steps[step].Method == new Func<string, bool>(EndsByItself).Method))
                 {
                     failure = "the client ended before step " + step;
                 }

@@ -131,7 +131,7 @@ namespace OnlineBackupClient.Tests
                 File.WriteAllText(files, "<files><file path='C_ROOT\\Documents\\letter.txt'><version number='1' dateCreated='2024-03-01T09:00:00Z' dateChanged='2024-03-01T09:00:00Z' size='37'/></file></files>");
                 string folder = MainWindow.NewFolder();
                 File.WriteAllText(Path.Combine(folder, "server.txt"), files);
-                ScheduleTask task = new ScheduleTask { TaskName = "Documents", RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(1), StartHour = 10 } };
+                ScheduleTask task = new ScheduleTask { TaskName = "Documents", RealScheduler = new Once { RunOnceDate = DateTime.Today.AddDays(1), StartHour = 10, StartMinute = 0 } };
                 MainWindow.Run(server, folder, new ScheduleTasks { task }, MainWindow.Demo, new[] { new MainWindow.Client { Arguments = arguments } }, steps);
                 return File.ReadAllText(files);
             }

@@ -44,17 +44,6 @@ namespace OnlineBackupClient.Tests
             }
         }
 
-        /// <summary>
-        /// A new data folder with the service's settings for the server's account anna (and the
-        /// given profile, if any); the service controller and this side's settings point at it.
-        /// </summary>
-        internal static string ServiceFolder(BAWebServiceStandIn server, string password, string profile)
-        {
-            string folder = MainWindow.NewFolder();
-            MainWindow.Settings(folder, server, "<UserName>anna</UserName><Password>" + password + "</Password>", profile == null ? new string[0] : new[] { "UserProfile", profile });
-            return folder;
-        }
-
         private static string Node(string file, string path)
         {
             XmlDocument xml = new XmlDocument();

@@ -91,7 +91,7 @@ namespace OnlineBackupClient.Tests
         [Fact]
         public void HiddenFoldersAreListedOnlyWhenTheEditedTaskShowsThem()
         {
-            string folder = NewFolder();
+            string folder = MainWindow.NewFolder();
             Directory.CreateDirectory(Path.Combine(folder, "docs"));
             Directory.CreateDirectory(Path.Combine(folder, ".hidden"));
             ScheduleTask task = new ScheduleTask();
@@ -189,37 +189,12 @@ namespace OnlineBackupClient.Tests
         /// </summary>
         private static ScheduleTask Task(string name, BaseScheduler scheduler, out string folder)
         {
-            folder = NewFolder();
+            folder = MainWindow.NewFolder();
             string file = Path.Combine(folder, "a.txt");
             File.WriteAllText(file, name);
             ScheduleTask task = new ScheduleTask { TaskName = name, RealScheduler = scheduler };
             task.Files.Add(file);
             return task;
-        }
-
-        // For the tests that move onto MainWindow.Run in issue #25's other part; they go with them.
-        internal static Process StartService(string folder, int port)
-        {
-            MainWindow.Settings(folder, null, null, "ServicePort", port.ToString());
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "OnlineBackupService.exe") + "\"");
-            info.UseShellExecute = false;
-            info.EnvironmentVariables["ONLINEBACKUP_DATA"] = folder;
-            return Process.Start(info);
-        }
-
-        internal static void WaitUntil(Func<bool> condition)
-        {
-            MainWindow.WaitUntil(condition);
-        }
-
-        internal static string NewFolder()
-        {
-            return MainWindow.NewFolder();
-        }
-
-        internal static int FreePort()
-        {
-            return MainWindow.FreePort();
         }
     }
 }
