@@ -212,6 +212,8 @@ namespace OnlineBackupClient.Tests
                     }
                     return ok != null && Click(ok);
                 };
+                // Mono's file dialog opens on the desktop when the folder it remembers is gone.
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Desktop, Environment.SpecialFolderOption.DoNotVerify));
                 ToolStripDropDownButton import = (ToolStripDropDownButton)MainWindow.Find<ToolStrip>("BASystemToolStrip").Items["stripBtnImportLocalBackup"];
                 import.DropDownItems["btnImportFromFile"].PerformClick();
                 MainWindow.WaitUntil(() => Tree.Nodes.Count > 1);
