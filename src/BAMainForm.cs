@@ -169,7 +169,7 @@ namespace DalnoVan
 				// detailsView can marshal calls to them.
 				CreateControl();
 				detailsView.DoCreateHandle();
-				new Thread( detailsView.ShowView ){ Name = "Calling method detailsView.ShowView()"}.Start();
+				new Thread( detailsView.ShowView ){ Name = "Calling method detailsView.ShowView()", IsBackground = true }.Start();
 
 				if ( ActivateDebugWindow )
 				{

@@ -51,7 +51,7 @@ namespace DalnoVan.Views.Details
 					// Set before the thread starts so the loop's first check sees true.
 					this.keepRaisingFlag = true;
 
-					this.processProgressThread = new Thread(this.ProgressUpdateLoop) { Name = "Progress update thread (DalnoVan)" };
+					this.processProgressThread = new Thread(this.ProgressUpdateLoop) { Name = "Progress update thread (DalnoVan)", IsBackground = true };
 					this.processProgressThread.Start();
 				}
 			}
@@ -64,9 +64,9 @@ namespace DalnoVan.Views.Details
 				if (this.processProgressThread != null)
 				{
 					this.keepRaisingFlag = false;
-					// Join is called while holding the lock, so StartUpdating waits until the old
-					// loop has fully exited.
-					this.processProgressThread.Join();
+					// Join is called while holding the lock, so StartUpdating waits for the old loop;
+					// the wait is bounded, since a loop waiting for a call posted to this thread never ends.
+					this.processProgressThread.Join(1000);
 					this.processProgressThread = null;
 				}
 			}
