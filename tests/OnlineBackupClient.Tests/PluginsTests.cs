@@ -27,7 +27,7 @@ namespace OnlineBackupClient.Tests
         public void InitPluginsFinishesEveryStepAndListsCheckedSqlInstancesOnly()
         {
             string folder = MainWindow.NewFolder();
-            MainWindow.Settings(folder, null, null, "TempDirectoryPath", folder);
+            MainWindow.Settings(folder, null, null, "TempDirectory", folder);
             try
             {
                 using (MainWindow.Service())

@@ -37,7 +37,6 @@ namespace DalnoVan.Common.Entities.Settings
             };
             RetentionValue = 30;
             RestoreDirectory = Path.Combine(TempDirectory, "Restore");
-            TempDirectoryPath = TempDirectory;
             FolderLevelMailBatchSize = 100;
         }
 
@@ -164,9 +163,10 @@ namespace DalnoVan.Common.Entities.Settings
         public SqlServerSettings[] SqlServers { get; set; }
 
         /// <summary>
-        /// Folder under which the plugins keep their temporary files ("BAPlugins").
+        /// TempDirectory, under which the plugins keep their temporary files ("BAPlugins") and the
+        /// zip import unpacks.
         /// </summary>
-        public string TempDirectoryPath { get; set; }
+        public string TempDirectoryPath { get { return TempDirectory; } }
 
         public int FolderLevelMailBatchSize { get; set; }
         public string Exchange2007AdminAccount { get; set; }
