@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
+using DalnoVan.Remoting.Client.Factory;
+using DalnoVan.Remoting.Client.Interfaces;
 using DalnoVan.Resources;
 using DalnoVan.Resources.Constants.Language;
 using DalnoVan.Service.Communication;
@@ -73,8 +75,12 @@ namespace DalnoVan.Views
 				MessageDialogs.ShowErrorMessage(ResourceStrings.GetString("SIGN_IN_WRONG_USERNAME_OR_PASSWORD"));
 				return;
 			}
-			settings.Account.Password = txtNewPassword.Text;
-			RemoteServiceSettings.Update();
+			// The service stores the new password alone; the options pages' copy, with their edits
+			// not applied yet, takes it too.
+			ISettingsManager manager = FactoryManager.Instance.RemoteObjectsFactory.SettingsManager;
+			Common.Entities.Settings.ServiceSettings stored = manager.Settings;
+			stored.Account.Password = settings.Account.Password = txtNewPassword.Text;
+			manager.Settings = stored;
 			SignIn(settings, txtNewPassword.Text);
 			DialogResult = DialogResult.OK;
 		}

@@ -75,15 +75,16 @@ namespace OnlineBackupClient.Tests
 
         /// <summary>
         /// General page, Change password: a wrong current password is refused with a message and
-        /// changes nothing; the right one changes the password on the server and in the settings.
+        /// changes nothing; the right one changes the password on the server and in the settings,
+        /// without an edit not applied yet, which Cancel then drops.
         /// </summary>
         [Fact]
         public void ChangePasswordRefusesAWrongCurrentPasswordAndStoresTheNewOne()
         {
-            WithClient(data => OptionsClient.Note(data, new OptionsClient().ChangePassword("wrong", "new", File.ReadAllText(Path.Combine(data, "accounts.txt")))), (folder, server, noted) =>
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().ChangePassword("wrong", "new", File.ReadAllText(Path.Combine(data, "accounts.txt")), Path.Combine(data, "ServiceSettings.xml"))), (folder, server, noted) =>
             {
                 string accounts = Path.Combine(server.DataFolder, "accounts.xml");
-                Assert.Equal(new[] { "refused, server: old" }, noted);
+                Assert.Equal(new[] { "refused, server: old", "e-mail report after Cancel: false" }, noted);
                 Assert.Equal("new", Node(accounts, "/accounts/account/@password"));
                 Assert.Equal("new", Node(Path.Combine(folder, "ServiceSettings.xml"), "/ServiceSettings/Account/Password"));
             });
@@ -199,9 +200,10 @@ namespace OnlineBackupClient.Tests
                 return new[] { kept }.Concat(asked).ToArray();
             }
 
-            public string[] ChangePassword(string wrong, string newPassword, string accounts)
+            public string[] ChangePassword(string wrong, string newPassword, string accounts, string settings)
             {
                 OpenOptions();
+                Find<CheckBox>("SendBakupStatusReport").Checked = true;
                 string current = RemoteServiceSettings.Settings.Account.Password;
                 int tries = 0;
                 List<string> noted = Answering(() => Find<Button>("btnChangePassword").PerformClick(), dialog =>
@@ -231,6 +233,8 @@ namespace OnlineBackupClient.Tests
                     Click(ok);
                     return "refused, server: " + xml.SelectSingleNode("/accounts/account/@password").InnerText;
                 });
+                Find<Button>("btnCancelButton").PerformClick();
+                noted.Add("e-mail report after Cancel: " + Node(settings, "/ServiceSettings/SendBackupStatusReport"));
                 return noted.ToArray();
             }
 
