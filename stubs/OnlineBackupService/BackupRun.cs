@@ -67,7 +67,7 @@ namespace OnlineBackupService
             data.StartTime = DateTime.Now;
             data.CurrentSpeed = "-";
             progress.Reset();
-            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", task.TaskName), Progress = Snapshot() });
+            progress.Report(new ProgressData { Folder = new ProgressText("BACKUP_PERFORM_TASK", task.TaskName), Progress = Snapshot(data) });
 
             if (!RunScript(task.PreScript, SharedAction.PreScriptRunning) && !task.ContinueExecuting)
             {
@@ -96,7 +96,7 @@ namespace OnlineBackupService
                 data.TotalProcessedFiles++;
                 data.TotalProcessedBytes += file.Length;
                 data.CurrentFileProcessedBytes = 0;
-                progress.Report(new ProgressData { Progress = Snapshot() });
+                progress.Report(new ProgressData { Progress = Snapshot(data) });
             }
             if (local != null)
             {
@@ -146,7 +146,7 @@ namespace OnlineBackupService
         private void Backup(FileInfo file)
         {
             string serverPath = ServerFiles.ServerPath(file.FullName);
-            progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot() });
+            progress.Report(new ProgressData { File = new FileProgressText(LineFormat, file.FullName, SharedAction.None), Progress = Snapshot(data) });
             if (local != null ? !local.IsChanged(file) : !state.IsChanged(serverPath, file) && server.Holds(file))
             {
                 data.NoNeedFileProcessedFiles++;
@@ -164,7 +164,7 @@ namespace OnlineBackupService
                     if ((DateTime.Now - lastReport).TotalMilliseconds >= 200)
                     {
                         lastReport = DateTime.Now;
-                        progress.Report(new ProgressData { Progress = Snapshot() });
+                        progress.Report(new ProgressData { Progress = Snapshot(data) });
                     }
                 };
                 if (local != null)
@@ -235,7 +235,7 @@ namespace OnlineBackupService
         /// <summary>
         /// A copy of the counters, with the average speed of the bytes sent.
         /// </summary>
-        private ProcessedSizeProgressData Snapshot()
+        internal static ProcessedSizeProgressData Snapshot(ProcessedSizeProgressData data)
         {
             double seconds = (DateTime.Now - data.StartTime).TotalSeconds;
             long sent = data.TotalSendBytes + data.CurrentFileProcessedBytes;
@@ -260,6 +260,8 @@ namespace OnlineBackupService
                 NoNeedFileProcessedBytes = data.NoNeedFileProcessedBytes,
                 SkippedFileProcessedFiles = data.SkippedFileProcessedFiles,
                 SkippedFileProcessedBytes = data.SkippedFileProcessedBytes,
+                TotalRestoreFiles = data.TotalRestoreFiles,
+                TotalRestoreBytes = data.TotalRestoreBytes,
                 CurrentSpeed = data.CurrentSpeed
             };
         }

@@ -200,7 +200,7 @@ namespace OnlineBackupService
                 try
                 {
                     RestoreRun restore = new RestoreRun(v => CommunicationService.Service.GetFileVersionData(v),
-                        path => gui.SelectOverwriteState(path, ResourceFileType.File), Singleton<ServiceSettingsEngine>.Instance.Settings.Account.UserName);
+                        path => gui.SelectOverwriteState(path, ResourceFileType.File), Singleton<ServiceSettingsEngine>.Instance.Settings.Account.UserName, progress);
                     string summary = restore.Restore(task).Length + " file(s) restored";
                     reporting.Add(new ReportEvent { EventDate = DateTime.Now, Type = ReportType.Restore, TaskName = rootNodeName, Message = summary });
                     return summary;

@@ -1,7 +1,7 @@
 // Part of the stand-in for the local backup service: one restore. Takes the chosen version of each
 // file below the task's server resources (never a newest version still pending upload), or of each
 // file of an imported local backup the task names, and writes it to the task's location by the
-// task's overwrite rule.
+// task's overwrite rule; the progress goes to the ProgressManager.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,6 +11,7 @@ using System.Linq;
 using DalnoVan.Backuper;
 using DalnoVan.Common;
 using DalnoVan.Common.Scheduler;
+using DalnoVan.Entities.Progress;
 using DalnoVan.ResourceModel;
 using DalnoVan.Utils.Helpers.IO;
 using DalnoVan.Utils.System;
@@ -20,31 +21,41 @@ namespace OnlineBackupService
 {
     internal class RestoreRun
     {
+        private const string LineFormat = "{0}: {1}";
         private readonly Func<FileVersion, byte[]> fetch;
         private readonly Func<string, OverWriteState> ask;
         private readonly string userName;
+        private readonly ProgressManager progress;
+        private readonly ProcessedSizeProgressData data = new ProcessedSizeProgressData();
         private OverWriteState answerForAll;
 
         /// <param name="fetch">Data of a version stored on the server.</param>
         /// <param name="ask">Answer (Yes/No, for all or not) for an existing file when the rule is Ask.</param>
         /// <param name="userName">The account whose folder an imported local backup holds.</param>
-        public RestoreRun(Func<FileVersion, byte[]> fetch, Func<string, OverWriteState> ask, string userName)
+        public RestoreRun(Func<FileVersion, byte[]> fetch, Func<string, OverWriteState> ask, string userName, ProgressManager progress)
         {
             this.fetch = fetch;
             this.ask = ask;
             this.userName = userName;
+            this.progress = progress;
         }
 
-        /// <summary>Runs the pre-script, restores, runs the post-script; returns the paths written.</summary>
+        /// <summary>
+        /// Runs the pre-script, restores, runs the post-script; returns the paths written. The
+        /// progress counts the chosen versions up front and reports each file as it is written.
+        /// </summary>
         public string[] Restore(RestoreTask task)
         {
             answerForAll = null;
+            data.StartTime = DateTime.Now;
+            data.CurrentSpeed = "-";
+            progress.Reset();
             RunScript(task.preScript);
-            List<string> written = new List<string>();
+            List<KeyValuePair<string, Func<byte[]>>> chosen = new List<KeyValuePair<string, Func<byte[]>>>();
             foreach (ServerFile file in Files((ArrayList)task.Resources))
             {
-                Restore(task, file.IsLastVersionPending ? file.Versions.Take(file.Versions.Length - 1).ToArray() : file.Versions,
-                    file.Directory + @"\" + file.FileName, fetch, written);
+                Choose(task, file.IsLastVersionPending ? file.Versions.Take(file.Versions.Length - 1).ToArray() : file.Versions,
+                    file.Directory + @"\" + file.FileName, fetch, chosen);
             }
             if (task.isLocalRestore)
             {
@@ -52,16 +63,43 @@ namespace OnlineBackupService
                 {
                     string folder = file.Key;
                     string fullName = file.Value[0].fullName;
-                    Restore(task, file.Value.ToArray(), fullName.Substring(fullName.IndexOf('\\') + 1),
-                        v => File.ReadAllBytes(Path.Combine(folder, LocalBackup.DataFileName(fullName, v.versionNumber))), written);
+                    Choose(task, file.Value.ToArray(), fullName.Substring(fullName.IndexOf('\\') + 1),
+                        v => File.ReadAllBytes(Path.Combine(folder, LocalBackup.DataFileName(fullName, v.versionNumber))), chosen);
                 }
+            }
+            data.TotalRestoreFiles = chosen.Count;
+            List<string> written = new List<string>();
+            foreach (KeyValuePair<string, Func<byte[]>> file in chosen)
+            {
+                data.CurrentProgress = 0;
+                progress.Report(new ProgressData { Folder = new ProgressText(LineFormat, Path.GetDirectoryName(file.Key)),
+                    File = new FileProgressText(LineFormat, file.Key, SharedAction.None), Progress = BackupRun.Snapshot(data) });
+                byte[] bytes = file.Value();
+                string result = Write(file.Key, bytes, task.Rules);
+                if (result != null)
+                {
+                    written.Add(result);
+                    data.FullFileProcessedFiles++;
+                    data.FullFileProcessedBytes += bytes.Length;
+                    data.FullFileSendBytes += bytes.Length;
+                    data.TotalSendBytes += bytes.Length;
+                }
+                else
+                {
+                    data.SkippedFileProcessedFiles++;
+                    data.SkippedFileProcessedBytes += bytes.Length;
+                }
+                data.TotalProcessedFiles++;
+                data.CurrentProgress = 100;
+                progress.Report(new ProgressData { Progress = BackupRun.Snapshot(data) });
             }
             RunScript(task.postScript);
             return written.ToArray();
         }
 
+        /// <summary>Adds the file's chosen version, if any and the filter takes it, with its target path.</summary>
         /// <param name="path">The file's path below its computer, "C_ROOT\Docs\a.txt".</param>
-        private void Restore(RestoreTask task, FileVersion[] versions, string path, Func<FileVersion, byte[]> read, List<string> written)
+        private void Choose(RestoreTask task, FileVersion[] versions, string path, Func<FileVersion, byte[]> read, List<KeyValuePair<string, Func<byte[]>>> chosen)
         {
             FileVersion version = SelectVersion(task, versions);
             if (version == null)
@@ -73,11 +111,8 @@ namespace OnlineBackupService
             {
                 return;
             }
-            string result = Write(target, read(version), task.Rules);
-            if (result != null)
-            {
-                written.Add(result);
-            }
+            data.TotalRestoreBytes += version.SizeOnServer;
+            chosen.Add(new KeyValuePair<string, Func<byte[]>>(target, () => read(version)));
         }
 
         private static IEnumerable Files(ArrayList resources)
