@@ -11,6 +11,7 @@ using DalnoVan.Common;
 using DalnoVan.Common.Entities.Settings;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Dialogs;
+using DalnoVan.Entities.Progress;
 using DalnoVan.Facade.Dialogs;
 using DalnoVan.Forms;
 using DalnoVan.Known.Objects.Framework;
@@ -224,6 +225,7 @@ namespace OnlineBackupClient.Tests
                 Assert.Equal("a.bin", file.Text);
                 Assert.Equal(new[] { 1, 2 }, ((List<LocalFileVersion>)file.Tag).Select(v => v.versionNumber));
 
+                DateTime start = DateTime.Now;
                 Restore(form =>
                 {
                     Find<RadioButton>(form, "radioVersionSpecific").Checked = true;
@@ -232,6 +234,11 @@ namespace OnlineBackupClient.Tests
             });
             string restored = Path.Combine(new[] { folder, "Restore", DateTime.Now.ToString(ResourceStrings.DateFormatString), "C_ROOT" }.Concat(place).ToArray());
             Assert.Equal(first, File.ReadAllBytes(Path.Combine(restored, "a.bin")));
+            // The progress the details panel polls is the restore's: its file, size, bytes and start.
+            ProgressData shown = FactoryManager.Instance.RemoteObjectsFactory.ProgressManager.Progress;
+            Assert.Equal(Path.Combine(restored, "a.bin"), shown.File.Name);
+            Assert.Equal(new[] { 4L, 4L }, new[] { shown.Progress.TotalRestoreBytes, shown.Progress.FullFileSendBytes });
+            Assert.True(shown.Progress.StartTime >= start);
             return true;
             });
         }
