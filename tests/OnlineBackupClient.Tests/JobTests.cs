@@ -6,6 +6,7 @@ using System.Reflection;
 using System.ServiceProcess;
 using System.Threading;
 using System.Windows.Forms;
+using DalnoVan;
 using DalnoVan.Common.Scheduler;
 using DalnoVan.Forms;
 using DalnoVan.Remoting.Client.Factory;
@@ -20,15 +21,29 @@ namespace OnlineBackupClient.Tests
     public class JobTests
     {
         /// <summary>
-        /// Closing the main window asks whether to exit; OK ends the client by itself, and the
-        /// service keeps running.
+        /// Closing the main window while Home shows a backup's progress asks whether to exit; OK
+        /// ends the client by itself, and the service keeps running.
         /// </summary>
         [Fact]
         public void CloseAnsweredOkEndsTheClientAndLeavesTheServiceRunning()
         {
+            string folder = MainWindow.NewFolder();
+            string docs = Directory.CreateDirectory(Path.Combine(folder, "docs")).FullName;
+            for (int i = 0; i < 500; i++)
+            {
+                File.WriteAllBytes(Path.Combine(docs, i + ".bin"), new byte[60000]);
+            }
+            ScheduleTask task = new ScheduleTask { TaskName = "docs" };
+            task.Folders.Add(docs);
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
-                MainWindow.Run(server, MainWindow.NewFolder(), new ScheduleTasks(),
+                MainWindow.Run(server, folder, new ScheduleTasks { task },
+                    data =>
+                    {
+                        RemoteBackup.Instance.StartBackup("docs");
+                        return true;
+                    },
+                    data => MainWindow.Find<Label>("FileProgressLabel").Text.Contains(".bin"),
                     data =>
                     {
                         MainWindow.Answer("MessageBoxForm", "OK");
