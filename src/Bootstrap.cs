@@ -162,7 +162,7 @@ namespace DalnoVan
 			DiagnosticsService.ForceCreateDiagnosticsService(serviceSettings.Diagnostics);
 
 			//update application shutdown mode
-			if (Environment.Version.Major >= 6)
+			if (Environment.OSVersion.Version.Major >= 6)
 			{
 				Win32Helper.RegisterApplicationRestart(Environment.CommandLine, Win32Helper.RestartFlags.None);
 			}
@@ -181,7 +181,7 @@ namespace DalnoVan
 
 			// This is reached only after the client has run. The early-exit paths return without
 			// releasing the mutex.
-			singleInstance.ReleaseMutex();
+			if (FirstInstance) singleInstance.ReleaseMutex();
 		}
 
 		private static bool IsSingleApplicationInstance()
