@@ -156,7 +156,7 @@ namespace DalnoVan.Common.Utils
         }
 
         /// <summary>
-        /// Walks up to the root, removing each listed ancestor. Where no sibling is listed, all
+        /// Walks up until a listed ancestor is removed, or to the root. Where no sibling is listed, all
         /// siblings except the removed path are added, so they stay selected.
         /// </summary>
         public static void RemoveFolderRecurcivelly( ArrayList resources, string folderName ) // remove folders from selected
@@ -170,7 +170,8 @@ namespace DalnoVan.Common.Utils
 
             string parentPath = pathName.Parent.FullName;
 
-            if (resources.IndexOf(parentPath) != -1)
+            bool parentWasListed = resources.IndexOf(parentPath) != -1;
+            if (parentWasListed)
                 resources.Remove(parentPath);
 
             if (CanInvertFolders(resources, parentPath))
@@ -182,12 +183,13 @@ namespace DalnoVan.Common.Utils
                 }
             }
 
-            RemoveFolderRecurcivelly(resources, parentPath);
+            if (!parentWasListed)
+                RemoveFolderRecurcivelly(resources, parentPath);
         }
 
         /// <summary>
-        /// Removes every entry containing FolderName anywhere, the folder itself included. "C:\A"
-        /// removes "C:\A", "C:\A\b" and "C:\AB". The same list instance is refilled.
+        /// Removes the folder itself and every entry below it. "C:\A" removes "C:\A" and
+        /// "C:\A\b" but not "C:\AB". The same list instance is refilled.
         /// </summary>
         public static void RemoveSubFoldersFromFolder( ArrayList resources, string FolderName )
         {
@@ -195,7 +197,7 @@ namespace DalnoVan.Common.Utils
             for( int i = 0; i <= (resources.Count - 1); i++ )
             {
                 string folder = (string)resources[ i ];
-                if( folder.IndexOf( FolderName ) == -1 )
+                if( folder != FolderName && !folder.StartsWith( FolderName.TrimEnd( Path.DirectorySeparatorChar ) + Path.DirectorySeparatorChar, StringComparison.Ordinal ) )
                     result.Add( folder );
 
             }
