@@ -283,6 +283,7 @@ namespace DalnoVan.Facade
                 if (RemoteServiceSettings.Settings.StartedWithoutAccountName)
                 {
                     Exit(true);
+                    return;
                 }
                 else
                 {
@@ -325,6 +326,7 @@ namespace DalnoVan.Facade
             {
                 MessageDialogs.ShowInformationMessage(ResourceStrings.GetString("INVALID_WINDOWSVERSION"), true);
                 Exit(true);
+                return;
             }
 
             settings.UserProfileValidated = true;
@@ -538,6 +540,7 @@ namespace DalnoVan.Facade
 
             // Block BA update to ensure Form doesn't reactivate
             Controller.BeginUpdate();
+            bool cancelled = false;
 
             try
             {
@@ -546,6 +549,11 @@ namespace DalnoVan.Facade
                 // dont check canDeactivate when force = true
                 if (!force && !Controller.CanDeactivate(Controller.ActiveView, true))
                 {
+                    cancelled = true;
+                    lock (locker)
+                    {
+                        exiting = false;
+                    }
                     return;
                 }
        
@@ -593,14 +601,17 @@ namespace DalnoVan.Facade
             finally
             {
                 // EndUpdate pairs with BeginUpdate above and runs even when the view refuses
-                // deactivation. The cleanup and Application.Exit after it run in every case.
+                // deactivation. The cleanup and Application.Exit after it are skipped when the view refuses.
                 Controller.EndUpdate();
-                Tracing.Instance.Stop();
-                BackupHelper.DisposePlugins();
-                SingletonManager.Get<FactoryManager>().CFManager.UnsubscribeFromService();
-                SingletonManager.Get<FactoryManager>().CFManager.CloseAllRemoteConnections();
-                Tracing.Instance.TraceMessage("Application.Exit ln 734");
-                Application.Exit();
+                if (!cancelled)
+                {
+                    Tracing.Instance.Stop();
+                    BackupHelper.DisposePlugins();
+                    SingletonManager.Get<FactoryManager>().CFManager.UnsubscribeFromService();
+                    SingletonManager.Get<FactoryManager>().CFManager.CloseAllRemoteConnections();
+                    Tracing.Instance.TraceMessage("Application.Exit ln 734");
+                    Application.Exit();
+                }
             }
         }
 
