@@ -228,12 +228,12 @@ namespace DalnoVan.Facade
             if (controller != null)
             {
                 // With one retry, the loop body runs at most once, and only while the service is
-                // Stopped.
+                // Stopped or StartPending.
                 int iMaxRetries = 1;
 
                 for (
                     int i = 0;
-                    (controller.Status == ServiceControllerStatus.Stopped) && (i < iMaxRetries);
+                    (controller.Status == ServiceControllerStatus.Stopped || controller.Status == ServiceControllerStatus.StartPending) && (i < iMaxRetries);
                     ++i
                     )
                 {
