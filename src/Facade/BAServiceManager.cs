@@ -146,10 +146,11 @@ namespace DalnoVan.Facade
 
                     {//waiting for service
                         // Gives the service 2 seconds to come up, then retries registration of the
-                        // remote client objects until it succeeds. The retries have no limit and
-                        // no pause between them.
+                        // remote client objects every 2 seconds until it succeeds or 60 seconds
+                        // have passed, after which the last error is thrown.
                         Thread.Sleep(2000);
                         bool isavailable = false;
+                        DateTime deadline = DateTime.Now + TimeSpan.FromSeconds(60);
                         while (!isavailable)
                         {
                             try
@@ -158,7 +159,12 @@ namespace DalnoVan.Facade
                                 Singleton<FactoryManager>.Instance.CFManager.RegistrateRemoteClientObjectsOnServer();
                                 isavailable = true;
                             }
-                            catch{}
+                            catch
+                            {
+                                if (DateTime.Now > deadline)
+                                    throw;
+                                Thread.Sleep(2000);
+                            }
 
                         }
                     }
