@@ -1173,28 +1173,30 @@ namespace DalnoVan.Facade.Dialogs
             panelVersionSpecific.Enabled = true;
             m_rtRestoreTask.RestoreType = RestoreMethod.VERSIONSPECIFIC;
             m_rtRestoreTask.RestoreDate = DateTime.MinValue;
-            if (m_Versions != null)
+            int mapiCount = m_MAPIVersions != null ? m_MAPIVersions.Count : 0;
+            if (comboVersionSpecific.SelectedIndex < mapiCount)
             {
                 // SelectedIndex is -1 when the combo is empty. The radio is disabled in that case,
                 // so it is not expected to be checked.
-                m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_Versions[comboVersionSpecific.SelectedIndex];
-            }
-            else if (m_MAPIVersions != null)
-            {
                 m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_MAPIVersions[comboVersionSpecific.SelectedIndex];
+            }
+            else if (m_Versions != null)
+            {
+                m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_Versions[comboVersionSpecific.SelectedIndex - mapiCount];
             }
             EnableButtons();
         }
 
         private void comboVersionSpecific_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-            if (m_Versions != null)
-            {
-                m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_Versions[comboVersionSpecific.SelectedIndex];
-            }
-            else if (m_MAPIVersions != null)
+            int mapiCount = m_MAPIVersions != null ? m_MAPIVersions.Count : 0;
+            if (comboVersionSpecific.SelectedIndex < mapiCount)
             {
                 m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_MAPIVersions[comboVersionSpecific.SelectedIndex];
+            }
+            else if (m_Versions != null)
+            {
+                m_rtRestoreTask.RestoreFileVersion = (FileVersion)m_Versions[comboVersionSpecific.SelectedIndex - mapiCount];
             }
         }
 
