@@ -263,7 +263,8 @@ namespace DalnoVan.Options
 		public void ApplyApplicationSettings()
 		{
             // Exchange counts as installed locally if any one of these three registry keys exists.
-            // Only when all three are missing is the mailstore and folder-level backup locked off.
+            // Only when all three are missing is the mailstore backup locked off, and folder-level
+            // backup too outside a domain.
             using (RegistryKey key2007 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\ExchangeServer\\v14"))
             {
                 using (RegistryKey key2003 = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Exchange\\v8.0"))
@@ -276,7 +277,7 @@ namespace DalnoVan.Options
                             ActivateExchange.Enabled = false;
 
                             ActivateMAPIBackup_Check.Checked = false;
-                            ActivateMAPIBackup_Check.Enabled = false;
+                            ActivateMAPIBackup_Check.Enabled = Win32.IsInDomain();
                             gbInfoBox.Visible = false;
 
                             // Without a local Exchange install, remote folder-level backup stays
