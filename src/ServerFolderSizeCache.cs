@@ -3,6 +3,7 @@ namespace DalnoVan
     using System;
     using System.Collections.Generic;
     using System.Threading;
+    using DalnoVan.Diagnostics.Interfaces;
     using DalnoVan.Known.Objects.Framework;
     using DalnoVan.Service.Communication;
     using DalnoVan.WebService.BAService;
@@ -47,7 +48,10 @@ namespace DalnoVan
             get
             {
                 // Throws KeyNotFoundException for an unknown key; check ContainsKey first.
-                return cachedFoldersSize[key];
+                lock (cachedFoldersSize)
+                {
+                    return cachedFoldersSize[key];
+                }
             }
         }
 
@@ -57,7 +61,10 @@ namespace DalnoVan
         /// <param name="key">The key.</param>
         public void Remove(string key)
         {
-            cachedFoldersSize.Remove(key);
+            lock (cachedFoldersSize)
+            {
+                cachedFoldersSize.Remove(key);
+            }
         }
 
         /// <summary>
@@ -67,7 +74,10 @@ namespace DalnoVan
         {
             // Subscribers are told after the cache is emptied, so a handler that reads the cache
             // sees it empty.
-            this.cachedFoldersSize.Clear();
+            lock (cachedFoldersSize)
+            {
+                this.cachedFoldersSize.Clear();
+            }
             if (CacheResetted != null)
             {
                 CacheResetted(this, EventArgs.Empty);
@@ -83,7 +93,10 @@ namespace DalnoVan
         /// </returns>
         public bool ContainsKey(string key)
         {
-            return cachedFoldersSize.ContainsKey(key);
+            lock (cachedFoldersSize)
+            {
+                return cachedFoldersSize.ContainsKey(key);
+            }
         }
 
         /// <summary>
@@ -139,10 +152,13 @@ namespace DalnoVan
         {
             // Removes the folder and each ancestor in turn, e.g. "C:\a\b", then "C:\a", then "C:";
             // the walk stops at null or an empty string.
-            while (!string.IsNullOrEmpty(folderPath))
+            lock (cachedFoldersSize)
             {
-                this.cachedFoldersSize.Remove(folderPath);
-                folderPath = GetParentFolderOrRemoveLastSlash(folderPath);
+                while (!string.IsNullOrEmpty(folderPath))
+                {
+                    this.cachedFoldersSize.Remove(folderPath);
+                    folderPath = GetParentFolderOrRemoveLastSlash(folderPath);
+                }
             }
         }
 
@@ -177,20 +193,23 @@ namespace DalnoVan
                 string rootFolder = GetParentFolderOrRemoveLastSlash(
                     calcualationResult[calcualationResult.Length - 1].Key);
 
-                CleanCacheForFolderAndParentFolders(rootFolder);
-
-                foreach (SerializableKeyValuePairOfStringInt64 skp in calcualationResult)
+                lock (cachedFoldersSize)
                 {
-                    // Each result key is stored under its parent folder, so the cache maps a
-                    // folder to the size reported for the entry below it.
-                    string key = GetParentFolderOrRemoveLastSlash(skp.Key);
-                    if (cachedFoldersSize.ContainsKey(key))
+                    CleanCacheForFolderAndParentFolders(rootFolder);
+
+                    foreach (SerializableKeyValuePairOfStringInt64 skp in calcualationResult)
                     {
-                        cachedFoldersSize[key] = skp.Value;
-                    }
-                    else
-                    {
-                        cachedFoldersSize.Add(key, skp.Value);
+                        // Each result key is stored under its parent folder, so the cache maps a
+                        // folder to the size reported for the entry below it.
+                        string key = GetParentFolderOrRemoveLastSlash(skp.Key);
+                        if (cachedFoldersSize.ContainsKey(key))
+                        {
+                            cachedFoldersSize[key] = skp.Value;
+                        }
+                        else
+                        {
+                            cachedFoldersSize.Add(key, skp.Value);
+                        }
                     }
                 }
             }
@@ -224,6 +243,10 @@ namespace DalnoVan
                             FolderSizeCalculationFinished(this, EventArgs.Empty);
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    DiagnosticsService.GetDiagnosticsService().ReportDiaganostigInformation(DiagnosticLevel.Error, new object[0], ex);
                 }
                 finally
                 {
