@@ -552,11 +552,12 @@ namespace DalnoVan.Views.Backup
 				}
 			}
 
+			task.Filter.Clear();
 			IList<FilterItem> filters = profile.Filters;
 			if (filters != null && filters.Count > 0)
 			{
-				// FilterType is changed only when the profile has filters. ClearTaskResource does
-				// not empty task.Filter, so these are appended to whatever it already holds.
+				// FilterType is changed only when the profile has filters. task.Filter is emptied
+				// above, so it holds only the filters of the selected profile.
 				task.FilterType = DataFilterType.Exclude;
 				int filtersCount = filters.Count;
 				for (int i = 0; i < filtersCount; i++)
