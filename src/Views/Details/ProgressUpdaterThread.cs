@@ -31,8 +31,8 @@ namespace DalnoVan.Views.Details
 		{
 			get
 			{
-				// Fetched lazily and cached, so the first successful lookup is reused for the life
-				// of this object.
+				// Fetched lazily and cached, so the last successful lookup is reused until a remote
+				// failure clears it.
 				if (this.progressManager == null)
 				{
 					this.progressManager = Singleton<FactoryManager>.Instance.RemoteObjectsFactory.ProgressManager;
@@ -92,11 +92,19 @@ namespace DalnoVan.Views.Details
 					{
 						DiagnosticsService.GetDiagnosticsService().ReportDiaganostigInformation(DiagnosticLevel.Error, new object[0], exc);
 						// On a remote failure, client objects are registered with the server again
-						// and progress is read once more; an exception thrown by that retry is not
-						// caught and ends the loop thread.
-						Singleton<FactoryManager>.Instance.CFManager.RegistrateRemoteClientObjectsOnServer();
-						// try just to get it from server without restart
-						SetProgress(this.ProgressManager.Progress);
+						// and progress is read once more; an exception thrown by that retry is
+						// reported and the loop keeps polling.
+						try
+						{
+							Singleton<FactoryManager>.Instance.CFManager.RegistrateRemoteClientObjectsOnServer();
+							this.progressManager = null;
+							// try just to get it from server without restart
+							SetProgress(this.ProgressManager.Progress);
+						}
+						catch (Exception retryExc)
+						{
+							DiagnosticsService.GetDiagnosticsService().ReportDiaganostigInformation(DiagnosticLevel.Error, new object[0], retryExc);
+						}
 					}
 				}
 
