@@ -99,7 +99,7 @@ namespace DalnoVan.Views
         {
             // Update events for other tasks are ignored. The fresh task is read from the
             // controller state, not from the event.
-            if (e.Task.TaskName == editedTask.TaskName)
+            if (editedTask != null && e.Task.TaskName == editedTask.TaskName)
             {
                 editedTask = ((ScheduleTaskStateData) Controller.State.Data).Task;
 
