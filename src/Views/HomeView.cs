@@ -1042,17 +1042,28 @@ namespace DalnoVan.Views
 			DiagnosticsService.GetDiagnosticsService().ReportDiaganostigInformation(DiagnosticLevel.Verbose, this.GetType().ToString(), mode);
 
 			// Make sure it se gets the message about account acceptance.
-			if (lblInfoMessageBox.Text.Trim() == "")
+			MethodInvoker updateMessageArea = delegate()
 			{
-				lblInfoMessageLable.Visible = false;
-				panelMessage.Visible = false;
-				this.panelWizardMain.Dock = System.Windows.Forms.DockStyle.Fill;
+				if (lblInfoMessageBox.Text.Trim() == "")
+				{
+					lblInfoMessageLable.Visible = false;
+					panelMessage.Visible = false;
+					this.panelWizardMain.Dock = System.Windows.Forms.DockStyle.Fill;
+				}
+				else
+				{
+					lblInfoMessageLable.Visible = true;
+					panelMessage.Visible = true;
+					this.panelWizardMain.Dock = System.Windows.Forms.DockStyle.Left;
+				}
+			};
+			if (MainPanel.InvokeRequired)
+			{
+				MainPanel.BeginInvoke(updateMessageArea);
 			}
 			else
 			{
-				lblInfoMessageLable.Visible = true;
-				panelMessage.Visible = true;
-				this.panelWizardMain.Dock = System.Windows.Forms.DockStyle.Left;
+				updateMessageArea();
 			}
 
 			switch (mode)
