@@ -361,7 +361,7 @@ namespace DalnoVan.Views
 		{
 			// BeforeActivate casts this data to ScheduleTaskStateData and dereferences it, so the
 			// data must be of that type.
-			return Controller.State.Data != null;
+			return Controller.State.Data is ScheduleTaskStateData;
 		}
 
 		void DalnoVan.Forms.IView.BeforeActivate( )
