@@ -172,7 +172,12 @@ namespace DalnoVan.Views
 				{
 					Singleton<FactoryManager>.Instance.RemoteObjectsFactory.EMailService.SendEMail("logs", reportMessage);
 				}
-				catch{}
+				catch(Exception sendError)
+				{
+					Logging.Instance.LogError("Error while sending the logs report", sendError);
+					logsToSend.Clear();
+					return;
+				}
 
 				if(this.MainPanel.IsHandleCreated)
 				{
