@@ -1237,7 +1237,7 @@ namespace DalnoVan.Views
         {
             // Tasks are matched by TaskName. The refreshed task is read from the controller data,
             // not from the event argument.
-            if (e.Task.TaskName == editedTask.TaskName)
+            if (editedTask != null && e.Task.TaskName == editedTask.TaskName)
             {
                 ScheduleTask task = GetControllerData().Task;
                 // The event may be raised off the UI thread, so AppointTask is marshalled through
