@@ -503,7 +503,7 @@ namespace DalnoVan.Views
         /// </summary>
         private void TaskUpdated(object sender, TaskUpdatedEventArgs e)
         {
-            if(e.Task.TaskName == this.editedTask.TaskName)
+            if(this.editedTask != null && e.Task.TaskName == this.editedTask.TaskName)
             {
                 editedTask = GetControllerData().Task;
 
