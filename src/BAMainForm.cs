@@ -1091,12 +1091,12 @@ namespace DalnoVan
 					System.IO.Directory.CreateDirectory( serviceSettings.TempDirectory );
 				}
 
-				if(((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.LanguageChanged)
+				if(Singleton<ClientSettingsEngine>.Instance.Settings.LanguageChanged)
 				{
-					CommunicationService.Service.ChangeDefaultLaungage(Utils.Languages.GetClientLanguageType(((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.Language));
+					CommunicationService.Service.ChangeDefaultLaungage(Utils.Languages.GetClientLanguageType(Singleton<ClientSettingsEngine>.Instance.Settings.Language));
 				}
 
-                if (((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.LanguageChanged || serviceSettings.TempDirectoryChanged || serviceSettings.SQLSettingsChanged || serviceSettings.ExchangeSettingsChanged || serviceSettings.DiagnosticsChanged || serviceSettings.MAPISettingsChanged || serviceSettings.LogReportsChanged)
+                if (Singleton<ClientSettingsEngine>.Instance.Settings.LanguageChanged || serviceSettings.TempDirectoryChanged || serviceSettings.SQLSettingsChanged || serviceSettings.ExchangeSettingsChanged || serviceSettings.DiagnosticsChanged || serviceSettings.MAPISettingsChanged || serviceSettings.LogReportsChanged)
 				{
 					// Changes to language, temp directory, SQL, Exchange, diagnostics, MAPI or log
 					// settings take effect only after a restart. The user can decline, and the
@@ -1113,7 +1113,7 @@ namespace DalnoVan
 						}
 						catch{}
 					}
-                    ((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.LanguageChanged = false;
+                    Singleton<ClientSettingsEngine>.Instance.Settings.LanguageChanged = false;
                     serviceSettings.SQLSettingsChanged = false;
                     serviceSettings.ExchangeSettingsChanged = false;
                     serviceSettings.DiagnosticsChanged = false;
@@ -1714,7 +1714,7 @@ namespace DalnoVan
 
             if (!settings.StartedWithoutAccountName)
             {
-                if (((SettingsEngine<ClientSettingsEngine, ClientSettings>)Singleton<ClientSettingsEngine>.Instance).Settings.MinimizeToTray)
+                if (Singleton<ClientSettingsEngine>.Instance.Settings.MinimizeToTray)
                     Hide();
                 else
                     ExitMenuItem_Click(sender, new EventArgs());
