@@ -91,6 +91,17 @@ namespace OnlineBackupClient.Tests
         }
 
         /// <summary>
+        /// Apply with a temp folder that can't be made (a file stands at its path) fails and leaves
+        /// Apply on, so that the edits can be applied again.
+        /// </summary>
+        [Fact]
+        public void ApplyThatFailsLeavesTheEditsToApplyAgain()
+        {
+            WithClient(data => OptionsClient.Note(data, new OptionsClient().ApplyTempFolder(Path.Combine(data, "accounts.txt", "Temp"))), (folder, server, noted) =>
+                Assert.Equal(new[] { "Apply after the failure: True" }, noted));
+        }
+
+        /// <summary>
         /// On this machine (no Outlook, Exchange or SQL Server) the MAPI page gives the
         /// wrapper's reason and switches MAPI backup off, Exchange backup can't be switched on, and
         /// a stored SQL instance that the registry no longer lists is not offered.
@@ -236,6 +247,20 @@ namespace OnlineBackupClient.Tests
                 Find<Button>("btnCancelButton").PerformClick();
                 noted.Add("e-mail report after Cancel: " + Node(settings, "/ServiceSettings/SendBackupStatusReport"));
                 return noted.ToArray();
+            }
+
+            public string[] ApplyTempFolder(string temp)
+            {
+                OpenOptions();
+                Find<TextBox>("TempDirectory").Text = temp;
+                try
+                {
+                    Find<Button>("btnApplyButton").PerformClick();
+                }
+                catch (IOException)
+                {
+                }
+                return new[] { "Apply after the failure: " + Find<Button>("btnApplyButton").Enabled };
             }
 
             public string[] OpenOptionsWithPluginsOn()

@@ -460,10 +460,6 @@ namespace DalnoVan.Facade.Options
 		{
 			ServiceSettings settings = RemoteServiceSettings.Settings;
 
-			// Clears the dirty state before saving, so a save that fails below still leaves Apply
-			// and Undo disabled.
-			this.OnOptionsRefreshed();
-
 			// The temp directory must exist before it is published to the MAPI backend at the end.
 			if(!Directory.Exists(settings.TempDirectory))
 			{
@@ -491,9 +487,11 @@ namespace DalnoVan.Facade.Options
 			try
 			{
                 // Remote settings are pushed before local client settings are saved; a failure in
-                // either is reported and does not stop the startup and restart steps.
+                // either is reported and does not stop the startup and restart steps. The dirty
+                // state is cleared only once both are saved, so a failed save can be applied again.
                 RemoteServiceSettings.Update();
                 Singleton<ClientSettingsEngine>.Instance.Save();
+                this.OnOptionsRefreshed();
 			}
 			catch(Exception e)
 			{
