@@ -709,7 +709,7 @@ namespace DalnoVan.Views
         {
             bool result = ClientApplicationStatus.Status.IsStatusOnline && !ClientApplicationStatus.Status.IsProcessingBackupOrRestore;
 
-            result = RemoteTree.SelectedNode != null && !RemoteTree.SelectedNode.FullPath.StartsWith(localBackupCaption);
+            result = result && RemoteTree.SelectedNode != null && !RemoteTree.SelectedNode.FullPath.StartsWith(localBackupCaption);
             if (this.listHasFocus)
             {
                 result = result && this.RemoteTree.SelectedNode != null && this.FilesView.SelectedItems.Count > 0;
@@ -1523,11 +1523,10 @@ namespace DalnoVan.Views
                         metadataFile.Load(FilesOfFolder[0].FullName);
                         XmlNodeList folderList = metadataFile.SelectNodes("//folder");
 
-                        // The loop climbs to the top of the tree. Its Tag is unused, and the
-                        // computer path is taken from the node just below it, which holds the
-                        // computer's folder.
-                        TreeNode compNode = node.Parent;
-                        while (compNode.Parent != null)
+                        // The loop climbs to the node just below the top of the tree, which holds
+                        // the computer's folder; the top node's Tag is unused.
+                        TreeNode compNode = node;
+                        while (compNode.Parent.Parent != null)
                         {
                             compNode = compNode.Parent;
                         }
@@ -2703,6 +2702,7 @@ namespace DalnoVan.Views
                 {
                     if (_SetOverwriteOption((MAPIBaseNode)RemoteTree.SelectedNode.Tag, null) == DialogResult.Cancel)
                         return;
+                    restoreTask = new RestoreTask();
                 }
             }
 

@@ -79,7 +79,7 @@ namespace OnlineBackupClient.Tests
         /// <summary>
         /// After a backup of two folders, one of them deleted in the main window's Online storage
         /// (More, Delete, OK) is gone from the tree and its parent's list at once, and the other
-        /// stays; the next backup stores the deleted one's file again.
+        /// stays; while the next backup runs, Delete is off; it stores the deleted one's file again.
         /// </summary>
         [Fact]
         public void FolderDeletedInOnlineStorageIsGoneFromTheTreeAtOnce()
@@ -90,7 +90,10 @@ namespace OnlineBackupClient.Tests
             {
                 File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(docs, name)).FullName, "a.txt"), name);
             }
-            ScheduleTask task = new ScheduleTask { TaskName = "docs" };
+            string script = Path.Combine(folder, "pre.sh");
+            File.WriteAllText(script, "#!/bin/sh\nsleep 3\n");
+            Process.Start("chmod", "+x \"" + script + "\"").WaitForExit();
+            ScheduleTask task = new ScheduleTask { TaskName = "docs", PreScript = script };
             task.Folders.Add(docs);
             using (BAWebServiceStandIn server = new BAWebServiceStandIn(MainWindow.Accounts))
             {
@@ -122,7 +125,16 @@ namespace OnlineBackupClient.Tests
                         MainWindow.Find<Button>("btnMore").ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Delete").PerformClick();
                         Assert.Equal(new[] { "keep" }, node.Nodes.Cast<TreeNode>().Select(n => n.Text));
                         Assert.Equal(new[] { "keep" }, MainWindow.Find<ListView>("FilesView").Items.Cast<ListViewItem>().Select(i => i.Text));
+                        node.TreeView.SelectedNode = node.Nodes[0];
                         RemoteBackup.Instance.StartBackup("docs");
+                        return true;
+                    },
+                    data => FactoryManager.Instance.RemoteObjectsFactory.AppStatusManager.AppStatus.IsProcessingBackupOrRestore,
+                    data =>
+                    {
+                        Application.RaiseIdle(EventArgs.Empty);
+                        Assert.Equal("keep", MainWindow.Find<TreeView>("RemoteTree").SelectedNode.Text);
+                        Assert.False(MainWindow.Find<Button>("btnMore").ContextMenuStrip.Items.Cast<ToolStripItem>().Single(i => i.Text == "Delete").Enabled);
                         return true;
                     },
                     data => FactoryManager.Instance.RemoteObjectsFactory.Reporting.GetItems().Any(r => r.Message.Contains("1 files stored, 1 unchanged")));

@@ -182,8 +182,9 @@ namespace OnlineBackupClient.Tests
 
         /// <summary>
         /// A task with a compressed local backup run twice, a file changed between, leaves a zip
-        /// that Online storage imports, lists with both versions of the file, and restores the
-        /// first version from byte for byte.
+        /// that Online storage imports, lists with both versions of the file (and a folder kept
+        /// under [Truncated] where its parent's folder.xml names it), and restores the first
+        /// version from byte for byte.
         /// </summary>
         [Fact]
         public void LocalBackupZipIsImportedListedWithVersionsAndRestoredByVersion()
@@ -218,6 +219,15 @@ namespace OnlineBackupClient.Tests
                 ToolStripDropDownButton import = (ToolStripDropDownButton)MainWindow.Find<ToolStrip>("BASystemToolStrip").Items["stripBtnImportLocalBackup"];
                 import.DropDownItems["btnImportFromFile"].PerformClick();
                 MainWindow.WaitUntil(() => Tree.Nodes.Count > 1);
+
+                // A folder whose long path the backup kept under the computer's [Truncated] folder
+                // is listed, with its folders, below the folder whose folder.xml names it.
+                Select(Tree.Nodes[1], Environment.MachineName);
+                TreeNode computer = Tree.SelectedNode;
+                computer.Expand();
+                File.WriteAllText(Path.Combine((string)computer.Nodes[0].Tag, "folder.xml"), "<folders><folder folderID='7' name='long' /></folders>");
+                Directory.CreateDirectory(Path.Combine((string)computer.Tag, "[Truncated]", "7", "sub"));
+                Select(computer.Nodes[0], "long", "sub");
 
                 string[] place = data.Split(new[] { Path.DirectorySeparatorChar }, StringSplitOptions.RemoveEmptyEntries);
                 Select(Tree.Nodes[1], new[] { Environment.MachineName, "c:\\" }.Concat(place).ToArray());
