@@ -366,10 +366,11 @@ namespace DalnoVan.Facade
                 }
 
                 // accInfo stays null when the call throws. The error is reported and validation is
-                // left for a later attempt.
+                // left for a later attempt. The profile is validated on the main form's thread; before
+                // that form is set, it is left to the call that the UI thread makes once it is.
                 if (accInfo != null)
                 {
-                    ValidateProfile(accInfo);
+                    Controller.RunOnUi(context.MainForm, delegate { ValidateProfile(accInfo); });
                 }
             }
         }

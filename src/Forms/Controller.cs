@@ -339,7 +339,7 @@ namespace DalnoVan.Forms
         }
 
         /// <summary>Runs the action on the control's thread, queued when called from another thread.</summary>
-        private static void RunOnUi(Control control, MethodInvoker action)
+        internal static void RunOnUi(Control control, MethodInvoker action)
         {
             if (control == null)
                 return;
