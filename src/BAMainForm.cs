@@ -151,7 +151,6 @@ namespace DalnoVan
 		{
 			try
 			{
-				Icon = BAResources.Instance.GetTrayIcon( "App.ico" );
 				subject = new Subject( this.GetType().ToString() );
 				this.SetStyle(ControlStyles.DoubleBuffer | ControlStyles.AllPaintingInWmPaint, true);
 				// Required designer method
@@ -176,6 +175,8 @@ namespace DalnoVan
 					testCompleteExtraInfoForm = new TestCompleteExtraInfo();
 					testCompleteExtraInfoForm.Show();
 				}
+
+				Icon = BAResources.Instance.GetTrayIcon( "App.ico" );
 			}
 			catch
 			{}
@@ -1114,6 +1115,7 @@ namespace DalnoVan
 						catch{}
 					}
                     Singleton<ClientSettingsEngine>.Instance.Settings.LanguageChanged = false;
+                    serviceSettings.TempDirectoryChanged = false;
                     serviceSettings.SQLSettingsChanged = false;
                     serviceSettings.ExchangeSettingsChanged = false;
                     serviceSettings.DiagnosticsChanged = false;

@@ -16,8 +16,6 @@ namespace DalnoVan {
 			// Any exception here is swallowed, so the form can still appear without an icon, title
 			// or idle hook.
 			try {
-                Icon = BAResources.Instance.GetTrayIcon("App.ico");
-
 				this.SetStyle(ControlStyles.AllPaintingInWmPaint | 
 							  ControlStyles.DoubleBuffer, true);
 
@@ -26,6 +24,8 @@ namespace DalnoVan {
 
 				// On every idle pass, the active view gets a chance to run DoIdle.
 				Application.Idle += new EventHandler(OnIdle);
+
+                Icon = BAResources.Instance.GetTrayIcon("App.ico");
 			}
 			catch {}
 		}
