@@ -269,8 +269,7 @@ namespace DalnoVan.Facade
 
         public string ServiceStatusText()
         {
-            // Unlike the other status members, this one does not check ServiceAvailable() and
-            // throws when the service is not installed.
+            if (!this.ServiceAvailable()) return string.Empty;
             switch (baService.Status)
             {
                 case ServiceControllerStatus.Stopped:

@@ -62,6 +62,9 @@ namespace DalnoVan.Facade.Options
 
         public RetentionControl()
         {
+            cboTexts[0] = string.Empty;
+            cboTexts[1] = string.Empty;
+
             InitializeComponent();
             Localize();
             // The control listens to text edits as well as ValueChanged, so one change can be
@@ -72,11 +75,6 @@ namespace DalnoVan.Facade.Options
             toolTip.InitialDelay = 0;
             toolTip.ReshowDelay = 0;
             toolTip.ShowAlways = true;
-
-            cboTexts[0] = string.Empty;
-            cboTexts[1] = string.Empty;
-
-            
         }
 
         #endregion
